@@ -1,0 +1,63 @@
+using com.solvaria;
+using com.solvaria.interfaces;
+using com.solvaria.logic;
+using System.Runtime.InteropServices;
+
+using com.solvaria.sim;
+using com.solvaria.sim.components;
+using com.solvaria.sim.components.variables;
+using com.solvaria.sim.components.dirs;
+using System.Windows.Forms;
+
+using com.solvaria.openBELNONOR;
+using com.solvaria.openBELNONOR.attributes;
+using com.solvaria.openBELNONOR.svg;
+using com.solvaria.sim.components.uVM;
+using com.solvaria.sim.components.uVM.threadpool;
+using com.solvaria.sim.components.uVM.footprints;
+using com.solvaria.sim.components.uVM.utils;
+
+using System.Collections.Concurrent;
+
+namespace ATMegaBELNONOR
+{
+	[ComVisible(true)]
+	public class ATMega328Uno : DeviceSim
+	{
+        public ATMega328Uno(IopenBELNONORInterface parent, IopenNorroTo p, IopenVBBSVG svg, IVBBApp solutionInfo)
+                : base(parent, p, svg, solutionInfo)
+        {
+        }
+
+        /// <summary>
+        /// Passes a null parent to the base.
+        /// </summary>
+        public ATMega328Uno(IopenNorroTo p, IopenVBBSVG svg, IVBBApp solutionInfo)
+                : base(null, p, svg, solutionInfo)
+        {
+
+        }
+
+        public override DevicePackage CreatePackage(string package)
+		{
+			string text = package;
+			// Names are matched exactly and case-sensitively, so a name differing only in case or
+			// spacing gets the standard board.
+			if (text == "ArduinoSim UNO")
+			{
+				return new ArduinoUNOSimPackage(_solutionInfo);
+			}
+			if (text == PACKAGE_DIP_28)
+			{
+				return new ArduinoUNOSimDIP28Package(_solutionInfo);
+			}
+			if (text == PACKAGE_DIP_8)
+			{
+				return new ArduinoUNOSimDIP8Package(_solutionInfo);
+			}
+			// Any other name gets the standard board footprint, so a device never ends up without
+			// a package.
+			return new ArduinoUNOSimPackage(_solutionInfo);
+		}
+	}
+}

@@ -1,0 +1,107 @@
+using System.IO.Ports;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+
+using com.solvaria;
+using com.solvaria.interfaces;
+
+using System.Diagnostics;
+using System;
+
+namespace AlriTor.DebugServer.Connections
+{
+    [ComVisible(true)]
+    public class SerialPortConnection : ISerialConnection {
+
+        private SerialPort _rpcConnection;
+        private string _comm;
+        private string _baud;
+
+        public SerialPortConnection(string commPort, string baud) {
+
+            _comm = commPort;
+            _baud = baud;
+        }
+
+        public bool IsOpen {
+
+            get {
+
+                return _rpcConnection.IsOpen;
+            }
+        }
+
+        /// <summary>
+        /// Always returns true, even when the port name or baud text is invalid or the port cannot
+        /// open, because the exception is swallowed.
+        /// </summary>
+        bool ISerialConnection.Open() {
+    
+            try {
+
+                _rpcConnection = new SerialPort();
+                _rpcConnection.PortName = _comm;
+                _rpcConnection.BaudRate = int.Parse(_baud);
+                                     
+                _rpcConnection.Open();
+            }
+            catch (Exception) {
+
+         
+            }
+
+            return true;
+        }
+
+        public void Close() {
+
+            _rpcConnection.Close();
+        }
+
+        public void Write(byte [] buffer, int offset, int len) {
+
+            _rpcConnection.Write(buffer, offset, len);
+        }
+
+        /// <summary>
+        /// Reads bytes up to '\n' and returns how many came before it. The newline is not stored.
+        /// The bound is fixed at 100000 ms, and the timeoutMs argument is not used. Returns -1 when
+        /// that time runs out. The buffer must be large enough for the whole line.
+        /// </summary>
+        public int ReadLine(byte [] buffer, int timeoutMs) {
+
+            int i = 0;
+
+            Stopwatch watch = Stopwatch.StartNew();
+
+            while (watch.ElapsedMilliseconds < 100000) {
+
+                if (_rpcConnection.BytesToRead > 0) {
+
+                    int t = _rpcConnection.ReadByte();
+
+                    if (t != -1) {
+
+                        if (t == '\n') {
+
+                            return i;
+                        }
+
+                        buffer[i++] = (byte) t;
+                    }
+                } else {
+
+                    // Sleeping 1 ms while the port is idle stops the loop from spinning a CPU core
+                    // at full load.
+                    Thread.Sleep(1);
+
+                    continue;
+                }
+            }
+
+            return -1;
+        }
+    }
+}

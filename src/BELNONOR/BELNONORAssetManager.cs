@@ -1,0 +1,19 @@
+namespace BELNONOR
+{
+    using BELNONOR.Core;
+    using BELNONOR.Drawings;
+    using BELNONORCore;
+    using System.Drawing.Drawing2D;
+
+
+    /// <summary>
+    /// BELNONORAssetManager holds no state; its constructor performs no work.
+    /// </summary>
+    public class BELNONORAssetManager
+    {
+        public BELNONORAssetManager()
+        {
+           
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BELNONOR.CLOUD
+{
+	public class Class1
+	{
+	}
+}

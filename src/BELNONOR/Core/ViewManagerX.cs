@@ -1,0 +1,10 @@
+namespace BELNONOR.Core
+{
+    /// <summary>
+    /// Subclasses supply ToXml, returning their content as an XML string.
+    /// </summary>
+    public abstract class ViewManagerX
+    {
+        public abstract string ToXml();
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+using Microsoft.VisualBasic;
+
+namespace BELNONOR
+{
+    public class ImageManager
+    {
+        public ImageManager()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,22 @@
+namespace BELNONOR
+{
+    using System.CodeDom.Compiler;
+    using Microsoft.VisualBasic.CompilerServices;
+    using Microsoft.VisualBasic;
+    using BELNONOR.My;
+    using BELNONOR.My.Resources;
+    using Emit;
+    using BELNONORCore;
+
+    /// <summary>
+    /// PicMicroTestBench holds no state; its constructor performs no work.
+    /// </summary>
+    class PicMicroTestBench
+    {
+        public PicMicroTestBench()
+        {
+
+
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace BELNONOR
+{
+    using Emit;
+    using Translate;
+
+    /// <summary>
+    /// Replayer has no state or behaviour; constructing it does nothing.
+    /// </summary>
+    class Replayer
+    {
+        public Replayer()
+        {
+
+
+        }
+
+
+
+    }
+
+}

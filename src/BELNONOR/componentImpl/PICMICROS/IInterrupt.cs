@@ -1,0 +1,10 @@
+namespace belnonor.componentImpl.PICMICROS
+{
+  public interface IInterrupt
+  {
+    /// <summary>
+    /// Set-only.
+    /// </summary>
+    bool GlobalInterrupt { set; }
+  }
+}

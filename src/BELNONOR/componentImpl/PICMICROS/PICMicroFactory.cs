@@ -1,0 +1,26 @@
+using System;
+
+using com.solvaria.interfaces;
+
+namespace  belnonor.componentImpl.PICMICROS
+{
+
+    public class PICMicroFactory 
+    {
+        /// <summary>
+        /// micro must be a type name that Type.GetType can resolve, and the type needs a public
+        /// constructor taking (p, svg, solutioninfo) that implements IopenBELNONORInterface.
+        /// </summary>
+        public static IopenBELNONORInterface createMicro(String micro, IopenNorroTo p, IopenVBBSVG svg, IVBBApp solutioninfo)
+        {
+            Type value = Type.GetType(micro);
+            Object n = Activator.CreateInstance(value, p, svg, solutioninfo);
+            IopenBELNONORInterface i = (IopenBELNONORInterface)n;
+            return i;
+        }
+
+    }
+
+
+
+}

@@ -1,0 +1,120 @@
+using belnonor.componentImpl.PICMICROS.interruptControl;
+
+
+namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
+{
+    internal class CCPTMRModule : ISFR
+    {
+
+        private int moduleId;
+        private TimerModule[] timers;
+        private CCPModule[] CCP;
+        private int regAddress;
+        private int regValue;
+
+        public CCPTMRModule(DeviceSim device, int moduleId, TimerModule[] timers, CCPModule[] CCP)
+        {
+            this.moduleId = moduleId;
+            this.timers = timers;
+            this.CCP = CCP;
+            if (moduleId == 0)
+            {
+                regAddress = device["CCPTMRS0"];
+                write(0, 0);
+            }
+            else
+            {
+                regAddress = device["CCPTMRS1"];
+                write(0, 0);
+            }
+        }
+
+        public int[] getRegisterAddresses()
+        {
+            int[] returnValue = new int[] { regAddress };
+            return returnValue;
+        }
+
+        public int read(int address)
+        {
+            int returnValue = this.regValue;
+            return returnValue;
+        }
+
+        public void write(int address, int value)
+        {
+            this.regValue = value;
+            if (this.moduleId == 0)
+            {
+                switch (regValue & 0x3)
+                {
+                    case 0:
+                        {
+                            if ((CCP[1] != null))
+                                CCP[1].AssignPWMCaptureTimers(timers[2], timers[1]);
+                            break;
+                        }
+
+                    case 1:
+                        {
+                            if ((CCP[1] != null))
+                                CCP[1].AssignPWMCaptureTimers(timers[4], timers[1]);
+                            break;
+                        }
+
+                    case 2:
+                        {
+                            if ((CCP[1] != null))
+                                CCP[1].AssignPWMCaptureTimers(timers[6], timers[5]);
+                            break;
+                        }
+                }
+            }
+        }
+
+    }
+
+    internal class OSCCONModule : ISFR
+    {
+
+        public OSCCONModule()
+        {
+        }
+
+        public int[] getRegisterAddresses()
+        {
+            int[] returnValue = new int[] { 0xFD3, 0xFD2, 0xF9B };
+            return returnValue;
+        }
+
+        public int read(int address)
+        {
+            int returnValue = 0;
+            int hex_val = address;
+            switch (hex_val)
+            {
+                case 0xFD3:
+                    {
+                        // OSCCON
+                        returnValue = 4; // osc is 4 mHz
+
+                        break;
+                    }
+            }
+            return returnValue;
+        }
+
+        public void write(int address, int value)
+        {
+            int hex_val = address;
+            switch (hex_val)
+            {
+                case 0xFD3:
+                    {
+                        // OSCCON
+                        break;
+                    }
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using BELNONOR.RevisionControl;
+using BELNONOR.BELNONORType.Instances;
+using BELNONOR;
+using BELNONORPetrels;
+namespace BELNONOR
+{
+	/// <summary>
+	/// Pairs a string key with an untyped value. Both fields are public.
+	/// </summary>
+	public class element
+	{
+		public string key;
+		public object data;
+	}
+}

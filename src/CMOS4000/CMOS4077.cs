@@ -1,0 +1,106 @@
+using System;
+using com.solvaria;
+using com.solvaria.devices.cmos;
+using com.solvaria.devices.coresim.logic;
+using com.solvaria.interfaces;
+
+namespace CMOS4000
+{
+    /// <summary>
+    /// Four independent two-input gates whose output is high when both inputs match (equality of
+    /// the two levels).
+    /// </summary>
+    public class CMOS4077 : CMOS4K
+    {
+        const int CMOS4077_I1 = 1,
+        CMOS4077_I2 = 2,
+        CMOS4077_I3 = 5,
+        CMOS4077_I4 = 6,
+        CMOS4077_I5 = 8,
+        CMOS4077_I6 = 9,
+        CMOS4077_I7 = 12,
+        CMOS4077_I8 = 13,
+        CMOS4077_O1 = 3,
+        CMOS4077_O2 = 4,
+        CMOS4077_O3 = 10,
+        CMOS4077_O4 = 11;
+
+        internal IOpenBELNONORVoltage I1;
+        internal IOpenBELNONORVoltage I2;
+        internal IOpenBELNONORVoltage I3;
+        internal IOpenBELNONORVoltage I4;
+        internal IOpenBELNONORVoltage I5;
+        internal IOpenBELNONORVoltage I6;
+        internal IOpenBELNONORVoltage I7;
+        internal IOpenBELNONORVoltage I8;
+        internal IOpenBELNONORVoltage O1;
+        internal IOpenBELNONORVoltage O2;
+        internal IOpenBELNONORVoltage O3;
+        internal IOpenBELNONORVoltage O4;
+
+        /// <summary>
+        /// Each flag covers one gate's input pair so an unwired gate does not stop the others from
+        /// updating.
+        /// </summary>
+        internal Boolean is1Wired;
+        internal Boolean is2Wired;
+        internal Boolean is3Wired;
+        internal Boolean is4Wired;
+
+        public CMOS4077(IVBBApp solutionInfo) : base(solutionInfo, "4077")
+		{
+		}
+
+        public override Int32 PinCount { get { return 14; } }
+
+        public override void DoWirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors)
+        {
+            I1 = portInterface.getPin(CMOS4077_I1);
+            I2 = portInterface.getPin(CMOS4077_I2);
+            I3 = portInterface.getPin(CMOS4077_I3);
+            I4 = portInterface.getPin(CMOS4077_I4);
+            I5 = portInterface.getPin(CMOS4077_I5);
+            I6 = portInterface.getPin(CMOS4077_I6);
+            I7 = portInterface.getPin(CMOS4077_I7);
+            I8 = portInterface.getPin(CMOS4077_I8);
+            O1 = portInterface.getPin(CMOS4077_O1);
+            O2 = portInterface.getPin(CMOS4077_O2);
+            O3 = portInterface.getPin(CMOS4077_O3);
+            O4 = portInterface.getPin(CMOS4077_O4);
+
+            registerInputs(new IOpenBELNONORVoltage[] { I1, I2, I3, I4, I5, I6, I7, I8, } );
+            registerOutputs(new IOpenBELNONORVoltage[] { O1, O2, O3, O4 }, 0.0);
+
+            // Only the inputs are null-checked, so the output pin of a gate with both inputs
+            // present must be wired or the write in sweepPins fails.
+            is1Wired = (I1 != null && I2 != null);
+            is2Wired = (I3 != null && I4 != null);
+            is3Wired = (I5 != null && I6 != null);
+            is4Wired = (I7 != null && I8 != null);
+        }
+
+        public override void sweepPins(Double elapsedTime)
+        {
+            if (is1Wired)
+            {
+                // Equal levels give high: low and low give high, high and low give low.
+                O1.BooleanVoltage = (I1.BooleanVoltage == I2.BooleanVoltage);
+            }
+
+            if (is2Wired)
+            {
+                O2.BooleanVoltage = (I3.BooleanVoltage == I4.BooleanVoltage);
+            }
+
+            if (is3Wired)
+            {
+                O3.BooleanVoltage = (I5.BooleanVoltage == I6.BooleanVoltage);
+            }
+
+            if (is4Wired)
+            {
+                O4.BooleanVoltage = (I7.BooleanVoltage == I8.BooleanVoltage);
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Utilities;
+
+namespace Newtonsoft.Json.Bson
+{
+}

@@ -1,0 +1,65 @@
+namespace com.solvaria.parameters
+{
+  /// <summary>
+  /// Values are implicit and start at zero. Inserting or reordering renumbers every later member.
+  /// </summary>
+  public enum AwardAction
+  {
+    PowerOn,
+    PowerOff,
+    CloseProject,
+    PushedMomentaryButton,
+    ToggledSwitch,
+    RotatedPotentiometer,
+    EnteredSelectMode,
+    SelectModeShortCut,
+    EnteredMoveMode,
+    MoveModeShortCut,
+    SelectedComponent,
+    SelectedGroup,
+    ChangedPropertyValue,
+    ChangedGroupPropertyValues,
+    MovedComponent,
+    CutSelection,
+    CopiedSelection,
+    PastedSelection,
+    CutSelectionShortCut,
+    CopiedSelectionShortCut,
+    PastedSelectionShortCut,
+    AppendedGroup,
+    MoveGroup,
+    LinkMode,
+    LinkEditedColor,
+    LinkSelectedColor,
+    LinkDraw,
+    LinkMoveCorner,
+    LinkVerticalMove,
+    LinkHorizontalMove,
+    LinkMove,
+    JunctionMode,
+    JunctionsPlaced,
+    NetsAddNew,
+    NetsAddExisting,
+    NetsPlaced,
+    NetsShowNets,
+    NetlistEdited,
+    SchematicEditId,
+    SchematicEditLayout,
+    SchematicEdit,
+    ToolboxSearch,
+    ToolboxPlaceComponent,
+    AccountViewIoT,
+    AccountLogon,
+    ProjectClone,
+    OpenRecent,
+    OpenExisting,
+    DesignAdd,
+    DesignView,
+    DesignViewChange,
+    DesignDelete,
+    /// <summary>
+    /// Adding new awards after this one keeps the earlier numbers.
+    /// </summary>
+    ProjectNew,
+  }
+}

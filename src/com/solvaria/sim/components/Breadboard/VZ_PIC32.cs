@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+using com.solvaria.interfaces;
+
+namespace com.solvaria.sim.components.Breadboard
+{
+    [ComVisible(true)]
+    public class VZ_PIC32 : VZ_X
+    {
+        public VZ_PIC32()
+            : base("VZ-PIC32")
+        {
+        }
+    }
+}

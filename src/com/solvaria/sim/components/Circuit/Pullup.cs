@@ -1,0 +1,40 @@
+using System.Windows.Forms;
+using com.solvaria.interfaces;
+using com.solvaria.common;
+
+
+namespace com.solvaria.sim.components.Circuit  {
+  [System.Runtime.InteropServices.ComVisible(true)]
+  public class Pullup : OpenBELNONORComponent
+  { 
+    protected IOpenBELNONORVoltage myInputPin;
+    protected IopenBELNONORXmlNode myPinout;
+
+    public override void initSVGRenderer()
+    {
+      IopenVBBSVG Svg =  this.SVG;
+      /// Add Graphics
+      myPinout = Svg.createGroup("Power.svg", "PULLUP");
+      Svg.SetActiveGraphic(myPinout);
+
+    }
+    /// <summary>
+    /// Only a wired pin gets the pull-up, registered with 1000.0, the same value the pull-down
+    /// parts use.
+    /// </summary>
+    public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors)
+    {
+      if (portInterface.isAWiredPin(1))
+      {
+        myInputPin = portInterface.getPin(1);
+        if (myInputPin != null)
+        {
+          myInputPin.RegisterAsPullup(1000.0); 
+        }
+      }
+    }
+
+    public override int PinCount {get{return 1;}}
+  }
+
+}

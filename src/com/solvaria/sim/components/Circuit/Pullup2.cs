@@ -1,0 +1,49 @@
+using System.Windows.Forms;
+using com.solvaria.interfaces;
+using com.solvaria.common;
+
+
+namespace com.solvaria.sim.components.Circuit  {
+  [System.Runtime.InteropServices.ComVisible(true)]
+  public class Pullup2 : OpenBELNONORComponent
+  { 
+    protected IOpenBELNONORVoltage myInputPin1;
+    protected IOpenBELNONORVoltage myInputPin2;
+    protected IopenBELNONORXmlNode myPinout;
+
+    public override void initSVGRenderer()
+    {
+      IopenVBBSVG Svg =  this.SVG;
+      /// Add Graphics
+      myPinout = Svg.createGroup("Power.svg", "PULLUP2");
+      Svg.SetActiveGraphic(myPinout);
+
+    }
+    /// <summary>
+    /// Each pin is checked and registered on its own, so one unwired pin does not stop the other
+    /// getting its 1000.0 pull-up.
+    /// </summary>
+    public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors)
+    {
+      if (portInterface.isAWiredPin(1))
+      {
+        myInputPin1 = portInterface.getPin(1);
+        if (myInputPin1 != null)
+        {
+          myInputPin1.RegisterAsPullup(1000.0); 
+        }
+      }
+      if (portInterface.isAWiredPin(2))
+      {
+        myInputPin2 = portInterface.getPin(2);
+        if (myInputPin2 != null)
+        {
+          myInputPin2.RegisterAsPullup(1000.0); 
+        }
+      }
+    }
+
+    public override int PinCount {get{return 2;}}
+  }
+
+}

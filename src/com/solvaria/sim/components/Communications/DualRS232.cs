@@ -1,0 +1,42 @@
+namespace com.solvaria.sim.components.Communications
+{
+	using System.Windows.Forms;
+	using com.solvaria.interfaces;
+	using com.solvaria.openBELNONOR.common;
+	using com.solvaria.openBELNONOR.customcontrols;
+	using com.solvaria.openBELNONOR.parts;
+	using com.solvaria.openBELNONOR.schematic;
+	using com.solvaria.sim.components.sensors;
+	using com.solvaria.sim.components.test;
+	using com.solvaria.sim.components.transistors;
+	using com.solvaria.swing;
+	using com.solvaria.swing.unit_tests;
+	using com.solvaria.swing.universal;
+	
+	
+	[System.Runtime.InteropServices.ComVisible(true)]
+	public class DualRS232 : OpenBELNONORComponent
+	{
+		public override int PinCount
+		{
+			get
+			{
+				// Fixed 8-pin part; only a graphic is provided, so its pins are neither read nor
+				// driven.
+				int count = 8;
+				return count;
+			}
+			
+		}
+		
+		protected IopenBELNONORXmlNode myPinout;
+		
+		
+		public override void  initSVGRenderer()
+		{
+            // The pinout comes from the RS232-DUAL-DRIVER group of Communications.svg.
+            IopenVBBSVG s = SVG;myPinout = s.createGroup("Communications.svg", "RS232-DUAL-DRIVER");s.SetActiveGraphic(myPinout);
+		}
+		
+	}
+}

@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+using System.Media;
+
+using com.solvaria.sim;
+using com.solvaria.interfaces;
+using com.solvaria.util.property;
+
+namespace com.solvaria.sim.components.shields
+{
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public class VZ_SERVO : OpenBELNONORComponent
+    {
+        public VZ_SERVO()
+            : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using com.solvaria.interfaces;
+using com.solvaria.sim.components;
+using System.Runtime.InteropServices;
+
+
+namespace com.solvaria.sim.schematics.device
+{
+    /// <summary>
+    /// display a variable capacitor
+    /// </summary>
+    [ComVisible(true)]
+    public class capvar : schematicWithText
+    {
+        public capvar()
+            : base("CAPVAR", "CAP", "Capacitor Value (Farads)", "100u", 21, 7, 21, 38.5f)
+        {
+        }
+   }
+}

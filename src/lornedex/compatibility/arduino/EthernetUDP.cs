@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using Lornedex.IO;
+using System.Net.Sockets;
+using lornedex.compatibility.arduino;
+using System.Collections;
+using com.lornedex.eventhandling;
+using System.Threading;
+using com.lornedex.io;
+using System.Runtime.InteropServices;
+
+namespace lornedex.compatibility.arduino
+{
+    [ComVisible(true)]
+    public class EthernetUDP : PrintFormatter
+    {
+
+        /// <summary>
+        /// Listener thread that blocks on Receive and hands each datagram to the enclosing
+        /// instance.
+        /// </summary>
+        internal class ServerService : SupportClass.ThreadClass
+        {
+            private EthernetUDP enclosingInstance;
+
+            public EthernetUDP Enclosing_Instance
+            {
+                get
+                {
+                    EthernetUDP a_enclosingInstance = enclosingInstance;
+                    return a_enclosingInstance;
+                }
+
+            }
+
+            private int port;
+
+            private UdpClient listener;
+
+            private bool running;
+
+            public ServerService(EthernetUDP enclosingInstance, int port)
+            {
+                this.enclosingInstance = enclosingInstance;
+                this.port = port;
+            }
+
+            public override void Run()
+            {
+                Byte[] receiveBytes = new Byte[1024];
+                System.Net.IPHostEntry localHostEntry = System.Net.Dns.Resolve(System.Net.Dns.GetHostName());
+                // Takes the first address of the local host; it only seeds the endpoint, which
+                // Receive overwrites with the sender.
+                System.Net.IPAddress ipAddress = localHostEntry.AddressList[0];
+                listener = new UdpClient(port);
+
+                System.Net.IPEndPoint endPoint = new System.Net.IPEndPoint(ipAddress, port);
+                running = true;
+
+                try
+                {
+                    while (running)
+                    {
+                        // Blocks until a datagram arrives; closing the client in quit makes this
+                        // throw, which ends the loop.
+                        Byte[] received = listener.Receive(ref endPoint);
+                        // Enqueued from the listener thread while parsePacket dequeues on the
+                        // sketch thread; the Queue has no lock.
+                        enclosingInstance.messageReceieved(new UDPMessage(new IPAddress(endPoint.Address), endPoint.Port, received));
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    System.Console.WriteLine(e.ToString());
+                }
+                System.Console.WriteLine("\nPress ENTER to continue...");
+                System.Console.Read();
+            }
+
+            public virtual void  quit()
+            {
+                try
+                {
+                    // Close comes before clearing running because the blocked Receive would never
+                    // recheck the flag on its own.
+                    listener.Close();
+                }
+                catch (System.Exception)
+                {
+                }
+                running = false;
+             }
+        }
+
+
+        private ServerService service;
+
+        private UDPMessage currentMessage;
+
+        public class UDPMessage
+        {
+            private byte[] msg;
+            private IPAddress address_;
+            private int readPos;
+            private int port_;
+
+            public UDPMessage(IPAddress address, int port, byte[] msg)
+            {
+                this.address_ = address;
+                this.msg = msg;
+                this.port_ = port;
+            }
+
+            public int Length
+            {
+                get
+                {
+                    int retVal = this.msg.Length;
+                    return retVal;
+                }
+            }
+
+            public int available()
+            {
+                int retVal = this.msg.Length - this.readPos;
+                return retVal;
+            }
+
+            public int read()
+            {
+
+                if (readPos < msg.Length)
+                {
+                    byte ret = msg[this.readPos++];
+                    return ret;
+                }
+                else {
+                    return -1;
+                }
+            }
+
+            public int read(sbyte[] buf, int len)
+            {
+                // Clamps to the bytes left, so a larger len copies only those. Example: 10 left,
+                // len 64, copies and returns 10.
+                len = Math.Min(len, this.available());
+
+                for (int k = 0; k < len; k++)
+                {
+                    buf[k] = (sbyte)msg[this.readPos++];
+                }
+
+                return len;
+            }
+
+            public int read(char[] buf, int len)
+            {
+                len = Math.Min(len, this.available());
+
+                for (int k = 0; k < len; k++)
+                {
+                    buf[k] = (char)(msg[this.readPos++]);
+                }
+
+                return len;
+            }
+
+            public IPAddress Address
+            {
+                get
+                {
+                    IPAddress retVal = this.address_;
+                    return retVal;
+                }
+            }
+
+            public int Port
+            {
+                get
+                {
+                    return port_;
+                }
+            }
+        }
+
+        private Queue<UDPMessage> receieveQueue = new Queue<UDPMessage>();
+
+        internal Ethernet eth;
+
+        internal byte[] ip;
+
+        internal byte[] mac;
+
+        internal int topmost = - 1;
+
+        private int index = 0;
+
+        internal EthernetServer server;
+
+        private Arduino arduino;
+
+        public virtual int Index
+        {
+            get
+            {
+                int retVal = this.index;
+                return retVal;
+            }
+
+        }
+
+        internal int sendToPort;
+
+        internal string sendToHost;
+
+        internal byte[] sendToMessage = new byte[1000];
+
+        internal int sendToMessageLen;
+
+        public EthernetUDP()
+        {
+
+        }
+
+        public EthernetUDP(Arduino arduino)
+        {
+            // Registers itself as the board's UDP server.
+            arduino.udpServer_ = this;
+            this.arduino = arduino;
+        }
+
+        private void messageReceieved(UDPMessage msg)
+        {
+            receieveQueue.Enqueue(msg);
+        }
+
+        public virtual void  begin(int localPort)
+        {
+            // Each call starts a new listener thread; the earlier one is not stopped here.
+            service = new ServerService(this, localPort);
+            service.Start();
+        }
+
+        public virtual int parsePacket()
+        {
+            if (service == null)
+            {
+                return 0;
+            }
+
+            // Returns 0 when no datagram is pending; otherwise it drops the previous message and
+            // returns the new one's full length.
+            if (receieveQueue.Count == 0)
+            {
+                return 0;
+            }
+
+            currentMessage = receieveQueue.Dequeue();
+            return currentMessage.Length;
+        }
+
+        public IPAddress remoteIP()
+        {   
+            if (currentMessage == null)
+            {
+                return null;
+            }
+            return currentMessage.Address;
+        }
+
+        public int remotePort()
+        {
+            if (currentMessage == null)
+            {
+                return -1;
+            }
+            return currentMessage.Port;
+        }
+
+        public virtual void  begin(sbyte[] mac, sbyte[] ip)
+        {
+            begin((byte[])(Array)mac, (byte[])(Array)ip);
+        }
+
+
+        public virtual void begin(byte[] mac, byte[] ip)
+        {
+            this.topmost = -1;
+            this.mac = mac;
+            this.ip = ip;
+        }
+
+        public void endPacket()
+        {
+            // Sent on a fresh thread, so endPacket returns at once and reports no send result.
+            System.Threading.Thread sendThread = new Thread(send_Message);
+            sendThread.Start();
+        }
+
+        void send_Message()
+        {
+            // The send reads the shared send fields on the new thread, so a beginPacket right
+            // after endPacket can change them before they are read.
+            UdpClient listener = new UdpClient(sendToHost, sendToPort);
+            int bytesSent = listener.Send(sendToMessage, sendToMessageLen);
+        }
+
+        public bool beginPacket(IPAddress ip, int port)
+        {
+            bool retVal = beginPacket(ip.ipAddressBytes, port);
+            return retVal;
+        }
+
+        public bool beginPacket(char[] address, int port)
+        {
+            bool retVal = beginPacket(new string(address), port);
+            return retVal;
+        }
+
+        public bool beginPacket(sbyte[] ip, int port)
+        {
+            bool retVal  = beginPacket((byte[])(Array)ip, port);
+            return retVal;
+        }
+
+        public bool beginPacket(byte[] ip, int port)
+        {
+
+            this.ip = ip;
+
+            string host = "";
+            try
+            {
+                host = System.Convert.ToString(ip[0] & 0xff) + "."
+                    + System.Convert.ToString(ip[1] & 0xff) + "."
+                    + System.Convert.ToString(ip[2] & 0xff) + "."
+                    + System.Convert.ToString(ip[3] & 0xff);
+            }
+            catch (System.Exception)
+            {
+            }
+
+            bool retVal = beginPacket(host, port);
+            return retVal;
+        }
+
+        private bool beginPacket(string host, int port)
+        {
+            this.sendToHost = host;
+            this.sendToPort = port;
+            // Resets the send length so each packet starts empty.
+            this.sendToMessageLen = 0;
+            bool retVal  = true;
+            return retVal;
+        }
+
+        public override void write(byte[] buf, int offset, int len)
+        {
+            try
+            {
+                // Copies from index 0, ignoring offset. Overflow past 1000 bytes throws, and the
+                // exception is swallowed, dropping that write.
+                Array.Copy(buf, 0, sendToMessage, this.sendToMessageLen, len);
+                this.sendToMessageLen += len;
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        public int read(char[] buf, int len)
+        {
+            if (currentMessage == null)
+            {
+                return 0;
+            }
+            int retVal = currentMessage.read(buf, len);
+            return retVal;
+        }
+
+        public int read(sbyte[] buf, int len)
+        {
+            if (currentMessage == null)
+            {
+                return 0;
+            }
+            int retVal = currentMessage.read(buf, len);
+            return retVal;
+        }
+
+        public virtual int read()
+        {
+            if (currentMessage == null)
+            {
+                // Returns 0 with no message, not -1 as the message read does.
+                return 0;
+            }
+            int retVal = currentMessage.read();
+            return retVal;
+        }
+
+        public virtual int available()
+        {
+            if (currentMessage == null)
+            {
+                return 0;
+            }
+            int retVal  = currentMessage.available();
+            return retVal;
+        }
+
+        public virtual void quit()
+        {
+            if (service != null)
+            {
+                service.quit();
+            }
+        }
+
+        public virtual void stop()
+        {
+            try
+            {
+                if (service != null)
+                {
+                    service.quit();
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System.IO;
+
+namespace welvinex.protocol
+{
+	[System.Runtime.InteropServices.ComVisible(true)]
+	public class JavaOutputStream
+	{
+		private byte[] buf;
+		private int pos;
+		
+		public JavaOutputStream() {
+			this.buf = new byte[1000];	
+		}
+		
+		public void write(int b) {
+			lock (buf) {
+				buf[pos++] = (byte)(b & 0xFF);
+			}
+		}
+		
+		public void write(byte[] ba) {
+			lock (buf) {
+				foreach (byte b in ba) {
+					buf[pos++] = (byte)(b & 0xFF);
+				}
+			}
+		}
+		
+		public void write(string c) {
+			lock (buf) {
+				for (int i = 0; i < c.Length; i++) {
+					// Each char is cut to its low byte, so only single-byte characters survive.
+					buf[pos++] = (byte)c[i];
+				}
+			}	
+		}	
+
+		public void flush() {
+		}
+		
+		/// <summary>
+		/// Sends everything buffered and resets the position, under the same lock as the writers.
+		/// </summary>
+		public void write(Stream s) {
+			if (pos != 0) {
+				lock (buf) {
+					s.Write(buf, 0, pos);
+					pos = 0;
+				}
+			}	
+		}		
+	}
+}
