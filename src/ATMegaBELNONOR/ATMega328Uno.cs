@@ -1,21 +1,15 @@
 using com.solvaria;
 using com.solvaria.interfaces;
-using com.solvaria.logic;
 using System.Runtime.InteropServices;
 
 using com.solvaria.sim;
 using com.solvaria.sim.components;
-using com.solvaria.sim.components.variables;
-using com.solvaria.sim.components.dirs;
 using System.Windows.Forms;
 
 using com.solvaria.openBELNONOR;
-using com.solvaria.openBELNONOR.attributes;
 using com.solvaria.openBELNONOR.svg;
 using com.solvaria.sim.components.uVM;
-using com.solvaria.sim.components.uVM.threadpool;
 using com.solvaria.sim.components.uVM.footprints;
-using com.solvaria.sim.components.uVM.utils;
 
 using System.Collections.Concurrent;
 

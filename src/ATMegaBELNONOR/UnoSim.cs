@@ -1,8 +1,6 @@
-using com.solvaria.processor.avr;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.svg;
 using com.solvaria.sim.components.uVM.footprints;
-using com.solvaria.sim.invoker;
 using System.Runtime.InteropServices;
 
 namespace ATMegaBELNONOR

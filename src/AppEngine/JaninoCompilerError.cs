@@ -1,6 +1,4 @@
-using com.solvaria.builtin.hardware;
 using com.solvaria.interfaces;
-using BELNONORHardware.builderror;
 
 namespace AppEngine
 {

@@ -4,17 +4,13 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using com.solvaria;
-using com.solvaria.config;
-using com.solvaria.device;
 using System.Net;
-using com.solvaria.builtin.hardware;
 using com.solvaria.interfaces;
 using AppEngine;
 using Ionic.Zlib;
 using BELNONOR.CLOUD;
 using System.Runtime.Serialization.Formatters.Binary;
 using BELNONOR.CLOUD.Azure;
-using BELNONORHardware.builderror;
 
 namespace AppEngine
 {

@@ -12,7 +12,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using BELNONOR.SheetEditors;
 using BELNONOR.SheetEditors.Instruments;
 using NorroTo;
-using BELNONOR.Device;
 
 namespace BELNONOR
 {

@@ -1,7 +1,6 @@
 namespace BELNONOR
 {
     using BELNONOR.Core;
-    using BELNONOR.Drawings;
     using BELNONORCore;
     using System.Drawing.Drawing2D;
 

@@ -2,7 +2,6 @@
 using System;
 using System.Diagnostics;
 using System.Timers;
-using com.solvaria.api;
 using com.solvaria.interfaces;
 using System.IO;
 using System.Windows.Forms;

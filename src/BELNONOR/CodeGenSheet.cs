@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using com.solvaria.sim.api.SourceDebugging;
 using System.Runtime.CompilerServices;
 using BELNONOR;
 

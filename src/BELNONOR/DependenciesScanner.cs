@@ -1,8 +1,4 @@
-using BELNONOR.Trails;
-using netDxf;
 using BELNONORCore;
-using ICSharpCode.SharpZipLib.Zip;
-using java.util.zip;
 namespace BELNONOR
 {
 	/// <summary>

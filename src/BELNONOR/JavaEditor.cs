@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using lornedex;
 using BELNONOR.Core;
 using BELNONOR;
-using BELNONOR.Serial;
 using com.solvaria.openBELNONOR;
 using DebugViewer;
 

@@ -9,11 +9,8 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Drawing;
 using System.Collections;
-using VIBE.Windows.Forms;
 using System.Drawing.Drawing2D;
 using BELNONOR;
-using VIBE.Winforms.Controls;
-using VIBE.Windows.Menu;
 
 namespace BELNONOR
 {

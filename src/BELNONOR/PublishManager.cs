@@ -2,7 +2,6 @@ namespace BELNONOR
 {
     using System.Drawing.Drawing2D;
     using BELNONOR.Core;
-    using BELNONOR.Drawings;
     using BELNONORCore;
 
 

@@ -7,7 +7,6 @@ using System.Collections;
 using com.solvaria.interfaces;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using VIBE.Windows.Forms;
 using System.Windows.Forms;
 using BELNONOR;
 using BELNONOR.Core.References;

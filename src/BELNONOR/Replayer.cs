@@ -1,7 +1,6 @@
 namespace BELNONOR
 {
     using Emit;
-    using Translate;
 
     /// <summary>
     /// Replayer has no state or behaviour; constructing it does nothing.

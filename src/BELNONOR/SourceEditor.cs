@@ -4,8 +4,6 @@ using System;
 using com.solvaria.interfaces;
 using System.Collections;
 using System.Windows.Forms;
-using DataLogger;
-using IOHandler;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 

@@ -1,7 +1,6 @@
 using Microsoft.VisualBasic;
 using System.Data; using System.Diagnostics; using System;
 using Microsoft.VisualBasic.CompilerServices;
-using nrjavaserial;
 
 namespace BELNONOR {
 	/// <summary>

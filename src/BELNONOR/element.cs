@@ -1,7 +1,4 @@
-using BELNONOR.RevisionControl;
-using BELNONOR.BELNONORType.Instances;
 using BELNONOR;
-using BELNONORPetrels;
 namespace BELNONOR
 {
 	/// <summary>

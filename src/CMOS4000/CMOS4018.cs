@@ -1,4 +1,3 @@
-using com.solvaria.helpers;
 using com.solvaria.interfaces;
 
 namespace CMOS4000

@@ -1,10 +1,5 @@
-using com.solvaria.wires;
-using com.solvaria.parts;
-using com.solvaria.parts.e;
-using com.solvaria.parts.e.PortTypes;
 using System.Windows.Forms;
 using com.solvaria.interfaces;
-using com.solvaria.CMOS4000.Properties;
 
 namespace CMOS4000
 {

@@ -1,5 +1,3 @@
-using com.solvaria.Framework;
-using com.solvaria.Framework.Gate;
 using com.solvaria.interfaces;
 namespace CMOS4000
 {

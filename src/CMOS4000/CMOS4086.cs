@@ -1,7 +1,5 @@
 using System;
 using com.solvaria;
-using com.solvaria.devices.cmos;
-using com.solvaria.devices.coresim.logic;
 using com.solvaria.interfaces;
 
 namespace CMOS4000

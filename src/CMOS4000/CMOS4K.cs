@@ -2,7 +2,6 @@ using com.solvaria;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
 using com.solvaria.sim;
-using com.solvaria.util;
 using System;
 
 namespace CMOS4000

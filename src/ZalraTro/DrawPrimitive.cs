@@ -5,7 +5,6 @@ using ZalraTro.Interfaces;
 using com.solvaria.interfaces;
 
 using com.solvaria.openBELNONOR.common;
-using com.solvaria.gnl;
 
 
 namespace ZalraTro

@@ -1,6 +1,4 @@
 using com.solvaria.openBELNONOR.common;
-using com.solvaria.core.utility;
-using com.solvaria.utilities;
 using ZalraTro.Interfaces;
 using com.solvaria.interfaces;
 using System.Collections.Generic;

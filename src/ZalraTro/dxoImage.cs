@@ -1,7 +1,6 @@
 using com.solvaria.openBELNONOR.common;
 using System;
 using com.solvaria.interfaces;
-using com.solvaria.openBELNONOR.util;
 using com.solvaria.openBELNONOR;
 using System.Collections.Generic;
 

@@ -1,9 +1,4 @@
 using System;
-using com.aldevan.Java.classfile;
-using com.aldevan.Java.generic;
-using com.aldevan.Java.generic.tools;
-using com.aldevan.Java.io;
-using com.aldevan.Java.plugin.com;
 using System.Text;
 using System.Collections;
 using System.Runtime.InteropServices;

@@ -6,7 +6,6 @@ using com.solvaria.interfaces;
 using com.solvaria.messages;
 using com.solvaria.parameters;
 using com.solvaria.openBELNONOR;
-using BELNONOR.CDK.Simulation.Components;
 using com.solvaria.openBELNONOR.common;
 namespace BELNONOR.Core
 {

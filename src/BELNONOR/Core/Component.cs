@@ -7,20 +7,10 @@ namespace BELNONOR.Core {
     using System.Linq;
     using System.Security.Cryptography;
     using com.solvaria.interfaces;
-    using BELNONOR.CDK.BELNONORControl;
-    using BELNONOR.CDK.BELNONORControl.Widget;
-    using BELNONOR.Commands.Lib.Drawing;
     using Microsoft.Win32;
-    using com.solvaria.openBELNONOR.util;
-    using com.solvaria.interfaces.belnonor;
-    using com.solvaria.main;
-    using com.solvaria.openBELNONOR.maths;
-    using com.solvaria.openBELNONOR.platformtoolkit;
     using com.solvaria.openBELNONOR.svg;
     using com.solvaria.parameters;
     using BELNONOR.CDK;
-    using BELNONOR.CDK.Lib.Drawing;
-    using BELNONOR.Commands.Lib.Instrumentation;
     using com.solvaria.openBELNONOR.common;
 
     public class Component :

@@ -5,10 +5,8 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 using com.solvaria.interfaces;
-using com.solvaria.utilities;
 using com.solvaria.parameters;
 
-using ZalraTro.Geometry;
 
 using System.Diagnostics;
 

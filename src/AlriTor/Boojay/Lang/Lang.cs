@@ -15,9 +15,8 @@ namespace AlriTor.Boojay.Lang
         bool MoveNext();
 
         /// <summary>
-        /// Current is a method here, not a property, so callers must call get_Current after
-        /// MoveNext.
+        /// Read after MoveNext; its accessor is the get_Current that compiled sketches call.
         /// </summary>
-        object get_Current();
+        object Current { get; }
     }
 }

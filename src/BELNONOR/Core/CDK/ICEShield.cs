@@ -7,7 +7,6 @@ using com.solvaria.sim.components.shields;
 using System.Collections.Generic;
 using System.IO;
 
-using BELNONORDevices;
 using USB.LornedexIO;
 
 namespace BELNONOR.Core.CDK

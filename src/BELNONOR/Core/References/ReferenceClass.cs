@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using com.solvaria;
-using com.solvaria.components;
 using com.solvaria.exceptions;
 using com.solvaria.interfaces;
 using com.solvaria.sim;

@@ -1,7 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using ICSharpCode.TextEditor;
-using ICSharpCode.TextEditor.Util;
 using System.Timers;
 using BELNONORCore;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using ICSharpCode.TextEditor.Util;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using BELNONORCore;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using com.solvaria;
-using com.solvaria.Devices.digitalLogic;
 
 
 namespace belnonor.componentImpl.PICMICROS

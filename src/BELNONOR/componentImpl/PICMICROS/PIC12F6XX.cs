@@ -1,5 +1,4 @@
 using belnonor.componentImpl.PICMICROS.core;
-using belnonor.componentImpl.PICMICROS.Interfaces;
 using belnonor.componentImpl.PICMICROS.interruptControl;
 using belnonor.componentImpl.PICMICROS.peripherals.generic;
 using belnonor.componentImpl.PICMICROS.peripherals.PIC16F;

@@ -1,9 +1,7 @@
 using System.Runtime.CompilerServices;
 using com.solvaria.interfaces;
-using com.solvaria.core.debug;
 using belnonor.componentImpl.PICMICROS.interruptControl;
 using belnonor.componentImpl.PICMICROS.peripherals.PIC16F;
-using com.solvaria.util.logging;
 
 namespace belnonor.componentImpl.PICMICROS
 {

@@ -1,5 +1,4 @@
 using System.IO;
-using belnonor.IO;
 using com.solvaria;
 
 namespace belnonor.componentImpl.PICMICROS

@@ -1,4 +1,3 @@
-using belnonor.IO;
 using com.solvaria;
 
 namespace belnonor.componentImpl.PICMICROS

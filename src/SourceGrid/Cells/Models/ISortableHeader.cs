@@ -1,4 +1,3 @@
-using DevAge.Drawing;
 
 namespace SourceGrid.Cells.Models
 {

@@ -7,7 +7,6 @@ namespace com.lornedex.util
    {         
       internal long seed;
 
-      [ComVisible(true)]
       public Random()
       {
         // Milliseconds since the Unix epoch, taken from local time.

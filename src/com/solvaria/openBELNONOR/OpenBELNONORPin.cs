@@ -1,7 +1,6 @@
 using System;
 using use = com.solvaria.interfaces;
 using sim = System.Windows.Forms;
-using shared_comms.osg.application;
 using com.solvaria.exceptions;
 using com.solvaria.openBELNONOR.common;
 

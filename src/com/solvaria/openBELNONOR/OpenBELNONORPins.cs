@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using use = com.solvaria.interfaces;
 using sim = System.Windows.Forms;
-using shared_comms.osg.application;
 using com.solvaria.exceptions;
 
 namespace com.solvaria.openBELNONOR

@@ -204,5 +204,18 @@ namespace com.solvaria.openBELNONOR
 			{
 				get { return myProperties.Count; }
 			}
+
+			/// <summary>
+			/// The properties in their order, in the format of the saved sheets.
+			/// </summary>
+			public string ToXml()
+			{
+				string res = "<properties>\r\n";
+				foreach (string name in myPropertyOrder)
+				{
+					res += ((OpenBELNONORProperty)myProperties[name]).xml(1);
+				}
+				return res + "</properties>\r\n";
+			}
 	}
 }

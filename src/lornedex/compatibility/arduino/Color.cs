@@ -1,6 +1,4 @@
-using Lornedex.IO;
 using System.Runtime.InteropServices;
-using super.preproc;
 
 namespace lornedex.compatibility.arduino
 {

@@ -1,5 +1,4 @@
 using com.lornedex.io;
-using lornedex.compatibility.arduino.impl;
 using System.Runtime.InteropServices;
 
 namespace lornedex.compatibility.arduino

@@ -1,11 +1,8 @@
 using System;
 
-using Lornedex.IO;
 using System.Net.Sockets;
 using lornedex.compatibility.arduino;
-using com.lornedex.eventhandling;
 using System.Net;
-using super.preproc;
 using System.Runtime.InteropServices;
 
 namespace lornedex.compatibility.arduino

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using Lornedex.IO;
 using System.Threading;
 using System.Runtime.InteropServices;
 

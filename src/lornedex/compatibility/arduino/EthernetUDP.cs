@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using Lornedex.IO;
 using System.Net.Sockets;
 using lornedex.compatibility.arduino;
 using System.Collections;
-using com.lornedex.eventhandling;
 using System.Threading;
 using com.lornedex.io;
 using System.Runtime.InteropServices;

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using Lornedex.IO;
 using System.Net.Sockets;
 using lornedex.compatibility.arduino;
-using com.lornedex.eventhandling;
 using System.Runtime.InteropServices;
 
 namespace lornedex.compatibility.arduino

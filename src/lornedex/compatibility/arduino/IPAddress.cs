@@ -1,8 +1,5 @@
-using Lornedex.IO;
 using com.solvaria.sim.components.shields;
 using com.lornedex.io;
-using lornedex.compatibility.arduino.Properties;
-using lornedex.compatibility.arduino.impl;
 using System.Runtime.InteropServices;
 
 namespace lornedex.compatibility.arduino

@@ -1,8 +1,5 @@
 using System;
 using System.Net.Sockets;
-using Lornedex.IO;
-using lornedex.compatibility.arduino.impl;
-using lornedex.compatibility.arduino.api;
 using com.solvaria.interfaces;
 using System.Runtime.InteropServices;
 

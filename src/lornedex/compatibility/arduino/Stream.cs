@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using com.lornedex.io;
 using com.solvaria.interfaces;
-using lornedex.compatibility.arduino.impl;
 using System.Globalization;
 
 namespace lornedex.compatibility.arduino

@@ -1,10 +1,7 @@
 using System.Drawing;
 using System.IO;
-using Lornedex.IO;
 using com.solvaria.sim.components.shields;
 using com.lornedex.io;
-using lornedex.compatibility.arduino.Properties;
-using lornedex.compatibility.arduino.impl;
 using System.Runtime.InteropServices;
 
 namespace lornedex.compatibility.arduino

@@ -3,8 +3,6 @@ using System.Drawing.Imaging;
 
 using Microsoft.VisualBasic;
 using System.Xml.Serialization;
-using pbl;
-using VBPic;
 
 namespace belnonor.componentImpl.PICMICROS.core
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using belnonor.core.debugger;
 
 namespace belnonor.componentImpl.PICMICROS.interruptControl
 {

@@ -1,4 +1,3 @@
-using belnonor.core.debugger;
 
 namespace belnonor.componentImpl.PICMICROS.interruptControl
 {

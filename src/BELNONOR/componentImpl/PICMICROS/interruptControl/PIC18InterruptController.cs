@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using belnonor.core.debugger;
 using System.Collections;
 
 namespace belnonor.componentImpl.PICMICROS.interruptControl

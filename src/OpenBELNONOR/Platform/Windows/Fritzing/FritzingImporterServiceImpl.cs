@@ -1,11 +1,7 @@
 using System;
 
-using com.solvaria.best.net;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using OpenBELNONOR.Data;
-using OpenBELNONOR.Presentation;
-using BELNONORCommon;
 using OpenBELNONOR.Platform.Windows;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;

@@ -7,24 +7,16 @@ using System.Data;
 using System.Runtime.InteropServices;
 
 using BELNONOR;
-using BELNONOR.Drawing;
-using BELNONOR.Drawing.Render;
-using BELNONOR.Drawing.Events;
-using BELNONOR.Event;
-using BELNONOR.Common;
 using com.solvaria;
 using com.solvaria.interfaces;
 using com.solvaria.sim;
-using com.solvaria.common;
 using com.solvaria.openBELNONOR.common;
 
 using com.solvaria.svg;
 using com.solvaria.svg.events;
 
-using com.solvaria.openBELNONOR.cdk.Animation.Action;
 using com.solvaria.openBELNONOR.cdk.Animation.Actions;
 using com.solvaria.openBELNONOR.cdk.Animation.Properties;
-using com.solvaria.openBELNONOR.cdk.Animation.Targets;
 using com.solvaria.openBELNONOR.cdk.Animation.Widget;
 using com.solvaria.openBELNONOR.cdk.FunctionGenerators;
 

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using com.lornedex.uCSim;
-using com.lornedex.uCExplorer;
-using com.lornedex.hex;
 using com.lornedex.io;
 
-using ZalraTro.DrawTool;
 
 using com.solvaria.interfaces;
 using com.solvaria.sim;
@@ -15,7 +11,6 @@ using com.solvaria.sim.components.uVM;
 using com.solvaria.sim.components.uVM.containers;
 using com.solvaria.sim.components.uVM.aptImpls;
 
-using com.solvaria.openBELNONOR.emulator.AvrProcessor;
 using com.solvaria.openBELNONOR.common;
 
 using com.solvaria.svg;

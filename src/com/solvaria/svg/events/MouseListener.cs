@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using com.solvaria.interfaces;
 
 namespace com.solvaria.svg.events
 {

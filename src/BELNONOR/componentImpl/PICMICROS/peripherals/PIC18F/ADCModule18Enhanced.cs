@@ -1,12 +1,5 @@
 using System;
-using belnonor.componentImpl.drawing;
-using belnonor.componentImpl.utilities;
-using belnonor.componentImpl.parts;
-using belnonor.componentImpl.parts.outputElements;
-using belnonor.componentImpl.parts.inputElements;
-using belnonor.componentImpl.parts.patternElements;
 using belnonor.componentImpl.PICMICROS;
-using belnonor.componentImpl.PICMICROS.math;
 using com.solvaria;
 using com.solvaria.openBELNONOR;
 using com.solvaria.interfaces;

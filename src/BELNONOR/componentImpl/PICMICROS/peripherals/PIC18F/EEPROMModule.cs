@@ -1,5 +1,4 @@
 using belnonor.componentImpl.PICMICROS.interruptControl;
-using belnonor.componentImpl.PICMICROS.memory;
 using com.solvaria.openBELNONOR;
 
 namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F

@@ -1,5 +1,4 @@
 using com.solvaria.interfaces;
-using belnonor.componentImpl.PICMICROS.generics;
 
 namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using belnonor.componentImpl.PICMICROS.interruptControl;
-using belnonor.componentImpl.PICMICROS.memory;
 using com.solvaria.openBELNONOR;
 using com.solvaria.interfaces;
 

@@ -1,7 +1,6 @@
 using System;
 using com.solvaria;
 using belnonor.componentImpl.PICMICROS.peripherals;
-using belnonor.componentImpl.utilities;
 using belnonor.componentImpl.PICMICROS;
 using belnonor.componentImpl.PICMICROS.interruptControl;
 using com.solvaria.openBELNONOR;

@@ -1,6 +1,5 @@
 using com.solvaria;
 using belnonor.componentImpl.PICMICROS.peripherals;
-using belnonor.componentImpl.utilities;
 using belnonor.componentImpl.PICMICROS;
 using belnonor.componentImpl.PICMICROS.interruptControl;
 

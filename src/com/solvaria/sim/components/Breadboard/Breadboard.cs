@@ -2,7 +2,6 @@ using System;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
 using System.Runtime.InteropServices;
-using com.solvaria.gui;
 
 namespace com.solvaria.sim.components.Breadboard
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
-using com.solvaria.sim.common;
 using com.solvaria.svg.utils;
 
 

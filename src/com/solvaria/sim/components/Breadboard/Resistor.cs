@@ -3,7 +3,6 @@ using System.ComponentModel;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
 using com.solvaria.sim.schematics;
-using com.solvaria.common;
 
 namespace com.solvaria.sim.components.Breadboard
 {

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
 using System.Runtime.InteropServices;
-using com.solvaria.common;
 using com.solvaria.svg;
 
 namespace com.solvaria.sim.components.Breadboard

@@ -1,6 +1,5 @@
 using System;
 using com.solvaria.interfaces;
-using com.solvaria.sim.invoker;
 using com.solvaria.svg;
 using System.Runtime.InteropServices;
 

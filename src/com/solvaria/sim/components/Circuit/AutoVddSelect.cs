@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using com.solvaria.interfaces;
 using com.solvaria.svg.utils;
-using com.solvaria.common;
 
 
 namespace com.solvaria.sim.components.Circuit  {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using com.solvaria.interfaces;
-using com.solvaria.common;
 
 
 namespace com.solvaria.sim.components.Circuit  {

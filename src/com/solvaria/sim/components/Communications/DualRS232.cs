@@ -3,15 +3,6 @@ namespace com.solvaria.sim.components.Communications
 	using System.Windows.Forms;
 	using com.solvaria.interfaces;
 	using com.solvaria.openBELNONOR.common;
-	using com.solvaria.openBELNONOR.customcontrols;
-	using com.solvaria.openBELNONOR.parts;
-	using com.solvaria.openBELNONOR.schematic;
-	using com.solvaria.sim.components.sensors;
-	using com.solvaria.sim.components.test;
-	using com.solvaria.sim.components.transistors;
-	using com.solvaria.swing;
-	using com.solvaria.swing.unit_tests;
-	using com.solvaria.swing.universal;
 	
 	
 	[System.Runtime.InteropServices.ComVisible(true)]

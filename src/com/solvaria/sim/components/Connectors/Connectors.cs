@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
-using com.solvaria.sim.common;
 using com.solvaria.svg.utils;
 
 namespace com.solvaria.sim.components.Connectors

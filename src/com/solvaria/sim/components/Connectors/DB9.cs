@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using com.solvaria.sim.components;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
-using com.solvaria.openBELNONOR.plugininterfaces;
 using System.Runtime.InteropServices;
 
 namespace com.solvaria.sim.components.Connectors

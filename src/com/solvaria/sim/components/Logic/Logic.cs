@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using com.solvaria.interfaces;
-using com.solvaria.api;
 using com.solvaria.svg.utils;
 namespace com.solvaria.sim.components.Logic {
 	[ComVisible(true)]

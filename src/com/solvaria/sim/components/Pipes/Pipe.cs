@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using com.solvaria.interfaces;
-using com.solvaria.api;
 using com.solvaria.openBELNONOR.common;
 using com.solvaria.sim.components.Drawing;
 namespace com.solvaria.sim.components.Pipes

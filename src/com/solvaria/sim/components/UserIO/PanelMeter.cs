@@ -3,7 +3,6 @@ namespace com.solvaria.sim.components.userio
 	using System;
 	using com.solvaria;
 	using com.solvaria.interfaces;
-	using CommandLine.Utility;
 	using System.Runtime.InteropServices;
 	
 	

@@ -1,7 +1,6 @@
 using System;
 
 using com.solvaria;
-using com.solvaria.simulations.base_code;
 using com.solvaria.sim.components;
 using com.solvaria.svg.events;
 using System.Runtime.InteropServices;

@@ -4,7 +4,6 @@ namespace com.solvaria.sim.components.userio
 	using com.solvaria;
 	using com.solvaria.interfaces;
 	using com.solvaria.svg.events;
-	using CommandLine.Utility;
 	using System.Runtime.InteropServices;
 	
 	/// <summary>

@@ -1,5 +1,4 @@
 using com.solvaria;
-using com.solvaria.simulations.base_code;
 using com.solvaria.sim.components;
 using System.Runtime.InteropServices;
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 
 using com.solvaria;
-using com.solvaria.simulations.base_code;
 using com.solvaria.sim.components;
 
 using System.Drawing.Imaging;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using com.solvaria.interfaces;
-using com.solvaria.common;
 using com.solvaria.openBELNONOR.common;
 
 

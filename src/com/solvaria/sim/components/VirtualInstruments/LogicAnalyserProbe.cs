@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using com.solvaria.interfaces;
-using com.solvaria.openBELNONOR.impl;
 using com.solvaria.openBELNONOR.common;
 
 namespace com.solvaria.sim.components.VirtualInstruments

@@ -1,5 +1,4 @@
 using System.Net.Sockets;
-using com.solvaria.common;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
 using com.solvaria.sim.components.Drawing;

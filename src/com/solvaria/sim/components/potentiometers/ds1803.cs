@@ -7,7 +7,6 @@ using com.solvaria.svg;
 using com.solvaria.svg.events;
 using com.solvaria.interfaces;
 using com.solvaria;
-using com.solvaria.interfaces.exception;
 
 
 [ComVisible(true)]

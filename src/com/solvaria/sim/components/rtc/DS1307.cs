@@ -2,7 +2,6 @@ using System;
 
 using com.solvaria;
 using com.solvaria.interfaces;
-using com.solvaria.protocols;
 using com.solvaria.svg.utils;
 
 namespace com.solvaria.sim.components.rtc

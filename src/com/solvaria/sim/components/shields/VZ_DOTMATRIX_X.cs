@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using com.solvaria.util.property;
 using com.solvaria.sim;
 using com.solvaria.sim.components.display.led;
-using com.solvaria.ixvevan.components;
 using com.solvaria.interfaces;
 using System.Runtime.InteropServices;
 

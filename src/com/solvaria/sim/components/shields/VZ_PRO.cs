@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Media;
 using com.solvaria.sim;
 using com.solvaria.interfaces;
-using com.solvaria.util.property;
 using System.Runtime.InteropServices;
 
 namespace com.solvaria.sim.components.shields

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using com.solvaria.interfaces;
 using com.solvaria.sim;
 using com.solvaria.sim.components.userio;
-using com.solvaria.ixvevan.components;
 using com.solvaria.sim.components.display.led;
 
 

@@ -3,7 +3,6 @@ using System.Media;
 
 using com.solvaria.sim;
 using com.solvaria.interfaces;
-using com.solvaria.util.property;
 
 namespace com.solvaria.sim.components.shields
 {

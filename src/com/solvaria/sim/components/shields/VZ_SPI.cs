@@ -2,9 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using com.solvaria.interfaces;
 using com.solvaria;
-using com.solvaria.protocol;
-using com.solvaria.sim.components.utilities;
-using com.solvaria.sim.components.microcontroller;
 
 namespace com.solvaria.sim.components.shields
 {

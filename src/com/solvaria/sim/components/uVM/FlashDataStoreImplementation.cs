@@ -3,7 +3,6 @@ using com.lornedex.io;
 
 #if COMPILE_STANDALONE
 #else
-using SolvaRiaI;
 #endif
 
 namespace com.solvaria.sim.components.uVM{

@@ -1,6 +1,4 @@
 using com.lornedex.apt;
-using SolvaRiaI;
-using com.solvaria.sim.core;
 
 namespace com.solvaria.sim.components.uVM{
     [System.Runtime.InteropServices.ComVisible(true)]

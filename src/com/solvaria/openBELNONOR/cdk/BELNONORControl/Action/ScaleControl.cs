@@ -2,8 +2,6 @@ using System;
 
 using com.solvaria.sim;
 using com.solvaria.interfaces;
-using com.solvaria.openBELNONOR.cdk.BELNONORControl.Event;
-using com.solvaria.openBELNONOR.cdk.BELNONORControl.Base;
 
 
 namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Action

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 
 using com.solvaria.interfaces;
-using com.solvaria.common;
 using com.solvaria.sim;
 
 namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Action

@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using com.solvaria.interfaces;
 using com.solvaria.sim;
-using com.solvaria.BELNONORMath;
 using com.solvaria.openBELNONOR.common;
 
 

@@ -1,23 +1,16 @@
 using System;
 
-using ZalraTro.DrawTool;
-using com.lornedex.uCExplorer;
-using com.lornedex.hex;
-using com.lornedex.uCSim;
 
 using com.solvaria.svg;
 using com.solvaria.svg.utils;
 using com.solvaria.openBELNONOR.common;
-using com.solvaria.openBELNONOR.common.command.parser.cdk;
 using com.solvaria.interfaces;
 using com.solvaria.sim;
 using com.solvaria.sim.components.uVM.containers;
 using com.solvaria.sim.components.uVM.aptImpls;
 using com.solvaria.sim.components.uVM;
-using com.solvaria.openBELNONOR.emulator.AvrProcessor;
 using com.solvaria.openBELNONOR.cdk.Animation.Expression;
 using System.Reflection.Emit;
-using com.solvaria.svg.impls;
 
 namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Widget {
            /// <summary>

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
 using com.solvaria.sim;
-using com.solvaria.BELNONORMath;
 
 namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Widget {
 	/// <summary>

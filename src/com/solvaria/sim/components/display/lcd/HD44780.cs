@@ -1,6 +1,4 @@
 using System;
-using com.solvaria.sim.library;
-using com.solvaria.sim.library.interfaces;
 
 namespace com.solvaria.sim.components.display.lcd
 {

@@ -6,7 +6,6 @@ using svg = com.solvaria.svg;
 using pinType = com.solvaria.interfaces;
 using System.Runtime.InteropServices;
 using logtype = com.solvaria.Global.Enums.LogEvent;
-using com.solvaria.Global;
 
 
 namespace com.solvaria.sim.components.display.led

@@ -1,7 +1,5 @@
 using System;
 using com.solvaria;
-using com.solvaria.sim.library;
-using com.solvaria.sim.library.interfaces;
 
 namespace com.solvaria.sim.components.display.led
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using com.solvaria.gui;
 using com.lornedex.apt;
 using System.Net.Sockets;
 using System.Threading;

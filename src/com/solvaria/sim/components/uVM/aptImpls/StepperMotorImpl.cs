@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using com.solvaria.gui;
 using com.lornedex.apt;
 using System.Net.Sockets;
 using System.Security.Cryptography;

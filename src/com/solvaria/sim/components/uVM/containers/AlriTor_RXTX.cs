@@ -1,16 +1,10 @@
 namespace com.solvaria.sim.components.uVM.containers
 {
-	using description;
-	using ohm;
-	using functions;
-	using Arduino;
-	using aps;
 	using System.Runtime.InteropServices;
 	using interfaces;
 	using core;
 	using aptImpls;
 	using System.Windows.Forms;
-	using solvaria.com;
 	using com.solvaria.sim.components.shields;
 	using com.solvaria.interfaces;
 	using com.solvaria.sim.components.uVM.footprints;

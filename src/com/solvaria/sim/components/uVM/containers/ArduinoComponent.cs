@@ -1,20 +1,13 @@
 using System;
 
-using com.solvaria.api;
 using com.solvaria;
 using com.solvaria.interfaces;
 using com.lornedex;
 using com.lornedex.io;
 using com.solvaria.sim.components.uVM.aptImpls;
 using System.Runtime.InteropServices;
-using com.solvaria.sim.components.uVM.uVmBase;
-using com.solvaria.sim.components.uVM.uVm;
-using com.solvaria.sim.components.uVM.events;
-using com.solvaria.sim.components.uVM.files;
 using com.solvaria.svg.events;
 
-using org.jdom;
-using org.jdom.xpath;
 using com.solvaria.sim.components.uVM.footprints;
 
 namespace com.solvaria.sim.components.uVM.containers

@@ -1,6 +1,5 @@
 using System;
 using com.solvaria.interfaces;
-using com.solvaria.sim.components.uVM.files;
 using com.solvaria.sim.components.uVM.footprints;
 using com.solvaria.svg.events;
 using System.Runtime.InteropServices;

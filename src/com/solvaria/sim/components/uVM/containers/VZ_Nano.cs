@@ -3,15 +3,10 @@ namespace com.solvaria.sim.components.uVM.containers
 	using System.Runtime.InteropServices;
     using System.Windows.Forms;
 
-    using description;
-    using functions;
-    using Arduino;
-    using aps;
     using interfaces;
     using core;
     using aptImpls;
    
-	using solvaria.com;
 	using com.solvaria.sim.components.shields;
 	using com.solvaria.interfaces;
 	using com.solvaria.sim.components.uVM.footprints;

@@ -6,7 +6,7 @@ using com.solvaria.interfaces;
 using System.IO.Ports;
 using System.Runtime.InteropServices;
 
-namespace com.solvaria.sim.com.solvaria.sim.components.comms
+namespace com.solvaria.sim.components.comms
 {
     /// <summary>
     /// Serial connection backed by a simulated UART on the given rx and tx voltages. Bytes the UART
