@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using System.Media;
-using BELNONOR;
 
 
 namespace ATMega

@@ -14,7 +14,7 @@ namespace ATMega
 
         private const int ACD = 7;
         private const int ACBG = 6;
-        private const int ACO = 5;
+        public const int ACO = 5;
         private const int ACI = 4;
         private const int ACIE = 3;
         private const int ACIC = 2;
@@ -169,28 +169,28 @@ namespace ATMega
 
         private void PinChangeHandler(object sender, PinChangedEventArgs e)
         {
-            // Pin indexes are zero-based; adding 1 gives the package pin number: 12 and 13 are
-            // AIN0 and AIN1, and 23 to 28 are ADC0 to ADC5.
-            if (e.PinIndex + 1 == 12)
+            // Pin indexes are package pin numbers: 12 and 13 are AIN0 and AIN1, and 23 to 28 are
+            // ADC0 to ADC5.
+            if (e.PinIndex == 12)
                 AIN0 = e.Voltage;
-            else if (e.PinIndex + 1 == 13)
+            else if (e.PinIndex == 13)
                 AIN1 = e.Voltage;
-            else if (e.PinIndex + 1 == 23)
+            else if (e.PinIndex == 23)
                 ADC0 = e.Voltage;
-            else if (e.PinIndex + 1 == 24)
+            else if (e.PinIndex == 24)
                 ADC1 = e.Voltage;
-            else if (e.PinIndex + 1 == 25)
+            else if (e.PinIndex == 25)
                 ADC2 = e.Voltage;
-            else if (e.PinIndex + 1 == 26)
+            else if (e.PinIndex == 26)
                 ADC3 = e.Voltage;
-            else if (e.PinIndex + 1 == 27)
+            else if (e.PinIndex == 27)
                 ADC4 = e.Voltage;
-            else if (e.PinIndex + 1 == 28)
+            else if (e.PinIndex == 28)
                 ADC5 = e.Voltage;
 
             // Only the comparator's own pins reattach the tick handler, so other pin changes cost
             // nothing.
-            if (e.PinIndex + 1 == 12 || e.PinIndex + 1 == 13 || e.PinIndex + 1 == 23 || e.PinIndex + 1 == 24 || e.PinIndex + 1 == 25 || e.PinIndex + 1 == 26 || e.PinIndex + 1 == 27 || e.PinIndex + 1 == 28)
+            if (e.PinIndex == 12 || e.PinIndex == 13 || e.PinIndex == 23 || e.PinIndex == 24 || e.PinIndex == 25 || e.PinIndex == 26 || e.PinIndex == 27 || e.PinIndex == 28)
                 EnableTick();
         }
 

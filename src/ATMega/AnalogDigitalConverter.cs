@@ -467,7 +467,7 @@ namespace ATMega {
 			                                          	ADMUX = content;
 			                                          }, 0xEF);
 
-			f.getRegister(0x7A).registerBitReadHandler(7, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(7, delegate() {
 			                                           	return ADCSRA_ADEN;
 			                                           });
 			// A 0→1 edge on ADEN sets ADENTurnedOn, so Tick gives the next conversion 25 ADC
@@ -477,7 +477,7 @@ namespace ATMega {
 			                                            		ADENTurnedOn = true;
 			                                            	ADCSRA_ADEN = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(6, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(6, delegate() {
 			                                           	return ADCSRA_ADSC;
 			                                           });
 			// Setting ADSC subscribes Tick to clkADC. Removing first makes sure a repeated start
@@ -491,7 +491,7 @@ namespace ATMega {
 			                                            		cc.tickEvent += Tick;
 			                                            	}
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(5, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(5, delegate() {
 			                                           	return ADCSRA_ADATE;
 			                                           });
 			// Auto-trigger also needs the ADC clock running, with the same remove-then-add guard
@@ -504,7 +504,7 @@ namespace ATMega {
 			                                            		cc.tickEvent += Tick;
 			                                            	}
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(4, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(4, delegate() {
 			                                           	return ADCSRA_ADIF;
 			                                           });
 			// Writing 1 to ADIF clears it, and writing 0 has no effect.
@@ -513,25 +513,25 @@ namespace ATMega {
 			                                            		ADCSRA_ADIF = false;
 			                                            	}
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(3, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(3, delegate() {
 			                                           	return ADCSRA_ADIE;
 			                                           });
 			f.getRegister(0x7A).registerBitWriteHandler(3, delegate(bool content) {
 			                                            	ADCSRA_ADIE = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(2, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(2, delegate() {
 			                                           	return ADCSRA_ADPS2;
 			                                           });
 			f.getRegister(0x7A).registerBitWriteHandler(2, delegate(bool content) {
 			                                            	ADCSRA_ADPS2 = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(1, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(1, delegate() {
 			                                           	return ADCSRA_ADPS1;
 			                                           });
 			f.getRegister(0x7A).registerBitWriteHandler(1, delegate(bool content) {
 			                                            	ADCSRA_ADPS1 = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(0, delegate {
+			f.getRegister(0x7A).registerBitReadHandler(0, delegate() {
 			                                           	return ADCSRA_ADPS0;
 			                                           });
 			f.getRegister(0x7A).registerBitWriteHandler(0, delegate(bool content) {
@@ -555,19 +555,19 @@ namespace ATMega {
 			                                          	ADCH = content;
 			                                          });
 			
-			f.getRegister(0x7B).registerBitReadHandler(2, delegate {
+			f.getRegister(0x7B).registerBitReadHandler(2, delegate() {
 			                                           	return ADCSRB_ADTS2;
 			                                           });
 			f.getRegister(0x7B).registerBitWriteHandler(2, delegate(bool content) {
 			                                            	ADCSRB_ADTS2 = content;
 			                                            });
-			f.getRegister(0x7B).registerBitReadHandler(1, delegate {
+			f.getRegister(0x7B).registerBitReadHandler(1, delegate() {
 			                                           	return ADCSRB_ADTS1;
 			                                           });
 			f.getRegister(0x7B).registerBitWriteHandler(1, delegate(bool content) {
 			                                            	ADCSRB_ADTS1 = content;
 			                                            });
-			f.getRegister(0x7B).registerBitReadHandler(0, delegate {
+			f.getRegister(0x7B).registerBitReadHandler(0, delegate() {
 			                                           	return ADCSRB_ADTS0;
 			                                           });
 			f.getRegister(0x7B).registerBitWriteHandler(0, delegate(bool content) {
@@ -584,7 +584,7 @@ namespace ATMega {
 			                                          	DIDR0 = content;
 			                                          }, 0x1F);
 
-			f.getRegister(0x64).registerBitReadHandler(0, delegate {
+			f.getRegister(0x64).registerBitReadHandler(0, delegate() {
 			                                           	return PRR_PRADC;
 			                                           });
 			f.getRegister(0x64).registerBitWriteHandler(0, delegate(bool content) {

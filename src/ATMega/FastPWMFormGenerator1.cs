@@ -41,7 +41,7 @@ namespace ATMega
 			TimerClock1.WGMode mode = TimerClock1.GetWFGMode(TCCR1A, TCCR1B);
 			switch(mode)
 			{
-				case(TimerClock1.WGMode.FAST_PWM_8):
+				case(TimerClock1.WGMode.FAST_PWM_8Bit):
 					max = 0xFF;
 					// Fixed-resolution modes mask compare values to their width; for 9-bit mode
 					// 0x2A5 becomes 0x0A5.
@@ -49,13 +49,13 @@ namespace ATMega
 					OCR1B &= 0xFF;
 					break;
 
-				case(TimerClock1.WGMode.FAST_PWM_9):
+				case(TimerClock1.WGMode.FAST_PWM_9Bit):
 					max = 0x1FF;
 					OCR1A &= 0x1FF;
 					OCR1B &= 0x1FF;
 					break;
 
-				case(TimerClock1.WGMode.FAST_PWM_10):
+				case(TimerClock1.WGMode.FAST_PWM_10Bit):
 					max = 0x3FF;
 					OCR1A &= 0x3FF;
 					OCR1B &= 0x3FF;

@@ -105,7 +105,34 @@ namespace ATMega {
 			return controller.HasPending(InterruptController.InterruptVectors.WDT);
 		}
 
+		/// <summary>
+		/// Runs on the sleep clock while asleep: a pending interrupt that can wake the part from the
+		/// current mode ends the sleep, and the CPU then serves it.
+		/// </summary>
 		public override void Tick() {
+			InterruptController controller = (InterruptController)deviceManager[DeviceManager.Devices.INTERRUPTCONTROLLER];
+			DataMemory memory = (DataMemory)deviceManager[DeviceManager.Devices.DATA_MEMORY];
+			bool wake = false;
+			switch (mode) {
+				case Mode.IDLE:
+					wake = controller.GetFirstPending() != InterruptController.InterruptVectors.NONE;
+					break;
+				case Mode.ADC_NOISE_REDUCTION:
+					wake = checkINT0_INT1(controller, memory) || checkPCINT(controller) || checkTWIAddressMatch(controller)
+						|| checkTimer2(controller) || checkSPMReady(controller) || checkADC(controller) || checkWDT(controller);
+					break;
+				case Mode.POWER_DOWN:
+				case Mode.STANDBY:
+					wake = checkINT0_INT1(controller, memory) || checkPCINT(controller) || checkTWIAddressMatch(controller) || checkWDT(controller);
+					break;
+				case Mode.POWER_SAVE:
+				case Mode.EXTENDED_STANDBY:
+					wake = checkINT0_INT1(controller, memory) || checkPCINT(controller) || checkTWIAddressMatch(controller)
+						|| checkTimer2Asynchronous(controller, memory) || checkWDT(controller);
+					break;
+			}
+			if (wake)
+				wakeup();
 		}
 
 		/// <summary>

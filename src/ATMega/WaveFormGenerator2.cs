@@ -17,14 +17,14 @@ namespace ATMega
         /// <summary>
         /// Top two bits of TCCR2A. A byte shifted right by 6 leaves 0..3, e.g. 0xC0 gives 3.
         /// </summary>
-        protected Int32 GetCompareOutPutMatchA(Byte TCCR2A)
+        protected static Int32 GetCompareOutPutMatchA(Byte TCCR2A)
         {
             return TCCR2A >> 6;
         }
         /// <summary>
         /// Bits 5..4 of TCCR2A, e.g. 0x20 gives 2.
         /// </summary>
-        protected Int32 GetCompareOutPutMatchB(Byte TCCR2A)
+        protected static Int32 GetCompareOutPutMatchB(Byte TCCR2A)
         {
             return (TCCR2A >> 4) & 3;
         }

@@ -1,0 +1,44 @@
+namespace ATMega
+{
+    class InstructionRETI : Instruction
+    {
+
+        public override ushort DecodeMask
+        {
+            get { return 0xffff; }
+        }
+
+        public override ushort InstructionValue
+        {
+            get { return 0x9518; }
+        }
+
+        public override void Decode(ushort instruction, ushort PC)
+        {
+        }
+
+        public override void Do(out ushort PC)
+        {
+            // CALL left the high byte at SP+1 and the low byte at SP+2.
+            SP = (ushort)(SP + 2);
+            PC = (ushort)((memory[SP - 1] << 8) + memory[SP]);
+            // The CPU tells the interrupt controller itself when it sees this word.
+            I = true;
+        }
+
+        public override int Ticks(ushort instruction)
+        {
+            return 4;
+        }
+
+        public override Instruction CreateNew()
+        {
+            return new InstructionRETI();
+        }
+
+        public override string GetRepresentation()
+        {
+            return "RETI";
+        }
+    }
+}
