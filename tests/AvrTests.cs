@@ -128,7 +128,7 @@ namespace BELNONOR.Tests
             avr = new Avr(
                 LDI(16, 0x01),
                 0xFF00,                         // SBRS R16,0: skips the two-word JMP
-                0x940C, 0x0100,                 // JMP 0x100
+                0x940C, 0xE0F1,                 // JMP; its second word reads as LDI R31,1
                 LDI(18, 0x55),
                 0xFD00,                         // SBRC R16,0: bit set, no skip
                 LDI(19, 0x66),
@@ -138,6 +138,7 @@ namespace BELNONOR.Tests
                 0x9921,                         // SBIC DDRB,1: skips one word
                 LDI(21, 0x88));
             avr.RunTo(12);
+            Assert.Equal(0, avr.Mem[31]);
             Assert.Equal(0x55, avr.Mem[18]);
             Assert.Equal(0x66, avr.Mem[19]);
             Assert.Equal(0, avr.Mem[20]);
@@ -189,27 +190,52 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
-        public void TimerOverflowInterruptRunsTheVectorAndReturns()
+        public void TimerOverflowInterruptWakesTheCpuRunsTheVectorAndReturns()
         {
             var program = new ushort[34];
             program[0] = LDI(16, 0x01);
             program[1] = OUT(0x25, 16);         // TCCR0B: clock without prescaler
             program[2] = 0x9300; program[3] = 0x006E;   // STS TIMSK0, R16: TOIE0
-            program[4] = 0x9478;                // SEI
-            program[5] = RJMP(-1);
+            program[4] = OUT(0x33, 16);         // SMCR: sleep enabled, idle mode
+            program[5] = 0x9478;                // SEI
+            program[6] = 0x9588;                // SLEEP
+            program[7] = RJMP(-2);
             program[32] = 0x9543;               // TIMER0_OVF: INC R20
             program[33] = 0x9518;               // RETI
             var avr = new Avr(program);
 
             avr.Tick(200);
             Assert.Equal(0, avr.Mem[20]);
+            for (int i = 0; i < 4; i++, avr.Tick(1))
+                Assert.Equal(7, avr.Cpu.getPC());   // asleep after SLEEP: the loop does not run
             avr.Tick(300);
             Assert.Equal(1, avr.Mem[20]);
-            Assert.Equal(5, avr.Cpu.getPC());
+            Assert.Equal(7, avr.Cpu.getPC());   // asleep again after RETI and RJMP
             Assert.True(Flag(avr, I));
             Assert.Equal(0, avr.Mem[0x35] & 1);  // TOV0 cleared when the vector was taken
             avr.Tick(256);
             Assert.Equal(2, avr.Mem[20]);
+        }
+
+        [Fact]
+        public void AnalogInputsReachTheAdcAndComparatorByPackagePin()
+        {
+            var avr = new Avr(RJMP(-1));
+            avr.Pins.SetVoltage((int)ATMegaPins.Pins.PC2, 2.5);     // ADC2, pin 25
+            avr.Mem[0x7C] = 0x42;                   // ADMUX: AVcc reference, channel 2
+            avr.Mem[0x7A] = 0xC7;                   // ADCSRA: ADEN, ADSC, clock / 128
+            avr.Tick(30 * 128);
+            Assert.Equal(0, avr.Mem[0x7A] & 0x40);  // conversion done
+            Assert.Equal(512, avr.Mem[0x78] | avr.Mem[0x79] << 8);
+
+            // AIN0 (PD6, pin 12) above AIN1 (PD7, pin 13) sets ACO, below clears it.
+            avr.Pins.SetVoltage(12, 3.0);
+            avr.Pins.SetVoltage(13, 1.0);
+            avr.Tick(2);
+            Assert.Equal(0x20, avr.Mem[0x50] & 0x20);
+            avr.Pins.SetVoltage(13, 4.0);
+            avr.Tick(2);
+            Assert.Equal(0, avr.Mem[0x50] & 0x20);
         }
 
         [Fact]
