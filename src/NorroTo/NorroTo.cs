@@ -1718,8 +1718,8 @@ namespace NorroTo
         }
 
         /// <summary>
-        /// useCSharpLib picks the SelectionItem type. It is true when filling the JavaApp editor's
-        /// list and false for this control's own drop-down.
+        /// useCSharpLib is true when filling the JavaApp editor's list and false for this control's
+        /// own drop-down; both lists hold SelectionItem.
         /// </summary>
         private void populateApplicationList(ListBox lst, bool useCSharpLib)
         {
@@ -1744,7 +1744,7 @@ namespace NorroTo
                 {
                     if (useCSharpLib)
                     {
-                        lst.Items.Add(new NorroToCSharp.SelectionItem("--" + p + "--", ""));
+                        lst.Items.Add(new SelectionItem("--" + p + "--", ""));
                     }
                     else
                     {
@@ -1754,7 +1754,7 @@ namespace NorroTo
                 }
                 if (useCSharpLib)
                 {
-                    lst.Items.Add(new NorroToCSharp.SelectionItem(m.Substring(p.Length + 2), m));
+                    lst.Items.Add(new SelectionItem(m.Substring(p.Length + 2), m));
                 }
                 else
                 {

@@ -540,9 +540,9 @@ namespace NorroTo
             // The stored text is Base64 of UTF-8 "name,type," pairs. Every pair ends in a comma,
             // so Split gives one extra empty element at the end.
             string[] lst = new UTF8Encoding().GetString(Convert.FromBase64String(storedValue)).Split(',');
-            // The pin count is half the element count. For example, 14 pins give 29 elements, and
-            // 29 / 2 = 14.5, which Math.Round takes to 14.
-            int count = (int)Math.Round(lst.Length / 2d);
+            // The pin count is half the element count, rounded down. For example, 14 pins give 29
+            // elements and 3 pins give 7.
+            int count = lst.Length / 2;
             // Once Load has run, setting the text fires PinCountChanged, which already resizes the
             // grid. The explicit call below also covers the case where the text is unchanged or
             // Load has not run yet.
