@@ -254,6 +254,7 @@ namespace SourceGrid
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            EndEdit(true);
             Focus();
             if (HitTest(e.Location, out int row, out int column) && row >= fixedRows)
             {
