@@ -35,7 +35,7 @@ namespace AppEngine
         public override int ConvertHEX(string licenses, string token, int counter, List<byte[]> blocks)
         {
             byte[] payload = encodeRequestRaw(licenses, token, counter, blocks);
-            string url = "http://services.example/BELNONORDecodeHex";
+            string url = ServiceHost.Url("http://services.example/BELNONORDecodeHex");
 
 			GZipStream gzipstream = new GZipStream(new MemoryStream(new WebClient().UploadData(url, payload)), CompressionMode.Decompress);
 			reponseCode_ = gzipstream.ReadByte();

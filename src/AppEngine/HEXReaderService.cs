@@ -26,7 +26,7 @@ namespace AppEngine
 		{
 			byte[] payload = encodeRequestRaw (HexSource, token, licenses);
 			byte[] response = null;
-			string url = "http://services.example/BELNONORHex";
+			string url = ServiceHost.Url("http://services.example/BELNONORHex");
 
 			if (accessToken == null) {
 				response = new WebClient ().UploadData (url, payload);

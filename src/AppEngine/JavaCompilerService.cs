@@ -349,7 +349,7 @@ namespace AppEngine
             }
 
 			byte[] payload = encodeRequestRaw (name, source, token, licenses, "-N V18'O -T -1 -D tester@mail.example");
-			string url = "http://services.example/LornedexCloudCompiler";
+			string url = ServiceHost.Url("http://services.example/LornedexCloudCompiler");
 			
 			WebClient webClient = new WebClient();
 
@@ -411,7 +411,7 @@ namespace AppEngine
                 BinaryFormatter formatter = new BinaryFormatter();
                 MemoryStream mem = new MemoryStream();
                 formatter.Serialize(mem, dataARGS);
-                string urlProxy = "http://proxy.example/Proxy.aspx";
+                string urlProxy = ServiceHost.Url("http://proxy.example/Proxy.aspx");
                 string b64 = Convert.ToBase64String(mem.ToArray());
                 payload = Encoding.UTF8.GetBytes(b64);
                 return webClient.UploadData(urlProxy, payload);
@@ -428,7 +428,7 @@ namespace AppEngine
             byte[] comp_data = null;
             if (accessToken == null)
             {
-                string url = "http://services.example/janino";
+                string url = ServiceHost.Url("http://services.example/janino");
                 comp_data = InvokeRemoteService(url, payload, forceBELNONORProxy);
             }
             else

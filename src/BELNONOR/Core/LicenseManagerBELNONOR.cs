@@ -148,7 +148,7 @@ namespace BELNONOR.Core
                 return new List<string>();
             }
 
-            string downloaded = DownloadString("http://licensing.example/BELNONORActivate?product=enum&license=" + licenses);
+            string downloaded = DownloadString(AppEngine.ServiceHost.Url("http://licensing.example/BELNONORActivate?product=enum&license=" + licenses));
 
             List<string> l = new List<string>();
             l.AddRange(downloaded.Split(','));
@@ -212,8 +212,8 @@ namespace BELNONOR.Core
 
             this._licensedFeatures = new DateTime[FEATURE_COUNT];
 
-            string url = "http://licensing.example/BELNONORActivate?license=" + licenses
-                + "&token=" + token;
+            string url = AppEngine.ServiceHost.Url("http://licensing.example/BELNONORActivate?license=" + licenses
+                + "&token=" + token);
 
             try
             {

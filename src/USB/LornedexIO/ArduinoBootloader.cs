@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using com.solvaria.interfaces;
-using lornedex.compatibility.arduino;
 using System.Collections.Generic;
 
 namespace USB.LornedexIO

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using com.solvaria.interfaces;
-using lornedex.compatibility.arduino;
 using System;
 using System.Collections.Generic;
 

@@ -14,7 +14,7 @@ namespace BELNONOR.CLOUD.Azure
 		{
 			try
 			{
-				string url = baseUrl + api;
+				string url = AppEngine.ServiceHost.Url(baseUrl + api);
 				var request = (HttpWebRequest)WebRequest.Create(url);
 				request.ContentType = "application/json";
 				request.Method = "POST";
@@ -40,7 +40,7 @@ namespace BELNONOR.CLOUD.Azure
 		public static string InvokeGET(string api)
 		{
 			WebClient client = new WebClient();
-            string url = baseUrl + api;
+            string url = AppEngine.ServiceHost.Url(baseUrl + api);
 			try
 			{
 				return client.DownloadString(url);

@@ -69,7 +69,7 @@ namespace com.solvaria.svg
 		{
 			byte[] req = encodeRequestRaw (null, svgXml, token, licenses);
 			byte[] response = null;
-			string url = "http://services.example/VBBSVG";
+			string url = AppEngine.ServiceHost.Url("http://services.example/VBBSVG");
 			response = new WebClient ().UploadData (url, req);
 			if (response.Length != 0) {
 				GZipStream gzipstream = new GZipStream (new MemoryStream (response), CompressionMode.Decompress);
@@ -84,7 +84,7 @@ namespace com.solvaria.svg
 		{
             byte[] response = null;
             byte[] req = encodeRequestRaw (connectorNames, svgXml, token, licenses);
-            response = new WebClient ().UploadData ("http://services.example/BELNONORFritzing", req);
+            response = new WebClient ().UploadData (AppEngine.ServiceHost.Url("http://services.example/BELNONORFritzing"), req);
             if (response.Length != 0) {
             	GZipStream gzipstream = new GZipStream (new MemoryStream (response), CompressionMode.Decompress);
                 byte[] svg = ReadBlock (gzipstream, ReadInt32 (gzipstream));

@@ -346,7 +346,7 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
         {
             byte[] request = encodeRequestRaw(connectorNames, svgXml,token,licenses);
             WebClient wc = new WebClient();
-            byte[] response = wc.UploadData("http://importer.example/fritzing", request);
+            byte[] response = wc.UploadData(AppEngine.ServiceHost.Url("http://importer.example/fritzing"), request);
             wc.Dispose();
 
             // Local fallback path.
