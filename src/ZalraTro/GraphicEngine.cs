@@ -2507,7 +2507,7 @@ namespace ZalraTro
 			pickedObjectId = getTopmostPickedObjectId();
 			if (pickedObjectId != -1)
 			{
-				if ((eventType == ZalraTroEngine.EVENT_KEYDOWN) || isRuntimMode || mySelectedObjects.isPreviousSelectedSameAsCurrentlySelected() || isEditSingleClickMode)
+				if ((eventType == ZalraTroEngine.KEYDOWN_EVENT) || isRuntimMode || mySelectedObjects.isPreviousSelectedSameAsCurrentlySelected() || isEditSingleClickMode)
 				{
 					renderable = GraphicObjects.GetRenderableObject(pickedObjectId);
 					if (renderable is dxoFrameInstance)
@@ -2525,7 +2525,7 @@ namespace ZalraTro
 							{
 								switch (eventType)
 								{
-									case ZalraTroEngine.EVENT_CLICK:
+									case ZalraTroEngine.MOUSE_EVENT_CLICK:
 
 										// Click coordinates are turned into the part's own
 										// unrotated units. At rotation 90, local x is (y - Top) /
@@ -2549,7 +2549,7 @@ namespace ZalraTro
 
 										}
 										break;
-									case ZalraTroEngine.EVENT_MOUSEMOVE:
+									case ZalraTroEngine.MOUSE_EVENT_MOVE:
 										// In relative mode move coordinates are measured from the
 										// part's corner. Otherwise they are whole-canvas
 										// coordinates divided by Zoom.
@@ -2558,21 +2558,21 @@ namespace ZalraTro
 										else
                                             c.MouseMove((int)((x / Zoom)), (int)((y / Zoom)), (int)((x)), (int)((y)), button);
                                         break;
-									case ZalraTroEngine.EVENT_MOUSEDOWN:
+									case ZalraTroEngine.MOUSE_EVENT_MOUSEDOWN:
 										dirty = c.MouseDown((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (int) ((x - r.Left)), (int) ((y - r.Top)), button);
 										break;
-									case ZalraTroEngine.EVENT_MOUSEUP:
+									case ZalraTroEngine.MOUSE_EVENT_MOUSEUP:
 										c.MouseUp((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (int) ((x - r.Left)), (int) ((y - r.Top)), button);
 										break;
-									case ZalraTroEngine.EVENT_KEYPRESS:
+									case ZalraTroEngine.KEYPRESS_EVENT:
 										c.KeyPressed(x, y);
 										break;
-									case ZalraTroEngine.EVENT_KEYDOWN:
+									case ZalraTroEngine.KEYDOWN_EVENT:
 										// A key the part does not handle returns false at once, so
 										// the caller can process it itself.
 										if (!c.KeyDown(x, y)) { return false; }
 										break;
-									case ZalraTroEngine.EVENT_KEYUP:
+									case ZalraTroEngine.KEYUP_EVENT:
 										c.KeyUp(x, y);
 										break;
 
@@ -2602,7 +2602,7 @@ namespace ZalraTro
 			}
 			{
 				// A mouse down on empty space still asks for a repaint.
-				if (eventType == ZalraTroEngine.EVENT_MOUSEDOWN)
+				if (eventType == ZalraTroEngine.MOUSE_EVENT_MOUSEDOWN)
 				{
 					Dirty = true;
 					uiState.Dirty();

@@ -757,6 +757,21 @@ namespace ZalraTro
         myLayersVector = 255;
 
     }//initialise
+    /// <summary>
+    /// Replaces the sheet drawn behind the frame's contents with the group parsed from xml;
+    /// null removes it.
+    /// </summary>
+    public void setDrawingSheet(IopenBELNONORXmlNode xml)
+    {
+        if (mySheet != null)
+            mySheet.Dispose();
+        mySheet = null;
+        if (xml == null)
+            return;
+        IDXRenderable sheet = new dxFrame(myGE);
+        sheet.parseXML(xml);
+        mySheet = sheet;
+    }
     public void appendUse(IopenBELNONORXmlNode USE)
     {
         IDXRenderable newObject = null;

@@ -1,5 +1,5 @@
 using System;
-using GraphicEngine;
+using static ZalraTro.GraphicEngine;
 using com.solvaria.interfaces;
 
 namespace ZalraTro

@@ -23,5 +23,17 @@ namespace ZalraTro
 		public dxoBitmap(GraphicEngine g) : base(g)
 		{
 		}
+
+		/// <summary>
+		/// The shape holds no picture of its own (only resource ids), so it draws nothing and
+		/// reports the transformed bounds of its box.
+		/// </summary>
+		public override dxRECT draw(DrawContext context)
+		{
+			IMatrix m = CreateTransform(context);
+			myscreenRect.setBoundary(m.computeX(myX, myY), m.computeY(myX, myY),
+				m.computeX(myX + myWidth, myY + myHeight), m.computeY(myX + myWidth, myY + myHeight));
+			return context.TransformToGlobalCoords(myscreenRect);
+		}
 	}
 }

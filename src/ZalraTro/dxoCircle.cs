@@ -31,7 +31,7 @@ namespace ZalraTro
 			y = t.computeY(myX, myY);
 
 			//the screen area includes the stroke around the circle
-			extent = (myRadiusInner + myStrokeWidth) * context.Zoom;
+			extent = (myRadiusInner + arv) * context.Zoom;
 			myscreenRect.Left = (int) (x - extent);
 			myscreenRect.Top = (int) (y - extent);
 			myscreenRect.Right = (int) (x + extent);
@@ -116,6 +116,16 @@ namespace ZalraTro
 					_brush.Parse(updateValue);
 				}
 				return false;
+			}
+
+			public void RuntimeNotifications()
+			{
+				throw new NotSupportedException();
+			}
+
+			public void Render()
+			{
+				throw new NotSupportedException();
 			}
 
 			public void ValueChanged(IGraphicUpdate g, IopenBELNONORXmlNode node)

@@ -149,11 +149,11 @@ namespace ZalraTro
 						break;
 					case "stroke-width":
 						myLocalStrokeWidth = true;
-						myStrokeWidth = modSVG.calcX(item.Value);
+						arv = modSVG.calcX(item.Value);
 						break;
 					case "fill":
 						myLocalFill = true;
-						myfillColor = GraphicEngine.GX.getSVGColor(item.Value);
+						arw = GraphicEngine.GX.getSVGColor(item.Value);
 						myFillName = item.Value;
 						break;
 					case "transform":

@@ -386,18 +386,18 @@ namespace ZalraTro {
 
             if (myScalor != 1.0) {
                 m_s = new matrix();
-                ((matrix)m_s).setScale(myScalor, myScalor);
+                ((IMatrix)m_s).setScale(myScalor, myScalor);
                 m_1 = new matrix();
-                ((matrix)m_1).setRotateSpecial(myRotation);
+                ((IMatrix)m_1).setRotateSpecial(myRotation);
                 m_1 = m_1.multiply(m_s);
             }
             else {
                 m_1 = new matrix();
-                ((matrix)m_1).setRotateSpecial(myRotation);
+                ((IMatrix)m_1).setRotateSpecial(myRotation);
             }
 
             m1 = new matrix();
-            ((matrix)m1).setTranslate(myX, myY);
+            ((IMatrix)m1).setTranslate(myX, myY);
             return m_1.multiply(m1);
         }
         public void constructor(dxFrame frame, double x1, double y1, int orientation, double scalor) {

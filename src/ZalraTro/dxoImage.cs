@@ -65,6 +65,16 @@ namespace ZalraTro
             _dynamicImage = xml;
         }
         #endregion
+
+        #region IAsyncRequest Members
+        public void RuntimeNotifications()
+        {
+        }
+
+        public void Render()
+        {
+        }
+        #endregion
         #endregion
 
         private class ImageListener : IopenBELNONORXmlNodeListener, IAsyncRequest, IDirty

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using com.solvaria.interfaces;
 using ZalraTro;
 using ZalraTro.Interfaces;
-using NorroTo;
 
 namespace ZalraTro {
     /// <summary>

@@ -51,6 +51,14 @@ namespace ZalraTro
             return createMatrixFromAttributeString(matrixString, ref loc_myX, ref loc_myY, ref loc_myRotation, ref loc_myScalorX, ref loc_myScalorY); 
         }
 
+        /// <summary>
+        /// Reads a transform attribute on its own: no offset, no rotation and unit scale to start from.
+        /// </summary>
+        public static IMatrix createMatrixFromAttributeStringByVal(string matrixString)
+        {
+            return createMatrixFromAttributeStringByVal(matrixString, 0, 0, 0, 1, 1);
+        }
+
         //Creates a matrix with a move and rotation
         public static IMatrix createMatrixFromAttributeString(string matrixString, ref double myX, ref double myY, ref int myRotation, ref double myScalorX, ref double myScalorY)
         {

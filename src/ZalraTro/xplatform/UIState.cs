@@ -312,6 +312,22 @@ namespace ZalraTro.xplatform
             get { return 0; }
             
         }
+
+        public virtual int VerticalScroll { get; set; }
+
+        public virtual int VerticalScrollMax { get; set; }
+
+        public virtual int HorizontalScroll { get; set; }
+
+        public virtual int HorizontalScrollMax { get; set; }
+
+        /// <summary>
+        /// Without a window the screen rectangle is the drawing area at the origin.
+        /// </summary>
+        public virtual IRectangle ScreenRectangle
+        {
+            get { return GX.createRectangle(0, 0, Width, Height); }
+        }
 #endregion
 
 
