@@ -145,11 +145,12 @@ namespace BELNONOR.Tests
         }
 
         // Draws the sheet onto a bitmap as printing does; drawing places the pins.
-        static void Draw(Sheet sheet)
+        static System.Drawing.Bitmap Draw(Sheet sheet)
         {
             var bmp = new System.Drawing.Bitmap(400, 300);
             using (var gr = System.Drawing.Graphics.FromImage(bmp))
                 sheet.g.draw(new GraphicsWinImpl(gr), true);
+            return bmp;
         }
 
         [Fact]
@@ -173,6 +174,23 @@ namespace BELNONOR.Tests
             int at = 1 + n;
             Assert.Equal(2, (nets[at] << 16) | (nets[at + 1] << 8) | nets[at + 2]);
             Assert.Equal(new byte[] { 0, 0, 1, 0, 0, 1, 0, 0, 2, 0, 0, 1 }, nets.Skip(at + 3).ToArray());
+        }
+
+        [Fact]
+        public void AnEllipseWithATransformKeepsItsAxes()
+        {
+            // A transform without a scale (here a plain translate) must not turn the ellipse:
+            // its long axis stays horizontal. At zoom 2 its centre is drawn at (100,100).
+            var sheet = new Sheet();
+            var part = new Placed(1, sheet,
+                "<g id='E'><ellipse cx='50' cy='50' rx='30' ry='4' fill='black' transform='translate(0,0)'/></g>", 0, 0);
+            sheet.g.appendComponent(part);
+            sheet.g.Zoom = 2;
+
+            var bmp = Draw(sheet);
+
+            Assert.Equal(0, bmp.GetPixel(150, 100).R);   // on the long axis, right of the centre
+            Assert.Equal(255, bmp.GetPixel(100, 150).R); // as far below the centre: blank
         }
     }
 }

@@ -157,7 +157,7 @@ namespace ZalraTro
 						myFillName = item.Value;
 						break;
 					case "transform":
-						localTransform = modSVG.createMatrixFromAttributeStringByVal(item.Value, 0, 0, 0, 0, 0);
+						localTransform = modSVG.createMatrixFromAttributeStringByVal(item.Value);
 						break;
 				}
 			}
