@@ -974,7 +974,7 @@ namespace belnonor.componentImpl.PICMICROS
                 // Reads the stored package back through the property; an override of DevicePackage
                 // can supply a different one here.
                 myDevicePackage = this.DevicePackage;
-                IOPENVBBInterface_initSVGRenderer();
+                ((IopenBELNONORInterface)this).initSVGRenderer();
             }
 
             if (myDevicePackage != null)

@@ -32,11 +32,11 @@ namespace belnonor.componentImpl.PICMICROS
 	private bool mySSPEdge;
 	private bool mySSP_CK;
 	private bool mySSP_DAT;
-	private belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage mySDI;
-	private belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage mySDO;
-	private belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage mySCK;
-	private belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage mySDA;
-	private belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage mySCL;
+	private global::com.solvaria.interfaces.IOpenBELNONORVoltage mySDI;
+	private global::com.solvaria.interfaces.IOpenBELNONORVoltage mySDO;
+	private global::com.solvaria.interfaces.IOpenBELNONORVoltage mySCK;
+	private global::com.solvaria.interfaces.IOpenBELNONORVoltage mySDA;
+	private global::com.solvaria.interfaces.IOpenBELNONORVoltage mySCL;
 	private int mySPPReadBit;
 	private int mySSPRead;
 	private int mySSPWriteBit;
@@ -86,9 +86,9 @@ namespace belnonor.componentImpl.PICMICROS
 	private int mySSPTX;
 	private int mySSPRX;
 	private int mySSPBit;
-	private belnonor.com.solvaria.interfaces.IopenBELNONORInterface parent;
+	private global::com.solvaria.interfaces.IopenBELNONORInterface parent;
 
-	public void constructor(ref belnonor.componentImpl.PICMICROS.interruptControl.InterruptLogic interrupt,ref belnonor.com.solvaria.interfaces.IopenBELNONORInterface theParent, ref belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage sdi,ref  belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage sdo,ref  belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage sck,ref  belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage sda,ref  belnonor.com.solvaria.interfaces.IOpenBELNONORVoltage scl)
+	public void constructor(ref belnonor.componentImpl.PICMICROS.interruptControl.InterruptLogic interrupt,ref global::com.solvaria.interfaces.IopenBELNONORInterface theParent, ref global::com.solvaria.interfaces.IOpenBELNONORVoltage sdi,ref  global::com.solvaria.interfaces.IOpenBELNONORVoltage sdo,ref  global::com.solvaria.interfaces.IOpenBELNONORVoltage sck,ref  global::com.solvaria.interfaces.IOpenBELNONORVoltage sda,ref  global::com.solvaria.interfaces.IOpenBELNONORVoltage scl)
 	{
 		myInterrupt = interrupt;
 		mySDI = sdi;

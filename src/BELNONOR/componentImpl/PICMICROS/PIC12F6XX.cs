@@ -186,7 +186,7 @@ namespace belnonor.componentImpl.PICMICROS
                 // The order is fixed by EEPROMModule: 0x9C and 0x9D come first, then 0x9A and
                 // 0x9B.
                 int[] eepromRegs = { 0x9C, 0x9D, 0x9A, 0x9B };
-                cpu.registerSFR(new EEPROMModule(this, ((CPU12FCORE)cpu).EEPROM, ic.EEPROMInterrupt, eepromRegs));
+                cpu.registerSFR(new EEPROMModule(this, ((CPU12FCORE)cpu).EEPROM, (InterruptBit)ic.EEPROMInterrupt, eepromRegs));
                 // For read-only EEPROM, the stored contents are loaded into the CPU's EEPROM
                 // instead of being written back.
                 if (EEPROMReadOnly)

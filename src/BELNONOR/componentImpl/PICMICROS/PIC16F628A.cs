@@ -208,7 +208,7 @@ namespace belnonor.componentImpl.PICMICROS
             int[] regSetUART = SFRAddresses(EUSART.SpecialFunctionRegisters());
             // RX is PORTB[1]; the number 2 refers to the TX line on txPort.
             var uart = new EUSART(regSetUART, this, txPort, 2, ref this.DevicePackage.PORTB[1],
-                intcon.RC1Interrupt, intcon.TX1Interrupt);
+                (InterruptBit)intcon.RC1Interrupt, (InterruptBit)intcon.TX1Interrupt);
             cpu.setStdOutPeripheral(uart);
             cpu.registerSFR(uart);
         }
@@ -218,7 +218,7 @@ namespace belnonor.componentImpl.PICMICROS
             cpu.registerSFR(new Timer0Module(this, 
                 myTimeStep, 
                 this.DevicePackage.PORTA[4], 
-                intcon.Timer0Interrupt,
+                (InterruptBit)intcon.Timer0Interrupt,
                 null));
         }
 
@@ -227,7 +227,7 @@ namespace belnonor.componentImpl.PICMICROS
             // Addresses are resolved by name through the indexer, in the order EECON1, EECON2,
             // EEDATA, EEADR.
             int[] eeregs = new int[] { this[EECON1], this[EECON2], this[EEDATA], this[EEADR] };
-            cpu.registerSFR(new EEPROM_16F84(this,((CPU16FCORE)cpu).EEPROM, intcon.EEPROMInterrupt, eeregs));
+            cpu.registerSFR(new EEPROM_16F84(this,((CPU16FCORE)cpu).EEPROM, (InterruptBit)intcon.EEPROMInterrupt, eeregs));
         }
 
 

@@ -237,7 +237,7 @@ namespace belnonor.componentImpl.PICMICROS
             cpu.registerSFR(new Timer0Module(this, 
                 myTimeStep, 
                 d.PORTA[4], 
-                ic.Timer0Interrupt, 
+                (InterruptBit)ic.Timer0Interrupt, 
                 cpu16.WDT));
 
             // The order must match what EEPROM_16F84 expects, and the addresses must agree with
@@ -245,7 +245,7 @@ namespace belnonor.componentImpl.PICMICROS
             int[] eeregs = new int[] {0x88, 0x89, 0x08, 0x09}; //EECON1, EECON2, EEDATA, EEADR
             cpu.registerSFR(new EEPROM_16F84(this, 
                 ((CPU16FCORE)cpu).EEPROM, 
-                ic.EEPROMInterrupt, 
+                (InterruptBit)ic.EEPROMInterrupt, 
                 eeregs));
 
             d.registerChangeListeners(cpu);

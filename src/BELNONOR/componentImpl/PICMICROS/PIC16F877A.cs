@@ -156,10 +156,10 @@ namespace belnonor.componentImpl.PICMICROS
 			cpu.registerSFR((ISFR) portC);
 			cpu.registerSFR((ISFR) new Port(this, pkg.PORTD, 8, 0x88, 8));
 
-			cpu.registerSFR((ISFR) new Timer0Module(this, myTimeStep, pkg.PORTA[4], interrupt.Timer0Interrupt, null));
+			cpu.registerSFR((ISFR) new Timer0Module(this, myTimeStep, pkg.PORTA[4], (InterruptBit)interrupt.Timer0Interrupt, null));
 			// Shares the portC object with the port register, so the serial module and port C act
 			// on the same pins; pin 6 and pin 7 of port C are its two lines.
-			EUSART usartModule = new EUSART(this, portC, 6, ref pkg.PORTC[7], interrupt.RC1Interrupt, interrupt.TX1Interrupt);
+			EUSART usartModule = new EUSART(this, portC, 6, ref pkg.PORTC[7], (InterruptBit)interrupt.RC1Interrupt, (InterruptBit)interrupt.TX1Interrupt);
 			cpu.registerSFR((ISFR) usartModule);
 			cpu.setStdOutPeripheral(usartModule);
 
@@ -169,9 +169,9 @@ namespace belnonor.componentImpl.PICMICROS
 			int EEDATA_Address = 0x10C;
 			int EEADR_Address = 0x10D;
 			int[] eepromRegisters = {EECON1_Address, EECON2_Address, EEDATA_Address, EEADR_Address};
-			cpu.registerSFR((ISFR) new EEPROM_16F84(this, ((CPU16FCORE)cpu).EEPROM, interrupt.EEPROMInterrupt, eepromRegisters ));
+			cpu.registerSFR((ISFR) new EEPROM_16F84(this, ((CPU16FCORE)cpu).EEPROM, (InterruptBit)interrupt.EEPROMInterrupt, eepromRegisters ));
 
-			cpu.registerSFR((ISFR) new ADCModule16(this, pkg.ADC, interrupt.ADCInterrupt));
+			cpu.registerSFR((ISFR) new ADCModule16(this, pkg.ADC, (InterruptBit)interrupt.ADCInterrupt));
 
 			IopenBELNONORInterface timer1Owner = this;
 			IOpenBELNONORVoltage timer1Clock = null;
@@ -179,7 +179,7 @@ namespace belnonor.componentImpl.PICMICROS
 			IOpenBELNONORVoltage timer1OscOut = null;
 			// The Timer1 clock and oscillator inputs are passed as null, so this device ties no
 			// external pin to Timer1.
-			cpu.registerSFR((ISFR) new Timer1Module(this, interrupt.Timer1Interrupt, ref timer1Owner, ref timer1Clock, ref timer1OscIn, ref timer1OscOut));
+			cpu.registerSFR((ISFR) new Timer1Module(this, (InterruptBit)interrupt.Timer1Interrupt, ref timer1Owner, ref timer1Clock, ref timer1OscIn, ref timer1OscOut));
 
 			// Change listeners are attached only after every peripheral is registered, and the
 			// reset then puts the whole set into its start state.

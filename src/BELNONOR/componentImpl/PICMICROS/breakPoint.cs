@@ -165,7 +165,7 @@ namespace belnonor.componentImpl.PICMICROS
 				{
 					// Grows to twice the count plus one whenever the last slot is filled, so the
 					// next write always has room: 21 slots full gives 43.
-					mySourceMap = (break_Info[])Utils.CopyArray(mySourceMap, new break_Info[myCount * 2 + 1]);
+					mySourceMap = (break_Info[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(mySourceMap, new break_Info[myCount * 2 + 1]);
 				}
 			}
 		}

@@ -50,6 +50,15 @@ namespace belnonor.componentImpl.PICMICROS
         public const short QBCOLOR_LIGHT_YELLOW = 14;
         public const short QBCOLOR_BRIGHT_WHITE = 15;
 
+        /// <summary>
+        /// Values of the core's debug_flag: doBreak is DEBUG_NOT_RUNNING, so the core stays halted
+        /// at the first instruction until the debugger lets it go.
+        /// </summary>
+        public enum DEBUG_FLAG_VALUES
+        {
+            doBreak = 1
+        }
+
         #endregion
 
         #region publics
@@ -251,6 +260,56 @@ namespace belnonor.componentImpl.PICMICROS
             }
 
             return returnValue;
+        }
+
+        /// <summary>
+        /// Drives each output pin (TRIS bit clear) from its latch bit, port[0] being bit 0: a set
+        /// bit gives 1.0 and a clear bit 0.0. Input pins and pins not connected are left alone.
+        /// </summary>
+        public static void writePortBits(ref IOpenBELNONORVoltage[] port, int tris, int latch)
+        {
+            for (int ii = 0; ii < port.Length; ii++)
+            {
+                IOpenBELNONORVoltage pin = port[ii];
+                if (pin != null && (tris & (1 << ii)) == 0)
+                {
+                    if ((latch & (1 << ii)) != 0)
+                    {
+                        pin.setHigh();
+                    }
+                    else
+                    {
+                        pin.setLow();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Applies the port direction to the pins: an output (TRIS bit clear) becomes a voltage
+        /// source of this parent starting at its latch level (1.0 or 0.0), an input (TRIS bit set)
+        /// becomes a voltage sink. Pins not connected are skipped.
+        /// </summary>
+        public static void writeTRISPortBits(ref IOpenBELNONORVoltage[] port, ref int tris, ref int latch, ref IopenBELNONORInterface parent)
+        {
+            for (int ii = 0; ii < port.Length; ii++)
+            {
+                IOpenBELNONORVoltage pin = port[ii];
+                if (pin == null)
+                {
+                    continue;
+                }
+                if ((tris & (1 << ii)) == 0)
+                {
+                    pin.UnRegisterAsVoltageSink(parent);
+                    pin.RegisterAsVoltageSource(parent, (latch & (1 << ii)) != 0 ? 1.0 : 0.0);
+                }
+                else
+                {
+                    pin.UnRegisterAsVoltageSource(parent);
+                    pin.RegisterAsVoltageSink(parent);
+                }
+            }
         }
 
         public static IOpenBELNONORVoltage[] MapPort(IopenBELNONORPortInterface interface_Renamed, params object[] pins)

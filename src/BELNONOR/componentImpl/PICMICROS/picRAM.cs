@@ -344,7 +344,7 @@ namespace belnonor.componentImpl.PICMICROS
             if (toAddress > Microsoft.VisualBasic.Information.UBound(myRAM, 1))
             {
                 ram[] newRAM = new ram[toAddress + 1];
-                myRAM = (ram[])Utils.CopyArray(myRAM, newRAM);
+                myRAM = (ram[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(myRAM, newRAM);
                 mySize = toAddress;
             }
 

@@ -187,7 +187,7 @@ namespace belnonor.componentImpl.PICMICROS {
 				// Grows to 2*UBound+1, so for example 60000 becomes 120001 slots; a single
 				// doubling is assumed to reach the requested line.
 				if (Operators.ConditionalCompareObjectGreaterEqual(line, Information.UBound(this.mySource, 1), true)) {
-					this.mySource = (string[]) Utils.CopyArray(this.mySource, new string[2 * Information.UBound(this.mySource, 1) + 1]);
+					this.mySource = (string[]) Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(this.mySource, new string[2 * Information.UBound(this.mySource, 1) + 1]);
 				}
 				this.mySource[Conversions.ToInteger(line)] = value;
 				// maxLine only grows; writing a lower line leaves it unchanged.
@@ -201,7 +201,7 @@ namespace belnonor.componentImpl.PICMICROS {
 		public void set_programLine(int line, int Value) {
 			// Same doubling rule as the source indexer.
 			if (line > Information.UBound(this.myROM, 1)) {
-				this.myROM = (int[]) Utils.CopyArray(this.myROM, new int[2 * Information.UBound(this.myROM, 1) + 1]);
+				this.myROM = (int[]) Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(this.myROM, new int[2 * Information.UBound(this.myROM, 1) + 1]);
 			}
 			
 			this.myROM[line] = Value;

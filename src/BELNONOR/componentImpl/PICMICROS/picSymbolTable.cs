@@ -91,6 +91,40 @@ namespace belnonor.componentImpl.PICMICROS
             return functionReturnValue;
         }
 
+        /// <summary>
+        /// Records a symbol under its name and its address. The address is kept as given (hex text
+        /// from a listing's symbol table, or a number); text is read as hex for the address lookup.
+        /// A name or address already recorded keeps its first entry, so a listing that repeats a
+        /// symbol loads without error.
+        /// </summary>
+        public void addSymbol(string symbol, ref object address)
+        {
+            picSymbol newSymbol = new picSymbol();
+            newSymbol.symbol = symbol;
+            newSymbol.Address = address;
+
+            string key = picNumeric.createKey(symbol);
+            if (!mySymbolTable.Contains(key))
+            {
+                mySymbolTable.Add(newSymbol, key);
+            }
+
+            int value;
+            if (address is string)
+            {
+                value = picNumeric.Hex2Dec(Strings.Trim(Conversions.ToString(address)));
+            }
+            else
+            {
+                value = Conversions.ToInteger(address);
+            }
+            string addressKey = createAddressKey(ref value);
+            if (!myLookupTable.Contains(addressKey))
+            {
+                myLookupTable.Add(newSymbol, addressKey);
+            }
+        }
+
         public class SymbolData
         {
             public string Name;

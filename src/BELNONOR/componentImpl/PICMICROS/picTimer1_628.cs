@@ -1,9 +1,7 @@
 #pragma warning disable 162
 using com.solvaria.interfaces;
-using picUtilityFunctions;
 using System;
 using belnonor;
-using BELNONORPublicVariables;
 
 namespace belnonor.componentImpl.PICMICROS
 {
@@ -83,9 +81,9 @@ namespace belnonor.componentImpl.PICMICROS
             if (myCCP1CompareEnabled)
             {
                 if (myCPP1CompareLatch)
-                    re_portB = picUtilityFunctions.picNumeric.setBit(re_portB, 3);
+                    re_portB = picNumeric.setBit(re_portB, 3);
                 else
-                    re_portB = picUtilityFunctions.picNumeric.clrBit(re_portB, 3);
+                    re_portB = picNumeric.clrBit(re_portB, 3);
             }
             return re_portB;
         }

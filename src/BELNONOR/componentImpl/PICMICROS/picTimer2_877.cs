@@ -1,8 +1,6 @@
 #pragma warning disable 162
 using com.solvaria.interfaces;
-using picUtilityFunctions;
 using belnonor;
-using BELNONORPublicVariables;
 
 namespace belnonor.componentImpl.PICMICROS
 {

@@ -1,4 +1,3 @@
-using picUtilityFunctions;
 
 namespace belnonor.componentImpl.PICMICROS
 {

@@ -11,7 +11,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
     /// Single-register A/D converter. ADCON0 selects the channel and enables the converter. Setting
     /// the GO bit samples the pin at once and raises the interrupt without any conversion delay.
     /// </summary>
-    class ADCModule18Enhanced : Peripheral, belnonor.componentImpl.PICMICROS.peripherals.ISFR
+    class ADCModule18Enhanced : Peripheral, belnonor.componentImpl.PICMICROS.ISFR
     {
         bool myEnabled;
         InterruptBit myInterrupt;

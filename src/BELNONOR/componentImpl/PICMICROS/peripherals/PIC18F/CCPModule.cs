@@ -10,7 +10,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
     /// compare and PWM state is kept in CCPCON_Reg, CCPRH_Reg and CCPRL_Reg rather than in device
     /// memory.
     /// </summary>
-    class CCPModule : Peripheral, belnonor.componentImpl.PICMICROS.peripherals.ISFR
+    class CCPModule : Peripheral, belnonor.componentImpl.PICMICROS.ISFR
     {
         public const int PIC18F_CCPCON_INDEX = 0;
         public const int PIC18F_CCPRH_INDEX = 1;

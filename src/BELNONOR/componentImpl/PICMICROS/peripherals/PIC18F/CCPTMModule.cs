@@ -51,21 +51,21 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
                     case 0:
                         {
                             if ((CCP[1] != null))
-                                CCP[1].AssignPWMCaptureTimers(timers[2], timers[1]);
+                                CCP[1].AssignPWMCaptureTimers((ISFR)timers[2], (ISFR)timers[1]);
                             break;
                         }
 
                     case 1:
                         {
                             if ((CCP[1] != null))
-                                CCP[1].AssignPWMCaptureTimers(timers[4], timers[1]);
+                                CCP[1].AssignPWMCaptureTimers((ISFR)timers[4], (ISFR)timers[1]);
                             break;
                         }
 
                     case 2:
                         {
                             if ((CCP[1] != null))
-                                CCP[1].AssignPWMCaptureTimers(timers[6], timers[5]);
+                                CCP[1].AssignPWMCaptureTimers((ISFR)timers[6], (ISFR)timers[5]);
                             break;
                         }
                 }
