@@ -1,0 +1,387 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using com.solvaria.interfaces;
+using com.solvaria.messages;
+using com.solvaria.parameters;
+using com.solvaria.openBELNONOR;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    /// <summary>
+    /// The PIC part (issue 13). The PIC classes are internal: like ReferenceClass, the tests create
+    /// them by class name and then talk to them through the public interfaces the program uses
+    /// (IopenBELNONORInterface for the breadboard, IDebugee for the debugger).
+    /// </summary>
+    public class PicTests
+    {
+        static readonly Assembly App = typeof(OpenBELNONORModel).Assembly;
+
+        static Type Pic(string name)
+        {
+            return App.GetType("belnonor.componentImpl.PICMICROS." + name, true);
+        }
+
+        /// <summary>
+        /// A net map where each pin of component 1 is its own net: a 24-bit count, then per pin a
+        /// 24-bit component, 24-bit pin and name.
+        /// </summary>
+        static byte[] OwnNets(int pinCount)
+        {
+            var s = new MemoryStream();
+            for (int pin = 1; pin <= pinCount; pin++)
+            {
+                byte[] name = System.Text.Encoding.UTF8.GetBytes("N" + pin);
+                s.Write(new byte[] { 0, 0, 1, 0, 0, 1, 0, 0, (byte)pin, (byte)name.Length }, 0, 10);
+                s.Write(name, 0, name.Length);
+            }
+            return s.ToArray();
+        }
+
+#if PIC_CORE
+        // ---- The PIC core: compiled once the core is in the build (it needs UART from the
+        // component base, issue 4, and AppEngine.HEXReaderService, issue 15). ----
+
+        static IopenBELNONORInterface NewVoltageOwner()
+        {
+            return (IopenBELNONORInterface)Activator.CreateInstance(Pic("PIC16F84A"));
+        }
+
+        [Fact]
+        public void PortBitsDriveOutputsFromTheLatchAndLeaveInputsAsSinks()
+        {
+            var model = new OpenBELNONORModel(null, 2);
+            model.Resolve(OwnNets(2));
+            IopenBELNONORPortInterface pins = model.getComponentPins(1, null, 2);
+            var port = new IOpenBELNONORVoltage[] { pins.getPin(1), pins.getPin(2) };
+            IopenBELNONORInterface parent = NewVoltageOwner();
+            MethodInfo writeTris = Pic("picMod").GetMethod("writeTRISPortBits");
+            MethodInfo writePort = Pic("picMod").GetMethod("writePortBits");
+
+            // bit 0 output, bit 1 input; latch 0x03
+            writeTris.Invoke(null, new object[] { port, 0x02, 0x03, parent });
+            Assert.True(port[0].isARegisteredVoltageSource(parent));
+            Assert.Equal(1.0, port[0].Voltage);
+            Assert.True(port[1].isARegisteredVoltageSink(parent));
+            Assert.False(port[1].isARegisteredVoltageSource(parent));
+
+            writePort.Invoke(null, new object[] { port, 0x02, 0x00 });
+            Assert.Equal(0.0, port[0].Voltage);
+            Assert.NotEqual(0.0, port[1].Voltage);
+        }
+
+        class Debugger : IDebugger
+        {
+            public int Halts;
+            public void attach(IDebugee debugee, string debuggerName) { }
+            public void notifyHalt(string debuggerName, string debuggeeMessage) { Halts++; }
+        }
+
+        /// <summary>
+        /// The solution as the device sees it: no solution directory, nothing licensed.
+        /// </summary>
+        class Solution : IVBBApp
+        {
+            public Uri SolutionDirectory { get { return null; } set { } }
+            public bool IsFeatureLicensed(string feature) { return false; }
+            public string Licenses { get { return ""; } }
+            public string Token { get { return ""; } }
+            public void IssueAward(AwardAction award) { throw new NotSupportedException(); }
+            public void IssueAwardSpecial(string award) { throw new NotSupportedException(); }
+            public bool IsAwarded(AwardAction award) { throw new NotSupportedException(); }
+            public IPlatformToolkit PlatformToolkit { get { throw new NotSupportedException(); } }
+            public IReferences References { get { throw new NotSupportedException(); } }
+            public IVBBOptions Options { get { throw new NotSupportedException(); } }
+            public IRecentlyUsed RecentlyUsed { get { throw new NotSupportedException(); } }
+            public string readFileAsString(string filename) { throw new NotSupportedException(); }
+            public string CreateUniqueKey() { throw new NotSupportedException(); }
+            public IopenBELNONORExec Exec { get { throw new NotSupportedException(); } }
+            public List<IopenBELNONORXmlDocument> LibraryXmlDocs { get { throw new NotSupportedException(); } }
+            public bool isRunning { get { throw new NotSupportedException(); } }
+            public void SelectCurrentDesignSheet(object o, object parent) { throw new NotSupportedException(); }
+            public string AppPath { get { throw new NotSupportedException(); } }
+            public string AccessToken { get { throw new NotSupportedException(); } }
+            public int State { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+            public Uri TempDirectory { get { throw new NotSupportedException(); } }
+            public Dictionary<string, IRuntimeProperty> RuntimeProperties { get { throw new NotSupportedException(); } }
+            public bool IsStaticAnalysisEnabled { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+            public string Build(IDXComponentCallback component) { throw new NotSupportedException(); }
+            public bool IsBelnonor4Arduino { get { throw new NotSupportedException(); } }
+            public void SendToast(ConsoleMessage message) { throw new NotSupportedException(); }
+        }
+
+        /// <summary>
+        /// A device on its own nets, wired by the model, with a source project attached so no HEX
+        /// file is fetched; the program words go in through IDebugee.setROM.
+        /// </summary>
+        class Rig
+        {
+            public IopenBELNONORInterface Device;
+            public IDebugee Cpu;
+            public IopenBELNONORPortInterface Pins;
+            public Debugger Debugger = new Debugger();
+
+            public Rig(string device, int pinCount, string source = "blink", string debugPort = null)
+            {
+                var model = new OpenBELNONORModel(null, 2, null, Debugger, null);
+                model.Resolve(OwnNets(pinCount));
+                IopenNorroTo props = new OpenNorroTo();
+                Device = (IopenBELNONORInterface)Activator.CreateInstance(Pic(device), props, null, new Solution());
+                props.getNamedProperty("Project").Value = source;
+                if (debugPort != null)
+                    props.getNamedProperty("MPLABX Port").Value = debugPort;
+                Device.GetType().GetMethod("setProperties").Invoke(Device, new object[] { props });
+                Pins = model.getComponentPins(1, Device, pinCount);
+                Device.wirePins(Pins, new OpenBELNONORWiringErrors());
+                Cpu = (IDebugee)Device.GetType().GetMethod("getDebuggableCPU").Invoke(Device, null);
+            }
+
+            public void Load(params int[] words)
+            {
+                Cpu.setROM(words, 0, words.Length);
+            }
+
+            /// <summary>
+            /// One scheduler step of the given number of 1 µs instruction cycles.
+            /// </summary>
+            public void Run(int cycles)
+            {
+                var info = new OpenBELNONORStepInfoImpl();
+                info.ForecastTimeStep = cycles * 1e-6;
+                Device.step(info.ForecastTimeStep, info);
+                Device.sweepPins(info.ForecastTimeStep);
+            }
+
+            public void Step(int instructions = 1)
+            {
+                for (int i = 0; i < instructions; i++)
+                {
+                    Cpu.step();
+                    Run(2);
+                }
+            }
+
+            public int Status { get { return Cpu.getRAM(3); } }
+        }
+
+        // PIC16 mid-range opcodes
+        static int MOVLW(int k) { return 0x3000 | k; }
+        static int ADDLW(int k) { return 0x3E00 | k; }
+        static int SUBLW(int k) { return 0x3C00 | k; }
+        static int MOVWF(int f) { return 0x0080 | f; }
+        static int MOVF_W(int f) { return 0x0800 | f; }
+        static int INCF_F(int f) { return 0x0A80 | f; }
+        static int DECFSZ_F(int f) { return 0x0B80 | f; }
+        static int XORWF_F(int f) { return 0x0680 | f; }
+        static int CLRF(int f) { return 0x0180 | f; }
+        static int BSF(int f, int b) { return 0x1400 | (b << 7) | f; }
+        static int BCF(int f, int b) { return 0x1000 | (b << 7) | f; }
+        static int BTFSS(int f, int b) { return 0x1C00 | (b << 7) | f; }
+        static int BTFSC(int f, int b) { return 0x1800 | (b << 7) | f; }
+        static int CALL(int k) { return 0x2000 | k; }
+        static int GOTO(int k) { return 0x2800 | k; }
+        static int RETLW(int k) { return 0x3400 | k; }
+        const int RETURN = 0x0008, RETFIE = 0x0009, NOP = 0;
+        const int STATUS = 3, PORTB = 6, TRISB = 0x86, INTCON = 0x0B, OPTION_REG = 0x81;
+        const int C = 1, DC = 2, Z = 4;
+
+        [Fact]
+        public void ArithmeticSetsCarryDigitCarryAndZero()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(MOVLW(0xFF), ADDLW(0x01), MOVWF(0x0C), MOVLW(0x05), SUBLW(0x03), MOVWF(0x0D), GOTO(6));
+
+            pic.Step(3);
+            Assert.Equal(C | DC | Z, pic.Status & 7);
+            Assert.Equal(0, pic.Cpu.getRAM(0x0C));
+
+            pic.Step(3);
+            // 3 - 5 borrows: C clear, result 0xFE
+            Assert.Equal(0, pic.Status & (C | Z));
+            Assert.Equal(0xFE, pic.Cpu.getRAM(0x0D));
+        }
+
+        [Fact]
+        public void RP0SelectsBankOneAndGeneralRamIsMirrored()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            // 0x06 is PORTB in bank 0 and TRISB in bank 1; 0x0C-0x4F shows in both banks.
+            pic.Load(BSF(STATUS, 5), MOVLW(0x0F), MOVWF(0x06), MOVLW(0x5A), MOVWF(0x0C), BCF(STATUS, 5), GOTO(6));
+
+            pic.Step(6);
+            Assert.Equal(0x0F, pic.Cpu.getRAM(TRISB));
+            Assert.Equal(0x5A, pic.Cpu.getRAM(0x0C));
+            Assert.Equal(0x5A, pic.Cpu.getRAM(0x8C));
+            Assert.Equal(0, pic.Status & 0x20);
+        }
+
+        [Fact]
+        public void SkipsJumpOverTheNextInstructionOnlyWhenTheTestHolds()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(MOVLW(2), MOVWF(0x0C),
+                DECFSZ_F(0x0C), GOTO(2),        // loops once, then skips the GOTO
+                BTFSC(0x0C, 0), INCF_F(0x0D),   // 0x0C is 0: skip the first INCF
+                BTFSS(0x0C, 0), INCF_F(0x0E),   // bit clear: no skip
+                GOTO(8));
+
+            pic.Step(2 + 3);
+            Assert.Equal(0, pic.Cpu.getRAM(0x0C));
+            Assert.Equal(4, pic.Cpu.PC);
+            pic.Step(3);
+            Assert.Equal(0, pic.Cpu.getRAM(0x0D));
+            Assert.Equal(1, pic.Cpu.getRAM(0x0E));
+            Assert.Equal(8, pic.Cpu.PC);
+        }
+
+        [Fact]
+        public void CallPushesTheReturnAddressAndReturnsComeBack()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(CALL(4), MOVWF(0x0C), CALL(5), GOTO(3),
+                RETLW(0x42),                 // 4
+                MOVLW(0x17), RETURN);        // 5
+
+            pic.Step(1);
+            Assert.Equal(4, pic.Cpu.PC);
+            pic.Step(2);
+            Assert.Equal(0x42, pic.Cpu.getRAM(0x0C));
+            pic.Step(1);
+            Assert.Equal(5, pic.Cpu.PC);
+            pic.Step(2);
+            Assert.Equal(3, pic.Cpu.PC);
+        }
+
+        [Fact]
+        public void Timer0OverflowInterruptsToTheVectorAndRetfieReenables()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(GOTO(8), NOP, NOP, NOP,
+                INCF_F(0x0C), BCF(INTCON, 2), RETFIE, NOP,           // 4: the handler
+                BSF(STATUS, 5), MOVLW(0x08), MOVWF(OPTION_REG & 0x7F), BCF(STATUS, 5), // internal clock, no prescaler
+                MOVLW(0xFA), MOVWF(1),                                 // TMR0 = 0xFA
+                MOVLW(0xA0), MOVWF(INTCON),                            // GIE | T0IE
+                GOTO(16));
+            pic.Cpu.go();
+
+            // Timer0 is brought up to date after each scheduler step, the interrupt taken in the next.
+            for (int i = 0; i < 10; i++)
+                pic.Run(20);
+            Assert.True(pic.Cpu.getRAM(0x0C) >= 1);
+            Assert.Equal(0x80, pic.Cpu.getRAM(INTCON) & 0x80);
+        }
+
+        [Fact]
+        public void ABreakpointHaltsTheRunAndStepAdvancesOneInstruction()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(CLRF(0x0C), INCF_F(0x0C), INCF_F(0x0C), INCF_F(0x0C), GOTO(4));
+            pic.Cpu.Breakpoint = 3;
+            int halts = pic.Debugger.Halts;
+            pic.Cpu.go();
+
+            pic.Run(50);
+            Assert.Equal(3, pic.Cpu.PC);
+            Assert.Equal(2, pic.Cpu.getRAM(0x0C));
+            Assert.True(pic.Debugger.Halts > halts);
+
+            pic.Run(50);
+            Assert.Equal(3, pic.Cpu.PC);
+
+            pic.Cpu.clearBreakpoint(3);
+            pic.Step();
+            Assert.Equal(4, pic.Cpu.PC);
+            Assert.Equal(3, pic.Cpu.getRAM(0x0C));
+        }
+
+        [Fact]
+        public void TheMplabXBridgeAnswersThePcOnLoopback()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var pic = new Rig("PIC16F84A", 18, "MPLABX PLUGIN", port.ToString());
+            try
+            {
+                pic.Load(NOP, NOP, GOTO(2));
+                pic.Cpu.PC = 0;
+
+                var client = new TcpClient();
+                for (int tries = 0; !client.Connected; tries++)
+                {
+                    try { client.Connect(System.Net.IPAddress.Loopback, port); }
+                    catch (SocketException) { if (tries > 40) throw; System.Threading.Thread.Sleep(50); }
+                }
+                using (client)
+                {
+                    NetworkStream s = client.GetStream();
+                    s.ReadTimeout = 5000;
+                    s.WriteByte((byte)'I');
+                    var pc = new byte[3];
+                    int n = 0;
+                    while (n < 3) n += s.Read(pc, n, 3 - n);
+                    Assert.Equal(new byte[] { 0, 0, 0 }, pc);
+
+                    s.WriteByte((byte)'Q');
+                    Assert.Equal((int)'Y', s.ReadByte());
+                }
+            }
+            finally
+            {
+                pic.Device.Dipose();
+            }
+        }
+
+        /// <summary>
+        /// A blink loop: RB0 made an output, then toggled with a count-down delay between.
+        /// </summary>
+        static int[] Blink(int tris, int port, int bit)
+        {
+            return new[] {
+                BSF(STATUS, 5), BCF(tris & 0x7F, bit), BCF(STATUS, 5),   // 0: output
+                MOVLW(1 << bit), XORWF_F(port),                          // 3: toggle
+                MOVLW(10), MOVWF(0x20), DECFSZ_F(0x20), GOTO(7),         // 5: delay
+                GOTO(3) };
+        }
+
+        static void AssertPinToggles(Rig pic, int pinNumber)
+        {
+            IOpenBELNONORVoltage pin = pic.Pins.getPin(pinNumber);
+            pic.Cpu.go();
+            pic.Run(10);
+            bool first = pin.isHigh();
+            int changes = 0;
+            for (int i = 0; i < 40; i++)
+            {
+                pic.Run(10);
+                if (pin.isHigh() != first) { changes++; first = pin.isHigh(); }
+            }
+            Assert.True(changes >= 2, "pin changed " + changes + " times");
+        }
+
+        [Fact]
+        public void A16F84ARunsABlinkProgramAndItsPinToggles()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(Blink(TRISB, PORTB, 0));
+            AssertPinToggles(pic, 6);   // RB0
+        }
+
+        [Fact]
+        public void A12F629And16F877ARunTheBlinkProgramToo()
+        {
+            var pic12 = new Rig("PIC12F629", 8);
+            pic12.Load(Blink(0x85, 5, 0));   // TRISIO, GPIO, GP0
+            AssertPinToggles(pic12, 7);
+
+            var pic877 = new Rig("PIC16F877A", 40);
+            pic877.Load(Blink(TRISB, PORTB, 0));
+            AssertPinToggles(pic877, 33);   // RB0
+        }
+#endif
+    }
+}
