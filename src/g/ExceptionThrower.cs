@@ -9,6 +9,6 @@ namespace g
     /// <summary>
     /// Returns Type objects.
     /// </summary>
-    Type[] Exceptions { get; }
+    System.Type[] Exceptions { get; }
   }
 }

@@ -3,8 +3,6 @@ namespace v {
     using System.Collections.Generic;
     using System.Windows.Forms;
     using System.Reflection;
-    using g = org.apache.bcel.generic;
-    using c = org.apache.bcel.classfile;
     using System.Runtime.InteropServices;
     using System.Xml.Serialization;
     using System.Diagnostics;

@@ -65,6 +65,49 @@ namespace AlriTor.DebugServer.Connections
             _rpcConnection.Write(buffer, offset, len);
         }
 
+        string ISerialConnection.PortName {
+
+            set {
+
+                _comm = value;
+            }
+        }
+
+        int ISerialConnection.BaudRate {
+
+            set {
+
+                _baud = value.ToString();
+            }
+        }
+
+        int ISerialConnection.ServerPort {
+
+            set {
+            }
+        }
+
+        int ISerialConnection.BytesToRead {
+
+            get {
+
+                return _rpcConnection.BytesToRead;
+            }
+        }
+
+        int ISerialConnection.ReadByte() {
+
+            return _rpcConnection.ReadByte();
+        }
+
+        public bool CloseRequested {
+
+            get {
+
+                return false;
+            }
+        }
+
         /// <summary>
         /// Reads bytes up to '\n' and returns how many came before it. The newline is not stored.
         /// The bound is fixed at 100000 ms, and the timeoutMs argument is not used. Returns -1 when

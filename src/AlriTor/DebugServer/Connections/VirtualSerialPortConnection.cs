@@ -53,6 +53,45 @@ namespace AlriTor.DebugServer.Connections {
             _input.Write(buffer, offset, len);
         }
 
+        string ISerialConnection.PortName {
+
+            set {
+            }
+        }
+
+        int ISerialConnection.BaudRate {
+
+            set {
+            }
+        }
+
+        int ISerialConnection.ServerPort {
+
+            set {
+            }
+        }
+
+        int ISerialConnection.BytesToRead {
+
+            get {
+
+                return (int)(_output.Length - _output.Position);
+            }
+        }
+
+        int ISerialConnection.ReadByte() {
+
+            return _output.ReadByte();
+        }
+
+        public bool CloseRequested {
+
+            get {
+
+                return false;
+            }
+        }
+
         /// <summary>
         /// Waits in 100-unit steps of simulated time until serialEvent sets _received, and returns
         /// 0 if the wait times out. The result counts bytes read, not one line, and timeoutMs is
