@@ -107,7 +107,7 @@ public class LornedexProgrammer
                 {
                     foreach (var bytes in appEngine.JavaClasses )
                     {
-              var manager = new Parser.ClassParser(bytes, "Dummy.java");
+              var manager = new c.ClassParser(bytes, "Dummy.java");
             var mainClass = manager.parse();
 
            

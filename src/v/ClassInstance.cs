@@ -8,6 +8,7 @@ using System.Threading;
 using System.Xml;
 using System.Collections.Generic;
 using lornedex.compatibility.arduino;
+using Stream = System.IO.Stream;
 
 #pragma warning disable 219, 162, 169
 namespace v

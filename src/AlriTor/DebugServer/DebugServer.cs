@@ -277,9 +277,11 @@ namespace AlriTor.DebugServer
                     return;
                 }
                 _connection = new Connections.BelnonorIODebugStream(this, dev);
+                _connection.OpenConnection();
                 return;
             }
             _connection = new Connections.SocketDebugStream(this, _port);
+            _connection.OpenConnection();
         }
 
         public void StopService()

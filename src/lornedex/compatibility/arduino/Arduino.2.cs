@@ -236,12 +236,12 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual void  clear()
 		{
-			lcd.writeCommand(LCDPrinter.COMMAND_CLR);
+			lcd.writeCommand(LCDPrinter.COMMAND_CLEAR_DISPLAY);
 		}
 		
 		public virtual void  home()
 		{
-			lcd.writeCommand(LCDPrinter.COMMAND_HOME);
+			lcd.writeCommand(LCDPrinter.COMMAND_RETURN_HOME);
 		}
 
         public virtual void  setCursor(int col, int row)
@@ -272,12 +272,12 @@ namespace lornedex.compatibility.arduino
 
         private void  writeDisplayOptions()
 		{
-			lcd.writeCommand((sbyte) (LCDPrinter.COMMAND_DISPLAY_MODE + ptyDisplayOn + ptyCursor + ptyBlink));
+			lcd.writeCommand((sbyte) (LCDPrinter.COMMAND_DISPLAY + ptyDisplayOn + ptyCursor + ptyBlink));
 		}
 		
 		public virtual void  cursor()
 		{
-			ptyCursor = LCDPrinter.OPTIONS_CURSOR_ON;
+			ptyCursor = LCDPrinter.DISPLAY_CURSOR_ON;
 			writeDisplayOptions();
 		}
 		
@@ -289,7 +289,7 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual void  blink()
 		{
-			ptyBlink = LCDPrinter.OPTIONS_BLINK_ON;
+			ptyBlink = LCDPrinter.DISPLAY_BLINK_ON;
 			writeDisplayOptions();
 		}
 		
@@ -301,7 +301,7 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual void  display()
 		{
-			ptyDisplayOn = LCDPrinter.OPTIONS_DISPLAY_ON;
+			ptyDisplayOn = LCDPrinter.DISPLAY_ON;
 			writeDisplayOptions();
 		}
 		
@@ -328,14 +328,14 @@ namespace lornedex.compatibility.arduino
 		public virtual void  autoscroll()
 		{
 			ptyIncDec = 2;
-			ptyShiftDisplay = LCDPrinter.ENTRY_SHIFT_ON;
+			ptyShiftDisplay = LCDPrinter.ENTRY_MODE_SHIFT_DISPLAY_ON;
 			writeEntryModeOptions();
 		}
 		
 		public virtual void  noAutoscroll()
 		{
 			ptyIncDec = 2;
-			ptyShiftDisplay = LCDPrinter.ENTRY_SHIFT_OFF;
+			ptyShiftDisplay = LCDPrinter.ENTRY_MODE_SHIFT_DISPLAY_OFF;
 			writeEntryModeOptions();
 		}
 
@@ -398,7 +398,7 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual bool exists(string filename)
 		{
-			return platform.System_Renamed.IO.File.Exists(root + filename);
+			return System.IO.File.Exists(root + filename);
 		}
 		
 		public virtual bool mkdir(string dir)
@@ -409,7 +409,7 @@ namespace lornedex.compatibility.arduino
 				// CreateDirectory, which accepts one that already exists.
 				if (!exists(dir))
 				{
-					platform.System_Renamed.IO.Directory.CreateDirectory(root + dir);
+					System.IO.Directory.CreateDirectory(root + dir);
 				}
 				return true;
 			}
@@ -423,15 +423,15 @@ namespace lornedex.compatibility.arduino
 		{
 			try
 			{
-				if (platform.System_Renamed.IO.Directory.Exists(root + dir))
+				if (System.IO.Directory.Exists(root + dir))
 				{
 					// Directories are deleted recursively with their contents. A path that matches
 					// nothing still returns true.
-					platform.System_Renamed.IO.Directory.Delete(root + dir, true);
+					System.IO.Directory.Delete(root + dir, true);
 				}
-				else if (platform.System_Renamed.IO.File.Exists(root + dir))
+				else if (System.IO.File.Exists(root + dir))
 				{
-					platform.System_Renamed.IO.File.Delete(root + dir);
+					System.IO.File.Delete(root + dir);
 				}
 				return true;
 			}
@@ -504,6 +504,46 @@ namespace lornedex.compatibility.arduino
 		
 		
 		public Serial() : base(null) {}
+
+        public void writeSystemOut(System.String out_Renamed)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void writeSystemOut(int out_Renamed)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void writeWebResponse(String out_Renamed)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void playTone(int frequency)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void writeStdOut(String dataToSend)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void addStdInListener(IopenBELNONORExec listener)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void addStdOutListener(IopenBELNONORExec listener)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void RemoveStdOutListener(IopenBELNONORExec listener)
+        {
+            throw new System.NotImplementedException();
+        }
 			
 		public Serial(ISleepController sleeper, IopenBELNONORExec listener, PeripheralFactory factory, com.lornedex.apt.Time theTime, int port)
 			: base(sleeper)

@@ -26,6 +26,17 @@ namespace lornedex.compatibility.arduino {
       public const int  SPI_CLOCK_DIV2 = 0x04;
       public const int  SPI_CLOCK_DIV8 = 0x05;
       public const int  SPI_CLOCK_DIV32 = 0x06;	
+      /// <summary>Digital pins by their board names (setupPLC).</summary>
+      public const int  D3 = 3;
+      public const int  D4 = 4;
+      public const int  D5 = 5;
+      public const int  D6 = 6;
+      public const int  D7 = 7;
+      public const int  D8 = 8;
+      public const int  D9 = 9;
+      public const int  D10 = 10;
+      public const int  D11 = 11;
+      public const int  D12 = 12;
 		
       public const int            RAM_PIC    = 0x0000; //   [32kb text / picture memory]
       public const int            RAM_CHR    = 0x1000; //   [32kb character memory]
@@ -292,8 +303,8 @@ namespace lornedex.compatibility.arduino {
          set {
             value = value + "SDDir/";
             root = value;
-            if (!platform.System_Renamed.IO.Directory.Exists(value)) {
-               platform.System_Renamed.IO.Directory.CreateDirectory(value);
+            if (!System.IO.Directory.Exists(value)) {
+               System.IO.Directory.CreateDirectory(value);
             }
             SD = new SD(value);
          }

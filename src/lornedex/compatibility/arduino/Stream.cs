@@ -1,3 +1,4 @@
+using System.Text;
 using System;
 using System.IO;
 using System.Diagnostics;
@@ -348,6 +349,19 @@ namespace lornedex.compatibility.arduino
     	{
     		long retVal = Int64.Parse(readNumber(false), CultureInfo.InvariantCulture);
     		return retVal;
+    	}
+
+    	/// <summary>
+    	/// The bytes available now, one character each.
+    	/// </summary>
+    	public String readExisting()
+    	{
+    		StringBuilder text = new StringBuilder();
+    		while (available() > 0)
+    		{
+    			text.Append((char)read());
+    		}
+    		return text.ToString();
     	}
 
     	public String toString()

@@ -14,6 +14,7 @@ using com.lornedex.aptDummy;
 using com.solvaria.sim.components.peripherals;
 using com.solvaria.sim.components.uVM;
 using com.solvaria.sim.components.uVM.containers;
+using Serial = solvaria.alriTor.io.Serial;
 
 namespace solvaria.alriTor.boards
 {

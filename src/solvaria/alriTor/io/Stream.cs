@@ -293,6 +293,17 @@ namespace solvaria.alriTor.io
             return long.Parse(readNumber(false), System.Globalization.CultureInfo.InvariantCulture);
         }
         
+        /// <summary>
+        /// The bytes available now, one character each.
+        /// </summary>
+        public string readExisting() {
+            System.Text.StringBuilder text = new System.Text.StringBuilder();
+            while (available() > 0) {
+                text.Append((char)read());
+            }
+            return text.ToString();
+        }
+
         public string toString() {
             return readExisting();
         }
