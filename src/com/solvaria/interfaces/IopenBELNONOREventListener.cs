@@ -5,6 +5,6 @@ namespace com.solvaria.interfaces
     /// <summary>
     /// The event name is a string and the arguments an untyped array.
     /// </summary>
-    void registerEvent(string event_Renamed, object[] args);
+    void registerEvent(string event_Renamed, params object[] args);
   }
 }

@@ -15,6 +15,8 @@ namespace com.solvaria.sim.components.userio
 		internal int colorR,colorG,colorB;
 		internal bool isWired;
 		internal bool LedChanged;
+		private int myX = 0;
+		private int myY = 0;
 		
 		public override int PinCount
 		{

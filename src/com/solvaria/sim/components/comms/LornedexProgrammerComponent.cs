@@ -68,6 +68,16 @@ namespace com.solvaria.sim.components.comms  {
 
     #region IDataListener Members
 
+    /// <summary>
+    /// A byte the UART received on the input pin: it shows as traffic and is not reported as
+    /// handled.
+    /// </summary>
+    public virtual byte dataArrived(byte arrived, object source)
+    {
+      traffic();
+      return 0;
+    }
+
     public virtual void dataSent(int bufferSize)
     {
       //no need to do anything in our case, just make it virtual in case someone derives from this class

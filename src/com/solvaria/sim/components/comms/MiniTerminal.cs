@@ -334,7 +334,7 @@ namespace com.solvaria.sim.components.comms
 					f = g.createFont("Courier New", 8*zoom);
 					lastZoom = zoom;
 				}
-				g.DrawString(CurrentSendLine(), f, g.BrushesWhite, 0, 2);
+				g.DrawString(CurrentSendLine(), f, g.BrushesWhite, 0, 2, 0);
 				// History is trimmed to 20 lines, while at most 12 are drawn below.
 				while (myReceivedText.Count > 20)
 				{
@@ -345,14 +345,14 @@ namespace com.solvaria.sim.components.comms
 				// The partial line sits six pitches above the bottom. Completed lines are then
 				// drawn upward from there, newest first.
 				int yy = h - 6 * fontPitch;
-				g.DrawString(CurrentLine(), f, g.BrushesWhite, 0, yy);
+				g.DrawString(CurrentLine(), f, g.BrushesWhite, 0, yy, 0);
 				yy -= fontPitch;
 				int ln = myReceivedText.Count - 1;
 				if (ln>=0)
 				{
 					for (int i = 0; i < 12; i++)
 					{
-						g.DrawString(myReceivedText[ln--], f, g.BrushesWhite, 0, yy);
+						g.DrawString(myReceivedText[ln--], f, g.BrushesWhite, 0, yy, 0);
 						yy -= fontPitch;
 						if (ln < 0)
 							break;

@@ -139,6 +139,32 @@ namespace com.solvaria.sim.components.comms
 		}
 
 
+		/// <summary>
+		/// Reads into buffer up to and including a newline, until the buffer is full or
+		/// timeoutMs passes; returns the count of bytes read.
+		/// </summary>
+		int com.solvaria.interfaces.ISerialConnection.ReadLine(byte[] buffer, int timeoutMs)
+		{
+			ISerialConnection port = this;
+			int count = 0;
+			System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();
+			while (count < buffer.Length && wait.ElapsedMilliseconds <= timeoutMs)
+			{
+				if (port.BytesToRead == 0)
+				{
+					System.Threading.Thread.Sleep(1);
+					continue;
+				}
+				int b = port.ReadByte();
+				if (b < 0)
+					break;
+				buffer[count++] = (byte) b;
+				if (b == '\n')
+					break;
+			}
+			return count;
+		}
+
 		public bool CloseRequested
 		{
 			get { return false; }

@@ -228,6 +228,29 @@ namespace com.solvaria.sim.components.comms
 			stopped = true;
 		} //Run
 
+		/// <summary>
+		/// Reads into buffer up to and including a newline, until the buffer is full or
+		/// timeoutMs passes; returns the count of bytes read.
+		/// </summary>
+		public int ReadLine(byte[] buffer, int timeoutMs)
+		{
+			int count = 0;
+			System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();
+			while (count < buffer.Length && wait.ElapsedMilliseconds <= timeoutMs)
+			{
+				if (fifo == null || BytesToRead == 0)
+				{
+					System.Threading.Thread.Sleep(1);
+					continue;
+				}
+				byte b = (byte) ReadByte();
+				buffer[count++] = b;
+				if (b == (byte) '\n')
+					break;
+			}
+			return count;
+		}
+
 		public bool CloseRequested
 		{
 			get { return false; }

@@ -1,4 +1,5 @@
 using com.lornedex.apt;
+using com.solvaria.interfaces;
 
 namespace com.solvaria.sim.components.uVM{
     [System.Runtime.InteropServices.ComVisible(true)]

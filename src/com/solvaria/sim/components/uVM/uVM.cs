@@ -741,7 +741,7 @@ namespace com.solvaria.sim.components.uVM{
 			lock (this) {
 				List<IPeripheral> list = new List<IPeripheral>();
 				try {
-					list.Add(createTime());
+					list.Add((IPeripheral) createTime());
 					for (int i = 0; i < Footprint.Ports; i++) {
 
 						myPorts[i].Running = true;
@@ -991,7 +991,7 @@ namespace com.solvaria.sim.components.uVM{
 		public virtual com.lornedex.apt.PinMonitor createPinMonitor(PinListener listener, int portPinId, int debouncems, int priority) {
 			PinMonitor ret = new PinMonitorImpl(getEventListener(),myIOPins[Footprint.getPortPin(portPinId)],
 				this, debouncems, priority, listener);
-			AddPeripheral(ret);
+			AddPeripheral((IPeripheral) ret);
 			return ret;
 		}
 		

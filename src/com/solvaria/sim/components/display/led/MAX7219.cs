@@ -1,18 +1,16 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using belnonor = com.solvaria;
 using svg = com.solvaria.svg;
 using pinType = com.solvaria.interfaces;
 using System.Runtime.InteropServices;
-using logtype = com.solvaria.Global.Enums.LogEvent;
 using System.Globalization;
 
 
 namespace com.solvaria.sim.components.display.led
 {
     [ComVisible(true)]
-    public class MAX7219 : OpenBELNONOR.OpenBELNONORComponent, interfaces.IDataListener
+    public class MAX7219 : OpenBELNONORComponent, interfaces.IDataListener
     {
         /// <summary>
         /// For drawing the circuit schematic. 

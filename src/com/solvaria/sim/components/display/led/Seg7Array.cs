@@ -1,11 +1,9 @@
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-using belnonor = com.solvaria;
 using svg = com.solvaria.svg;
 using pinType = com.solvaria.interfaces;
 using System.Runtime.InteropServices;
-using logtype = com.solvaria.Global.Enums.LogEvent;
 
 
 namespace com.solvaria.sim.components.display.led
@@ -56,9 +54,9 @@ namespace com.solvaria.sim.components.display.led
 
             svg.SetActiveGraphic(myPinout);
                          
-           digits = new belnonor.sim.components.userio.Seg7[numberDigits];
+           digits = new sim.components.userio.Seg7[numberDigits];
            for (int a=0; a < numberDigits; a++) {
-               digits[a] = new belnonor.sim.components.userio.Seg7(digitSeperation * a, 0, a, 1, "red");
+               digits[a] = new sim.components.userio.Seg7(digitSeperation * a, 0, a, 1, "red");
                digits[a].initSVGRenderer(svg);
            }
            initialised = true;

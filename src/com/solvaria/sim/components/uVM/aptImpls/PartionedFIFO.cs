@@ -7,13 +7,13 @@ namespace com.solvaria.sim.components.uVM.aptImpls
     [global::System.Runtime.InteropServices.ComVisibleAttribute(true)]
     public class PartionedFIFO
     {
-        private lornedex.io.FIFO[] _fifos;
+        private global::lornedex.io.FIFO[] _fifos;
         private int _lastRead = 0;
         private byte[] _transferBuffer = new byte[32];
 
         public PartionedFIFO()
         {
-            _fifos = new lornedex.io.FIFO[8];
+            _fifos = new global::lornedex.io.FIFO[8];
             for (int t = 0; t < 8; t++)
             {
                 _fifos[t] = new FIFO(1000);

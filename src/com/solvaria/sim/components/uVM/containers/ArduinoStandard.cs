@@ -3,7 +3,6 @@ namespace com.solvaria.sim.components.uVM.containers
 	using System;
 	using System.Runtime.InteropServices;
 	using interfaces;
-	using core;
 	using aptImpls;
 	using System.Windows.Forms;
 	using com.solvaria.sim.components.shields;

@@ -2,7 +2,6 @@ namespace com.solvaria.sim.components.uVM.containers
 {
 	using System.Runtime.InteropServices;
 	using interfaces;
-	using core;
 	using aptImpls;
 	using System.Windows.Forms;
 	using com.solvaria.sim.components.shields;

@@ -4,7 +4,6 @@ namespace com.solvaria.sim.components.uVM.containers
     using System.Windows.Forms;
 
     using interfaces;
-    using core;
     using aptImpls;
    
 	using com.solvaria.sim.components.shields;
