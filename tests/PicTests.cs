@@ -41,7 +41,6 @@ namespace BELNONOR.Tests
             return s.ToArray();
         }
 
-#if PIC_CORE
         // ---- The PIC core: compiled once the core is in the build (it needs UART from the
         // component base, issue 4, and AppEngine.HEXReaderService, issue 15). ----
 
@@ -382,6 +381,5 @@ namespace BELNONOR.Tests
             pic877.Load(Blink(TRISB, PORTB, 0));
             AssertPinToggles(pic877, 33);   // RB0
         }
-#endif
     }
 }
