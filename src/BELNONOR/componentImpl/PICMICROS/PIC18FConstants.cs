@@ -1,6 +1,5 @@
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.Compatibility.VB6;
 using System.Diagnostics;
 using System.Windows.Forms;
 
