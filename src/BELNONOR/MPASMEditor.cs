@@ -131,7 +131,7 @@ namespace BELNONOR
         }
 
 
-        public override void detachDebugee(IDebugee debugee, BELNONOR.DebugViewer.DebugViewCtrl debugViewer)
+        public override void detachDebugee(IDebugee debugee, DebugViewer.DebugViewCtrl debugViewer)
         {
             debugViewer.attachView(this.DebugMessages);
         }
