@@ -69,7 +69,7 @@ namespace DebugViewer
 			return null;
 		}
 		
-		private object createSendMessagePanel()
+		private Panel createSendMessagePanel()
 		{
 			Panel tmp = new Panel();
 			tmp.Height = 25;
