@@ -137,6 +137,26 @@ namespace BELNONOR.Tests
             Assert.Equal("Blink.run()V Line 20", g[1, 1].Value);
         }
 
+        class Sheet : IHighlightError
+        {
+            public void highlightError(string filename, int line, int pos) { }
+            public string getSourceLine(string filename, int line) { return ""; }
+        }
+
+        [Fact]
+        public void ErrorListShowsTheCompilersMessageWithItsTip()
+        {
+            var list = new ErrorListView(new Sheet(), "Java");
+            var g = GridOf(list.createTab());
+            var errors = new System.CodeDom.Compiler.CompilerErrorCollection();
+            errors.Add(new System.CodeDom.Compiler.CompilerError("Blink.java", 3, 1, "1", "*** Syntax Error: \";\" expected instead of this token"));
+
+            list.ShowErrors(errors, null);
+            Assert.Equal(4, g.RowsCount);
+            Assert.Equal("*** Syntax Error: \";\" expected instead of this token", g[2, 1].Value);
+            Assert.Equal("Every statement ends with a semicolon.", g[3, 1].Value);
+        }
+
         [Fact]
         public void ConsoleSendsTheTypedLineToTheProgramsInput()
         {
