@@ -241,6 +241,8 @@ namespace VelneNo.Editor
             }
         }
 
+        private static readonly bool monoBox = Type.GetType("Mono.Runtime") != null;
+
         private readonly EditBox box;
         private readonly GutterPanel gutterPanel;
         private readonly ListBox completionList;
@@ -495,10 +497,12 @@ namespace VelneNo.Editor
             painting = true;
             try
             {
-                LineStyleList.LineStyle style = LineStyleOf(line);
+                // Mono's RichTextBox draws no text back colour: there a line style shows in the gutter only.
+                LineStyleList.LineStyle style = monoBox ? null : LineStyleOf(line);
                 box.Select(start, info.Text.Length);
                 box.SelectionFont = Font;
-                box.SelectionBackColor = style != null && !style.BackColor.IsEmpty ? style.BackColor : box.BackColor;
+                if (!monoBox)
+                    box.SelectionBackColor = style != null && !style.BackColor.IsEmpty ? style.BackColor : box.BackColor;
                 box.SelectionColor = style != null && !style.ForeColor.IsEmpty ? style.ForeColor : ForeColor;
                 if (style == null || style.ForeColor.IsEmpty)
                 {
