@@ -149,15 +149,15 @@ namespace ZalraTro
 						break;
 					case "stroke-width":
 						myLocalStrokeWidth = true;
-						myStrokeWidth = modSVG.calcX(item.Value);
+						arv = modSVG.calcX(item.Value);
 						break;
 					case "fill":
 						myLocalFill = true;
-						myfillColor = GraphicEngine.GX.getSVGColor(item.Value);
+						arw = GraphicEngine.GX.getSVGColor(item.Value);
 						myFillName = item.Value;
 						break;
 					case "transform":
-						localTransform = modSVG.createMatrixFromAttributeStringByVal(item.Value, 0, 0, 0, 0, 0);
+						localTransform = modSVG.createMatrixFromAttributeStringByVal(item.Value);
 						break;
 				}
 			}
