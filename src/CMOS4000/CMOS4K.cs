@@ -39,6 +39,20 @@ namespace CMOS4000
 		{
 			DoWirePins(portInterface, errors);
 		}
+		/// <summary>
+		/// Registers each wired output as a source that starts at the level of the input at the
+		/// same index (inverted when invert is set), as a buffer does when it is enabled.
+		/// </summary>
+		public void registerOutputs(IOpenBELNONORVoltage[] outs, IOpenBELNONORVoltage[] ins, bool invert)
+		{
+			for (int i = 0; i < outs.Length; i++)
+			{
+				if (outs[i] == null)
+					continue;
+				bool level = (i < ins.Length && ins[i] != null && ins[i].BooleanVoltage) != invert;
+				outs[i].RegisterAsVoltageSource(this, level ? 1.0 : 0.0);
+			}
+		}
 		public override void initSVGRenderer()
 		{
 			ComponentDef def=PinDef.Component(PlatformToolkit, "CMOS4000",ClassName);
