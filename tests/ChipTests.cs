@@ -1,0 +1,248 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using com.solvaria.interfaces;
+using com.solvaria.openBELNONOR;
+using com.solvaria.openBELNONOR.common;
+using com.solvaria.openBELNONOR.xml;
+using com.solvaria.sim;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    public class ChipTests
+    {
+        // The breadboard around one chip (component 1): component 0 is this bench, whose pin k is
+        // linked to the chip's pin k. The chip is wired as the runtime wires it (getComponentPins,
+        // wirePins); the bench drives the input nets, and each Settle is one sweep of the run loop.
+        class Bench : OpenBELNONORComponent
+        {
+            readonly OpenBELNONORModel model = new OpenBELNONORModel(null, 2);
+            readonly IopenBELNONORPortInterface pins;
+            double time = 1;
+            public readonly OpenBELNONORWiringErrors Errors = new OpenBELNONORWiringErrors();
+
+            public Bench(OpenBELNONORComponent chip, int[] inputs, int[] outputs, params int[] chipLinks)
+            {
+                foreach (int p in inputs.Concat(outputs))
+                    model.addLink(1, p, 0, p);
+                // Pairs of the chip's own pins joined on the board.
+                for (int i = 0; i < chipLinks.Length; i += 2)
+                    model.addLink(1, chipLinks[i], 1, chipLinks[i + 1]);
+                ComponentId = 0;
+                chip.ComponentId = 1;
+                pins = model.getComponentPins(0, this, chip.PinCount);
+                chip.wirePins(model.getComponentPins(1, chip, chip.PinCount), Errors);
+                foreach (int p in inputs)
+                    pins.getPin(p).RegisterAsVoltageSource(this, 0);
+                Settle();
+            }
+
+            public void Settle()
+            {
+                time += 1;
+                model.getScheduler.initStep();
+                model.getScheduler.Sweep(time);
+            }
+
+            public void Set(int pin, bool high)
+            {
+                pins.getPin(pin).BooleanVoltage = high;
+            }
+
+            public bool Get(int pin)
+            {
+                return pins.getPin(pin).BooleanVoltage;
+            }
+
+            public void Pulse(int pin)
+            {
+                Set(pin, true);
+                Settle();
+                Set(pin, false);
+                Settle();
+            }
+        }
+
+        [Fact]
+        public void Cmos4011GivesTheNandTruthTableOnEachGate()
+        {
+            // Gate inputs (1,2) (5,6) (8,9) (12,13), outputs 3, 4, 10, 11; each gate gets one row.
+            var bench = new Bench(new CMOS4000.CMOS4011(null), new[] { 1, 2, 5, 6, 8, 9, 12, 13 }, new[] { 3, 4, 10, 11 });
+            bench.Set(5, true);
+            bench.Set(9, true);
+            bench.Set(12, true);
+            bench.Set(13, true);
+            bench.Settle();
+
+            Assert.True(bench.Get(3));    // 0 0
+            Assert.True(bench.Get(4));    // 1 0
+            Assert.True(bench.Get(10));   // 0 1
+            Assert.False(bench.Get(11));  // 1 1
+        }
+
+        [Fact]
+        public void Cmos4013LatchesDOnTheRisingClockEdgeOnly()
+        {
+            // Q1=1, /Q1=2, CP1=3, CD1=4, D1=5, SD1=6.
+            var bench = new Bench(new CMOS4000.CMOS4013(null), new[] { 3, 4, 5, 6 }, new[] { 1, 2 });
+            bench.Set(5, true);
+            bench.Settle();
+            Assert.False(bench.Get(1));
+
+            bench.Set(3, true);
+            bench.Settle();
+            Assert.True(bench.Get(1));
+            Assert.False(bench.Get(2));
+
+            // D falls with the clock high, then the clock falls: no rising edge, Q holds.
+            bench.Set(5, false);
+            bench.Settle();
+            bench.Set(3, false);
+            bench.Settle();
+            Assert.True(bench.Get(1));
+
+            bench.Pulse(3);
+            Assert.False(bench.Get(1));
+            Assert.True(bench.Get(2));
+
+            // Set wins over the clock.
+            bench.Set(6, true);
+            bench.Settle();
+            Assert.True(bench.Get(1));
+        }
+
+        [Fact]
+        public void Ttl7490WiredAsADecadeCounterCountsInBcdAndWraps()
+        {
+            // INA=14 clocks the divide-by-2 stage QA=12, which is joined to INB=1 on the board;
+            // resets R01=2, R02=3, R91=6, R92=7 are held low. QB=9, QC=8, QD=11.
+            var bench = new Bench(new TTL74XX.TTL7490(), new[] { 14, 2, 3, 6, 7 }, new[] { 12, 9, 8, 11 }, 12, 1);
+            Func<int> count = () => (bench.Get(11) ? 8 : 0) | (bench.Get(8) ? 4 : 0) | (bench.Get(9) ? 2 : 0) | (bench.Get(12) ? 1 : 0);
+
+            for (int n = 1; n <= 10; n++)
+            {
+                bench.Pulse(14);
+                Assert.Equal(n % 10, count());
+            }
+
+            bench.Pulse(14);
+            bench.Pulse(14);
+            Assert.Equal(2, count());
+            bench.Set(2, true);
+            bench.Set(3, true);
+            bench.Settle();
+            Assert.Equal(0, count());
+        }
+
+        [Fact]
+        public void Cmos4070IsAnExclusiveOrOnEachGate()
+        {
+            var bench = new Bench(new CMOS4000.CMOS4070(null), new[] { 1, 2, 5, 6, 8, 9, 12, 13 }, new[] { 3, 4, 10, 11 });
+            bench.Set(5, true);
+            bench.Set(9, true);
+            bench.Set(12, true);
+            bench.Set(13, true);
+            bench.Settle();
+
+            Assert.False(bench.Get(3));   // 0 0
+            Assert.True(bench.Get(4));    // 1 0
+            Assert.True(bench.Get(10));   // 0 1
+            Assert.False(bench.Get(11));  // 1 1
+        }
+
+        [Fact]
+        public void APartlyWiredGateIsACriticalErrorAndTheWholeGatesStillWork()
+        {
+            // 4000: NOR gate 1 is pins 3,4,5 -> 6; only 3 and 4 are wired. NOR gate 2 is 11,12,13 -> 10.
+            var bench = new Bench(new CMOS4000.CMOS4000(null), new[] { 3, 4, 11, 12, 13 }, new[] { 10 });
+
+            Assert.Contains("NOR Gate 1 is only partially wired", bench.Errors.CriticalErrors);
+            Assert.DoesNotContain("Gate 2", bench.Errors.CriticalErrors);
+            Assert.True(bench.Get(10));
+            bench.Set(12, true);
+            bench.Settle();
+            Assert.False(bench.Get(10));
+        }
+
+        [Fact]
+        public void Cmos4029CountsInDecadeOrBinaryWithActiveLowCarryOut()
+        {
+            // PE=1, CI=5, B/D=9, U/D=10, CLK=15; Q1=6, Q2=11, Q3=14, Q4=2, CO=7. Presets tied low.
+            var bench = new Bench(new CMOS4000.CMOS4029(null), new[] { 1, 3, 4, 5, 9, 10, 12, 13, 15 }, new[] { 6, 11, 14, 2, 7 });
+            Func<int> count = () => (bench.Get(2) ? 8 : 0) | (bench.Get(14) ? 4 : 0) | (bench.Get(11) ? 2 : 0) | (bench.Get(6) ? 1 : 0);
+            bench.Set(10, true);   // up
+            bench.Settle();
+
+            for (int n = 1; n <= 9; n++)
+                bench.Pulse(15);
+            Assert.Equal(9, count());
+            Assert.False(bench.Get(7));
+            bench.Pulse(15);
+            Assert.Equal(0, count());
+            Assert.True(bench.Get(7));
+
+            // Binary mode runs on past 9; carry in high stops the count.
+            bench.Set(9, true);
+            for (int n = 1; n <= 12; n++)
+                bench.Pulse(15);
+            Assert.Equal(12, count());
+            bench.Set(5, true);
+            bench.Pulse(15);
+            Assert.Equal(12, count());
+        }
+
+        // The platform toolkit as far as PinDef uses it: XML documents from the program's own
+        // embedded resources, by the resource name asked for.
+        class ResourceToolkit : RealProxy
+        {
+            public ResourceToolkit() : base(typeof(IPlatformToolkit)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                if (call.MethodName != "CreateXmlDocument")
+                    throw new NotSupportedException(call.MethodName);
+                IopenBELNONORXmlDocument doc = new OpenBELNONORXmlDocument();
+                using (Stream s = typeof(PinDef).Assembly.GetManifestResourceStream((string)call.InArgs[0]))
+                    doc.LoadXml(new StreamReader(s).ReadToEnd());
+                return new ReturnMessage(doc, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void EveryChipFindsItsPinDefinitionWithItsOwnPinCount()
+        {
+            var toolkit = (IPlatformToolkit)new ResourceToolkit().GetTransparentProxy();
+            var chips = typeof(PinDef).Assembly.GetTypes()
+                .Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(CMOS4000.CMOS4K)) || t.IsSubclassOf(typeof(TTL74XX.TTL74XX))))
+                .ToList();
+            Assert.True(chips.Count > 80);
+
+            foreach (Type t in chips)
+            {
+                OpenBELNONORComponent chip;
+                string library, name;
+                if (t.IsSubclassOf(typeof(CMOS4000.CMOS4K)))
+                {
+                    var cmos = (CMOS4000.CMOS4K)Activator.CreateInstance(t, new object[] { null });
+                    chip = cmos;
+                    library = "CMOS4000";
+                    name = cmos.ClassName;
+                }
+                else
+                {
+                    chip = (OpenBELNONORComponent)Activator.CreateInstance(t);
+                    library = "74XX";
+                    name = t.Name.Substring(3);
+                }
+
+                ComponentDef def = PinDef.Component(toolkit, library, name);
+                Assert.True(def.PinCount == chip.PinCount, t.Name);
+                Assert.True(def.PinOut.Split(',').Length == chip.PinCount, t.Name);
+            }
+        }
+    }
+}
