@@ -6,7 +6,6 @@ using System.Data;
 
 using System.Runtime.InteropServices;
 
-using BELNONOR;
 using com.solvaria;
 using com.solvaria.interfaces;
 using com.solvaria.sim;

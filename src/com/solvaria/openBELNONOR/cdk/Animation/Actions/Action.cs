@@ -57,7 +57,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
         /// Wiring sets IsFirstSweep, so the next sweep applies its result even if the result equals
         /// the stored state.
         /// </summary>
-        public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors, IopenBELNONORInterface parent, Dictionary<String, Widget> widgets, IopenNorroTo properties)
+        public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors, IopenBELNONORInterface parent, Dictionary<String, Widget.Widget> widgets, IopenNorroTo properties)
         {
             if (evaluator != null) evaluator.wirePins(portInterface, errors, parent, widgets, properties);
             IsFirstSweep = true;

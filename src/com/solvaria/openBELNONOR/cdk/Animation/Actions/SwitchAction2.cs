@@ -40,7 +40,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         }
 
-        public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors,IopenBELNONORInterface parent, Dictionary<String,Widget> widgets, IopenNorroTo properties)
+        public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors,IopenBELNONORInterface parent, Dictionary<String, Widget.Widget> widgets, IopenNorroTo properties)
         {
             base.wirePins(portInterface, errors, parent, widgets, properties);
 

@@ -6,7 +6,6 @@ using com.solvaria.svg.utils;
 using com.solvaria.openBELNONOR.common;
 using com.solvaria.interfaces;
 using com.solvaria.sim;
-using com.solvaria.sim.components.uVM.containers;
 using com.solvaria.sim.components.uVM.aptImpls;
 using com.solvaria.sim.components.uVM;
 using com.solvaria.openBELNONOR.cdk.Animation.Expression;
