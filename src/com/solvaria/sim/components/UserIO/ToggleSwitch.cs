@@ -151,15 +151,11 @@ namespace com.solvaria.sim.components.userio
                 {
                     myON.Visible = true;
                     myOFF.Visible = false;
-                    // _DynamicImage must be set before this runs while the frames exist, since it
-                    // is used without a null check.
-                    _DynamicImage.Value = bitmapON;
                 }
                 else
                 {
                     myON.Visible = false;
                     myOFF.Visible = true;
-                    _DynamicImage.Value = bitmapOFF;
                 }
 			}
 		}
