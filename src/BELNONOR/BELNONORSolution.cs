@@ -1082,7 +1082,7 @@ namespace BELNONOR
 					}
 				}
 
-				if (theSolutionTreeView.SelectedNode.Tag is BELNONOR.Core.SourceEditor)
+				if (theSolutionTreeView.SelectedNode.Tag is BELNONOR.SourceEditor)
 				{
 					if (Interaction.MsgBox("Ard you sure you want to delete " + theSolutionTreeView.SelectedNode.Text, MsgBoxStyle.OkCancel, "Delete Source Editor") == Microsoft.VisualBasic.MsgBoxResult.Ok)
 					{

@@ -109,7 +109,7 @@ namespace BELNONOR.Core
 						IopenBELNONORProperty yProp = props.createProperty("top");
 						yProp.Value = node.Attributes.GetNamedItem("cy").Value;
 						props.add(yProp);
-						IopenBELNONORReferenceClass reference = BELNONORApp.References.getClass("com.solvaria.sim.components.Drawing.PinNet");
+						IReferenceClass reference = BELNONORApp.References.getClass("com.solvaria.sim.components.Drawing.PinNet");
 						Component comp = AddComponent(reference, false, p);
 						comp.Properties.getNamedProperty("Net").Value = net;
 					}

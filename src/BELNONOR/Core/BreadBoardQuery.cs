@@ -272,5 +272,33 @@ namespace BELNONOR.Core
 				}
 			}
 		}
+
+		//
+		// A query stands for a breadboard sheet that is not shown.
+		//
+		public override string SheetType
+		{
+			get { return DESIGN_SHEET_TYPE_BREADBOARD; }
+		}
+
+		public override int getDefaultViewSlot()
+		{
+			return 0;
+		}
+
+		public override string Extension
+		{
+			get { return ".BELNONOR"; }
+		}
+
+		public override string getTreeImage
+		{
+			get { return "BELNONOR"; }
+		}
+
+		public override string ToXml(bool snapShot)
+		{
+			return bb.getXML(DESIGN_SHEET_TYPE_BREADBOARD, snapShot);
+		}
     }
 }

@@ -974,6 +974,21 @@ namespace BELNONOR.Core {
 
         #region IDirty Members
 
+        /// <summary>
+        /// A runtime notification changes what the component shows, so it is redrawn.
+        /// </summary>
+        public void RuntimeNotifications() {
+            Dirty();
+        }
+
+        /// <summary>
+        /// Lets the component draw itself; a component that reports a change is marked dirty.
+        /// </summary>
+        public void Render() {
+            if (myIObject != null && myIObject.draw())
+                Dirty();
+        }
+
         private IVBBApp BELNONORApp;
         private bool isMoving_;
         private bool _disposed;

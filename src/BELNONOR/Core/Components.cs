@@ -291,7 +291,7 @@ namespace BELNONOR.Core
             switch (action.ActionToUndo)
             {
                 case UndoableAction.ComponentDelete:
-                case UndoableAction.ComponentMove:
+                case UndoableAction.ComponentMoveXY:
                 case UndoableAction.ComponentZOrder:
                     // Before restoring, the current list is recorded as a new undo entry. That
                     // entry is always tagged ComponentDelete, whatever the action being undone

@@ -359,6 +359,17 @@ namespace BELNONOR.Core
             }
         }
 
+        /// <summary>
+        /// Android (DROID) sheets come with the Droidino feature.
+        /// </summary>
+        public bool IsANDROIDLicensed
+        {
+            get
+            {
+                return _licensedFeatures[FEATURE_DROIDINO] != DateTime.MinValue;
+            }
+        }
+
         public bool IsVBEELicensed
         {
             get

@@ -145,6 +145,10 @@ namespace BELNONOR.Core
                 return null;
         }
 
+        public IopenBELNONORProperty getNamedProperty(String propertyName) {
+            return IopenNorroTo_getNamedProperty(propertyName);
+        }
+
         IopenBELNONORProperty IopenNorroTo.getNamedProperty(String propertyName) {
             return IopenNorroTo_getNamedProperty(propertyName);
         }
