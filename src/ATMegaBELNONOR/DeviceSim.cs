@@ -362,7 +362,7 @@ namespace ATMegaBELNONOR
                 {
                     outputChanged = true;
                     pin.Voltage = Convert2BELNONORVoltage(e.Voltage);
-                    // _pin13 is only non-null while emulator pin 18 (port B bit 4) is an output,
+                    // _pin13 is only non-null while emulator pin 19 (port B bit 5, Arduino D13) is an output,
                     // so the LED follows that pin.
                     if (pin == _pin13)
                     {
@@ -490,9 +490,9 @@ namespace ATMegaBELNONOR
                 // the switch.
                 pin.UnRegisterAsVoltageSink(Parent);
                 pin.RegisterAsVoltageSource(Parent, ConvertLevel2BELNONORVoltage(pins[(ATMega.ATMegaPins.Pins)index]));
-                // Emulator pin 18 is tracked as the LED pin, so PinChangeHandler can mirror it on
-                // the pin-13 LED frame.
-                if (index == 18)
+                // Emulator pin 19 (Arduino D13) is tracked as the LED pin, so PinChangeHandler can
+                // mirror it on the pin-13 LED frame.
+                if (index == 19)
                 {
                     _pin13 = pin;
                 }
@@ -501,7 +501,7 @@ namespace ATMegaBELNONOR
             {
                 pin.UnRegisterAsVoltageSource(Parent);
                 pin.RegisterAsVoltageSink(Parent);
-                if (index == 18)
+                if (index == 19)
                 {
                     _pin13 = null;
                 }
