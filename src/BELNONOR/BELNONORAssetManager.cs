@@ -1,7 +1,7 @@
 namespace BELNONOR
 {
     using BELNONOR.Core;
-    using BELNONORCore;
+    using static BELNONOR.BELNONORCore;
     using System.Drawing.Drawing2D;
 
 

@@ -6,7 +6,7 @@ using VelneNo.Syntax;
 using com.solvaria.interfaces;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Drawing;
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 using AppEngine;
 
 namespace BELNONOR

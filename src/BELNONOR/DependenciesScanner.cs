@@ -1,4 +1,4 @@
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 namespace BELNONOR
 {
 	/// <summary>

@@ -739,6 +739,22 @@ namespace BELNONOR
         }
 
         /// <summary>
+        /// The inverse of MemoTo: the count, then name, ItemData and Itemdata2 of each entry, each
+        /// followed by the separator.
+        /// </summary>
+        public string ToMemo()
+        {
+            string text = Conversions.ToString(this.myNumElements) + this.mySep;
+            for (int j = 1; j <= this.myNumElements; j++)
+            {
+                text = text + this.myList[j].name + this.mySep;
+                text = text + this.myList[j].ItemData + this.mySep;
+                text = text + this.myList[j].Itemdata2 + this.mySep;
+            }
+            return text;
+        }
+
+        /// <summary>
         /// Produces the format read by MemoTo and MemoListTo. Data values pass through Val and Str,
         /// so non-numeric data becomes 0 and positive numbers gain a leading space, for example 5
         /// becomes " 5".

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 using BELNONOR;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;

@@ -9,7 +9,7 @@ using Microsoft.VisualBasic;
 using AppEngine;
 using DebugViewer;
 using BELNONOR.My;
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 
 namespace BELNONOR
 {

@@ -3,7 +3,7 @@ namespace BELNONOR
     using System;
     using Microsoft.VisualBasic.CompilerServices;
     using BELNONOR.My.Resources;
-    using BELNONORCore;
+    using static BELNONOR.BELNONORCore;
 
     using com.solvaria.interfaces;
 

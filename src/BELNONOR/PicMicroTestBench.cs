@@ -6,7 +6,7 @@ namespace BELNONOR
     using BELNONOR.My;
     using BELNONOR.My.Resources;
     using Emit;
-    using BELNONORCore;
+    using static BELNONOR.BELNONORCore;
 
     /// <summary>
     /// PicMicroTestBench holds no state; its constructor performs no work.

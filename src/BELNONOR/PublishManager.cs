@@ -2,7 +2,7 @@ namespace BELNONOR
 {
     using System.Drawing.Drawing2D;
     using BELNONOR.Core;
-    using BELNONORCore;
+    using static BELNONOR.BELNONORCore;
 
 
     public class PublishManager

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 namespace BELNONOR
 {
 	/// <summary>

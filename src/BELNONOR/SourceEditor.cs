@@ -1,4 +1,4 @@
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 using DebugViewer;
 using System;
 using com.solvaria.interfaces;

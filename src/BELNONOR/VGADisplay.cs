@@ -5,7 +5,7 @@ namespace BELNONOR
     using Microsoft.VisualBasic.Compatibility.VB6;
 
     using BELNONOR.Core;
-    using BELNONORCore;
+    using static BELNONOR.BELNONORCore;
     using BELNONOR.My;
     using BELNONOR.My.Resources;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 
 namespace BELNONOR.SheetEditors.Instruments
 {

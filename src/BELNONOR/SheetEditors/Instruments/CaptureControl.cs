@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using System.Timers;
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 
 namespace BELNONOR.SheetEditors.Instruments
 {

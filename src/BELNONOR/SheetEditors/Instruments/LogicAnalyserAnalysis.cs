@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 using com.solvaria.interfaces;
 
 namespace BELNONOR.SheetEditors.Instruments

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 
-using BELNONORCore;
+using static BELNONOR.BELNONORCore;
 
 namespace BELNONOR.SheetEditors.Instruments
 {   
