@@ -515,11 +515,11 @@ namespace solvaria.alriTor.boards
                 {
                     if ((value & 1) == 1)
                     {
-                        port.setOutputPinHigh(pin);
+                        port.setOutputPinHigh(pin, 0);
                     }
                     else
                     {
-                        port.setOutputPinLow(pin);
+                        port.setOutputPinLow(pin, 0);
                     }
                 }
                 // Shifts on every bit, including unmapped ones, so bit i of value always goes to
@@ -540,7 +540,7 @@ namespace solvaria.alriTor.boards
                     // Shifts right before adding the new bit at 128, so after all mapped pins the
                     // first pin ends lowest. Unlike setPort, unmapped entries do not shift.
                     val = val >> 1;
-                    if (port.isInputPinHigh(pin))
+                    if (port.isInputPinHigh(pin, 0))
                     {
                         val += 128;
                     }
@@ -561,11 +561,11 @@ namespace solvaria.alriTor.boards
                     // A 0 bit makes the pin an input and a 1 bit an output.
                     if ((value & 1) == 0)
                     {
-                        port.setPinAsInput(pin);
+                        port.setPinAsInput(pin, 0);
                     }
                     else
                     {
-                        port.setPinAsOutput(pin);
+                        port.setPinAsOutput(pin, 0);
                     }
                     value = value >> 1;
                 }
@@ -640,15 +640,15 @@ namespace solvaria.alriTor.boards
                 switch (mode)
                 {
                     case OUTPUT:
-                        port.setPinAsOutput(pin);
+                        port.setPinAsOutput(pin, 0);
                         break;
                     case INPUT:
-                        port.setPinAsInput(pin);
+                        port.setPinAsInput(pin, 0);
                         break;
 
                     case ANALOG_OUTPUT:
 
-                        port.setPinAsAnalogOutput(pin);
+                        port.setPinAsAnalogOutput(pin, 0);
                         break;
                     default:
                         break;
@@ -678,7 +678,7 @@ namespace solvaria.alriTor.boards
                 {
                     try
                     {
-                        port.setPin((high & 1) != 0, pin);
+                        port.setPin((high & 1) != 0, pin, 0);
                     }
                     catch (Exception e)
                     {
@@ -699,7 +699,7 @@ namespace solvaria.alriTor.boards
                     getPWM(pin).stop();
                     try
                     {
-                        return port.isPinHigh(pin) ? HIGH : LOW;
+                        return port.isPinHigh(pin, 0) ? HIGH : LOW;
                     }
                     catch (Exception e)
                     {
