@@ -789,6 +789,9 @@ namespace v {
                             stack[stackPointer++] = ret;
                         }
                     }
+                } catch (v.exceptions.LornedexException) {
+                    // A Java exception thrown by the called method goes on to this frame's handlers.
+                    throw;
                 } catch (Exception) {
                 }
             }
@@ -1709,6 +1712,19 @@ namespace v {
                                     i = takeBranch((g.BranchInstruction)instruction, instructs);
                                     break;
                                 }
+                            // JSR pushes the index of the next instruction as its return address;
+                            // RET goes back to the one its local holds (finally blocks as older
+                            // compilers, Janino among them, write them).
+                            case 168:
+                            case 201: {
+                                    stack[stackPointer++] = i;
+                                    i = takeBranch((g.BranchInstruction)instruction, instructs);
+                                    break;
+                                }
+                            case 169: {
+                                    i = (int)locals[( (g.RET)instruction ).Index];
+                                    break;
+                                }
                             // Each case value is searched linearly. When none matches, execution
                             // goes to the default target.
                             case 170: {
@@ -1825,8 +1841,14 @@ namespace v {
                                     op_arraylength();
                                     break;
                                 }
+                            // A handler holds the exception it caught (see below); throwing that
+                            // again, as a finally block does, passes it on as it is.
                             case 191: {
-                                    throw new v.exceptions.ThrownException((ClassInstance)stack[--stackPointer]);
+                                    Object thrown = stack[--stackPointer];
+                                    if (thrown is v.exceptions.LornedexException) {
+                                        throw (v.exceptions.LornedexException)thrown;
+                                    }
+                                    throw new v.exceptions.ThrownException((ClassInstance)thrown);
                                 }
                             // CHECKCAST leaves the reference unchanged and performs no check.
                             case 192: {

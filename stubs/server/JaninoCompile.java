@@ -6,6 +6,7 @@
 import java.io.*;
 import java.util.HashSet;
 import org.codehaus.commons.compiler.CompileException;
+import org.codehaus.commons.compiler.Location;
 import org.codehaus.janino.*;
 import org.codehaus.janino.util.ClassFile;
 import org.codehaus.janino.util.resource.DirectoryResourceFinder;
@@ -17,7 +18,23 @@ public class JaninoCompile {
         try {
             Reader reader = new InputStreamReader(new FileInputStream(args[2]), "UTF-8");
             Java.CompilationUnit unit = new Parser(new Scanner(args[3], reader)).parseCompilationUnit();
-            ClassFile[] classes = new UnitCompiler(unit, api).compileUnit(true, true, true);
+            final UnitCompiler compiler = new UnitCompiler(unit, api);
+            // Janino 2.7 makes an override without @Override an error; javac does not, and the
+            // sketches (ArduinoEditor's template: setup(), loop()) carry none. Every other error stands.
+            compiler.setCompileErrorHandler(new UnitCompiler.ErrorHandler() {
+                public void handleError(String message, Location location) throws CompileException {
+                    if (!message.equals("Missing @Override"))
+                        throw new CompileException(message, location);
+                    try {
+                        java.lang.reflect.Field count = UnitCompiler.class.getDeclaredField("compileErrorCount");
+                        count.setAccessible(true);
+                        count.setInt(compiler, count.getInt(compiler) - 1);
+                    } catch (ReflectiveOperationException e) {
+                        throw new CompileException(message, location);
+                    }
+                }
+            });
+            ClassFile[] classes = compiler.compileUnit(true, true, true);
             for (ClassFile cf : classes) {
                 File out = new File(args[1], cf.getThisClassName().replace('.', '_') + ".class");
                 FileOutputStream os = new FileOutputStream(out);

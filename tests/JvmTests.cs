@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using AppEngine;
+using com.lornedex.aptDummy;
+using com.solvaria.interfaces;
+using v;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    // Java sketches compiled through AppEngine.JavaCompilerService (the running stand-in
+    // stubs/server) and run on the micro JVM by v.JVMRunner, as SourceProjectSheet and LornedexApp do.
+    public class JvmTests
+    {
+        class Licences : ILicenseProvider
+        {
+            public string Token { get; set; } = Guid.NewGuid().ToString();
+            public string LicensesCSV { get; set; } = "";
+            public string Name { get { return "test"; } }
+            public List<string> ReadLicenses() { return new List<string>(); }
+            public bool Append(string license) { return false; }
+            public bool RemoveAt(int index) { return false; }
+        }
+
+        // The console the sketch writes to (the program's Exec).
+        class Console : IopenBELNONORExec
+        {
+            public readonly StringBuilder Out = new StringBuilder();
+            public void writeSystemOut(string s) { lock (Out) Out.Append(s); }
+            public void writeSystemOut(int b) { lock (Out) Out.Append((char)b); }
+            public void writeWebResponse(string s) { }
+            public void playTone(int frequency) { }
+            public void clear() { }
+            public void writeStdIn(string s) { }
+            public void writeStdOut(string s) { lock (Out) Out.Append(s); }
+            public void addStdInListener(IopenBELNONORExec listener) { }
+            public void addStdOutListener(IopenBELNONORExec listener) { }
+            public void RemoveStdOutListener(IopenBELNONORExec listener) { }
+            public string Text { get { lock (Out) return Out.ToString(); } }
+        }
+
+        static JVMRunner Load(string name, string source, Console console)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "belnonor-jvm-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, name + ".java");
+            File.WriteAllText(file, source);
+            var compiler = new JavaCompilerService();
+            int code = compiler.CompileJavaClassFile(new List<string> { file }, new Licences(), false, null);
+            Assert.True(code == JavaCompilerService.RESPONSE_JAVACLASS_OK, compiler.CompilerErrors);
+            var runner = new JVMRunner(null, new[] { file }, name, dir, console, false, compiler);
+            Assert.True(runner.Load());
+            return runner;
+        }
+
+        // Runs the sketch's class initialisers, constructor and setup() (it has no loop()) on the
+        // JVM's own thread, on a board without peripherals; setup() ends by setting "done".
+        static JVMRunner Run(string name, string body, string more = "")
+        {
+            var console = new Console();
+            JVMRunner runner = Load(name, "import solvaria.alriTor.boards.*;\npublic class " + name + " extends BelnonorDUO {\n" +
+                "static int done;\n" + body + "\n}\n" + more, console);
+            runner.getDebuggerInstance(new PeriheralFactoryDummyImpl(), null, null);
+            runner.Start();
+            for (int i = 0; i < 100 && !Equals(runner.getStaticField(name + ".done"), 1); i++)
+                Thread.Sleep(50);
+            Assert.True(Equals(runner.getStaticField(name + ".done"), 1), console.Text);
+            return runner;
+        }
+
+        [Fact]
+        public void ArithmeticAndBranches()
+        {
+            JVMRunner jvm = Run("Calc",
+                "static int sum; static long big; static int sign; static double ratio; static int picked;\n" +
+                "public void setup() {\n" +
+                "  for (int i = 1; i <= 10; i++) { if (i % 2 == 0) sum += i * i; else sum -= i; }\n" +
+                "  big = 100000L * 3000; big = big / 7 + 7;\n" +
+                "  int a = -17; sign = a < 0 ? (a >> 2) : 1;\n" +
+                "  ratio = 7.0 / 2;\n" +
+                "  switch (sum % 7) { case 0: picked = 10; break; case 6: picked = 60; break; default: picked = -1; }\n" +
+                "  switch (a) { case -100: picked += 1; break; case -17: picked += 2; break; case 1000: picked += 3; break; }\n" +
+                "  done = 1;\n" +
+                "}");
+            Assert.Equal(220 - 25, jvm.getStaticField("Calc.sum"));
+            Assert.Equal(100000L * 3000 / 7 + 7, jvm.getStaticField("Calc.big"));
+            Assert.Equal(-17 >> 2, jvm.getStaticField("Calc.sign"));
+            Assert.Equal(3.5, jvm.getStaticField("Calc.ratio"));
+            Assert.Equal(195 % 7 == 6 ? 62 : -1 + 2, jvm.getStaticField("Calc.picked"));
+        }
+
+        [Fact]
+        public void ArraysAreIndexedFilledAndSized()
+        {
+            JVMRunner jvm = Run("Arrays",
+                "static int total; static int length; static int grid; static char letter; static int bytes;\n" +
+                "public void setup() {\n" +
+                "  int[] squares = new int[6];\n" +
+                "  for (int i = 0; i < squares.length; i++) squares[i] = i * i;\n" +
+                "  for (int i = 0; i < squares.length; i++) total += squares[i];\n" +
+                "  length = squares.length;\n" +
+                "  int[][] m = new int[3][4]; m[2][3] = 9; m[1][0] = 4; grid = m[2][3] * m[1][0] + m[0].length;\n" +
+                "  char[] word = { 'p', 'i', 'n' }; letter = word[2];\n" +
+                "  byte[] raw = new byte[] { (byte)200, 5 }; bytes = (raw[0] & 0xFF) + raw[1];\n" +
+                "  done = 1;\n" +
+                "}");
+            Assert.Equal(0 + 1 + 4 + 9 + 16 + 25, jvm.getStaticField("Arrays.total"));
+            Assert.Equal(6, jvm.getStaticField("Arrays.length"));
+            Assert.Equal(40, jvm.getStaticField("Arrays.grid"));
+            Assert.Equal('n', Convert.ToChar(jvm.getStaticField("Arrays.letter")));
+            Assert.Equal(205, jvm.getStaticField("Arrays.bytes"));
+        }
+
+        [Fact]
+        public void ObjectsKeepTheirOwnFieldsAndVirtualCallsGoToTheSubclass()
+        {
+            JVMRunner jvm = Run("Shapes",
+                "static int area; static int count; static String name; int own = 3;\n" +
+                "public void setup() {\n" +
+                "  Rect r = new Rect(3, 4); Rect q = new Square(5);\n" +
+                "  area = r.area() + q.area() + own;\n" +
+                "  r.w = 10; count = r.area() + Rect.made;\n" +
+                "  name = q.name() + \"/\" + r.name();\n" +
+                "  done = 1;\n" +
+                "}",
+                "class Rect { static int made; int w, h;\n" +
+                "  Rect(int w, int h) { this.w = w; this.h = h; made++; }\n" +
+                "  int area() { return w * h; }\n" +
+                "  String name() { return \"rect\"; } }\n" +
+                "class Square extends Rect { Square(int s) { super(s, s); }\n" +
+                "  String name() { return \"square\"; } }\n");
+            Assert.Equal(12 + 25 + 3, jvm.getStaticField("Shapes.area"));
+            Assert.Equal(40 + 2, jvm.getStaticField("Shapes.count"));
+            Assert.Equal("square/rect", jvm.getStaticField("Shapes.name"));
+        }
+
+        [Fact]
+        public void StaticFieldsAreInitialisedOnceAndShared()
+        {
+            JVMRunner jvm = Run("Statics",
+                "static int base = 40; static int[] table = { 1, 2, 3 }; static int seen;\n" +
+                "public void setup() {\n" +
+                "  Counter.bump(); Counter.bump();\n" +
+                "  table[1] += base; seen = table[1] + Counter.n + Counter.START;\n" +
+                "  done = 1;\n" +
+                "}",
+                "class Counter { static final int START = 100; static int n = START;\n" +
+                "  static void bump() { n++; } }\n");
+            Assert.Equal(42 + 102 + 100, jvm.getStaticField("Statics.seen"));
+            Assert.Equal(102, jvm.getStaticField("Counter.n"));
+        }
+
+        [Fact]
+        public void ExceptionsReachTheHandlerOfTheirCallerAndFinallyRuns()
+        {
+            // Thrown in a called static method, passed through a finally block (Janino writes it
+            // with jsr/ret), caught in setup(); then a sketch's own exception class thrown by a
+            // virtual call.
+            JVMRunner jvm = Run("Faults",
+                "static int trace;\n" +
+                "static int check(int v) { if (v > 10) throw new RuntimeException(); return v; }\n" +
+                "static int nested(int v) { try { return check(v); } finally { trace += 1000; } }\n" +
+                "public void setup() {\n" +
+                "  try { trace += check(5); trace += nested(50); trace += 100000; }\n" +
+                "  catch (RuntimeException e) { trace += 20; }\n" +
+                "  finally { trace += 300; }\n" +
+                "  try { trace += new Oops().fail(7); } catch (Oops e) { trace += 4000; }\n" +
+                "  done = 1;\n" +
+                "}",
+                "class Oops extends RuntimeException { int fail(int v) { throw new Oops(); } }\n");
+            Assert.Equal(5 + 1000 + 20 + 300 + 4000, jvm.getStaticField("Faults.trace"));
+        }
+
+        [Fact]
+        public void CallsIntoTheSketchApiReturnItsResults()
+        {
+            JVMRunner jvm = Run("Api",
+                "static int mapped; static int clipped; static int biggest; static double root; static int upper;\n" +
+                "public void setup() {\n" +
+                "  mapped = map(512, 0, 1023, 0, 255);\n" +
+                "  clipped = constrain(300, 0, 255) + constrain(-4, 0, 255);\n" +
+                "  biggest = max(abs(-9), min(7, 12));\n" +
+                "  root = sqrt(2.25);\n" +
+                "  upper = toUpperCase('q');\n" +
+                "  done = 1;\n" +
+                "}");
+            Assert.Equal(512 * 255 / 1023, jvm.getStaticField("Api.mapped"));
+            Assert.Equal(255, jvm.getStaticField("Api.clipped"));
+            Assert.Equal(9, jvm.getStaticField("Api.biggest"));
+            Assert.Equal(1.5, jvm.getStaticField("Api.root"));
+            Assert.Equal((int)'Q', jvm.getStaticField("Api.upper"));
+        }
+    }
+}
