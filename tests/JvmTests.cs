@@ -2,7 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading;
+using com.solvaria.openBELNONOR;
+using com.solvaria.openBELNONOR.xml;
+using com.solvaria.sim;
+using com.solvaria.sim.components.uVM.containers;
 using AppEngine;
 using com.lornedex.aptDummy;
 using com.solvaria.interfaces;
@@ -192,6 +198,110 @@ namespace BELNONOR.Tests
             Assert.Equal(9, jvm.getStaticField("Api.biggest"));
             Assert.Equal(1.5, jvm.getStaticField("Api.root"));
             Assert.Equal((int)'Q', jvm.getStaticField("Api.upper"));
+        }
+
+        // The application as far as the board uses it: its platform toolkit, which makes XML
+        // documents from the program's own embedded resources by the name asked for.
+        class App : RealProxy
+        {
+            readonly Type type;
+            public App(Type type) : base(type) { this.type = type; }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result;
+                if (call.MethodName == "get_PlatformToolkit")
+                    result = new App(typeof(IPlatformToolkit)).GetTransparentProxy();
+                else if (call.MethodName == "CreateXmlDocument")
+                {
+                    IopenBELNONORXmlDocument doc = new OpenBELNONORXmlDocument();
+                    using (Stream s = typeof(JVMRunner).Assembly.GetManifestResourceStream((string)call.InArgs[0]))
+                        doc.LoadXml(new StreamReader(s).ReadToEnd());
+                    result = doc;
+                }
+                else if (call.MethodName == "GetStringResource")
+                {
+                    using (Stream s = typeof(JVMRunner).Assembly.GetManifestResourceStream((string)call.InArgs[0]))
+                        result = new StreamReader(s).ReadToEnd();
+                }
+                else
+                    throw new NotSupportedException(type.Name + "." + call.MethodName);
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        // An Arduino Uno uVM board (component 1) on a breadboard whose component 0, this bench,
+        // is linked to the board's header pin k at its own pin k. The board is wired as the
+        // runtime wires it and stepped as the run loop steps it, a millisecond at a time.
+        class UnoBench : OpenBELNONORComponent
+        {
+            readonly OpenBELNONORModel model = new OpenBELNONORModel(null, 2);
+            readonly IopenBELNONORPortInterface pins;
+            public readonly ArduinoStandard Board;
+            double time = 1;
+
+            public UnoBench(IopenBELNONORExec console, params int[] headerPins)
+            {
+                var app = (IVBBApp)new App(typeof(IVBBApp)).GetTransparentProxy();
+                Board = new ArduinoStandard(System.IO.Path.GetTempPath(), console, app, null);
+                Board.DevicePackage.Load();
+                Board.propertyChanged();
+                foreach (int p in headerPins)
+                    model.addLink(1, p, 0, p);
+                ComponentId = 0;
+                Board.ComponentId = 1;
+                pins = model.getComponentPins(0, this, Board.PinCount);
+                Board.wirePins(model.getComponentPins(1, Board, Board.PinCount), new OpenBELNONORWiringErrors());
+            }
+
+            public void Step()
+            {
+                var info = new OpenBELNONORStepInfoImpl();
+                Board.step(0.001, info);
+                time += 0.001;
+                model.getScheduler.initStep();
+                model.getScheduler.Sweep(time);
+            }
+
+            public bool Get(int pin)
+            {
+                return pins.getPin(pin).BooleanVoltage;
+            }
+        }
+
+        [Fact]
+        public void BlinkSketchTogglesPin13OfTheUnoBoardAndPrintsToTheConsole()
+        {
+            var console = new Console();
+            JVMRunner jvm = Load("Blink",
+                "import solvaria.alriTor.boards.*;\n" +
+                "public class Blink extends BelnonorDUO {\n" +
+                "  public void setup() { pinMode(13, OUTPUT); Serial.begin(9600); Serial.println(\"blink\"); }\n" +
+                "  public void loop() { digitalWrite(13, HIGH); delay(100); digitalWrite(13, LOW); delay(100); }\n" +
+                "}\n", console);
+            var bench = new UnoBench(console, 14); // header pin 14 is D13
+            jvm.getDebuggerInstance(bench.Board, null, null);
+            jvm.Start();
+            var levels = new List<bool>();
+            var at = new List<int>();
+            for (int ms = 0; ms < 1000 && levels.Count < 5; ms++)
+            {
+                bench.Step();
+                Thread.Sleep(1);
+                bool level = bench.Get(14);
+                if (levels.Count == 0 || levels[levels.Count - 1] != level)
+                {
+                    levels.Add(level);
+                    at.Add(ms);
+                }
+            }
+            jvm.stopSim();
+            Assert.True(levels.Count >= 5, string.Join(",", levels) + " " + console.Text);
+            Assert.Contains("blink", console.Text);
+            // Each delay(100) holds the level for 100 ms of simulated time.
+            for (int i = 2; i < at.Count; i++)
+                Assert.InRange(at[i] - at[i - 1], 90, 110);
         }
     }
 }
