@@ -10,6 +10,7 @@ using com.solvaria.openBELNONOR.xml;
 using com.solvaria.sim;
 using com.solvaria.sim.components.uVM.containers;
 using AppEngine;
+using com.lornedex.apt;
 using com.lornedex.aptDummy;
 using com.solvaria.interfaces;
 using v;
@@ -50,9 +51,15 @@ namespace BELNONOR.Tests
 
         static JVMRunner Load(string name, string source, Console console)
         {
+            string file;
+            return Load(name, source, console, out file);
+        }
+
+        static JVMRunner Load(string name, string source, Console console, out string file)
+        {
             string dir = Path.Combine(Path.GetTempPath(), "belnonor-jvm-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, name + ".java");
+            file = Path.Combine(dir, name + ".java");
             File.WriteAllText(file, source);
             var compiler = new JavaCompilerService();
             int code = compiler.CompileJavaClassFile(new List<string> { file }, new Licences(), false, null);
@@ -302,6 +309,68 @@ namespace BELNONOR.Tests
             // Each delay(100) holds the level for 100 ms of simulated time.
             for (int i = 2; i < at.Count; i++)
                 Assert.InRange(at[i] - at[i - 1], 90, 110);
+        }
+
+        // The debug views' side of the debugger: records each halt.
+        class Halts : IDebugger
+        {
+            public int Count;
+            public void attach(IDebugee debugee, string debuggerName) { }
+            public void notifyHalt(string debuggerName, string debuggeeMessage) { Interlocked.Increment(ref Count); }
+        }
+
+        [Fact]
+        public void BreakpointHaltsTheSketchAndAStepRunsOneLine()
+        {
+            var console = new Console();
+            string file;
+            JVMRunner jvm = Load("Halting",
+                "import solvaria.alriTor.boards.*;\n" +
+                "public class Halting extends BelnonorDUO {\n" +
+                "  public void setup() { pinMode(13, OUTPUT); }\n" +
+                "  public void loop() {\n" +
+                "    digitalWrite(13, HIGH);\n" +
+                "    delay(100);\n" +
+                "    digitalWrite(13, LOW);\n" +
+                "    delay(100);\n" +
+                "  }\n" +
+                "}\n", console, out file);
+            var bench = new UnoBench(console, 14);
+            var halts = new Halts();
+            MicroJVMDebugger debugger = jvm.getDebuggerInstance(bench.Board, null, halts);
+            Assert.Equal(new[] { 7 }, debugger.RequestBreakpoints(file, new[] { 7 }));
+            jvm.Start();
+            try
+            {
+                int ms = 0;
+                for (; ms < 1000 && halts.Count == 0; ms++)
+                {
+                    bench.Step();
+                    Thread.Sleep(1);
+                }
+                Assert.Equal(1, halts.Count);
+                Assert.Equal(7, debugger.SourceLineFromPC(debugger.PC));
+                // Halted before line 7 runs: D13 stays high however long the board runs on.
+                for (int i = 0; i < 300; i++)
+                    bench.Step();
+                Thread.Sleep(300);
+                Assert.True(bench.Get(14));
+                Assert.Equal(1, halts.Count);
+
+                debugger.step();
+                for (int i = 0; i < 50 && halts.Count == 1; i++)
+                {
+                    bench.Step();
+                    Thread.Sleep(10);
+                }
+                Assert.Equal(2, halts.Count);
+                Assert.Equal(8, debugger.SourceLineFromPC(debugger.PC));
+                Assert.False(bench.Get(14));
+            }
+            finally
+            {
+                jvm.stopSim();
+            }
         }
     }
 }
