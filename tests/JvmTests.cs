@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
@@ -227,6 +229,8 @@ namespace BELNONOR.Tests
                         doc.LoadXml(new StreamReader(s).ReadToEnd());
                     result = doc;
                 }
+                else if (call.MethodName == "SendToast" || call.MethodName == "get_AccessToken")
+                    result = null;
                 else if (call.MethodName == "GetStringResource")
                 {
                     using (Stream s = typeof(JVMRunner).Assembly.GetManifestResourceStream((string)call.InArgs[0]))
@@ -370,6 +374,63 @@ namespace BELNONOR.Tests
             finally
             {
                 jvm.stopSim();
+            }
+        }
+
+        [Fact]
+        public void DebugServerAnswersABreakpointCommandOnLoopback()
+        {
+            // The remote debugger's protocol: "b<lines>,\n" sets breakpoints, "l<length>,<source>"
+            // compiles and runs a sketch; each halt is answered with the debug XML of the JVM.
+            var console = new Console();
+            var bench = new UnoBench(console, 14);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var app = (IVBBApp)new App(typeof(IVBBApp)).GetTransparentProxy();
+            var server = new AlriTor.DebugServer.DebugServer(app, new Licences(), bench.Board, null, port, "test", null, console);
+            server.StartService();
+            var client = new TcpClient();
+            try
+            {
+                for (int i = 0; i < 50 && !client.Connected; i++)
+                {
+                    try { client.Connect(IPAddress.Loopback, port); }
+                    catch (SocketException) { Thread.Sleep(100); }
+                }
+                NetworkStream net = client.GetStream();
+                string sketch =
+                    "import solvaria.alriTor.boards.*;\n" +
+                    "public class AlriTorApp extends BelnonorDUO {\n" +
+                    "  public void setup() { pinMode(13, OUTPUT); }\n" +
+                    "  public void loop() {\n" +
+                    "    digitalWrite(13, HIGH);\n" +
+                    "    delay(10);\n" +
+                    "    digitalWrite(13, LOW);\n" +
+                    "    delay(10);\n" +
+                    "  }\n" +
+                    "}\n";
+                byte[] command = Encoding.ASCII.GetBytes("b7,\n" + "l" + sketch.Length + "," + sketch);
+                net.Write(command, 0, command.Length);
+
+                var answer = new StringBuilder();
+                byte[] buffer = new byte[4096];
+                for (int ms = 0; ms < 3000 && !answer.ToString().Contains("</DEBUG>"); ms++)
+                {
+                    bench.Step();
+                    Thread.Sleep(1);
+                    while (net.DataAvailable)
+                        answer.Append(Encoding.UTF8.GetString(buffer, 0, net.Read(buffer, 0, buffer.Length)));
+                }
+                Assert.Contains("</DEBUG>", answer.ToString());
+                Assert.Contains("method=\"loop\"", answer.ToString());
+                Assert.Contains("sourceLine=\"7\"", answer.ToString());
+            }
+            finally
+            {
+                client.Close();
+                server.StopService();
             }
         }
     }
