@@ -433,5 +433,31 @@ namespace BELNONOR.Tests
                 server.StopService();
             }
         }
+
+        [Fact]
+        public void TMRpcmSaysItCannotPlayWhereThereIsNoWaveOutputAndTheSketchGoesOn()
+        {
+            // A WAV file on the sketch's SD folder, played by the Arduino library's TMRpcm.
+            var console = new Console();
+            var bench = new UnoBench(console, 14);
+            var arduino = new lornedex.compatibility.arduino.Arduino();
+            arduino.Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "belnonor-wav-" + Guid.NewGuid().ToString("N")) + "/";
+            arduino.setPeripheralFactory(bench.Board, arduino, console);
+            var wav = new MemoryStream();
+            var w = new BinaryWriter(wav);
+            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + 800); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+            w.Write(Encoding.ASCII.GetBytes("data")); w.Write(800); w.Write(new byte[800]);
+            File.WriteAllBytes(arduino.Path + "tone.wav", wav.ToArray());
+
+            var player = new lornedex.compatibility.arduino.TMRpcm(arduino);
+            player.play("tone.wav");
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.Contains("TMRpcm cannot play", console.Text);
+            Assert.Equal(0, player.isPlaying());
+            player.stopPlayback();
+        }
     }
 }

@@ -160,7 +160,21 @@ namespace lornedex.compatibility.arduino
 				reader = new WaveFileReader(fileName);
 				// Skip takes seconds and converts them with the file's format.
 				reader.Skip(seconds);
-				waveOut.Init(reader);
+				try
+				{
+					waveOut.Init(reader);
+				}
+				catch (DllNotFoundException)
+				{
+					// WaveOut plays through winmm, which only Windows has (not Mono): the file is
+					// not played and the console says so. Its finalizer would call winmm again.
+					GC.SuppressFinalize(waveOut);
+					waveOut = null;
+					reader.Dispose();
+					if (parent.listener != null)
+						parent.listener.writeStdOut("TMRpcm cannot play " + fileName + ": this system has no wave output (winmm)\r\n");
+					return;
+				}
                 waveOut.Volume = (volume_ + 1f) / 8f;
                 waveOut.PlaybackStopped += new EventHandler<StoppedEventArgs>(waveOut_PlaybackStopped);
 				waveOut.Play();

@@ -62,7 +62,7 @@ namespace solvaria.alriTor.boards
         public const int A14 = 114;
         public const int A15 = 115;
         protected MultiServoController servoController;
-        protected IopenBELNONORExec listener;
+        protected internal IopenBELNONORExec listener;
         protected ADCReader adc;
         protected LocalPortImplementation _portImpl;
         protected Time theTime;
