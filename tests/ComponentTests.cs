@@ -1,0 +1,292 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using com.solvaria.interfaces;
+using com.solvaria.openBELNONOR;
+using com.solvaria.openBELNONOR.cdk.Animation.Expression;
+using com.solvaria.openBELNONOR.svg;
+using com.solvaria.openBELNONOR.xml;
+using com.solvaria.sim;
+using com.solvaria.sim.components.Circuit;
+using com.solvaria.sim.components.Logic;
+using com.solvaria.sim.components.userio;
+using Xunit;
+using ZalraTro;
+using ZalraTro.Platform;
+using ZalraTro.xplatform;
+
+namespace BELNONOR.Tests
+{
+    public class ComponentTests
+    {
+        // A breadboard sheet without a window, 400x300 pixels.
+        class Sheet : UIState
+        {
+            public Sheet() : base(null, new Board(), new Board(), new GraphicsWinImpl())
+            {
+                g = new GraphicEngine(this, new Toolkit(), true);
+            }
+            public override int Width => 400;
+            public override int Height => 300;
+        }
+
+        // The sheet's screen as the model sees it: each redraw runs OnFrame on the model's thread.
+        class Board : IUIInfo, IDirty
+        {
+            public Action OnFrame;
+            public bool ShiftKey => false;
+            public bool AltKey => false;
+            public bool CtrlKey => false;
+            public int HScroll => 0;
+            public int VScroll => 0;
+            public bool ShowNetLines => false;
+            public bool Dirty() { OnFrame?.Invoke(); return false; }
+            public bool CheckDirty() => true;
+            public void RuntimeNotifications() { }
+            public void Render() { }
+        }
+
+        // The shell's toolkit as the parts use it: resources by name from the program's assembly.
+        class Toolkit : IPlatformToolkit
+        {
+            static byte[] Resource(string name)
+            {
+                using (Stream s = typeof(OpenBELNONORComponent).Assembly.GetManifestResourceStream(name))
+                {
+                    var m = new MemoryStream();
+                    s.CopyTo(m);
+                    return m.ToArray();
+                }
+            }
+            public string GetStringResource(string name) => System.Text.Encoding.UTF8.GetString(Resource(name));
+            public string GetImage64Resource(string href) => Convert.ToBase64String(Resource(href));
+            public IGraphics GetGraphics() => new GraphicsWinImpl();
+            public IopenBELNONORXmlDocument createXmlDocument() => new OpenBELNONORXmlDocument();
+            public Stream GetImageResource(string name) => null;
+            public IVBBApp App => null;
+            public IRectangle CreateRectangle(int left, int top, int width, int height) => throw new NotSupportedException();
+            public string GetDesignSheetXml(string name) => throw new NotSupportedException();
+            public bool FileExists(string filename) => throw new NotSupportedException();
+            public bool FileExists(Uri file) => throw new NotSupportedException();
+            public string FileReadAllText(string filename) => throw new NotSupportedException();
+            public string[] FileReadAllLines(string filename) => throw new NotSupportedException();
+            public bool IsFontAvailable(string fontName) => throw new NotSupportedException();
+            public IopenVBBRMI CreateComponent(string name) => throw new NotSupportedException();
+            public string EditProperty(string editor, string initialiser, string name, string value) => throw new NotSupportedException();
+            public bool MatchDirectory(Uri directory, Uri file) => throw new NotSupportedException();
+            public Uri GetDefaultProjectDirectory() => throw new NotSupportedException();
+            public IBreadboardQuery CreateBreadboardQuery(string query) => throw new NotSupportedException();
+            public IopenBELNONORXmlDocument CreateXmlDocument(string resourceName) => throw new NotSupportedException();
+            public string GetDefinition(string def, bool schematic) => throw new NotSupportedException();
+            public byte[] GetResourceBytes(string name) => throw new NotSupportedException();
+            public byte[] ReadUriAsBytes(Uri file) => throw new NotSupportedException();
+            public void DeleteDirectory(Uri directory) => throw new NotSupportedException();
+            public string ReadUriAsString(Uri file) => throw new NotSupportedException();
+            public IopenBELNONORXmlDocument createXmlDocument(Uri src) => throw new NotSupportedException();
+            public void WriteStringToUri(Uri file, string fileData) => throw new NotSupportedException();
+            public void WriteBytesToUri(Uri file, byte[] data) => throw new NotSupportedException();
+            public void DeleteFile(Uri file) => throw new NotSupportedException();
+            public string ImportSVG(string fname, string token, string licenses) => throw new NotSupportedException();
+            public string BackupDirectory(Uri directory) => throw new NotSupportedException();
+            public Uri RestoreDirectory(Uri directory, string backup) => throw new NotSupportedException();
+            public void ShowMessage(string msg) => throw new NotSupportedException();
+            public string ReadProperty(string name) => throw new NotSupportedException();
+            public void WriteProperty(string name, string value) => throw new NotSupportedException();
+            public IopenNorroTo CreateProperties() => throw new NotSupportedException();
+        }
+
+        // A part placed on the sheet, set up the way the reference class and the core's
+        // Component do it: host members, initialise, propertyChanged, then the drawing.
+        class Placed : IDXComponentCallback, IDirty
+        {
+            readonly SVG svg;
+            public readonly OpenBELNONORComponent Part;
+            public Placed(Sheet sheet, OpenBELNONORComponent part, int id, float x, float y, params string[] settings)
+            {
+                Part = part;
+                Id = id;
+                this.x = x;
+                this.y = y;
+                svg = new SVG(this, sheet, new Toolkit());
+                part.Properties = new OpenNorroTo();
+                part.SVG = svg;
+                part.PlatformToolkit = new Toolkit();
+                part.Product = 0;
+                part.initialise();
+                for (int i = 0; i < settings.Length; i += 2)
+                    part.Properties.getNamedProperty(settings[i]).Value = settings[i + 1];
+                part.BELNONORComponent = this;
+                part.propertyChanged();
+                if (!svg.IsGraphicSet)
+                    part.initSVGRenderer();
+                part.ComponentId = id;
+                sheet.g.appendComponent(this);
+            }
+            public int Id { get; }
+            public float x { get; set; }
+            public float y { get; set; }
+            public string name => Part.GetType().FullName;
+            public IopenBELNONORXmlNode getSVGUse => svg.createUse(ActiveName, x, y, Rotation, 1f);
+            public IDXRenderablePublic Renderable { set { } }
+            public bool IsDirty { get; set; }
+            public bool Locked { get; set; }
+            public int Rotation { get; set; }
+            public bool Linked { get; set; }
+            public bool IsMoving { get; set; }
+            public object Tag { get; set; }
+            public IUndoManager UndoManager => null;
+            public string ActiveName => name + ":" + Id;
+            public string PassiveName => name;
+            public void PrepareDraw() { }
+            public bool draw(IGraphics g, double zoom, int x, int y, int width, int height) => true;
+            public void setBounds(int left, int top, int width, int height) { }
+            public bool Dirty() => false;
+            public bool CheckDirty() => false;
+            public void RuntimeNotifications() { }
+            public void Render() { }
+            public IopenBELNONORInterface BELNONORComponent => Part;
+            public IopenBELNONORPortInterface Nets => throw new NotSupportedException();
+            public IopenNorroTo Properties => Part.Properties;
+            public float scalor { set => throw new NotSupportedException(); }
+            public bool IsResizable => false;
+            public void Click(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public void MouseMove(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public void MouseUp(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public bool MouseDown(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public bool KeyPressed(int keyCode, int ascii) => throw new NotSupportedException();
+            public bool KeyDown(int keyCode, int ascii) => throw new NotSupportedException();
+            public bool KeyUp(int keyCode, int ascii) => throw new NotSupportedException();
+            public string PropertyValue(string propertyName) => null;
+            public int[] PinMap() => throw new NotSupportedException();
+            public void resize(int w, int h) => throw new NotSupportedException();
+            public string getPropertyValue(string name) => Part.Properties.getNamedProperty(name)?.Value;
+            public void RefreshSVG() => throw new NotSupportedException();
+            public void Undo(IUndoManager manager, IUndoAction action) => throw new NotSupportedException();
+        }
+
+        // Wires every part into the model the way the breadboard sheet does (component id = index).
+        static void Wire(OpenBELNONORModel model, params Placed[] parts)
+        {
+            var errors = new OpenBELNONORWiringErrors();
+            for (int i = 0; i < parts.Length; i++)
+                parts[i].Part.wirePins(model.getComponentPins(i, parts[i].Part, parts[i].Part.PinCount), errors);
+        }
+
+        static bool WaitFor(Func<bool> condition)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.ElapsedMilliseconds > 10000) return false;
+                System.Threading.Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        [Fact]
+        public void ASwitchThroughAnAndGateLightsTheLedOnlyWhenClosed()
+        {
+            var sheet = new Sheet();
+            // Sinks are wired before the sources, so the sources' first levels reach them.
+            var led = new Placed(sheet, new Led1(), 0, 300, 100);
+            var and = new Placed(sheet, new AND2(), 1, 200, 100);
+            var pulldown = new Placed(sheet, new Pulldown(), 2, 140, 200);
+            var toggle = new Placed(sheet, new ToggleSwitch(), 3, 80, 150, "Switch", "1. On");
+            var vdd = new Placed(sheet, new VDD(), 4, 20, 100);
+
+            var board = new Board();
+            var model = new OpenBELNONORModel(board, 5);
+            // VDD feeds the switch and the gate's second input; the switch's other side, held low
+            // by the pull-down, is the gate's first input; the gate drives the LED.
+            model.addLinks(new[] { 4, 3, 1 }, new[] { 1, 1, 2 }, new[] { "VDD", "VDD", "VDD" });
+            model.addLinks(new[] { 3, 2, 1 }, new[] { 2, 1, 1 }, new[] { "SW", "SW", "SW" });
+            model.addLinks(new[] { 1, 0 }, new[] { 3, 1 }, new[] { "OUT", "OUT" });
+            Wire(model, led, and, pulldown, toggle, vdd);
+
+            // Each frame the model draws, the LED's lamp is read off the sheet (the lit lamp is
+            // rgb(255,0,0), the dark one rgb(92,0,0)); a pending click reaches the switch there too.
+            int lamp = -1;
+            bool click = false;
+            board.OnFrame = () =>
+            {
+                using (var bmp = new System.Drawing.Bitmap(400, 300))
+                {
+                    using (var gr = System.Drawing.Graphics.FromImage(bmp))
+                        sheet.g.draw(new GraphicsWinImpl(gr), true);
+                    lamp = bmp.GetPixel(300, 93).R;
+                }
+                if (click)
+                {
+                    click = false;
+                    toggle.Part.mouseDown(1, 0, 0);
+                }
+            };
+
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => lamp == 255), "closed switch: lamp " + lamp);
+                click = true;
+                Assert.True(WaitFor(() => lamp == 92), "open switch: lamp " + lamp);
+            }
+            finally
+            {
+                model.stopSim();
+            }
+        }
+
+        [Fact]
+        public void CdkExpressionsEvaluateAndAnUnknownFunctionReadsAsNothing()
+        {
+            Assert.Equal(10.0, new Evaluator(null, "ADD(MUL(2,3),4)").evaluate(0));
+            // Before the part is triggered every expression gives 0.
+            Assert.Equal(0.0, new Evaluator(null, "ADD(MUL(2,3),4)").evaluate(-1.0));
+            // A function the language does not know reads as an unwired pin.
+            Assert.Equal(0.0, new Evaluator(null, "FOO(2,3)").evaluate(0));
+        }
+
+        // A test's own source on one net, to drive inputs as another part would.
+        class Source : OpenBELNONORComponent
+        {
+            public IOpenBELNONORVoltage Pin;
+            public override int PinCount => 1;
+            public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors)
+            {
+                Pin = portInterface.getPin(1);
+                Pin.RegisterAsVoltageSource(this, 0.0);
+            }
+        }
+
+        [Fact]
+        public void ADFlipFlopTakesDOnlyOnTheRisingClockEdge()
+        {
+            var model = new OpenBELNONORModel(new Board(), 4);
+            var ff = new DFlipFlop();
+            var d = new Source();
+            var clk = new Source();
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "D", "D" });
+            model.addLinks(new[] { 0, 2 }, new[] { 2, 1 }, new[] { "CLK", "CLK" });
+            model.addLinks(new[] { 0, 3 }, new[] { 3, 1 }, new[] { "Q", "Q" });
+            var errors = new OpenBELNONORWiringErrors();
+            ff.wirePins(model.getComponentPins(0, ff, ff.PinCount), errors);
+            d.wirePins(model.getComponentPins(1, d, 1), errors);
+            clk.wirePins(model.getComponentPins(2, clk, 1), errors);
+            IOpenBELNONORVoltage qNet = model.GetNet(3, 1);
+            var schedule = model.getScheduler;
+            double t = 0;
+            Action settle = () => { t += 0.001; schedule.initStep(); schedule.Sweep(t); };
+
+            d.Pin.BooleanVoltage = true;
+            settle();
+            Assert.False(qNet.BooleanVoltage);   // D alone does nothing
+            clk.Pin.BooleanVoltage = true;
+            settle();
+            Assert.True(qNet.BooleanVoltage);    // rising edge takes D
+            d.Pin.BooleanVoltage = false;
+            settle();
+            clk.Pin.BooleanVoltage = false;
+            settle();
+            Assert.True(qNet.BooleanVoltage);    // falling edge keeps it
+        }
+    }
+}
