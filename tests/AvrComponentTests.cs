@@ -1,0 +1,420 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using ATMegaBELNONOR;
+using com.solvaria.interfaces;
+using com.solvaria.messages;
+using com.solvaria.parameters;
+using com.solvaria.openBELNONOR;
+using com.solvaria.openBELNONOR.svg;
+using com.solvaria.openBELNONOR.xml;
+using com.solvaria.sim.components.userio;
+using Xunit;
+using ZalraTro;
+using ZalraTro.Platform;
+using ZalraTro.xplatform;
+
+namespace BELNONOR.Tests
+{
+    /// <summary>
+    /// The AVR component (issue 11). Each part is made as the core makes a placed part (Component
+    /// with its ReferenceClass: the part built on its properties and an SVG on the sheet, then
+    /// propertyChanged and initSVGRenderer), the nets resolved into an OpenBELNONORModel, each part
+    /// wired with the pins the model hands it, and the model's run loop started as LaunchRuntime
+    /// starts it. The HEX file goes through AppEngine.HEXReaderService to the services stand-in
+    /// (stubs/server, started by .ci/run). The class runs on its own, after the others: the
+    /// drawing engine fills its shared colour table on first use without a lock.
+    /// </summary>
+    [Collection("AvrComponent")]
+    public class AvrComponentTests
+    {
+        [CollectionDefinition("AvrComponent", DisableParallelization = true)]
+        public class Alone { }
+
+        static readonly Assembly Program = typeof(DeviceSim).Assembly;
+
+        /// <summary>
+        /// The platform as the shell hands it to parts: resources by the names they ask for.
+        /// </summary>
+        class Toolkit : IPlatformToolkit
+        {
+            static byte[] Resource(string name)
+            {
+                using (Stream s = Program.GetManifestResourceStream(name))
+                {
+                    if (s == null)
+                        throw new FileNotFoundException(name);
+                    var mem = new MemoryStream();
+                    s.CopyTo(mem);
+                    return mem.ToArray();
+                }
+            }
+            public string GetStringResource(string name) => Encoding.UTF8.GetString(Resource(name));
+            public IopenBELNONORXmlDocument CreateXmlDocument(string resourceName)
+            {
+                IopenBELNONORXmlDocument doc = new OpenBELNONORXmlDocument();
+                doc.LoadXml(GetStringResource(resourceName));
+                return doc;
+            }
+            public string GetImage64Resource(string href) => Convert.ToBase64String(Resource(href));
+            public IGraphics GetGraphics() => new GraphicsWinImpl();
+            public IopenBELNONORXmlDocument createXmlDocument() => new OpenBELNONORXmlDocument();
+            public Stream GetImageResource(string name) => null;
+            public IVBBApp App => null;
+            public IRectangle CreateRectangle(int left, int top, int width, int height) => throw new NotSupportedException();
+            public string GetDesignSheetXml(string name) => throw new NotSupportedException();
+            public bool FileExists(string filename) => throw new NotSupportedException();
+            public bool FileExists(Uri file) => throw new NotSupportedException();
+            public string FileReadAllText(string filename) => throw new NotSupportedException();
+            public string[] FileReadAllLines(string filename) => throw new NotSupportedException();
+            public bool IsFontAvailable(string fontName) => throw new NotSupportedException();
+            public IopenVBBRMI CreateComponent(string name) => throw new NotSupportedException();
+            public string EditProperty(string editor, string initialiser, string name, string value) => throw new NotSupportedException();
+            public bool MatchDirectory(Uri directory, Uri file) => throw new NotSupportedException();
+            public Uri GetDefaultProjectDirectory() => throw new NotSupportedException();
+            public IBreadboardQuery CreateBreadboardQuery(string query) => throw new NotSupportedException();
+            public string GetDefinition(string def, bool schematic) => throw new NotSupportedException();
+            public byte[] GetResourceBytes(string name) => throw new NotSupportedException();
+            public byte[] ReadUriAsBytes(Uri file) => throw new NotSupportedException();
+            public void DeleteDirectory(Uri directory) => throw new NotSupportedException();
+            public string ReadUriAsString(Uri file) => throw new NotSupportedException();
+            public IopenBELNONORXmlDocument createXmlDocument(Uri src) => throw new NotSupportedException();
+            public void WriteStringToUri(Uri file, string fileData) => throw new NotSupportedException();
+            public void WriteBytesToUri(Uri file, byte[] data) => throw new NotSupportedException();
+            public void DeleteFile(Uri file) => throw new NotSupportedException();
+            public string ImportSVG(string fname, string token, string licenses) => throw new NotSupportedException();
+            public string BackupDirectory(Uri directory) => throw new NotSupportedException();
+            public Uri RestoreDirectory(Uri directory, string backup) => throw new NotSupportedException();
+            public void ShowMessage(string msg) => throw new NotSupportedException();
+            public string ReadProperty(string name) => throw new NotSupportedException();
+            public void WriteProperty(string name, string value) => throw new NotSupportedException();
+            public IopenNorroTo CreateProperties() => throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// The console of the running solution: what the firmware writes to it.
+        /// </summary>
+        class Terminal : IopenBELNONORExec
+        {
+            public readonly List<int> Out = new List<int>();
+            public void writeSystemOut(int b) { lock (Out) Out.Add(b); }
+            public void addStdInListener(IopenBELNONORExec listener) { }
+            public void writeSystemOut(string out_Renamed) => throw new NotSupportedException();
+            public void writeWebResponse(string out_Renamed) => throw new NotSupportedException();
+            public void playTone(int frequency) => throw new NotSupportedException();
+            public void clear() => throw new NotSupportedException();
+            public void writeStdIn(string dataToRecieve) => throw new NotSupportedException();
+            public void writeStdOut(string dataToSend) => throw new NotSupportedException();
+            public void addStdOutListener(IopenBELNONORExec listener) => throw new NotSupportedException();
+            public void RemoveStdOutListener(IopenBELNONORExec listener) => throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// The open solution: its folder holds the HEX file; nothing is licensed (the tokens are
+        /// new each run).
+        /// </summary>
+        class Solution : IVBBApp
+        {
+            public readonly Toolkit Toolkit = new Toolkit();
+            public readonly Terminal Console = new Terminal();
+            public Uri SolutionDirectory { get; set; } = new Uri(Path.Combine(Path.GetTempPath(), "belnonor-avr-" + Guid.NewGuid().ToString("N")) + "/");
+            public IPlatformToolkit PlatformToolkit => Toolkit;
+            public IopenBELNONORExec Exec => Console;
+            public string Token { get; } = Guid.NewGuid().ToString();
+            public string Licenses { get; } = Guid.NewGuid().ToString();
+            public string AccessToken => null;
+            public void SendToast(ConsoleMessage message) { }
+            public bool IsFeatureLicensed(string feature) => false;
+            public void IssueAward(AwardAction award) => throw new NotSupportedException();
+            public void IssueAwardSpecial(string award) => throw new NotSupportedException();
+            public bool IsAwarded(AwardAction award) => throw new NotSupportedException();
+            public IReferences References => throw new NotSupportedException();
+            public IVBBOptions Options => throw new NotSupportedException();
+            public IRecentlyUsed RecentlyUsed => throw new NotSupportedException();
+            public string readFileAsString(string filename) => throw new NotSupportedException();
+            public string CreateUniqueKey() => throw new NotSupportedException();
+            public List<IopenBELNONORXmlDocument> LibraryXmlDocs => throw new NotSupportedException();
+            public bool isRunning => throw new NotSupportedException();
+            public void SelectCurrentDesignSheet(object o, object parent) => throw new NotSupportedException();
+            public string AppPath => throw new NotSupportedException();
+            public int State { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            public Uri TempDirectory => throw new NotSupportedException();
+            public Dictionary<string, IRuntimeProperty> RuntimeProperties => throw new NotSupportedException();
+            public bool IsStaticAnalysisEnabled { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            public string Build(IDXComponentCallback component) => throw new NotSupportedException();
+            public bool IsBelnonor4Arduino => throw new NotSupportedException();
+
+            public void WriteFile(string name, string text)
+            {
+                Directory.CreateDirectory(SolutionDirectory.LocalPath);
+                File.WriteAllText(Path.Combine(SolutionDirectory.LocalPath, name), text);
+            }
+        }
+
+        /// <summary>
+        /// The breadboard sheet without a window (the drawing engine on a 400x300 sheet).
+        /// </summary>
+        class Sheet : UIState
+        {
+            public Sheet(IPlatformToolkit toolkit) : base(null, new Info(), new Info(), new GraphicsWinImpl())
+            {
+                g = new GraphicEngine(this, toolkit, true);
+            }
+            public override int Width => 400;
+            public override int Height => 300;
+        }
+
+        class Info : IUIInfo, IDirty
+        {
+            public bool ShiftKey => false;
+            public bool AltKey => false;
+            public bool CtrlKey => false;
+            public int HScroll => 0;
+            public int VScroll => 0;
+            public bool ShowNetLines => false;
+            public bool Dirty() => false;
+            public bool CheckDirty() => false;
+            public void RuntimeNotifications() { }
+            public void Render() { }
+        }
+
+        /// <summary>
+        /// A placed part as the core's Component presents it to the sheet and the run loop.
+        /// </summary>
+        class Placed : IDXComponentCallback, IDirty
+        {
+            public readonly SVG Svg;
+            public IopenBELNONORInterface Part;
+            public Placed(int id, string name, Sheet sheet, IPlatformToolkit toolkit)
+            {
+                Id = id;
+                this.name = name;
+                Svg = new SVG(this, sheet, toolkit);
+            }
+            public int Id { get; }
+            public string name { get; }
+            public string ActiveName => name + ":" + Id;
+            public string PassiveName => name;
+            public IopenBELNONORInterface BELNONORComponent => Part;
+            public bool Dirty() => false;
+            public bool CheckDirty() => false;
+            public void RuntimeNotifications() { }
+            public void Render() { }
+            public float x { get; set; }
+            public float y { get; set; }
+            public IopenBELNONORXmlNode getSVGUse => Svg.createUse(ActiveName, x, y, Rotation, 1f);
+            public IDXRenderablePublic Renderable { set { } }
+            public bool IsDirty { get; set; }
+            public bool Locked { get; set; }
+            public int Rotation { get; set; }
+            public bool Linked { get; set; }
+            public bool IsMoving { get; set; }
+            public object Tag { get; set; }
+            public IUndoManager UndoManager => null;
+            public void PrepareDraw() { }
+            public bool draw(IGraphics g, double zoom, int x, int y, int width, int height) => true;
+            public void setBounds(int left, int top, int width, int height) { }
+            public IopenBELNONORPortInterface Nets => throw new NotSupportedException();
+            public IopenNorroTo Properties => throw new NotSupportedException();
+            public float scalor { set => throw new NotSupportedException(); }
+            public bool IsResizable => throw new NotSupportedException();
+            public void Click(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public void MouseMove(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public void MouseUp(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public bool MouseDown(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+            public bool KeyPressed(int keyCode, int ascii) => throw new NotSupportedException();
+            public bool KeyDown(int keyCode, int ascii) => throw new NotSupportedException();
+            public bool KeyUp(int keyCode, int ascii) => throw new NotSupportedException();
+            public string PropertyValue(string propertyName) => null;
+            public int[] PinMap() => throw new NotSupportedException();
+            public void resize(int w, int h) => throw new NotSupportedException();
+            public string getPropertyValue(string name) => throw new NotSupportedException();
+            public void RefreshSVG() => throw new NotSupportedException();
+            public void Undo(IUndoManager manager, IUndoAction action) => throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Wiring errors as the sheet's run check collects them.
+        /// </summary>
+        class WiringErrors : IopenBELNONORWiringErrors
+        {
+            public readonly List<string> Warnings = new List<string>();
+            public void addWarning(string reason) { Warnings.Add(reason); }
+            public void addCriticalError(string reason) => throw new NotSupportedException();
+            public void addSuggestion(string reason) => throw new NotSupportedException();
+            public bool IsStaticAnalysis { get; set; }
+        }
+
+        /// <summary>
+        /// The breadboard: an ATmega328 (DIP28) as part 0, an LED as part 1, with the given nets.
+        /// </summary>
+        class Breadboard
+        {
+            public readonly Solution Solution = new Solution();
+            public readonly Sheet Sheet;
+            public readonly OpenNorroTo AvrProperties = new OpenNorroTo();
+            public readonly DeviceSim Avr;
+            public readonly Led1 Led;
+            public readonly OpenBELNONORModel Model;
+            public IopenBELNONORPortInterface LedPins;
+            public readonly WiringErrors Errors = new WiringErrors();
+
+            public Breadboard(string hex, params int[][] nets)
+            {
+                Solution.WriteFile("program.hex", hex);
+                Sheet = new Sheet(Solution.Toolkit);
+
+                var avrPart = new Placed(0, "ATMegaBELNONOR.ATMega328", Sheet, Solution.Toolkit);
+                Avr = new ATMega328(AvrProperties, avrPart.Svg, Solution);
+                avrPart.Part = Avr;
+                Avr.BELNONORComponent = avrPart;
+                AvrProperties.getNamedProperty("Filename").Value = "program.hex";
+                Avr.propertyChanged();
+                Avr.initSVGRenderer();
+                Avr.initSVGRendererOverlay();
+
+                var ledPart = new Placed(1, "com.solvaria.sim.components.userio.Led1", Sheet, Solution.Toolkit);
+                Led = new Led1();
+                ledPart.Part = Led;
+                Led.Properties = new OpenNorroTo();
+                Led.SVG = ledPart.Svg;
+                Led.PlatformToolkit = Solution.Toolkit;
+                Led.initialise();
+                Led.BELNONORComponent = ledPart;
+                Led.propertyChanged();
+
+                Model = new OpenBELNONORModel(new Info(), 2, null, null, new Dictionary<string, IRuntimeProperty>());
+                Model.Resolve(NetMap(nets));
+                Avr.wirePins(Model.getComponentPins(0, Avr, Avr.PinCount), Errors);
+                LedPins = Model.getComponentPins(1, Led, Led.PinCount);
+                Led.wirePins(LedPins, Errors);
+            }
+
+            /// <summary>
+            /// Runs the model's loop as LaunchRuntime does until the condition holds or the time
+            /// (ms) passes, then stops it and waits for its rip-up (which stores the EEPROM property).
+            /// </summary>
+            public void Run(Func<bool> until, int ms = 5000)
+            {
+                Model.startSim();
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (!until() && clock.ElapsedMilliseconds < ms)
+                    Thread.Sleep(1);
+                Model.stopSim();
+                while (AvrProperties.getNamedProperty("eeprom-avr").Value == "" && clock.ElapsedMilliseconds < 10000)
+                    Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>
+        /// The nets as the net mapping service returns them: per net a 24-bit pin count, then per
+        /// pin a 24-bit part, a 24-bit pin and the net name. Each net is given as part, pin pairs.
+        /// </summary>
+        static byte[] NetMap(int[][] nets)
+        {
+            var s = new MemoryStream();
+            foreach (int[] net in nets)
+            {
+                int count = net.Length / 2;
+                s.Write(new byte[] { 0, 0, (byte)count }, 0, 3);
+                for (int i = 0; i < net.Length; i += 2)
+                {
+                    s.Write(new byte[] { 0, 0, (byte)net[i], 0, 0, (byte)net[i + 1], 1, (byte)'N' }, 0, 8);
+                }
+            }
+            return s.ToArray();
+        }
+
+        /// <summary>
+        /// An Intel HEX file of the program words (low byte first), 16 bytes a record.
+        /// </summary>
+        static string Hex(params ushort[] words)
+        {
+            byte[] bytes = words.SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
+            var text = new StringBuilder();
+            for (int at = 0; at < bytes.Length; at += 16)
+            {
+                int n = Math.Min(16, bytes.Length - at);
+                var record = new List<byte> { (byte)n, (byte)(at >> 8), (byte)at, 0 };
+                record.AddRange(bytes.Skip(at).Take(n));
+                record.Add((byte)-record.Sum(b => b));
+                text.Append(':').Append(string.Concat(record.Select(b => b.ToString("X2")))).Append('\n');
+            }
+            return text.Append(":00000001FF\n").ToString();
+        }
+
+        static ushort LDI(int d, int k) => (ushort)(0xE000 | ((k & 0xF0) << 4) | ((d - 16) << 4) | (k & 0x0F));
+        static ushort OUT(int a, int r) => (ushort)(0xB800 | ((a & 0x30) << 5) | ((r & 0x1F) << 4) | (a & 0x0F));
+        static ushort RJMP(int k) => (ushort)(0xC000 | (k & 0x0FFF));
+        const ushort SBIW_R24_1 = 0x9701;
+        static ushort BRNE(int k) => (ushort)(0xF401 | ((k & 0x7F) << 3));
+        const int DDRB = 0x04, PORTB = 0x05;
+
+        // PB5 high, about 1 ms (4000 turns of SBIW/BRNE at 16 MHz), PB5 low, 1 ms, again.
+        static readonly string Blink = Hex(
+            LDI(16, 0x20), OUT(DDRB, 16), LDI(18, 0x00),
+            OUT(PORTB, 16), LDI(24, 0xA0), LDI(25, 0x0F), SBIW_R24_1, BRNE(-2),
+            OUT(PORTB, 18), LDI(24, 0xA0), LDI(25, 0x0F), SBIW_R24_1, BRNE(-2),
+            RJMP(-11));
+
+        [Fact]
+        public void HexProgramBlinksTheLedOnPB5()
+        {
+            // PB5 is DIP28 pin 19; the LED's anode (its pin 1) is on the same net.
+            var bb = new Breadboard(Blink, new[] { 0, 19, 1, 1 });
+            IOpenBELNONORVoltage anode = bb.LedPins.getPin(1);
+            Assert.True(anode.isARegisteredVoltageSink(bb.Avr));
+            int highs = 0, lows = 0;
+
+            bb.Run(() =>
+            {
+                if (anode.isARegisteredVoltageSource(bb.Avr))
+                {
+                    if (anode.Voltage == 1.0) highs++; else if (anode.Voltage == 0.0) lows++;
+                }
+                return highs > 3 && lows > 3;
+            });
+
+            Assert.Empty(bb.Errors.Warnings);
+            Assert.True(highs > 3 && lows > 3, "LED pin high " + highs + " times, low " + lows + " times");
+        }
+
+        [Fact]
+        public void ProgramPrintingACharacterReachesTheConsole()
+        {
+            var bb = new Breadboard(Hex(
+                LDI(16, 0x08), 0x9300, 0x00C1,      // STS UCSR0B, R16: TXEN0
+                LDI(16, 103), 0x9300, 0x00C4,       // STS UBRR0L, R16: 9600 baud
+                LDI(16, 'A'), 0x9300, 0x00C6,       // STS UDR0, R16
+                RJMP(-1)));
+            List<int> console = bb.Solution.Console.Out;
+
+            bb.Run(() => { lock (console) return console.Count > 0; });
+
+            Assert.Equal(new[] { (int)'A' }, console);
+        }
+
+        [Fact]
+        public void MalformedHexFileIsReportedAndNothingRuns()
+        {
+            // The second record's checksum is wrong.
+            string[] lines = Blink.Split('\n');
+            int sum = Convert.ToInt32(lines[1].Substring(lines[1].Length - 2), 16);
+            lines[1] = lines[1].Substring(0, lines[1].Length - 2) + ((sum + 1) & 0xFF).ToString("X2");
+            string hex = string.Join("\n", lines);
+            var bb = new Breadboard(hex, new[] { 0, 19, 1, 1 });
+            IOpenBELNONORVoltage anode = bb.LedPins.getPin(1);
+
+            bb.Run(() => false, 300);
+
+            string warning = Assert.Single(bb.Errors.Warnings);
+            Assert.StartsWith("ERROR: ", warning);
+            Assert.Contains("checksum", warning);
+            Assert.False(anode.isARegisteredVoltageSource(bb.Avr));
+        }
+    }
+}
