@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using ATMegaBELNONOR;
+using com.lornedex.apt;
 using com.solvaria.interfaces;
 using com.solvaria.messages;
 using com.solvaria.parameters;
@@ -415,6 +416,47 @@ namespace BELNONOR.Tests
             Assert.StartsWith("ERROR: ", warning);
             Assert.Contains("checksum", warning);
             Assert.False(anode.isARegisteredVoltageSource(bb.Avr));
+        }
+            class LineListener : SerialPortListener
+        {
+            public int Lines;
+            public void serialEvent(SerialPortEvent e) { Lines++; }
+        }
+
+        [Fact]
+        public void CoprocessorRunsEmbeddedFirmwareAndItsSerialPortCarriesTheLine()
+        {
+            // As a uVM board binds its Uno (BindCoprocessor, wireCoprocessorPins, step): the
+            // firmware comes embedded, and what it prints goes to the board's virtual serial port,
+            // a line at a time.
+            var solution = new Solution();
+            var uno = new ATMega328Uno(null, new OpenNorroTo(), null, solution);
+            uno.ConfigureAsCoprocessor();
+            SerialPort port = uno.CreateVirtualSerialPort();
+            var listener = new LineListener();
+            port.addListener(listener);
+            uno.Firmware = "Embedded:" + Hex(
+                LDI(16, 0x08), 0x9300, 0x00C1,      // STS UCSR0B, R16: TXEN0
+                LDI(16, 'H'), 0x9300, 0x00C6,       // STS UDR0, R16
+                LDI(16, 'i'), 0x9300, 0x00C6,
+                LDI(16, '\n'), 0x9300, 0x00C6,
+                RJMP(-1));
+            var model = new OpenBELNONORModel(new Info(), 1, null, null, new Dictionary<string, IRuntimeProperty>());
+            var errors = new WiringErrors();
+            uno.wirePins(model.getComponentPins(0, uno, uno.PinCount), errors);
+
+            for (int i = 0; i < 100 && listener.Lines == 0; i++)
+            {
+                var info = new OpenBELNONORStepInfoImpl();
+                info.ForecastTimeStep = 1e-4;
+                uno.step(info.ForecastTimeStep, info);
+            }
+
+            Assert.Empty(errors.Warnings);
+            Assert.Equal(1, listener.Lines);
+            var line = new byte[8];
+            int n = port.OutputStream.Read(line, 0, line.Length);
+            Assert.Equal("Hi", Encoding.ASCII.GetString(line, 0, n));
         }
     }
 }
