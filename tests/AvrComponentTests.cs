@@ -251,7 +251,8 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
-        /// The breadboard: an ATmega328 (DIP28) as part 0, an LED as part 1, with the given nets.
+        /// The breadboard: an ATmega328 (DIP28), or the Arduino Uno board, as part 0, an LED as
+        /// part 1, with the given nets.
         /// </summary>
         class Breadboard
         {
@@ -264,13 +265,15 @@ namespace BELNONOR.Tests
             public IopenBELNONORPortInterface LedPins;
             public readonly WiringErrors Errors = new WiringErrors();
 
-            public Breadboard(string hex, params int[][] nets)
+            public Breadboard(string hex, params int[][] nets) : this(false, hex, nets) { }
+
+            public Breadboard(bool uno, string hex, params int[][] nets)
             {
                 Solution.WriteFile("program.hex", hex);
                 Sheet = new Sheet(Solution.Toolkit);
 
-                var avrPart = new Placed(0, "ATMegaBELNONOR.ATMega328", Sheet, Solution.Toolkit);
-                Avr = new ATMega328(AvrProperties, avrPart.Svg, Solution);
+                var avrPart = new Placed(0, uno ? "ATMegaBELNONOR.ATMega328Uno" : "ATMegaBELNONOR.ATMega328", Sheet, Solution.Toolkit);
+                Avr = uno ? (DeviceSim)new ATMega328Uno(AvrProperties, avrPart.Svg, Solution) : new ATMega328(AvrProperties, avrPart.Svg, Solution);
                 avrPart.Part = Avr;
                 Avr.BELNONORComponent = avrPart;
                 AvrProperties.getNamedProperty("Filename").Value = "program.hex";
@@ -387,7 +390,8 @@ namespace BELNONOR.Tests
         [Fact]
         public void ProgramPrintingACharacterReachesTheConsole()
         {
-            var bb = new Breadboard(Hex(
+            // On the Uno board, its serial pins D0/D1 left free.
+            var bb = new Breadboard(true, Hex(
                 LDI(16, 0x08), 0x9300, 0x00C1,      // STS UCSR0B, R16: TXEN0
                 LDI(16, 103), 0x9300, 0x00C4,       // STS UBRR0L, R16: 9600 baud
                 LDI(16, 'A'), 0x9300, 0x00C6,       // STS UDR0, R16
