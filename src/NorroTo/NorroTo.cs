@@ -89,7 +89,14 @@ namespace NorroTo
 		internal virtual VScrollBar VScrollBar1 {
 			get { return _VScrollBar1; }
 			set {
+				ScrollEventHandler evRef = VScrollBar1_Scroll;
+				if (_VScrollBar1 != null) {
+					_VScrollBar1.Scroll -= evRef;
+				}
 				_VScrollBar1 = value;
+				if (_VScrollBar1 != null) {
+					_VScrollBar1.Scroll += evRef;
+				}
 			}
 		}
 		private Panel _Panel1;
