@@ -2,12 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using com.solvaria.interfaces;
 using com.solvaria.messages;
 using com.solvaria.parameters;
 using com.solvaria.openBELNONOR;
+using com.solvaria.openBELNONOR.svg;
+using com.solvaria.openBELNONOR.xml;
+using com.solvaria.sim.components.userio;
 using Xunit;
+using ZalraTro;
+using ZalraTro.Platform;
+using ZalraTro.xplatform;
 
 namespace BELNONOR.Tests
 {
@@ -380,6 +389,262 @@ namespace BELNONOR.Tests
             var pic877 = new Rig("PIC16F877A", 40);
             pic877.Load(Blink(TRISB, PORTB, 0));
             AssertPinToggles(pic877, 33);   // RB0
+        }
+
+        /// <summary>
+        /// A PIC16F84A placed on a windowless breadboard sheet with an LED, as the AVR component
+        /// tests place their parts: the HEX file named in its "Filename" property, in the
+        /// solution's folder, goes through MPLABFileReader.ReadRemoteHEX and
+        /// AppEngine.HEXReaderService to the services stand-in (stubs/server) when the part is
+        /// wired; the model's run loop then steps it. The class runs on its own, after the others:
+        /// the drawing engine fills its shared colour table on first use without a lock.
+        /// </summary>
+        [Collection("PicBreadboard")]
+        public class OnABreadboard
+        {
+            [CollectionDefinition("PicBreadboard", DisableParallelization = true)]
+            public class Alone { }
+
+            /// <summary>
+            /// The platform as the shell hands it to parts: resources by the names they ask for.
+            /// </summary>
+            class Toolkit : IPlatformToolkit
+            {
+                static byte[] Resource(string name)
+                {
+                    using (Stream s = PicTests.App.GetManifestResourceStream(name))
+                    {
+                        if (s == null)
+                            throw new FileNotFoundException(name);
+                        var mem = new MemoryStream();
+                        s.CopyTo(mem);
+                        return mem.ToArray();
+                    }
+                }
+                public string GetStringResource(string name) => Encoding.UTF8.GetString(Resource(name));
+                public IopenBELNONORXmlDocument CreateXmlDocument(string resourceName)
+                {
+                    IopenBELNONORXmlDocument doc = new OpenBELNONORXmlDocument();
+                    doc.LoadXml(GetStringResource(resourceName));
+                    return doc;
+                }
+                public string GetImage64Resource(string href) => Convert.ToBase64String(Resource(href));
+                public IGraphics GetGraphics() => new GraphicsWinImpl();
+                public IopenBELNONORXmlDocument createXmlDocument() => new OpenBELNONORXmlDocument();
+                public Stream GetImageResource(string name) => null;
+                public IVBBApp App => null;
+                public IRectangle CreateRectangle(int left, int top, int width, int height) => throw new NotSupportedException();
+                public string GetDesignSheetXml(string name) => throw new NotSupportedException();
+                public bool FileExists(string filename) => throw new NotSupportedException();
+                public bool FileExists(Uri file) => throw new NotSupportedException();
+                public string FileReadAllText(string filename) => throw new NotSupportedException();
+                public string[] FileReadAllLines(string filename) => throw new NotSupportedException();
+                public bool IsFontAvailable(string fontName) => throw new NotSupportedException();
+                public IopenVBBRMI CreateComponent(string name) => throw new NotSupportedException();
+                public string EditProperty(string editor, string initialiser, string name, string value) => throw new NotSupportedException();
+                public bool MatchDirectory(Uri directory, Uri file) => throw new NotSupportedException();
+                public Uri GetDefaultProjectDirectory() => throw new NotSupportedException();
+                public IBreadboardQuery CreateBreadboardQuery(string query) => throw new NotSupportedException();
+                public string GetDefinition(string def, bool schematic) => throw new NotSupportedException();
+                public byte[] GetResourceBytes(string name) => throw new NotSupportedException();
+                public byte[] ReadUriAsBytes(Uri file) => throw new NotSupportedException();
+                public void DeleteDirectory(Uri directory) => throw new NotSupportedException();
+                public string ReadUriAsString(Uri file) => throw new NotSupportedException();
+                public IopenBELNONORXmlDocument createXmlDocument(Uri src) => throw new NotSupportedException();
+                public void WriteStringToUri(Uri file, string fileData) => throw new NotSupportedException();
+                public void WriteBytesToUri(Uri file, byte[] data) => throw new NotSupportedException();
+                public void DeleteFile(Uri file) => throw new NotSupportedException();
+                public string ImportSVG(string fname, string token, string licenses) => throw new NotSupportedException();
+                public string BackupDirectory(Uri directory) => throw new NotSupportedException();
+                public Uri RestoreDirectory(Uri directory, string backup) => throw new NotSupportedException();
+                public void ShowMessage(string msg) => throw new NotSupportedException();
+                public string ReadProperty(string name) => throw new NotSupportedException();
+                public void WriteProperty(string name, string value) => throw new NotSupportedException();
+                public IopenNorroTo CreateProperties() => throw new NotSupportedException();
+            }
+
+            /// <summary>
+            /// The open solution: its folder holds the HEX file; nothing is licensed (the tokens
+            /// are new each run).
+            /// </summary>
+            class SolutionWithFolder : Solution, IVBBApp
+            {
+                public readonly Toolkit Toolkit = new Toolkit();
+                public new Uri SolutionDirectory { get; set; } = new Uri(Path.Combine(Path.GetTempPath(), "belnonor-pic-" + Guid.NewGuid().ToString("N")) + "/");
+                public new IPlatformToolkit PlatformToolkit => Toolkit;
+                public new string Token { get; } = Guid.NewGuid().ToString();
+                public new string Licenses { get; } = Guid.NewGuid().ToString();
+
+                public void WriteFile(string name, string text)
+                {
+                    Directory.CreateDirectory(SolutionDirectory.LocalPath);
+                    File.WriteAllText(Path.Combine(SolutionDirectory.LocalPath, name), text);
+                }
+            }
+
+            /// <summary>
+            /// The breadboard sheet without a window (the drawing engine on a 400x300 sheet).
+            /// </summary>
+            class Sheet : UIState
+            {
+                public Sheet(IPlatformToolkit toolkit) : base(null, new Info(), new Info(), new GraphicsWinImpl())
+                {
+                    g = new GraphicEngine(this, toolkit, true);
+                }
+                public override int Width => 400;
+                public override int Height => 300;
+            }
+
+            class Info : IUIInfo, IDirty
+            {
+                public bool ShiftKey => false;
+                public bool AltKey => false;
+                public bool CtrlKey => false;
+                public int HScroll => 0;
+                public int VScroll => 0;
+                public bool ShowNetLines => false;
+                public bool Dirty() => false;
+                public bool CheckDirty() => false;
+                public void RuntimeNotifications() { }
+                public void Render() { }
+            }
+
+            /// <summary>
+            /// A placed part as the core's Component presents it to the sheet and the run loop.
+            /// </summary>
+            class Placed : IDXComponentCallback, IDirty
+            {
+                public readonly SVG Svg;
+                public IopenBELNONORInterface Part;
+                public Placed(int id, string name, Sheet sheet, IPlatformToolkit toolkit)
+                {
+                    Id = id;
+                    this.name = name;
+                    Svg = new SVG(this, sheet, toolkit);
+                }
+                public int Id { get; }
+                public string name { get; }
+                public string ActiveName => name + ":" + Id;
+                public string PassiveName => name;
+                public IopenBELNONORInterface BELNONORComponent => Part;
+                public bool Dirty() => false;
+                public bool CheckDirty() => false;
+                public void RuntimeNotifications() { }
+                public void Render() { }
+                public float x { get; set; }
+                public float y { get; set; }
+                public IopenBELNONORXmlNode getSVGUse => Svg.createUse(ActiveName, x, y, Rotation, 1f);
+                public IDXRenderablePublic Renderable { set { } }
+                public bool IsDirty { get; set; }
+                public bool Locked { get; set; }
+                public int Rotation { get; set; }
+                public bool Linked { get; set; }
+                public bool IsMoving { get; set; }
+                public object Tag { get; set; }
+                public IUndoManager UndoManager => null;
+                public void PrepareDraw() { }
+                public bool draw(IGraphics g, double zoom, int x, int y, int width, int height) => true;
+                public void setBounds(int left, int top, int width, int height) { }
+                public IopenBELNONORPortInterface Nets => throw new NotSupportedException();
+                public IopenNorroTo Properties => throw new NotSupportedException();
+                public float scalor { set => throw new NotSupportedException(); }
+                public bool IsResizable => throw new NotSupportedException();
+                public void Click(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+                public void MouseMove(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+                public void MouseUp(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+                public bool MouseDown(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
+                public bool KeyPressed(int keyCode, int ascii) => throw new NotSupportedException();
+                public bool KeyDown(int keyCode, int ascii) => throw new NotSupportedException();
+                public bool KeyUp(int keyCode, int ascii) => throw new NotSupportedException();
+                public string PropertyValue(string propertyName) => null;
+                public int[] PinMap() => throw new NotSupportedException();
+                public void resize(int w, int h) => throw new NotSupportedException();
+                public string getPropertyValue(string name) => throw new NotSupportedException();
+                public void RefreshSVG() => throw new NotSupportedException();
+                public void Undo(IUndoManager manager, IUndoAction action) => throw new NotSupportedException();
+            }
+
+            /// <summary>
+            /// An Intel HEX file of the program words (low byte first, at twice the word address),
+            /// 16 bytes a record.
+            /// </summary>
+            static string Hex(int[] words)
+            {
+                byte[] bytes = words.SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
+                var text = new StringBuilder();
+                for (int at = 0; at < bytes.Length; at += 16)
+                {
+                    int n = Math.Min(16, bytes.Length - at);
+                    var record = new List<byte> { (byte)n, (byte)(at >> 8), (byte)at, 0 };
+                    record.AddRange(bytes.Skip(at).Take(n));
+                    record.Add((byte)-record.Sum(b => b));
+                    text.Append(':').Append(string.Concat(record.Select(b => b.ToString("X2")))).Append('\n');
+                }
+                return text.Append(":00000001FF\n").ToString();
+            }
+
+            [Fact]
+            public void HexFileLoadedThroughTheServiceBlinksTheLedOnRB0()
+            {
+                var solution = new SolutionWithFolder();
+                solution.WriteFile("blink.hex", Hex(Blink(TRISB, PORTB, 0)));
+                var sheet = new Sheet(solution.Toolkit);
+
+                var picPart = new Placed(0, "belnonor.componentImpl.PICMICROS.PIC16F84A", sheet, solution.Toolkit);
+                IopenNorroTo picProperties = new OpenNorroTo();
+                var pic = (IopenBELNONORInterface)Activator.CreateInstance(Pic("PIC16F84A"), picProperties, picPart.Svg, solution);
+                picPart.Part = pic;
+                pic.BELNONORComponent = picPart;
+                picProperties.getNamedProperty("Filename").Value = "blink.hex";
+                pic.propertyChanged();
+
+                var ledPart = new Placed(1, "com.solvaria.sim.components.userio.Led1", sheet, solution.Toolkit);
+                var led = new Led1();
+                ledPart.Part = led;
+                led.Properties = new OpenNorroTo();
+                led.SVG = ledPart.Svg;
+                led.PlatformToolkit = solution.Toolkit;
+                led.initialise();
+                led.BELNONORComponent = ledPart;
+                led.propertyChanged();
+
+                // RB0 is DIP18 pin 6; the LED's anode (its pin 1) is on the same net.
+                var debugger = new Debugger();
+                var model = new OpenBELNONORModel(new Info(), 2, null, debugger, new Dictionary<string, IRuntimeProperty>());
+                var net = new MemoryStream();
+                net.Write(new byte[] { 0, 0, 2, 0, 0, 0, 0, 0, 6, 1, (byte)'N', 0, 0, 1, 0, 0, 1, 1, (byte)'N' }, 0, 19);
+                model.Resolve(net.ToArray());
+                var errors = new OpenBELNONORWiringErrors();
+                pic.wirePins(model.getComponentPins(0, pic, pic.PinCount), errors);
+                IopenBELNONORPortInterface ledPins = model.getComponentPins(1, led, led.PinCount);
+                led.wirePins(ledPins, errors);
+                IOpenBELNONORVoltage anode = ledPins.getPin(1);
+                var cpu = (IDebugee)pic.GetType().GetMethod("getDebuggableCPU").Invoke(pic, null);
+                int highs = 0, lows = 0;
+
+                // Loaded, the core waits at the first instruction for the debugger's go.
+                model.startSim();
+                try
+                {
+                    cpu.go();
+                    var clock = System.Diagnostics.Stopwatch.StartNew();
+                    while (!(highs > 3 && lows > 3) && clock.ElapsedMilliseconds < 5000)
+                    {
+                        if (anode.isARegisteredVoltageSource(pic))
+                        {
+                            if (anode.Voltage == 1.0) highs++; else if (anode.Voltage == 0.0) lows++;
+                        }
+                        Thread.Sleep(1);
+                    }
+                }
+                finally
+                {
+                    model.stopSim();
+                }
+
+                Assert.Equal("", errors.CriticalErrors);
+                Assert.True(highs > 3 && lows > 3, "LED pin high " + highs + " times, low " + lows + " times");
+            }
         }
     }
 }

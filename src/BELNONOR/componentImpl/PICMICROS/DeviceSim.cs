@@ -805,8 +805,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public bool resetDevice()
         {
-            // Upper-cased so the ".HEX" check ignores case; this upper-cased path is also what is
-            // passed to the reader.
+            // Upper-cased so the ".HEX" check ignores case; the reader gets the path as it is.
             string uppercase = MPLABFilename.ToUpper();
             string sourceFile = "";
             sourceFile = ptySource.Value;
@@ -815,8 +814,9 @@ namespace belnonor.componentImpl.PICMICROS
             cpu.clearProgram();
 
             // A selected project takes priority over the filename; the value "MPLABX PLUGIN"
-            // starts the debug server instead of attaching a project.
-            if (string.Compare(sourceFile, "", false) != 0)
+            // starts the debug server instead of attaching a project. A property never set (null)
+            // is no project, as with VB's string comparison.
+            if (Operators.CompareString(sourceFile, "", false) != 0)
             {
                 if (string.Compare(sourceFile, "MPLABX PLUGIN", false) == 0)
                 {
@@ -839,7 +839,7 @@ namespace belnonor.componentImpl.PICMICROS
                     cpu.halt();
 
                     cpu.TimeStep = myTimeStep;
-                    cpu.programROM(MPLABFileReader.ReadRemoteHEX(uppercase,cpu.DeviceName,solutionInfo.Licenses,solutionInfo.Token));
+                    cpu.programROM(MPLABFileReader.ReadRemoteHEX(MPLABFilename,cpu.DeviceName,solutionInfo.Licenses,solutionInfo.Token));
                     return true;
                 }
             }
