@@ -9,7 +9,12 @@ using com.solvaria.openBELNONOR.xml;
 using com.solvaria.sim;
 using com.solvaria.sim.components.Circuit;
 using com.solvaria.sim.components.Logic;
+using com.solvaria.sim.components.Motors;
+using com.solvaria.sim.components.display.lcd;
+using com.solvaria.sim.components.timers;
 using com.solvaria.sim.components.userio;
+using com.solvaria.sim.components.VirtualInstruments;
+using System.Collections.Generic;
 using Xunit;
 using ZalraTro;
 using ZalraTro.Platform;
@@ -17,8 +22,14 @@ using ZalraTro.xplatform;
 
 namespace BELNONOR.Tests
 {
+    // The class runs on its own: the drawing engine fills its shared colour table on first use
+    // without a lock, and these parts draw on other sheets while other classes do.
+    [Collection("Component")]
     public class ComponentTests
     {
+        [CollectionDefinition("Component", DisableParallelization = true)]
+        public class Serial { }
+
         // A breadboard sheet without a window, 400x300 pixels.
         class Sheet : UIState
         {
@@ -62,7 +73,7 @@ namespace BELNONOR.Tests
             public string GetImage64Resource(string href) => Convert.ToBase64String(Resource(href));
             public IGraphics GetGraphics() => new GraphicsWinImpl();
             public IopenBELNONORXmlDocument createXmlDocument() => new OpenBELNONORXmlDocument();
-            public Stream GetImageResource(string name) => null;
+            public Stream GetImageResource(string name) => typeof(OpenBELNONORComponent).Assembly.GetManifestResourceStream(name);
             public IVBBApp App => null;
             public IRectangle CreateRectangle(int left, int top, int width, int height) => throw new NotSupportedException();
             public string GetDesignSheetXml(string name) => throw new NotSupportedException();
@@ -113,6 +124,9 @@ namespace BELNONOR.Tests
                 part.PlatformToolkit = new Toolkit();
                 part.Product = 0;
                 part.initialise();
+                // The standard properties the core's Component adds to every part.
+                foreach (string standard in new[] { "left", "top", "orientation", "ID" })
+                    part.Properties.add(part.Properties.createProperty(standard));
                 for (int i = 0; i < settings.Length; i += 2)
                     part.Properties.getNamedProperty(settings[i]).Value = settings[i + 1];
                 part.BELNONORComponent = this;
@@ -138,7 +152,8 @@ namespace BELNONOR.Tests
             public string ActiveName => name + ":" + Id;
             public string PassiveName => name;
             public void PrepareDraw() { }
-            public bool draw(IGraphics g, double zoom, int x, int y, int width, int height) => true;
+            // As the core's Component does: the part paints itself into the frame's rectangle.
+            public bool draw(IGraphics g, double zoom, int x, int y, int width, int height) => Part.drawDirect(g, zoom, Rotation, x, y, width, height);
             public void setBounds(int left, int top, int width, int height) { }
             public bool Dirty() => false;
             public bool CheckDirty() => false;
@@ -288,5 +303,250 @@ namespace BELNONOR.Tests
             settle();
             Assert.True(qNet.BooleanVoltage);    // falling edge keeps it
         }
-    }
+    
+        // Draws the sheet and gives its picture.
+        static System.Drawing.Bitmap Picture(Sheet sheet)
+        {
+            var bmp = new System.Drawing.Bitmap(400, 300);
+            using (var gr = System.Drawing.Graphics.FromImage(bmp))
+                sheet.g.draw(new GraphicsWinImpl(gr), true);
+            return bmp;
+        }
+
+        [Fact]
+        public void ASevenSegmentDisplayLightsTheSegmentsDrivenHighWhileItsAnodeIsLow()
+        {
+            var sheet = new Sheet();
+            var seg = new Placed(sheet, new Seg7(), 0, 100, 200);
+            var vdd = new Placed(sheet, new VDD(), 1, 20, 250);
+            var vss = new Placed(sheet, new VSS(), 2, 300, 50);
+            var board = new Board();
+            var model = new OpenBELNONORModel(board, 3);
+            model.addLinks(new[] { 1, 0 }, new[] { 1, 1 }, new[] { "A", "A" });     // segment a high
+            model.addLinks(new[] { 2, 0 }, new[] { 1, 9 }, new[] { "AN", "AN" });   // anode low
+            Wire(model, seg, vdd, vss);
+
+            // Segment a's centre and segment d's (left unwired) as the frames are drawn.
+            int a = -1, d = -1;
+            board.OnFrame = () =>
+            {
+                using (var bmp = Picture(sheet))
+                {
+                    a = bmp.GetPixel(155, 100).R;
+                    d = bmp.GetPixel(145, 185).R;
+                }
+            };
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => a == 255), "segment a: " + a);
+                Assert.Equal(32, d);
+            }
+            finally
+            {
+                model.stopSim();
+            }
+        }
+
+        [Fact]
+        public void AnHD44780TakesAFunctionSetOnTheFallingEnableEdgeAndShowsItsSecondLine()
+        {
+            var sheet = new Sheet();
+            var lcd = new Placed(sheet, new HD44780(), 0, 10, 10);
+            var model = new OpenBELNONORModel(new Board(), 12);
+            // EN, RS and D0..D7 (pins 1, 2, 4..11) each driven by a source of the test's own.
+            var pins = new[] { 1, 2, 4, 5, 6, 7, 8, 9, 10, 11 };
+            var src = new Source[pins.Length];
+            for (int i = 0; i < pins.Length; i++)
+                model.addLinks(new[] { 0, i + 1 }, new[] { pins[i], 1 }, new[] { "N" + i, "N" + i });
+            var errors = new OpenBELNONORWiringErrors();
+            lcd.Part.wirePins(model.getComponentPins(0, lcd.Part, lcd.Part.PinCount), errors);
+            for (int i = 0; i < pins.Length; i++)
+            {
+                src[i] = new Source();
+                src[i].wirePins(model.getComponentPins(i + 1, src[i], 1), errors);
+            }
+            var schedule = model.getScheduler;
+            double t = 0;
+            Action settle = () => { t += 0.001; schedule.initStep(); schedule.Sweep(t); };
+            Func<System.Drawing.Color> secondLine = () => { using (var bmp = Picture(sheet)) return bmp.GetPixel(60, 170); };
+            var glass = System.Drawing.Color.FromArgb(108, 140, 43);
+
+            Assert.NotEqual(glass, secondLine());        // one line shown after reset
+            // FUNCTION_SET 0x38 (8 bits, two lines) on D0..D7 with RS low, clocked by EN.
+            for (int bit = 0; bit < 8; bit++)
+                src[2 + bit].Pin.BooleanVoltage = ((0x38 >> bit) & 1) == 1;
+            src[0].Pin.BooleanVoltage = true;
+            settle();
+            Assert.NotEqual(glass, secondLine());        // EN high alone takes nothing
+            src[0].Pin.BooleanVoltage = false;
+            settle();
+            Assert.Equal(glass, secondLine());
+        }
+
+        // A test's own listener on one net: each sweep's time and level, as an instrument sees them.
+        class Recorder : OpenBELNONORComponent
+        {
+            public IOpenBELNONORVoltage Pin;
+            public readonly List<KeyValuePair<double, bool>> Levels = new List<KeyValuePair<double, bool>>();
+            public override int PinCount => 1;
+            public override void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors)
+            {
+                Pin = portInterface.getPin(1);
+                Pin.RegisterAsVoltageSink(this);
+            }
+            public override void sweepPins(double elapsedTime)
+            {
+                lock (Levels) Levels.Add(new KeyValuePair<double, bool>(elapsedTime, Pin.BooleanVoltage));
+            }
+        }
+
+        [Fact]
+        public void A555InAstableModeOscillatesWithTheTimesItsResistorsAndCapacitorGive()
+        {
+            var sheet = new Sheet();
+            // C, R1 and R2 name the sheet's passives, whose values the sheet hands the model.
+            var timer = new Placed(sheet, new NE555(), 1, 100, 100, "C", "C1", "R1-ASTABLE", "R1", "R2-ASTABLE", "R2");
+            var passives = new Dictionary<string, IRuntimeProperty>
+            {
+                { "C1", new OpenBELNONORRuntimeProperty("10u") },
+                { "R1", new OpenBELNONORRuntimeProperty("10k") },
+                { "R2", new OpenBELNONORRuntimeProperty("10k") },
+            };
+            var model = new OpenBELNONORModel(new Board(), 2, null, null, passives);
+            var scope = new Recorder();
+            // The listener comes first, as sinks are wired before the source that drives them.
+            model.addLinks(new[] { 1, 0 }, new[] { 3, 1 }, new[] { "OUT", "OUT" });
+            var errors = new OpenBELNONORWiringErrors();
+            scope.wirePins(model.getComponentPins(0, scope, 1), errors);
+            timer.Part.wirePins(model.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
+
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => { lock (scope.Levels) return scope.Levels.Count >= 3; }));
+            }
+            finally
+            {
+                model.stopSim();
+            }
+            var l = scope.Levels;
+            Assert.True(l[0].Value && !l[1].Value && l[2].Value);
+            Assert.Equal(Math.Log(2) * 10e-6 * (10e3 + 10e3), l[1].Key - l[0].Key, 4);   // high: ln2 C (R1 + R2)
+            Assert.Equal(Math.Log(2) * 10e-6 * 10e3, l[2].Key - l[1].Key, 4);            // low: ln2 C R2
+        }
+
+        [Fact]
+        public void AStepperTurnsOneStepPerCoilPhaseAndReportsItsPosition()
+        {
+            var sheet = new Sheet();
+            var stepper = new Placed(sheet, new Stepper(), 0, 150, 100, "Stepper Type", "BiPolar");
+            var model = new OpenBELNONORModel(new Board(), 7);
+            var coil = new Source[4];
+            for (int i = 0; i < 4; i++)
+                model.addLinks(new[] { 0, i + 1 }, new[] { i + 1, 1 }, new[] { "C" + i, "C" + i });
+            model.addLinks(new[] { 0, 5 }, new[] { 11, 1 }, new[] { "P1", "P1" });   // position bit 1
+            model.addLinks(new[] { 0, 6 }, new[] { 12, 1 }, new[] { "P0", "P0" });   // position bit 0
+            var errors = new OpenBELNONORWiringErrors();
+            stepper.Part.wirePins(model.getComponentPins(0, stepper.Part, stepper.Part.PinCount), errors);
+            for (int i = 0; i < 4; i++)
+            {
+                coil[i] = new Source();
+                coil[i].wirePins(model.getComponentPins(i + 1, coil[i], 1), errors);
+            }
+            IOpenBELNONORVoltage bit1 = model.GetNet(5, 1), bit0 = model.GetNet(6, 1);
+            var schedule = model.getScheduler;
+            double t = 0;
+            Action<int> phase = p =>
+            {
+                for (int i = 0; i < 4; i++) coil[i].Pin.BooleanVoltage = ((p >> i) & 1) == 1;
+                t += 0.001; schedule.initStep(); schedule.Sweep(t);
+            };
+
+            phase(0x5);
+            phase(0x9);
+            Assert.True(bit0.BooleanVoltage && !bit1.BooleanVoltage);    // 1
+            phase(0xa);
+            Assert.True(!bit0.BooleanVoltage && bit1.BooleanVoltage);    // 2
+            phase(0x9);
+            Assert.True(bit0.BooleanVoltage && !bit1.BooleanVoltage);    // back to 1
+        }
+
+        [Fact]
+        public void APanelMeterNeedleFollowsAnAnalogVoltage()
+        {
+            var sheet = new Sheet();
+            var meter = new Placed(sheet, new PanelMeter(), 0, 200, 150);
+            var board = new Board();
+            var model = new OpenBELNONORModel(board, 2);
+            var input = new Source();
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "IN", "IN" });
+            var errors = new OpenBELNONORWiringErrors();
+            meter.Part.wirePins(model.getComponentPins(0, meter.Part, 1), errors);
+            input.wirePins(model.getComponentPins(1, input, 1), errors);
+
+            // Half scale stands the needle straight up from the pivot.
+            System.Drawing.Color up = System.Drawing.Color.Empty;
+            bool set = false;
+            board.OnFrame = () =>
+            {
+                if (!set) { set = true; input.Pin.Voltage = 0.5; return; }
+                using (var bmp = Picture(sheet)) up = bmp.GetPixel(200, 130);
+            };
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => up == System.Drawing.Color.FromArgb(239, 98, 68)), "needle: " + up);
+            }
+            finally
+            {
+                model.stopSim();
+            }
+        }
+
+        // The analyser as a probe serves it: sweeps hand on to it, and it samples the probe.
+        class Analyser : TriggerListener
+        {
+            public LogicAnalyserProbe Probe;
+            public bool Shown;
+            public void SweepProbes(double t) => Probe.Sample(t);
+            public void Display() => Shown = true;
+        }
+
+        [Fact]
+        public void ALogicAnalyserProbeSamplesEachChangeOfItsNetUntilTheCaptureEnds()
+        {
+            var sheet = new Sheet();
+            var probe = (LogicAnalyserProbe)new Placed(sheet, new LogicAnalyserProbe(), 0, 100, 100).Part;
+            var analyser = new Analyser { Probe = probe };
+            probe.Instrument = analyser;
+            var board = new Board();
+            var model = new OpenBELNONORModel(board, 2);
+            var signal = new Source();
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "S", "S" });
+            var errors = new OpenBELNONORWiringErrors();
+            probe.wirePins(model.getComponentPins(0, probe, 1), errors);
+            signal.wirePins(model.getComponentPins(1, signal, 1), errors);
+
+            int frames = 0;
+            board.OnFrame = () =>
+            {
+                frames++;
+                if (frames == 1) probe.StartSampling(0.2);
+                if (frames == 2) signal.Pin.BooleanVoltage = true;
+                if (frames == 3) signal.Pin.BooleanVoltage = true;   // no change, no sample
+                if (frames == 4) signal.Pin.BooleanVoltage = false;
+            };
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => analyser.Shown));
+            }
+            finally
+            {
+                model.stopSim();
+            }
+            Assert.Equal(new[] { 0.0, 1.0, 0.0 }, probe.samples.ConvertAll(s => s.voltage));
+        }
+}
 }
