@@ -2,6 +2,10 @@ using System.IO;
 using com.solvaria.openBELNONOR;
 using Xunit;
 
+// The drawing engine fills shared tables without a lock, as the program does on its one UI thread:
+// the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BELNONOR.Tests
 {
     public class ModelTests
