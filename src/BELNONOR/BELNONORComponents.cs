@@ -28,7 +28,7 @@ public partial class BELNONORComponents : System.Web.Services.Protocols.SoapHttp
     /// <remarks/>
     public BELNONORComponents()
     {
-            this.Url = "http://components.example/BELNONORComponents.asmx";
+            this.Url = AppEngine.ServiceHost.Url("http://components.example/BELNONORComponents.asmx");
     }
 
     /// <remarks/>

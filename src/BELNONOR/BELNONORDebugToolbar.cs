@@ -413,7 +413,7 @@ namespace BELNONOR
         {
             get
             {
-                return ptySourceProject;
+                return (SourceProjectSheet)ptySourceProject;
             }
             set
             {

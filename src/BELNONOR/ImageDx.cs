@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Microsoft.VisualBasic.Compatibility.VB6;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.VisualBasic;
 

@@ -6,7 +6,6 @@ using BELNONOR;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using DebugViewer;
-using v = Microsoft.Java.Debugger;
 using com.solvaria.sim.components.uVM;
 using com.lornedex.apt;
 using com.solvaria.interfaces;
@@ -157,7 +156,7 @@ namespace BELNONOR
 			        // Takes the text after the first ':' as the port; "VSCode@localhost:5000"
 			        // gives 5000. Throws if there is no colon or the text is not a number.
 			        int port = int.Parse(_debuggerPlatform.Split(':')[1]);
-			        _debugServer = new AlriTor.DebugServer.DebugServer(BELNONORApp.Exec, provider, apt, BELNONORApp.TempDirectory.LocalPath, Conversions.ToInteger(BelnonorIO), Conversions.ToString(port),null, null);
+			        _debugServer = new AlriTor.DebugServer.DebugServer(BELNONORApp, provider, apt, BELNONORApp.TempDirectory.LocalPath, Conversions.ToInteger(BelnonorIO), Conversions.ToString(port),null, null);
 			    }
 			}
 			else if (this.myJVM != null)

@@ -2,7 +2,6 @@ namespace BELNONOR
 {
     using System;
     using Microsoft.VisualBasic.CompilerServices;
-    using BELNONOR.My.Resources;
     using static BELNONOR.BELNONORCore;
 
     using com.solvaria.interfaces;

@@ -4,8 +4,6 @@ namespace BELNONOR
     using Microsoft.VisualBasic.CompilerServices;
     using Microsoft.VisualBasic;
     using BELNONOR.My;
-    using BELNONOR.My.Resources;
-    using Emit;
     using static BELNONOR.BELNONORCore;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace BELNONOR
 {
-    using Emit;
 
     /// <summary>
     /// Replayer has no state or behaviour; constructing it does nothing.

@@ -57,7 +57,7 @@ namespace BELNONOR
 			string voltage = "5V";
 			foreach (Core.Component component  in components.ComponentList) {
 				if (component != null) {
-					if (ObjectType.StrCmp(component.getPropertyValue("Net"), "VDD", false) == 0) voltage = component.getPropertyValue("Value");
+					if (Operators.CompareString(component.getPropertyValue("Net"), "VDD", false) == 0) voltage = component.getPropertyValue("Value");
 					XmlDocument subcircuit = getSchematic(component);
 					// Net numbers are turned into voltage nodes before labels are renumbered,
 					// using the part's own component id.
@@ -132,7 +132,7 @@ namespace BELNONOR
 			int i = 0;
 			while (i <= max) {
 				char ch = _with1[i];
-				if (ObjectType.StrCmp(Conversions.ToString(ch), "0", false) >= 0 && ObjectType.StrCmp(Conversions.ToString(ch), "9", false) <= 0) {
+				if (Operators.CompareString(Conversions.ToString(ch), "0", false) >= 0 && Operators.CompareString(Conversions.ToString(ch), "9", false) <= 0) {
 					return _with1.Substring(0, i);
 				}
 				i = i + 1;

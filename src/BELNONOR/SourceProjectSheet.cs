@@ -140,7 +140,7 @@ namespace BELNONOR
 				foreach (XmlNode node in doc.DocumentElement.SelectNodes("//DesignObjects/properties"))
 				{
 					Core.Properties props1 = new Core.Properties(BELNONORApp);
-					props1.parseXML(node);
+					props1.parseXML(new com.solvaria.openBELNONOR.xml.OpenBELNONORXmlNode(node));
 					// The class defaults come from the embedded object catalogue. The saved values
 					// are then laid over them, so properties added to the catalogue later still
 					// appear on older objects.
@@ -1534,7 +1534,7 @@ namespace BELNONOR
 			BELNONORCore.BELNONORApp.MainForm.UpdateStatusLabel("Compiled OK.");
 
 
-			LornedexProgrammer prog = new LornedexProgrammer();
+			USB.LornedexIO.LornedexProgrammer prog = new USB.LornedexIO.LornedexProgrammer();
 			prog.NotifyProgrammingStatusEvent += this.prog_NotifyProgrammingStatusEvent;
 			prog.Program();
 			// A successful programming run clears the error list.
@@ -2484,9 +2484,10 @@ namespace BELNONOR
 		{
             Core.Properties props = new Core.Properties(BELNONORApp);
 
-			System.Xml.XmlDocument doc = (System.Xml.XmlDocument)BELNONORCore.getEmbeddedXMLDocument("VBAObjects.xml");
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			doc.Load(BELNONORCore.getEmbeddedStream("VBAObjects.xml"));
 			System.Xml.XmlNode node = doc.SelectSingleNode("//BELNONOR[@objectName=\"" + className + "\"]/properties");
-			props.parseXML(node);
+			props.parseXML(new com.solvaria.openBELNONOR.xml.OpenBELNONORXmlNode(node));
 			return props;
 		}
 

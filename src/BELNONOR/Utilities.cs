@@ -214,6 +214,11 @@ namespace BELNONOR
 			}
 			return output;
 		}
+		public static void writeStringAsFile(ref string filename, ref string contents)
+		{
+			File.WriteAllText(filename, contents);
+		}
+
 		public static string removeExtension(ref string filename)
 		{
 			// Cuts at the last dot anywhere in the string, so a dot inside a directory name with

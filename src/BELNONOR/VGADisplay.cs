@@ -2,12 +2,10 @@ namespace BELNONOR
 {
     using System;
     using Microsoft.VisualBasic.CompilerServices;
-    using Microsoft.VisualBasic.Compatibility.VB6;
 
     using BELNONOR.Core;
     using static BELNONOR.BELNONORCore;
     using BELNONOR.My;
-    using BELNONOR.My.Resources;
 
     using System.Windows.Forms;
     using System.Drawing.Drawing2D;

@@ -20,6 +20,11 @@ namespace BELNONOR
 		}
 		
 		
+		private bool FolderExists (ref string name)
+		{
+			return mySubFolders.Contains (name);
+		}
+
 		private object getSubFolder (ref string name)
 		{
 			object result;

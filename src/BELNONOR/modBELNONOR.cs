@@ -14,7 +14,6 @@ namespace BELNONOR
         #region  Constants
 
         public const string EXTENSION_LORNEDEX_METAL = ".MTL";
-        public static closeManager shutdown;
         public static int tabStart;
         public static DateTime startDate, finishDate, lastDate;
         public static int daysRemaining;

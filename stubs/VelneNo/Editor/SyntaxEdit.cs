@@ -205,6 +205,16 @@ namespace VelneNo.Editor
 
         public string this[int index] => owner.LineAt(index).Text;
 
+        public void Clear()
+        {
+            owner.Text = "";
+        }
+
+        public void LoadStream(System.IO.TextReader reader)
+        {
+            owner.Text = owner.Text + reader.ReadToEnd();
+        }
+
         public StringItem GetItem(int index)
         {
             owner.LineAt(index);

@@ -26,6 +26,10 @@ namespace VelneNo.Syntax
         int Count { get; }
 
         string this[int index] { get; }
+
+        void Clear();
+
+        void LoadStream(System.IO.TextReader reader);
     }
 
     /// <summary>
