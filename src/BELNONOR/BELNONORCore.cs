@@ -16,15 +16,15 @@ namespace BELNONOR
 		public static BELNONORApplication BELNONORApp;
 
 		/// <summary>
-		/// The per-user data folder (temp files, settings, SDKs); created on first use.
+		/// The per-user data folder (its temp folder, settings, SDKs); created on first use.
 		/// </summary>
 		public static string AppData
 		{
 			get
 			{
 				string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BELNONOR");
-				if (!Directory.Exists(dir))
-					Directory.CreateDirectory(dir);
+				if (!Directory.Exists(Path.Combine(dir, "temp")))
+					Directory.CreateDirectory(Path.Combine(dir, "temp"));
 				return dir;
 			}
 		}

@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BELNONOR.Core;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    /// <summary>
+    /// The shell (issue 6): the application with its main window, driven as the user drives it
+    /// through the menus; dialogs that block are filled in as their OK would leave them.
+    /// </summary>
+    [Collection("Application")]
+    public class ShellTests
+    {
+        static BELNONORApplication Start()
+        {
+            BELNONORApplication app = new BELNONORApplication();
+            BELNONORCore.BELNONORApp = app;
+            app.ShowMain();
+            return app;
+        }
+
+        static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "belnonor-shell-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// File > New > Arduino Simulation Solution, as OpenNewArduinoSimSolution does once its
+        /// dialog is confirmed.
+        /// </summary>
+        static void NewArduinoSimSolution(BELNONORApplication app, string location, string name)
+        {
+            FormSaveSolution dlg = new FormSaveSolution();
+            dlg.txtLocation.Text = location;
+            dlg.txtName.Text = name;
+            app.OpenSolutionFromFilename(null, "Arduino-SIM," + dlg.txtName.Text + ",Breadboard LED on Pin 13,False");
+            ((BELNONORSolution)app.CurrentSolution).Save(dlg);
+            app.SaveAll();
+        }
+
+        /// <summary>
+        /// A left click on the sheet: a part that follows the mouse is put down there.
+        /// </summary>
+        static void Click(BreadboardSheetWindowsDesktop sheet, int x, int y)
+        {
+            sheet.UI.MouseDown(x, y, (int)MouseButtons.Left, true, false);
+            sheet.UI.MouseUp(x, y, (int)MouseButtons.Left);
+        }
+
+        [Fact]
+        public void NewSolutionWithABreadboardIsSavedClosedAndReopenedFromRecentFiles()
+        {
+            BELNONORApplication app = Start();
+            string location = NewFolder();
+            NewArduinoSimSolution(app, location, "Blink");
+            string solutionFile = app.CurrentSolution.SolutionVSM.LocalPath;
+
+            // Add > SolvaRia on the project, as AddNewBELNONORSheet does once its dialog is confirmed.
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            AddNewItem dsx = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
+            dsx.defaultName = "Breadboard1.BELNONOR";
+            dsx.AddBreadboard();
+            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+            BreadboardSheetWindowsDesktop sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName);
+            app.SelectDesignSheet(sheet);
+
+            // Two parts from the toolbox, each put down with a click.
+            app.SelectNewComponent("com.solvaria.sim.components.Logic.Inverter");
+            Click(sheet, 40, 40);
+            app.SelectNewComponent("com.solvaria.sim.components.Logic.Buffer");
+            Click(sheet, 200, 120);
+            Component[] parts = sheet.Breadboard.Components.ComponentList.Where(c => c != null).ToArray();
+            Assert.Equal(2, parts.Length);
+
+            app.SaveAll();
+            app.CloseSolution();
+            Assert.Null(app.CurrentSolution);
+
+            // File > Recent Solutions: the newest entry is the solution just saved.
+            int first = 0;
+            string recent = app.MostRecentlyUsed.filename(ref first);
+            Assert.Equal(solutionFile, recent);
+            app.OpenSolutionFromFilename(recent);
+
+            BreadboardSheetWindowsDesktop reopened = (BreadboardSheetWindowsDesktop)app.CurrentSolution.FindSheetType("Breadboard").Single(s => s.DisplayName == "Breadboard1.BELNONOR");
+            string[] classes = reopened.Breadboard.Components.ComponentList.Where(c => c != null).Select(c => c.BELNONORComponent.GetType().FullName).ToArray();
+            Assert.Equal(new[] { "com.solvaria.sim.components.Logic.Inverter", "com.solvaria.sim.components.Logic.Buffer" }, classes);
+            app.CloseSolution();
+        }
+    }
+}
