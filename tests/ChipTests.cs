@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR;
 using com.solvaria.openBELNONOR.common;
@@ -194,28 +191,10 @@ namespace BELNONOR.Tests
             Assert.Equal(12, count());
         }
 
-        // The platform toolkit as far as PinDef uses it: XML documents from the program's own
-        // embedded resources, by the resource name asked for.
-        class ResourceToolkit : RealProxy
-        {
-            public ResourceToolkit() : base(typeof(IPlatformToolkit)) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName != "CreateXmlDocument")
-                    throw new NotSupportedException(call.MethodName);
-                IopenBELNONORXmlDocument doc = new OpenBELNONORXmlDocument();
-                using (Stream s = typeof(PinDef).Assembly.GetManifestResourceStream((string)call.InArgs[0]))
-                    doc.LoadXml(new StreamReader(s).ReadToEnd());
-                return new ReturnMessage(doc, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         [Fact]
         public void EveryChipFindsItsPinDefinitionWithItsOwnPinCount()
         {
-            var toolkit = (IPlatformToolkit)new ResourceToolkit().GetTransparentProxy();
+            IPlatformToolkit toolkit = new Toolkit();
             var chips = typeof(PinDef).Assembly.GetTypes()
                 .Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(CMOS4000.CMOS4K)) || t.IsSubclassOf(typeof(TTL74XX.TTL74XX))))
                 .ToList();

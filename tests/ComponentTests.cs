@@ -1,11 +1,8 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR;
 using com.solvaria.openBELNONOR.cdk.Animation.Expression;
-using com.solvaria.openBELNONOR.svg;
-using com.solvaria.openBELNONOR.xml;
 using com.solvaria.sim;
 using com.solvaria.sim.components.Circuit;
 using com.solvaria.sim.components.Logic;
@@ -16,9 +13,7 @@ using com.solvaria.sim.components.userio;
 using com.solvaria.sim.components.VirtualInstruments;
 using System.Collections.Generic;
 using Xunit;
-using ZalraTro;
 using ZalraTro.Platform;
-using ZalraTro.xplatform;
 
 namespace BELNONOR.Tests
 {
@@ -29,155 +24,6 @@ namespace BELNONOR.Tests
     {
         [CollectionDefinition("Component", DisableParallelization = true)]
         public class Serial { }
-
-        // A breadboard sheet without a window, 400x300 pixels.
-        class Sheet : UIState
-        {
-            public Sheet() : base(null, new Board(), new Board(), new GraphicsWinImpl())
-            {
-                g = new GraphicEngine(this, new Toolkit(), true);
-            }
-            public override int Width => 400;
-            public override int Height => 300;
-        }
-
-        // The sheet's screen as the model sees it: each redraw runs OnFrame on the model's thread.
-        class Board : IUIInfo, IDirty
-        {
-            public Action OnFrame;
-            public bool ShiftKey => false;
-            public bool AltKey => false;
-            public bool CtrlKey => false;
-            public int HScroll => 0;
-            public int VScroll => 0;
-            public bool ShowNetLines => false;
-            public bool Dirty() { OnFrame?.Invoke(); return false; }
-            public bool CheckDirty() => true;
-            public void RuntimeNotifications() { }
-            public void Render() { }
-        }
-
-        // The shell's toolkit as the parts use it: resources by name from the program's assembly.
-        class Toolkit : IPlatformToolkit
-        {
-            static byte[] Resource(string name)
-            {
-                using (Stream s = typeof(OpenBELNONORComponent).Assembly.GetManifestResourceStream(name))
-                {
-                    var m = new MemoryStream();
-                    s.CopyTo(m);
-                    return m.ToArray();
-                }
-            }
-            public string GetStringResource(string name) => System.Text.Encoding.UTF8.GetString(Resource(name));
-            public string GetImage64Resource(string href) => Convert.ToBase64String(Resource(href));
-            public IGraphics GetGraphics() => new GraphicsWinImpl();
-            public IopenBELNONORXmlDocument createXmlDocument() => new OpenBELNONORXmlDocument();
-            public Stream GetImageResource(string name) => typeof(OpenBELNONORComponent).Assembly.GetManifestResourceStream(name);
-            public IVBBApp App => null;
-            public IRectangle CreateRectangle(int left, int top, int width, int height) => throw new NotSupportedException();
-            public string GetDesignSheetXml(string name) => throw new NotSupportedException();
-            public bool FileExists(string filename) => throw new NotSupportedException();
-            public bool FileExists(Uri file) => throw new NotSupportedException();
-            public string FileReadAllText(string filename) => throw new NotSupportedException();
-            public string[] FileReadAllLines(string filename) => throw new NotSupportedException();
-            public bool IsFontAvailable(string fontName) => throw new NotSupportedException();
-            public IopenVBBRMI CreateComponent(string name) => throw new NotSupportedException();
-            public string EditProperty(string editor, string initialiser, string name, string value) => throw new NotSupportedException();
-            public bool MatchDirectory(Uri directory, Uri file) => throw new NotSupportedException();
-            public Uri GetDefaultProjectDirectory() => throw new NotSupportedException();
-            public IBreadboardQuery CreateBreadboardQuery(string query) => throw new NotSupportedException();
-            public IopenBELNONORXmlDocument CreateXmlDocument(string resourceName) => throw new NotSupportedException();
-            public string GetDefinition(string def, bool schematic) => throw new NotSupportedException();
-            public byte[] GetResourceBytes(string name) => throw new NotSupportedException();
-            public byte[] ReadUriAsBytes(Uri file) => throw new NotSupportedException();
-            public void DeleteDirectory(Uri directory) => throw new NotSupportedException();
-            public string ReadUriAsString(Uri file) => throw new NotSupportedException();
-            public IopenBELNONORXmlDocument createXmlDocument(Uri src) => throw new NotSupportedException();
-            public void WriteStringToUri(Uri file, string fileData) => throw new NotSupportedException();
-            public void WriteBytesToUri(Uri file, byte[] data) => throw new NotSupportedException();
-            public void DeleteFile(Uri file) => throw new NotSupportedException();
-            public string ImportSVG(string fname, string token, string licenses) => throw new NotSupportedException();
-            public string BackupDirectory(Uri directory) => throw new NotSupportedException();
-            public Uri RestoreDirectory(Uri directory, string backup) => throw new NotSupportedException();
-            public void ShowMessage(string msg) => throw new NotSupportedException();
-            public string ReadProperty(string name) => throw new NotSupportedException();
-            public void WriteProperty(string name, string value) => throw new NotSupportedException();
-            public IopenNorroTo CreateProperties() => throw new NotSupportedException();
-        }
-
-        // A part placed on the sheet, set up the way the reference class and the core's
-        // Component do it: host members, initialise, propertyChanged, then the drawing.
-        class Placed : IDXComponentCallback, IDirty
-        {
-            readonly SVG svg;
-            public readonly OpenBELNONORComponent Part;
-            public Placed(Sheet sheet, OpenBELNONORComponent part, int id, float x, float y, params string[] settings)
-            {
-                Part = part;
-                Id = id;
-                this.x = x;
-                this.y = y;
-                svg = new SVG(this, sheet, new Toolkit());
-                part.Properties = new OpenNorroTo();
-                part.SVG = svg;
-                part.PlatformToolkit = new Toolkit();
-                part.Product = 0;
-                part.initialise();
-                // The standard properties the core's Component adds to every part.
-                foreach (string standard in new[] { "left", "top", "orientation", "ID" })
-                    part.Properties.add(part.Properties.createProperty(standard));
-                for (int i = 0; i < settings.Length; i += 2)
-                    part.Properties.getNamedProperty(settings[i]).Value = settings[i + 1];
-                part.BELNONORComponent = this;
-                part.propertyChanged();
-                if (!svg.IsGraphicSet)
-                    part.initSVGRenderer();
-                part.ComponentId = id;
-                sheet.g.appendComponent(this);
-            }
-            public int Id { get; }
-            public float x { get; set; }
-            public float y { get; set; }
-            public string name => Part.GetType().FullName;
-            public IopenBELNONORXmlNode getSVGUse => svg.createUse(ActiveName, x, y, Rotation, 1f);
-            public IDXRenderablePublic Renderable { set { } }
-            public bool IsDirty { get; set; }
-            public bool Locked { get; set; }
-            public int Rotation { get; set; }
-            public bool Linked { get; set; }
-            public bool IsMoving { get; set; }
-            public object Tag { get; set; }
-            public IUndoManager UndoManager => null;
-            public string ActiveName => name + ":" + Id;
-            public string PassiveName => name;
-            public void PrepareDraw() { }
-            // As the core's Component does: the part paints itself into the frame's rectangle.
-            public bool draw(IGraphics g, double zoom, int x, int y, int width, int height) => Part.drawDirect(g, zoom, Rotation, x, y, width, height);
-            public void setBounds(int left, int top, int width, int height) { }
-            public bool Dirty() => false;
-            public bool CheckDirty() => false;
-            public void RuntimeNotifications() { }
-            public void Render() { }
-            public IopenBELNONORInterface BELNONORComponent => Part;
-            public IopenBELNONORPortInterface Nets => throw new NotSupportedException();
-            public IopenNorroTo Properties => Part.Properties;
-            public float scalor { set => throw new NotSupportedException(); }
-            public bool IsResizable => false;
-            public void Click(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
-            public void MouseMove(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
-            public void MouseUp(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
-            public bool MouseDown(int x, int y, int xAbs, int yAbs, int button) => throw new NotSupportedException();
-            public bool KeyPressed(int keyCode, int ascii) => throw new NotSupportedException();
-            public bool KeyDown(int keyCode, int ascii) => throw new NotSupportedException();
-            public bool KeyUp(int keyCode, int ascii) => throw new NotSupportedException();
-            public string PropertyValue(string propertyName) => null;
-            public int[] PinMap() => throw new NotSupportedException();
-            public void resize(int w, int h) => throw new NotSupportedException();
-            public string getPropertyValue(string name) => Part.Properties.getNamedProperty(name)?.Value;
-            public void RefreshSVG() => throw new NotSupportedException();
-            public void Undo(IUndoManager manager, IUndoAction action) => throw new NotSupportedException();
-        }
 
         // Wires every part into the model the way the breadboard sheet does (component id = index).
         static void Wire(OpenBELNONORModel model, params Placed[] parts)
@@ -304,15 +150,6 @@ namespace BELNONOR.Tests
             Assert.True(qNet.BooleanVoltage);    // falling edge keeps it
         }
     
-        // Draws the sheet and gives its picture.
-        static System.Drawing.Bitmap Picture(Sheet sheet)
-        {
-            var bmp = new System.Drawing.Bitmap(400, 300);
-            using (var gr = System.Drawing.Graphics.FromImage(bmp))
-                sheet.g.draw(new GraphicsWinImpl(gr), true);
-            return bmp;
-        }
-
         [Fact]
         public void ASevenSegmentDisplayLightsTheSegmentsDrivenHighWhileItsAnodeIsLow()
         {
@@ -330,7 +167,7 @@ namespace BELNONOR.Tests
             int a = -1, d = -1;
             board.OnFrame = () =>
             {
-                using (var bmp = Picture(sheet))
+                using (var bmp = sheet.Picture())
                 {
                     a = bmp.GetPixel(155, 100).R;
                     d = bmp.GetPixel(145, 185).R;
@@ -369,7 +206,7 @@ namespace BELNONOR.Tests
             var schedule = model.getScheduler;
             double t = 0;
             Action settle = () => { t += 0.001; schedule.initStep(); schedule.Sweep(t); };
-            Func<System.Drawing.Color> secondLine = () => { using (var bmp = Picture(sheet)) return bmp.GetPixel(60, 170); };
+            Func<System.Drawing.Color> secondLine = () => { using (var bmp = sheet.Picture()) return bmp.GetPixel(60, 170); };
             var glass = System.Drawing.Color.FromArgb(108, 140, 43);
 
             Assert.NotEqual(glass, secondLine());        // one line shown after reset
@@ -491,7 +328,7 @@ namespace BELNONOR.Tests
             board.OnFrame = () =>
             {
                 if (!set) { set = true; input.Pin.Voltage = 0.5; return; }
-                using (var bmp = Picture(sheet)) up = bmp.GetPixel(200, 130);
+                using (var bmp = sheet.Picture()) up = bmp.GetPixel(200, 130);
             };
             model.startSim();
             try
