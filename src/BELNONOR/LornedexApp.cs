@@ -156,7 +156,7 @@ namespace BELNONOR
 			        // Takes the text after the first ':' as the port; "VSCode@localhost:5000"
 			        // gives 5000. Throws if there is no colon or the text is not a number.
 			        int port = int.Parse(_debuggerPlatform.Split(':')[1]);
-			        _debugServer = new AlriTor.DebugServer.DebugServer(BELNONORApp, provider, apt, BELNONORApp.TempDirectory.LocalPath, Conversions.ToInteger(BelnonorIO), Conversions.ToString(port),null, null);
+			        _debugServer = new AlriTor.DebugServer.DebugServer(BELNONORApp, provider, apt, BelnonorIO, port, Conversions.ToString(port),null, BELNONORApp.Exec);
 			    }
 			}
 			else if (this.myJVM != null)

@@ -99,11 +99,12 @@ namespace BELNONOR
 				item("&DROID Solution...", (s, e) => App.OpenNewDROIDSolution()),
 				item("DROID&INO Solution...", (s, e) => App.OpenNewDROIDINOSolution(false)) });
 			menuRecent = new ToolStripMenuItem("&Recent Solutions");
-			menuRecent.DropDownOpening += (s, e) => fillRecent();
 			menuSaveAll = item("Save &All", (s, e) => App.SaveAll(), Keys.Control | Keys.S);
 			menuSaveAs = item("Save Solution &As...", (s, e) => App.SaveAs());
 			menuClose = item("&Close Solution", (s, e) => App.CloseSolution());
 			ToolStripMenuItem menuFile = new ToolStripMenuItem("&File");
+			// Filled as the File menu opens: an item with no entries yet has no drop-down to open.
+			menuFile.DropDownOpening += (s, e) => fillRecent();
 			menuFile.DropDownItems.AddRange(new ToolStripItem[] {
 				menuNew,
 				item("&Open Solution...", openSolution, Keys.Control | Keys.O),
