@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using BELNONOR.Core;
 using BELNONOR.Languages.AnyEditor;
 using BELNONOR.Languages.MPASM;
 using VelneNo.Syntax;
@@ -90,6 +94,76 @@ namespace BELNONOR.Tests
 
             parser.ClearErrors();
             Assert.Equal(0, parser.GetSyntaxErrors(errors));
+        }
+    }
+
+    /// <summary>
+    /// A Java source project in the running application, as Add Java Source Project and Add New
+    /// Java Source File leave it once their dialogs are confirmed; it compiles through the services
+    /// stand-in (stubs/server).
+    /// </summary>
+    [Collection("Application")]
+    public class SourceSheetTests
+    {
+        const string Sketch =
+            "import solvaria.alriTor.boards.*;\n" +
+            "public class Blink extends Belnonor4DUO {\n" +
+            "public void setup() {\n" +
+            "pinMode(13, OUTPUT)\n" +
+            "}\n" +
+            "public void loop() { digitalWrite(13, HIGH); }\n" +
+            "}\n";
+
+        static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void AJavaSheetIsSavedReopenedAndItsCompileErrorMarksTheLine()
+        {
+            BELNONORApplication app = new BELNONORApplication();
+            BELNONORCore.BELNONORApp = app;
+            app.ShowMain();
+            // The provider the program's start registers (licensing itself is refused).
+            app.LicenseManager.RegisterDefaultProvider(new LicensingA());
+            string dir = Path.Combine(Path.GetTempPath(), "belnonor-src-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            FormSaveSolution dlg = new FormSaveSolution();
+            dlg.txtLocation.Text = dir;
+            dlg.txtName.Text = "Blinky";
+            app.OpenSolutionFromFilename(null, "Arduino-SIM,Blinky,Breadboard LED on Pin 13,False");
+            ((BELNONORSolution)app.CurrentSolution).Save(dlg);
+
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC");
+            SourceProjectSheet sheet = new SourceProjectSheet(prj, file, "Java");
+            prj.AddDesign(sheet);
+            app.SelectDesignSheet(sheet, null, true);
+            sheet.addSourceFile("Blink.java");
+            Find<BELNONOREditor>(sheet.getEditor()).SourceText = Sketch;
+            app.SaveAll();
+
+            string saved = File.ReadAllText(new Uri(app.CurrentSolution.SolutionDirectory, "Blink.java").LocalPath);
+            Assert.Equal(Sketch, saved.Replace("\r\n", "\n"));
+            SourceProjectSheet reopened = new SourceProjectSheet(prj, file, "Java");
+            BELNONOREditor editor = Find<BELNONOREditor>(reopened.getEditor());
+            Assert.Equal("pinMode(13, OUTPUT)", editor.LineText(4));
+
+            // Verify: the stand-in's compile error is listed; a click on it marks its line.
+            reopened.handleBuild(null);
+            SourceGrid.Grid list = Find<SourceGrid.Grid>((Control)reopened.DebugMessages.createTab());
+            Assert.Contains("Blink.java(4,", list[2, 1].Value.ToString());
+            MethodInfo click = typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic);
+            for (int y = 0; y < 200 && editor.CurrentLine != 4; y += 4)
+                click.Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, y, 0) });
+            Assert.Equal(4, editor.CurrentLine);
+            app.CloseSolution();
         }
     }
 }

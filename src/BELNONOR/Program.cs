@@ -17,6 +17,7 @@ namespace BELNONOR
 			// the application up through BELNONORCore.BELNONORApp only once it is set here.
 			BELNONORApplication app = new BELNONORApplication();
 			BELNONORCore.BELNONORApp = app;
+			LicensingA.ActiveSilent();
 			app.ShowMain();
 			Application.Run(app.MainForm);
 		}

@@ -430,7 +430,7 @@ namespace BELNONOR
 				// "lib\a.jar" becomes "lib\a.jar;".
 				string path = this.ptyClassPath.Value;
 				string retPath;
-				if (String.Compare(path, "", false) == 0)
+				if (String.IsNullOrEmpty(path))
 				{
 					retPath = path;
 				}

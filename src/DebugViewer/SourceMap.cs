@@ -130,9 +130,10 @@ namespace DebugViewer
 			int functionReturnValue;
 
 			try {
-				if (this.mappedFiles.Contains(filename)) {
-					// This returns the packed file and line, not a plain line. An unknown file or
-					// an out-of-range row returns row unchanged.
+				if (this.mappedFiles.Contains(filename) && ((int[])this.mappedFiles[filename])[row] != 0) {
+					// This returns the packed file and line, not a plain line. An unknown file, a
+					// row without a hint (0, as MapReverse reads it) or an out-of-range row returns
+					// row unchanged.
 					functionReturnValue = ((int[])this.mappedFiles[filename])[row];
 				} else {
 					functionReturnValue = row;

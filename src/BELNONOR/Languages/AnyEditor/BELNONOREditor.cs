@@ -611,16 +611,15 @@ namespace BELNONOR.Languages.AnyEditor
 				if (Operators.ConditionalCompareObjectNotEqual(obj, -1, TextCompare: false))
 				{
 					// The current-line marker is removed before toggling, since it changes the
-					// bookmark on that line, then restored afterwards. The restore passes the
-					// zero-based value through the one-based setter, so for a stored 5 the setter
-					// gets 5, lowers it to 4 and the marker moves up one line.
+					// bookmark on that line, then restored afterwards on the same line (the setter
+					// is one-based).
 					CurrentLine = -1;
 				}
 				SyntaxEdit1.Source.BookMarks.ToggleBookMark(SyntaxEdit1.Position.Y, 2147483647);
 				SyntaxEdit1.Source.LineStyles.ToggleLineStyle(SyntaxEdit1.Position.Y, bookmarkLineStyle);
 				if (Operators.ConditionalCompareObjectNotEqual(obj, -1, TextCompare: false))
 				{
-					CurrentLine = Conversions.ToInteger(obj);
+					CurrentLine = Conversions.ToInteger(obj) + 1;
 				}
 				if (listener != null)
 				{
