@@ -52,5 +52,20 @@ namespace BELNONOR.Tests
             Assert.Equal(0, bmp.GetPixel(150, 100).R);   // on the long axis, right of the centre
             Assert.Equal(255, bmp.GetPixel(100, 150).R); // as far below the centre: blank
         }
+
+        [Fact]
+        public void APartLoadedTurnedIsHitAtItsDrawnMiddle()
+        {
+            // Placed as a sheet loads it: turned 90 degrees in its use transform. The 40x20 body
+            // at (100,50) is drawn over x 80..100, y 50..90; (90,80) is its middle part, outside
+            // the unturned 40x20 laid at the turned corner.
+            var sheet = new Sheet();
+            var a = new Placed(1, sheet, Part, 100, 50) { Rotation = 90 };
+            sheet.g.appendComponent(a);
+            sheet.Picture();
+
+            Assert.True(sheet.g.pick(90, 80, true));
+            Assert.Equal("test.Lamp", sheet.g.getPickedObjectName());
+        }
     }
 }

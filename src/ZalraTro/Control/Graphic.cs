@@ -1192,7 +1192,10 @@ namespace ZalraTro.Control
             bool right = (e.Button & MouseButtons.Right) == MouseButtons.Right;
 
             // The picture box cannot take focus. Focusing the control lets key and wheel events
-            // reach it.
+            // reach it. Select makes it the active control of its containers, so the control that
+            // had focus (the properties panel) gets Leave; Mono does that only on Select, and its
+            // Select hands focus on to a child, so Focus follows.
+            this.Select();
             this.Focus();
             if (uiState != null)
             {
