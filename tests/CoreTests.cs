@@ -1,5 +1,11 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using BELNONOR.Core;
 using com.solvaria.interfaces;
+using com.solvaria.openBELNONOR;
 using com.solvaria.parameters;
 using Xunit;
 
@@ -7,8 +13,10 @@ namespace BELNONOR.Tests
 {
     /// <summary>
     /// The application core (issue 5): the undo and redo stacks of a design sheet, on the sheet a
-    /// breadboard query makes (a DesignSheet without a window).
+    /// breadboard query makes (a DesignSheet without a window); a breadboard sheet's file loaded,
+    /// saved and reloaded, run, and edited through the clipboard, in the running application.
     /// </summary>
+    [Collection("Application")]
     public class CoreTests
     {
         /// <summary>
@@ -82,6 +90,109 @@ namespace BELNONOR.Tests
 
             sheet.Undo();
             Assert.Equal("A", s.Value);
+        }
+
+        /// <summary>
+        /// A breadboard sheet as BreadBoard.getXML writes it: VDD feeds a buffer's input, the
+        /// buffer's output an inverter's input (the inverter is U1 in the BOM).
+        /// </summary>
+        const string GatesSheet = @"<breadboard type=""Breadboard"">
+<GX>
+<XOFFSET>0</XOFFSET>
+<YOFFSET>0</YOFFSET>
+<ZOOM>1</ZOOM>
+</GX>
+	<properties>
+	</properties>
+	<components>
+		<component>
+			<X>28</X>
+			<Y>28</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Circuit.VDD</class>
+				<properties>
+				</properties>
+		</component>
+		<component>
+			<X>112</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Buffer</class>
+				<properties>
+				</properties>
+		</component>
+		<component>
+			<X>224</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Inverter</class>
+				<properties>
+					<property>
+						<name>ID</name>
+						<value>U1</value>
+						<description>The part number to appear in the BOM</description>
+					</property>
+				</properties>
+		</component>
+	</components>
+	<links>
+			<g id=""NETLIST_REPRESENTATION"" stroke=""blue"" stroke-width=""1"">
+			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
+				<line x1=""28"" y1=""28"" x2=""112"" y2=""56"" width=""3"" layer="""" />
+			</g>
+			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
+				<line x1=""168"" y1=""56"" x2=""224"" y2=""56"" width=""3"" layer="""" />
+			</g>
+		</g>
+		<g id=""JUNCTIONS"" stroke=""black"" fill=""black"">
+		</g>
+	</links>
+</breadboard>
+";
+
+        /// <summary>
+        /// A new solution whose project is given the sheet file (Add > Existing Item loads it
+        /// through the project), shown in the editors panel and painted.
+        /// </summary>
+        static BreadboardSheetWindowsDesktop OpenGates(BELNONORApplication app)
+        {
+            Shell.NewArduinoSimSolution(app, "Gates");
+            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Gates.BELNONOR");
+            File.WriteAllText(file.LocalPath, GatesSheet);
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            prj.AddDesign(app.CurrentSolution, prj, file, null);
+            var sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]Gates.BELNONOR");
+            app.SelectDesignSheet(sheet);
+            Application.DoEvents();
+            return sheet;
+        }
+
+        static string[] Parts(BreadboardSheetX sheet) =>
+            sheet.Breadboard.Components.ComponentList.Where(c => c != null)
+                .Select(c => c.Name + "@" + c.x + "," + c.y + ":" + c.getPropertyValue("ID")).ToArray();
+
+        [Fact]
+        public void ASheetFileIsLoadedSavedAndReloadedWithItsPartsPropertiesAndLinks()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = OpenGates(app);
+            BreadBoard loaded = sheet.Breadboard;
+
+            // The file goes, the sheet writes it anew and the project reads it back.
+            File.Delete(sheet.DesignFile.LocalPath);
+            sheet.Save(app.CurrentSolution.SolutionDirectory);
+            app.CurrentSolution.StartUpProject.Reload("Breadboard");
+            Application.DoEvents();
+
+            Assert.NotSame(loaded, sheet.Breadboard);
+            Assert.Equal(new[] { "com.solvaria.sim.components.Circuit.VDD@28,28:", "com.solvaria.sim.components.Logic.Buffer@112,56:", "com.solvaria.sim.components.Logic.Inverter@224,56:U1" }, Parts(sheet));
+            // The links join VDD to the buffer's input and the buffer's output to the inverter's.
+            Assert.Equal(new[] { "0.1 1.1", "1.2 2.1" }, Shell.Nets(sheet));
+            app.SaveAll();
+            app.CloseSolution();
         }
     }
 }

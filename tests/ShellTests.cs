@@ -14,35 +14,6 @@ namespace BELNONOR.Tests
     [Collection("Application")]
     public class ShellTests
     {
-        static BELNONORApplication Start()
-        {
-            BELNONORApplication app = new BELNONORApplication();
-            BELNONORCore.BELNONORApp = app;
-            app.ShowMain();
-            return app;
-        }
-
-        static string NewFolder()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "belnonor-shell-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
-        /// <summary>
-        /// File > New > Arduino Simulation Solution, as OpenNewArduinoSimSolution does once its
-        /// dialog is confirmed.
-        /// </summary>
-        static void NewArduinoSimSolution(BELNONORApplication app, string location, string name)
-        {
-            FormSaveSolution dlg = new FormSaveSolution();
-            dlg.txtLocation.Text = location;
-            dlg.txtName.Text = name;
-            app.OpenSolutionFromFilename(null, "Arduino-SIM," + dlg.txtName.Text + ",Breadboard LED on Pin 13,False");
-            ((BELNONORSolution)app.CurrentSolution).Save(dlg);
-            app.SaveAll();
-        }
-
         /// <summary>
         /// The pointer comes onto the sheet at x, y and clicks there (a new part picked up by the
         /// pointer's move is put down on the release); then the window paints, which registers the
@@ -74,9 +45,8 @@ namespace BELNONOR.Tests
         [Fact]
         public void NewSolutionWithABreadboardIsSavedClosedAndReopenedFromRecentFiles()
         {
-            BELNONORApplication app = Start();
-            string location = NewFolder();
-            NewArduinoSimSolution(app, location, "Blink");
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Blink");
             string solutionFile = app.CurrentSolution.SolutionVSM.LocalPath;
 
             // Add > SolvaRia on the project, as AddNewBELNONORSheet does once its dialog is confirmed.
@@ -111,10 +81,9 @@ namespace BELNONOR.Tests
             BreadboardSheetWindowsDesktop reopened = (BreadboardSheetWindowsDesktop)app.CurrentSolution.FindSheetType("Breadboard").Single(s => s.DisplayName == "Breadboard1.BELNONOR");
             string[] classes = reopened.Breadboard.Components.ComponentList.Where(c => c != null).Select(c => c.BELNONORComponent.GetType().FullName).ToArray();
             Assert.Equal(new[] { "com.solvaria.sim.components.Logic.Inverter", "com.solvaria.sim.components.Logic.Buffer" }, classes);
-            // The sheet's netlist (its pins known once the window has painted): one net, the wire.
+            // The sheet's netlist, once the window has painted: one net, the wire.
             Application.DoEvents();
-            Assert.Equal("<NETS><NET name=\"\" id=\"0\"><PIN componentId=\"0\" pin=\"2\" /><PIN componentId=\"1\" pin=\"1\" /></NET></NETS>",
-                reopened.generateFabMap().DocumentElement.OuterXml);
+            Assert.Equal(new[] { "0.2 1.1" }, Shell.Nets(reopened));
             app.CloseSolution();
         }
     }

@@ -322,4 +322,46 @@ namespace BELNONOR.Tests
         public void RefreshSVG() => throw new NotSupportedException();
         public void Undo(IUndoManager manager, IUndoAction action) => throw new NotSupportedException();
     }
+
+    /// <summary>
+    /// The application with its main window, as the program's start makes it, and a new solution
+    /// made through its menu's handler.
+    /// </summary>
+    internal static class Shell
+    {
+        public static BELNONORApplication Start()
+        {
+            BELNONORApplication app = new BELNONORApplication();
+            BELNONORCore.BELNONORApp = app;
+            app.ShowMain();
+            return app;
+        }
+
+        /// <summary>
+        /// File > New > Arduino Simulation Solution, as OpenNewArduinoSimSolution does once its
+        /// dialog is confirmed, in a new folder under the temp folder: a saved solution with one
+        /// empty project.
+        /// </summary>
+        public static void NewArduinoSimSolution(BELNONORApplication app, string name)
+        {
+            string location = Path.Combine(Path.GetTempPath(), "belnonor-shell-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(location);
+            FormSaveSolution dlg = new FormSaveSolution();
+            dlg.txtLocation.Text = location;
+            dlg.txtName.Text = name;
+            app.OpenSolutionFromFilename(null, "Arduino-SIM," + dlg.txtName.Text + ",Breadboard LED on Pin 13,False");
+            ((BELNONORSolution)app.CurrentSolution).Save(dlg);
+            app.SaveAll();
+        }
+
+        /// <summary>
+        /// The sheet's netlist (BreadboardSheetX.generateFabMap; the pins are known once the sheet
+        /// has painted): per net its pins as "component.pin", space-separated.
+        /// </summary>
+        public static string[] Nets(BELNONOR.Core.BreadboardSheetX sheet) =>
+            sheet.generateFabMap().SelectNodes("//NET")
+                .Select(net => string.Join(" ", net.SelectNodes("PIN")
+                    .Select(pin => pin.Attributes.GetNamedItem("componentId").Value + "." + pin.Attributes.GetNamedItem("pin").Value)))
+                .ToArray();
+    }
 }
