@@ -94,7 +94,9 @@ namespace BELNONOR.Tests
 
         /// <summary>
         /// A breadboard sheet as BreadBoard.getXML writes it: VDD feeds a buffer's input, the
-        /// buffer's output an inverter's input (the inverter is U1 in the BOM).
+        /// buffer's output an inverter's input (the inverter is U1 in the BOM). The parts are
+        /// wired in this order at run time: each source comes after the sinks it drives, so its
+        /// first level reaches them.
         /// </summary>
         const string GatesSheet = @"<breadboard type=""Breadboard"">
 <GX>
@@ -105,24 +107,6 @@ namespace BELNONOR.Tests
 	<properties>
 	</properties>
 	<components>
-		<component>
-			<X>28</X>
-			<Y>28</Y>
-			<rotation>0</rotation>
-			<locked>False</locked>
-			<class>com.solvaria.sim.components.Circuit.VDD</class>
-				<properties>
-				</properties>
-		</component>
-		<component>
-			<X>112</X>
-			<Y>56</Y>
-			<rotation>0</rotation>
-			<locked>False</locked>
-			<class>com.solvaria.sim.components.Logic.Buffer</class>
-				<properties>
-				</properties>
-		</component>
 		<component>
 			<X>224</X>
 			<Y>56</Y>
@@ -135,6 +119,24 @@ namespace BELNONOR.Tests
 						<value>U1</value>
 						<description>The part number to appear in the BOM</description>
 					</property>
+				</properties>
+		</component>
+		<component>
+			<X>112</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Buffer</class>
+				<properties>
+				</properties>
+		</component>
+		<component>
+			<X>28</X>
+			<Y>28</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Circuit.VDD</class>
+				<properties>
 				</properties>
 		</component>
 	</components>
@@ -170,9 +172,15 @@ namespace BELNONOR.Tests
             return sheet;
         }
 
+        /// <summary>
+        /// The sheet's parts in list order: class (last part of its name), position and BOM ID.
+        /// </summary>
         static string[] Parts(BreadboardSheetX sheet) =>
             sheet.Breadboard.Components.ComponentList.Where(c => c != null)
-                .Select(c => c.Name + "@" + c.x + "," + c.y + ":" + c.getPropertyValue("ID")).ToArray();
+                .Select(c => c.Name.Substring(c.Name.LastIndexOf('.') + 1) + "@" + c.x + "," + c.y + ":" + c.getPropertyValue("ID")).ToArray();
+
+        static Component Part(BreadboardSheetX sheet, string cls) =>
+            sheet.Breadboard.Components.ComponentList.Single(c => c != null && c.Name.EndsWith("." + cls));
 
         [Fact]
         public void ASheetFileIsLoadedSavedAndReloadedWithItsPartsPropertiesAndLinks()
@@ -188,9 +196,68 @@ namespace BELNONOR.Tests
             Application.DoEvents();
 
             Assert.NotSame(loaded, sheet.Breadboard);
-            Assert.Equal(new[] { "com.solvaria.sim.components.Circuit.VDD@28,28:", "com.solvaria.sim.components.Logic.Buffer@112,56:", "com.solvaria.sim.components.Logic.Inverter@224,56:U1" }, Parts(sheet));
+            Assert.Equal(new[] { "Inverter@224,56:U1", "Buffer@112,56:", "VDD@28,28:" }, Parts(sheet));
             // The links join VDD to the buffer's input and the buffer's output to the inverter's.
-            Assert.Equal(new[] { "0.1 1.1", "1.2 2.1" }, Shell.Nets(sheet));
+            Assert.Equal(new[] { "2.1 1.1", "1.2 0.1" }, Shell.Nets(sheet));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// What RunSim does once its checks pass (the year and Solution.IsLicensed stop it here:
+        /// the licence server refuses): two build passes, initialise and launch; the nets come from
+        /// the services stand-in (stubs/server/start). VDD's level reaches the buffer, whose output
+        /// net carries it to the inverter's input.
+        /// </summary>
+        [Fact]
+        public void TheTwoPassBuildAndLaunchCarryALevelFromPartToPartAlongTheNets()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = OpenGates(app);
+            BELNONORSolutionX solution = app.CurrentSolution;
+            Assert.False(solution.IsLicensed);
+
+            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
+            Assert.True(solution.BuildRuntime(info, sheet));
+            info.IsFirstPass = false;
+            Assert.True(solution.BuildRuntime(info, sheet));
+            solution.InitialiseRuntime(sheet);
+            solution.LaunchRuntime(sheet);
+
+            var model = (OpenBELNONORModel)sheet.UI.OpenBELNONORModel;
+            IOpenBELNONORVoltage between = model.GetNet(0, 1);
+            var clock = Stopwatch.StartNew();
+            while (!between.BooleanVoltage && clock.ElapsedMilliseconds < 5000)
+                Application.DoEvents();
+            bool carried = between.BooleanVoltage;
+            solution.StopSim();
+            solution.DisposeRuntime();
+            Assert.True(carried);
+            Assert.Same(between, model.GetNet(1, 2));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// Edit > Cut, Copy and Paste on the selected part, through the clipboard: a paste lands
+        /// 28 further right and down, with the part's properties.
+        /// </summary>
+        [Fact]
+        public void CutAndPasteMoveAPartAndCopyAndPasteDuplicateIt()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = OpenGates(app);
+
+            sheet.UI.setSelectedComponent(Part(sheet, "Inverter"));
+            app.Cut();
+            Assert.Equal(new[] { "Buffer@112,56:", "VDD@28,28:" }, Parts(sheet));
+            app.Paste();
+            Assert.Equal(new[] { "Buffer@112,56:", "VDD@28,28:", "Inverter@252,84:U1" }, Parts(sheet));
+
+            sheet.UI.setSelectedComponent(Part(sheet, "Buffer"));
+            app.Copy();
+            app.Paste();
+            Assert.Equal(new[] { "Buffer@112,56:", "VDD@28,28:", "Inverter@252,84:U1", "Buffer@140,84:" }, Parts(sheet));
             app.SaveAll();
             app.CloseSolution();
         }

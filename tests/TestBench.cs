@@ -333,6 +333,7 @@ namespace BELNONOR.Tests
         {
             BELNONORApplication app = new BELNONORApplication();
             BELNONORCore.BELNONORApp = app;
+            LicensingA.Activate();
             app.ShowMain();
             return app;
         }

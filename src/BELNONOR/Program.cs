@@ -17,6 +17,9 @@ namespace BELNONOR
 			// the application up through BELNONORCore.BELNONORApp only once it is set here.
 			BELNONORApplication app = new BELNONORApplication();
 			BELNONORCore.BELNONORApp = app;
+			// Registers this computer as the licence provider (its token goes with every service
+			// call) and asks the licence server for its features.
+			LicensingA.Activate();
 			app.ShowMain();
 			Application.Run(app.MainForm);
 		}
