@@ -242,6 +242,11 @@ namespace BELNONOR.Tests
             }
         }
 
+        static IVBBApp NewApp()
+        {
+            return (IVBBApp)new App(typeof(IVBBApp)).GetTransparentProxy();
+        }
+
         // An Arduino Uno uVM board (component 1) on a breadboard whose component 0, this bench,
         // is linked to the board's header pin k at its own pin k. The board is wired as the
         // runtime wires it and stepped as the run loop steps it, a millisecond at a time.
@@ -253,9 +258,14 @@ namespace BELNONOR.Tests
             double time = 1;
 
             public UnoBench(IopenBELNONORExec console, params int[] headerPins)
+                : this(new ArduinoStandard(System.IO.Path.GetTempPath(), console, NewApp(), null), headerPins)
             {
-                var app = (IVBBApp)new App(typeof(IVBBApp)).GetTransparentProxy();
-                Board = new ArduinoStandard(System.IO.Path.GetTempPath(), console, app, null);
+            }
+
+            // Another board of the family (its own package) in the Uno's place.
+            public UnoBench(ArduinoStandard board, params int[] headerPins)
+            {
+                Board = board;
                 Board.DevicePackage.Load();
                 Board.propertyChanged();
                 foreach (int p in headerPins)
@@ -458,6 +468,30 @@ namespace BELNONOR.Tests
             Assert.Contains("TMRpcm cannot play", console.Text);
             Assert.Equal(0, player.isPlaying());
             player.stopPlayback();
+        }
+
+        [Fact]
+        public void WelviNexWithNoPhoneConnectedSaysSoAndStopsWaitingWhenTheSketchQuits()
+        {
+            var console = new Console();
+            var bench = new UnoBench(console);
+            var activity = new welvinex.WelviNexActivity();
+            activity.setPeripheralFactory(bench.Board, activity, console);
+            var waiting = new Thread(activity.connectionThread);
+            waiting.Start();
+            for (int i = 0; i < 100 && !console.Text.Contains("no phone"); i++)
+                Thread.Sleep(20);
+            activity.quit();
+            Assert.True(waiting.Join(2000));
+            Assert.Contains("WelviNex: no phone connected", console.Text);
+            // The phone's port is free again for the next run.
+            var again = new TcpListener(IPAddress.Loopback, 4444);
+            for (int i = 0; ; i++)
+            {
+                try { again.Start(); break; }
+                catch (SocketException) when (i < 50) { Thread.Sleep(20); }
+            }
+            again.Stop();
         }
     }
 }

@@ -82,9 +82,13 @@ namespace welvinex
 			client = new SocketClient();
 			client.startConnection();
 			
+			bool told = false;
 			while(!client.isConnected()) {
 				Thread.Sleep(100);
-				if (!running) return;
+				if (!running) { client.quit(); return; }
+				// Said once while no phone has connected; the sketch goes on without it.
+				if (!told && listener != null) listener.writeStdOut("WelviNex: no phone connected\r\n");
+				told = true;
 			}
 						
 			if(client.isConnected()) {
