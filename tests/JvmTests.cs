@@ -471,6 +471,33 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void MegaAndNanoBoardsDriveTheHeaderPinsOfTheirOwnPinDescriptions()
+        {
+            var console = new Console();
+            string dir = System.IO.Path.GetTempPath();
+            // D53 is the Mega's header pin 54, D13 the Nano's header pin 14.
+            var boards = new[] {
+                Tuple.Create(new UnoBench(new ArduinoMEGA(dir, console, NewApp()), 54), 53, 54),
+                Tuple.Create(new UnoBench(new ArduinoNano(dir, console, NewApp()), 14), 13, 14) };
+            foreach (var b in boards)
+            {
+                JVMRunner jvm = Load("High" + b.Item2, "import solvaria.alriTor.boards.*;\n" +
+                    "public class High" + b.Item2 + " extends BelnonorDUO {\n" +
+                    "  public void setup() { pinMode(" + b.Item2 + ", OUTPUT); digitalWrite(" + b.Item2 + ", HIGH); }\n" +
+                    "  public void loop() { delay(1); }\n}\n", console);
+                jvm.getDebuggerInstance(b.Item1.Board, null, null);
+                jvm.Start();
+                for (int ms = 0; ms < 1000 && !b.Item1.Get(b.Item3); ms++)
+                {
+                    b.Item1.Step();
+                    Thread.Sleep(1);
+                }
+                jvm.stopSim();
+                Assert.True(b.Item1.Get(b.Item3), b.Item1.Board.GetType().Name + " " + console.Text);
+            }
+        }
+
+        [Fact]
         public void WelviNexWithNoPhoneConnectedSaysSoAndStopsWaitingWhenTheSketchQuits()
         {
             var console = new Console();
