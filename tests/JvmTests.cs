@@ -242,6 +242,11 @@ namespace BELNONOR.Tests
             }
         }
 
+        static IVBBApp NewApp()
+        {
+            return (IVBBApp)new App(typeof(IVBBApp)).GetTransparentProxy();
+        }
+
         // An Arduino Uno uVM board (component 1) on a breadboard whose component 0, this bench,
         // is linked to the board's header pin k at its own pin k. The board is wired as the
         // runtime wires it and stepped as the run loop steps it, a millisecond at a time.
@@ -253,9 +258,14 @@ namespace BELNONOR.Tests
             double time = 1;
 
             public UnoBench(IopenBELNONORExec console, params int[] headerPins)
+                : this(new ArduinoStandard(System.IO.Path.GetTempPath(), console, NewApp(), null), headerPins)
             {
-                var app = (IVBBApp)new App(typeof(IVBBApp)).GetTransparentProxy();
-                Board = new ArduinoStandard(System.IO.Path.GetTempPath(), console, app, null);
+            }
+
+            // Another board of the family (its own package) in the Uno's place.
+            public UnoBench(ArduinoStandard board, params int[] headerPins)
+            {
+                Board = board;
                 Board.DevicePackage.Load();
                 Board.propertyChanged();
                 foreach (int p in headerPins)
@@ -458,6 +468,57 @@ namespace BELNONOR.Tests
             Assert.Contains("TMRpcm cannot play", console.Text);
             Assert.Equal(0, player.isPlaying());
             player.stopPlayback();
+        }
+
+        [Fact]
+        public void MegaAndNanoBoardsDriveTheHeaderPinsOfTheirOwnPinDescriptions()
+        {
+            var console = new Console();
+            string dir = System.IO.Path.GetTempPath();
+            // D53 is the Mega's header pin 54, D13 the Nano's header pin 14.
+            var boards = new[] {
+                Tuple.Create(new UnoBench(new ArduinoMEGA(dir, console, NewApp()), 54), 53, 54),
+                Tuple.Create(new UnoBench(new ArduinoNano(dir, console, NewApp()), 14), 13, 14) };
+            foreach (var b in boards)
+            {
+                JVMRunner jvm = Load("High" + b.Item2, "import solvaria.alriTor.boards.*;\n" +
+                    "public class High" + b.Item2 + " extends BelnonorDUO {\n" +
+                    "  public void setup() { pinMode(" + b.Item2 + ", OUTPUT); digitalWrite(" + b.Item2 + ", HIGH); }\n" +
+                    "  public void loop() { delay(1); }\n}\n", console);
+                jvm.getDebuggerInstance(b.Item1.Board, null, null);
+                jvm.Start();
+                for (int ms = 0; ms < 1000 && !b.Item1.Get(b.Item3); ms++)
+                {
+                    b.Item1.Step();
+                    Thread.Sleep(1);
+                }
+                jvm.stopSim();
+                Assert.True(b.Item1.Get(b.Item3), b.Item1.Board.GetType().Name + " " + console.Text);
+            }
+        }
+
+        [Fact]
+        public void WelviNexWithNoPhoneConnectedSaysSoAndStopsWaitingWhenTheSketchQuits()
+        {
+            var console = new Console();
+            var bench = new UnoBench(console);
+            var activity = new welvinex.WelviNexActivity();
+            activity.setPeripheralFactory(bench.Board, activity, console);
+            var waiting = new Thread(activity.connectionThread);
+            waiting.Start();
+            for (int i = 0; i < 100 && !console.Text.Contains("no phone"); i++)
+                Thread.Sleep(20);
+            activity.quit();
+            Assert.True(waiting.Join(2000));
+            Assert.Contains("WelviNex: no phone connected", console.Text);
+            // The phone's port is free again for the next run.
+            var again = new TcpListener(IPAddress.Loopback, 4444);
+            for (int i = 0; ; i++)
+            {
+                try { again.Start(); break; }
+                catch (SocketException) when (i < 50) { Thread.Sleep(20); }
+            }
+            again.Stop();
         }
     }
 }
