@@ -901,8 +901,8 @@ namespace BELNONOR
             theMainForm.PanelProperties.Controls.Add(theNorroTo);
 
             // Default sheets are created only for the SolvaRia perspective. A null param gives a
-            // plain breadboard; "Boogie" and "Droidino" prefixes pick the source language. Any
-            // other param, such as the Arduino ones, adds only the project.
+            // plain breadboard; "Boogie" and "Droid" (DROID, DROIDINO) prefixes pick the source
+            // language. Any other param, such as the Arduino ones, adds only the project.
             if (solutionUpdate || filename == null)
             {
                 ((BELNONORSolution)CurrentSolution).AddNewProject();
@@ -916,7 +916,7 @@ namespace BELNONOR
                     {
                         createDefaultDroidinoProject(param, false);
                     }
-                    else if (param.StartsWith("Droidino"))
+                    else if (param.StartsWith("Droid"))
                     {
                         createDefaultDroidinoProject(param, true);
                     }

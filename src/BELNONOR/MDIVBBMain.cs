@@ -93,11 +93,11 @@ namespace BELNONOR
 
 			ToolStripMenuItem menuNew = new ToolStripMenuItem("&New");
 			menuNew.DropDownItems.AddRange(new ToolStripItem[] {
-				item("Arduino &Simulation Solution...", (s, e) => App.OpenNewArduinoSimSolution()),
-				item("&Arduino Solution...", (s, e) => App.OpenNewArduinoSolution()),
-				item("&Boogie Solution...", (s, e) => App.OpenNewBoogieSolution()),
-				item("&DROID Solution...", (s, e) => App.OpenNewDROIDSolution()),
-				item("DROID&INO Solution...", (s, e) => App.OpenNewDROIDINOSolution(false)) });
+				item("Arduino &Simulation Solution...", (s, e) => newSolution(App.OpenNewArduinoSimSolution)),
+				item("&Arduino Solution...", (s, e) => newSolution(App.OpenNewArduinoSolution)),
+				item("&Boogie Solution...", (s, e) => newSolution(App.OpenNewBoogieSolution)),
+				item("&DROID Solution...", (s, e) => newSolution(App.OpenNewDROIDSolution)),
+				item("DROID&INO Solution...", (s, e) => newSolution(() => App.OpenNewDROIDINOSolution(false))) });
 			menuRecent = new ToolStripMenuItem("&Recent Solutions");
 			menuSaveAll = item("Save &All", (s, e) => App.SaveAll(), Keys.Control | Keys.S);
 			menuSaveAs = item("Save Solution &As...", (s, e) => App.SaveAs());
@@ -170,6 +170,15 @@ namespace BELNONOR
 			statusRealSim = new ToolStripStatusLabel("") { Visible = false };
 			statusProgress = new ToolStripProgressBar { Visible = false };
 			statusBar.Items.AddRange(new ToolStripItem[] { statusLabel, statusSimTime, statusRealSim, statusProgress });
+		}
+
+		// The open solution is closed first, as Open does (a new one would be laid over it); where
+		// the user keeps it (Cancel at "Save Changes"), no new one is made.
+		private void newSolution(Action openNew)
+		{
+			App.CloseSolution();
+			if (App.CurrentSolution == null)
+				openNew();
 		}
 
 		private void openSolution(object sender, EventArgs e)
