@@ -776,7 +776,7 @@ namespace BELNONOR.Core
                 String fabID = component.getPropertyValue("FabID");
                 if (!string.IsNullOrEmpty(fabID))
                 {
-                    ret = ret.Replace("componentId=\"" + Convert.ToString(compIndex) + "\"", "FabID=\"" + fabID + "\"");
+                    ret = ret.Replace("componentId=\"" + Convert.ToString(component.componentid) + "\"", "FabID=\"" + fabID + "\"");
                 }
             }
             String NETS = "<NETS>" + ret + "</NETS>";
@@ -813,7 +813,7 @@ namespace BELNONOR.Core
                 // string is returned.
                 if (component.Name == matchComponent)
                 {
-                    String ret = lMyOpenBELNONOR.getComponentNets(compIndex, component.pinCount);
+                    String ret = lMyOpenBELNONOR.getComponentNets(component.componentid, component.pinCount);
                     return ret;
                 }
 

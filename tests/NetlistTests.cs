@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BELNONOR.Core;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    /// <summary>
+    /// Netlist, fab map, BOM and SVG export of a wired breadboard sheet (the core and drawing
+    /// engine's jobs), on a sheet loaded into the running application: VDD wired to a buffer's
+    /// input, the buffer's output to an inverter's input.
+    /// </summary>
+    [Collection("Application")]
+    public class NetlistTests
+    {
+        const string Sheet = @"<breadboard type=""Breadboard"">
+<GX>
+<XOFFSET>0</XOFFSET>
+<YOFFSET>0</YOFFSET>
+<ZOOM>1</ZOOM>
+</GX>
+	<properties>
+	</properties>
+	<components>
+		<component>
+			<X>224</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Inverter</class>
+				<properties>
+					<property>
+						<name>ID</name>
+						<value>U1</value>
+					</property>
+					<property>
+						<name>FabID</name>
+						<value>IC7</value>
+					</property>
+				</properties>
+		</component>
+		<component>
+			<X>112</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Buffer</class>
+				<properties>
+				</properties>
+		</component>
+		<component>
+			<X>28</X>
+			<Y>28</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Circuit.VDD</class>
+				<properties>
+				</properties>
+		</component>
+	</components>
+	<links>
+			<g id=""NETLIST_REPRESENTATION"" stroke=""blue"" stroke-width=""1"">
+			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
+				<line x1=""28"" y1=""28"" x2=""112"" y2=""56"" width=""3"" layer="""" />
+			</g>
+			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
+				<line x1=""168"" y1=""56"" x2=""224"" y2=""56"" width=""3"" layer="""" />
+			</g>
+		</g>
+		<g id=""JUNCTIONS"" stroke=""black"" fill=""black"">
+		</g>
+	</links>
+</breadboard>
+";
+
+        /// <summary>
+        /// A new solution whose project is given the sheet file, shown and painted.
+        /// </summary>
+        static BreadboardSheetWindowsDesktop Open(BELNONORApplication app)
+        {
+            Shell.NewArduinoSimSolution(app, "Wired");
+            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Wired.BELNONOR");
+            File.WriteAllText(file.LocalPath, Sheet);
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            prj.AddDesign(app.CurrentSolution, prj, file, null);
+            var sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]Wired.BELNONOR");
+            app.SelectDesignSheet(sheet);
+            Application.DoEvents();
+            return sheet;
+        }
+
+        /// <summary>
+        /// The fab map (generateFabMap) is the netlist with each pin of a part that has a FabID
+        /// named by that FabID instead of its component index.
+        /// </summary>
+        [Fact]
+        public void TheFabMapNamesThePinsOfAPartWithAFabIdByIt()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Open(app);
+            string[] pins = sheet.generateFabMap().SelectNodes("//PIN")
+                .Select(pin => (pin.Attributes.GetNamedItem("FabID") ?? pin.Attributes.GetNamedItem("componentId")).Value + "." + pin.Attributes.GetNamedItem("pin").Value)
+                .ToArray();
+            Assert.Equal(new[] { "2.1", "1.1", "1.2", "IC7.1" }, pins);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// generateNamedNets (what the Arduino editor asks for a stepper's or an LCD's wiring):
+        /// the net on each pin of the first part of the class, comma-terminated.
+        /// </summary>
+        [Fact]
+        public void NamedNetsListTheNetOnEachPinOfTheMatchingPart()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Open(app);
+            Assert.Equal(",U1-1,", sheet.generateNamedNets("com.solvaria.sim.components.Logic.Buffer"));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// One BOM row per part: its ID ("??" when it has none), its other listed property values
+        /// and its description, tab-separated.
+        /// </summary>
+        [Fact]
+        public void TheBomHasARowPerPartWithItsId()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Open(app);
+            string[] rows = sheet.Breadboard.Components.ComponentList.Where(c => c != null).Select(c => c.BOM()).ToArray();
+            Assert.Equal(new[] { "U1\t\tInverter", "??\t\tBuffer", "??\t\tVDD" }, rows);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// The exported SVG of the sheet holds each placed part at its place and the links.
+        /// </summary>
+        [Fact]
+        public void TheExportedSvgHoldsThePlacedPartsAndTheLinks()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Open(app);
+            var svg = System.Xml.Linq.XElement.Parse(sheet.ExportSVG());
+            string[] parts = svg.Descendants("g").Select(g => (string)g.Attribute("id") ?? "")
+                .Where(id => id.StartsWith("com.")).Select(id => id.Substring(0, id.IndexOf(':'))).ToArray();
+            Assert.Equal(new[] { "com.solvaria.sim.components.Logic.Inverter", "com.solvaria.sim.components.Logic.Buffer", "com.solvaria.sim.components.Circuit.VDD" }, parts);
+            Assert.Contains(svg.Descendants("g"), g => (string)g.Attribute("transform") == "translate(224,56) rotate(0)  scale(1)");
+            Assert.Equal(2, svg.Descendants("line").Count());
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// A netlist file (.NET) in a project opens as a netlist sheet showing its text.
+        /// </summary>
+        [Fact]
+        public void ANetlistFileOpensAsASheetShowingItsText()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Nets");
+            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Board.NET");
+            File.WriteAllText(file.LocalPath, "<NETS><NET><PIN componentId=\"0\" pin=\"1\" /></NET></NETS>");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            var sheet = (NetlistDesignSheet)prj.AddDesign(app.CurrentSolution, prj, file, null);
+            Assert.Equal(DesignSheet.DESIGN_SHEET_NETLIST, sheet.SheetType);
+            Assert.Equal(File.ReadAllText(file.LocalPath), sheet.getEditor().Controls.OfType<TextBox>().Single().Text);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+    }
+}
