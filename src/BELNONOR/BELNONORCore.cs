@@ -95,13 +95,14 @@ namespace BELNONOR
 
 		/// <summary>
 		/// One button per BUTTON of the library; its Tag is "class,description", which the click
-		/// handler splits to add the part.
+		/// handler splits to add the part. The panel scrolls when the buttons outgrow it.
 		/// </summary>
 		public static void createBreadboardToolbox(EventHandler handler, FlowLayoutPanel panel, ToolTip tip, string libXml)
 		{
 			if (getEmbeddedStream(libXml) == null)
 				return;
 			IopenBELNONORXmlDocument doc = getEmbeddedXMLDocument(libXml);
+			panel.AutoScroll = true;
 			foreach (IopenBELNONORXmlNode comp in doc.DocumentElement.SelectNodes("//BUTTON"))
 			{
 				IopenBELNONORXmlNode clsNode = comp.SelectSingleNode("CLASS");
