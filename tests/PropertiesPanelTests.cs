@@ -31,6 +31,19 @@ namespace BELNONOR.Tests
             }
         }
 
+        // A part with no pin list yet opens the editor on 14 pins.
+        [Fact]
+        public void PinOutEditorStartsAnEmptyValueWithFourteenPins()
+        {
+            using (var editor = new PinoutEditor())
+            {
+                editor.Deserialise("");
+
+                string pins = editor.serialise().Split(',')[1];
+                Assert.Equal(29, Encoding.UTF8.GetString(Convert.FromBase64String(pins)).Split(',').Length);
+            }
+        }
+
         [Fact]
         public void PinOutEditorRejectsAValueThatIsNotBase64AndHoldsNoPins()
         {

@@ -530,11 +530,12 @@ namespace NorroTo
         }
         public void Deserialise(string storedValue)
         {
-            // A null or empty value falls back to 14 unnamed pins. The grid is then built through
-            // the TextChanged handler.
+            // A null or empty value falls back to 14 unnamed pins. The grid is built here, as
+            // below: the TextChanged handler is only attached once Load has run.
             if ((storedValue ?? "") == "")
             {
                 lstPinCount.Text = "14";
+                resizeGrid();
                 return;
             }
             // The stored text is Base64 of UTF-8 "name,type," pairs. Every pair ends in a comma,
