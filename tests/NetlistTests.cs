@@ -15,81 +15,9 @@ namespace BELNONOR.Tests
     [Collection("Application")]
     public class NetlistTests
     {
-        const string Sheet = @"<breadboard type=""Breadboard"">
-<GX>
-<XOFFSET>0</XOFFSET>
-<YOFFSET>0</YOFFSET>
-<ZOOM>1</ZOOM>
-</GX>
-	<properties>
-	</properties>
-	<components>
-		<component>
-			<X>224</X>
-			<Y>56</Y>
-			<rotation>0</rotation>
-			<locked>False</locked>
-			<class>com.solvaria.sim.components.Logic.Inverter</class>
-				<properties>
-					<property>
-						<name>ID</name>
-						<value>U1</value>
-					</property>
-					<property>
-						<name>FabID</name>
-						<value>IC7</value>
-					</property>
-				</properties>
-		</component>
-		<component>
-			<X>112</X>
-			<Y>56</Y>
-			<rotation>0</rotation>
-			<locked>False</locked>
-			<class>com.solvaria.sim.components.Logic.Buffer</class>
-				<properties>
-				</properties>
-		</component>
-		<component>
-			<X>28</X>
-			<Y>28</Y>
-			<rotation>0</rotation>
-			<locked>False</locked>
-			<class>com.solvaria.sim.components.Circuit.VDD</class>
-				<properties>
-				</properties>
-		</component>
-	</components>
-	<links>
-			<g id=""NETLIST_REPRESENTATION"" stroke=""blue"" stroke-width=""1"">
-			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
-				<line x1=""28"" y1=""28"" x2=""112"" y2=""56"" width=""3"" layer="""" />
-			</g>
-			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
-				<line x1=""168"" y1=""56"" x2=""224"" y2=""56"" width=""3"" layer="""" />
-			</g>
-		</g>
-		<g id=""JUNCTIONS"" stroke=""black"" fill=""black"">
-		</g>
-	</links>
-</breadboard>
-";
-
-        /// <summary>
-        /// A new solution whose project is given the sheet file, shown and painted.
-        /// </summary>
-        static BreadboardSheetWindowsDesktop Open(BELNONORApplication app)
-        {
-            Shell.NewArduinoSimSolution(app, "Wired");
-            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Wired.BELNONOR");
-            File.WriteAllText(file.LocalPath, Sheet);
-            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
-            prj.AddDesign(app.CurrentSolution, prj, file, null);
-            var sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]Wired.BELNONOR");
-            app.SelectDesignSheet(sheet);
-            Application.DoEvents();
-            return sheet;
-        }
+        // The gates sheet with the inverter also named IC7 on the fab map.
+        static readonly string Sheet = Shell.GatesSheet.Replace("\t\t\t\t\t</property>\n",
+            "\t\t\t\t\t</property>\n\t\t\t\t\t<property>\n\t\t\t\t\t\t<name>FabID</name>\n\t\t\t\t\t\t<value>IC7</value>\n\t\t\t\t\t</property>\n");
 
         /// <summary>
         /// The fab map (generateFabMap) is the netlist with each pin of a part that has a FabID
@@ -99,7 +27,7 @@ namespace BELNONOR.Tests
         public void TheFabMapNamesThePinsOfAPartWithAFabIdByIt()
         {
             BELNONORApplication app = Shell.Start();
-            BreadboardSheetWindowsDesktop sheet = Open(app);
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, Sheet);
             string[] pins = sheet.generateFabMap().SelectNodes("//PIN")
                 .Select(pin => (pin.Attributes.GetNamedItem("FabID") ?? pin.Attributes.GetNamedItem("componentId")).Value + "." + pin.Attributes.GetNamedItem("pin").Value)
                 .ToArray();
@@ -116,7 +44,7 @@ namespace BELNONOR.Tests
         public void NamedNetsListTheNetOnEachPinOfTheMatchingPart()
         {
             BELNONORApplication app = Shell.Start();
-            BreadboardSheetWindowsDesktop sheet = Open(app);
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, Sheet);
             Assert.Equal(",U1-1,", sheet.generateNamedNets("com.solvaria.sim.components.Logic.Buffer"));
             app.SaveAll();
             app.CloseSolution();
@@ -130,7 +58,7 @@ namespace BELNONOR.Tests
         public void TheBomHasARowPerPartWithItsId()
         {
             BELNONORApplication app = Shell.Start();
-            BreadboardSheetWindowsDesktop sheet = Open(app);
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, Sheet);
             string[] rows = sheet.Breadboard.Components.ComponentList.Where(c => c != null).Select(c => c.BOM()).ToArray();
             Assert.Equal(new[] { "U1\t\tInverter", "??\t\tBuffer", "??\t\tVDD" }, rows);
             app.SaveAll();
@@ -144,7 +72,7 @@ namespace BELNONOR.Tests
         public void TheExportedSvgHoldsThePlacedPartsAndTheLinks()
         {
             BELNONORApplication app = Shell.Start();
-            BreadboardSheetWindowsDesktop sheet = Open(app);
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, Sheet);
             var svg = System.Xml.Linq.XElement.Parse(sheet.ExportSVG());
             string[] parts = svg.Descendants("g").Select(g => (string)g.Attribute("id") ?? "")
                 .Where(id => id.StartsWith("com.")).Select(id => id.Substring(0, id.IndexOf(':'))).ToArray();

@@ -356,6 +356,86 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// A breadboard sheet as BreadBoard.getXML writes it: VDD feeds a buffer's input, the
+        /// buffer's output an inverter's input (the inverter is U1 in the BOM). The parts are
+        /// wired in this order at run time: each source comes after the sinks it drives, so its
+        /// first level reaches them.
+        /// </summary>
+        public const string GatesSheet = @"<breadboard type=""Breadboard"">
+<GX>
+<XOFFSET>0</XOFFSET>
+<YOFFSET>0</YOFFSET>
+<ZOOM>1</ZOOM>
+</GX>
+	<properties>
+	</properties>
+	<components>
+		<component>
+			<X>224</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Inverter</class>
+				<properties>
+					<property>
+						<name>ID</name>
+						<value>U1</value>
+						<description>The part number to appear in the BOM</description>
+					</property>
+				</properties>
+		</component>
+		<component>
+			<X>112</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Buffer</class>
+				<properties>
+				</properties>
+		</component>
+		<component>
+			<X>28</X>
+			<Y>28</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Circuit.VDD</class>
+				<properties>
+				</properties>
+		</component>
+	</components>
+	<links>
+			<g id=""NETLIST_REPRESENTATION"" stroke=""blue"" stroke-width=""1"">
+			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
+				<line x1=""28"" y1=""28"" x2=""112"" y2=""56"" width=""3"" layer="""" />
+			</g>
+			<g czoom=""1"" stroke=""blue"" virtual=""False"" stroke-width=""3"">
+				<line x1=""168"" y1=""56"" x2=""224"" y2=""56"" width=""3"" layer="""" />
+			</g>
+		</g>
+		<g id=""JUNCTIONS"" stroke=""black"" fill=""black"">
+		</g>
+	</links>
+</breadboard>
+";
+
+        /// <summary>
+        /// A new solution whose project is given the sheet file (Add > Existing Item loads it
+        /// through the project), shown in the editors panel and painted.
+        /// </summary>
+        public static BreadboardSheetWindowsDesktop OpenGates(BELNONORApplication app, string sheetXml = GatesSheet)
+        {
+            Shell.NewArduinoSimSolution(app, "Gates");
+            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Gates.BELNONOR");
+            File.WriteAllText(file.LocalPath, sheetXml);
+            BELNONOR.Core.BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            prj.AddDesign(app.CurrentSolution, prj, file, null);
+            var sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]Gates.BELNONOR");
+            app.SelectDesignSheet(sheet);
+            System.Windows.Forms.Application.DoEvents();
+            return sheet;
+        }
+
+        /// <summary>
         /// The sheet's netlist (BreadboardSheetX.generateFabMap; the pins are known once the sheet
         /// has painted): per net its pins as "component.pin", space-separated.
         /// </summary>
