@@ -520,5 +520,52 @@ namespace BELNONOR.Tests
             }
             again.Stop();
         }
+
+        [Fact]
+        public void AHaltedSketchListsItsFramesInTheCallStack()
+        {
+            var console = new Console();
+            string file;
+            JVMRunner jvm = Load("Frames",
+                "import solvaria.alriTor.boards.*;\n" +
+                "public class Frames extends BelnonorDUO {\n" +
+                "  public void setup() { pinMode(13, OUTPUT); }\n" +
+                "  void blink() {\n" +
+                "    digitalWrite(13, HIGH);\n" +
+                "  }\n" +
+                "  public void loop() {\n" +
+                "    delay(10);\n" +
+                "    blink();\n" +
+                "  }\n" +
+                "}\n", console, out file);
+            var bench = new UnoBench(console, 14);
+            var halts = new Halts();
+            MicroJVMDebugger debugger = jvm.getDebuggerInstance(bench.Board, null, halts);
+            debugger.RequestBreakpoints(file, new[] { 5 });
+            jvm.Start();
+            try
+            {
+                for (int ms = 0; ms < 1000 && halts.Count == 0; ms++)
+                {
+                    bench.Step();
+                    Thread.Sleep(1);
+                }
+                Assert.Equal(1, halts.Count);
+                // The Call Stack view of the source sheet, as its debug viewer refreshes it.
+                var view = new DebugViewer.LornedexStackTraceView(debugger, debugger, null, new DebugViewer.LornedexLocalVariableView(debugger, debugger));
+                var tab = (System.Windows.Forms.TabPage)view.createTab();
+                view.refreshView(true);
+                SourceGrid.Grid grid = null;
+                foreach (System.Windows.Forms.Control c in tab.Controls)
+                    grid = grid ?? c as SourceGrid.Grid;
+                Assert.Equal(3, grid.RowsCount);
+                Assert.Equal("Frames.blink()V Line 5", grid[1, 1].Value);
+                Assert.Equal("Frames.loop()V Line 9", grid[2, 1].Value);
+            }
+            finally
+            {
+                jvm.stopSim();
+            }
+        }
     }
 }

@@ -568,7 +568,7 @@ namespace v {
             c.LocalVariableTable varTable = this.method.Code.LocalVariableTable;
             c.LocalVariable[] locals = varTable.getLocalVariableTable();
             int sourceLine = debugger.SourceLineFromPC(this.invokePC);
-            String xml = "<FRAME class=\"" + this.jClassName + "\" method=\"" + method.Name + "\" signature=\"" + method.Signature + "\" sourceLine=\"" + System.Convert.ToString(sourceLine) + "\"  >";
+            String xml = "<FRAME class=\"" + this.jClassName + "\" method=\"" + method.Name + "\" signature=\"" + method.Signature + "\" sourceLine=\"" + System.Convert.ToString(sourceLine) + "\" sourcePC=\"" + System.Convert.ToString(this.invokePC) + "\"  >";
 
             for ( int i = 0 ; i < locals.Length ; i++ ) {
                 c.LocalVariable local = locals[i];
