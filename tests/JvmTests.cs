@@ -66,7 +66,8 @@ namespace BELNONOR.Tests
             var compiler = new JavaCompilerService();
             int code = compiler.CompileJavaClassFile(new List<string> { file }, new Licences(), false, null);
             Assert.True(code == JavaCompilerService.RESPONSE_JAVACLASS_OK, compiler.CompilerErrors);
-            var runner = new JVMRunner(null, new[] { file }, name, dir, console, false, compiler);
+            // The folder as the source sheet passes it (its solution's folder), with its separator.
+            var runner = new JVMRunner(null, new[] { file }, name, dir + Path.DirectorySeparatorChar, console, false, compiler);
             Assert.True(runner.Load());
             return runner;
         }
@@ -445,29 +446,34 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
-        public void TMRpcmSaysItCannotPlayWhereThereIsNoWaveOutputAndTheSketchGoesOn()
+        public void TMRpcmPlaysFromTheSDFolderOfTheSketchsFolderAndSaysWhereThereIsNoWaveOutput()
         {
-            // A WAV file on the sketch's SD folder, played by the Arduino library's TMRpcm.
+            // A WAV file in SDDir of the sketch's folder, played by the Arduino library's TMRpcm
+            // from an Arduino sketch bound to its board by the runner.
             var console = new Console();
             var bench = new UnoBench(console, 14);
-            var arduino = new lornedex.compatibility.arduino.Arduino();
-            arduino.Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "belnonor-wav-" + Guid.NewGuid().ToString("N")) + "/";
-            arduino.setPeripheralFactory(bench.Board, arduino, console);
+            string file;
+            JVMRunner jvm = Load("Player", "import lornedex.compatibility.arduino.*;\n" +
+                "public class Player extends Arduino {\n  static int done;\n" +
+                "  public void setup() { TMRpcm player = new TMRpcm(this); player.play(\"tone.wav\"); done = 1; }\n}\n", console, out file);
+            string sd = Path.Combine(Path.GetDirectoryName(file), "SDDir");
+            Directory.CreateDirectory(sd);
             var wav = new MemoryStream();
             var w = new BinaryWriter(wav);
             w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + 800); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
             w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
             w.Write(Encoding.ASCII.GetBytes("data")); w.Write(800); w.Write(new byte[800]);
-            File.WriteAllBytes(arduino.Path + "tone.wav", wav.ToArray());
+            File.WriteAllBytes(Path.Combine(sd, "tone.wav"), wav.ToArray());
 
-            var player = new lornedex.compatibility.arduino.TMRpcm(arduino);
-            player.play("tone.wav");
+            jvm.getDebuggerInstance(bench.Board, null, null);
+            jvm.Start();
+            for (int i = 0; i < 100 && !Equals(jvm.getStaticField("Player.done"), 1); i++)
+                Thread.Sleep(50);
+            jvm.stopSim();
             GC.Collect();
             GC.WaitForPendingFinalizers();
-
-            Assert.Contains("TMRpcm cannot play", console.Text);
-            Assert.Equal(0, player.isPlaying());
-            player.stopPlayback();
+            Assert.Contains("TMRpcm cannot play " + Path.Combine(sd, "tone.wav"), console.Text);
+            Assert.Equal(1, jvm.getStaticField("Player.done"));
         }
 
         [Fact]

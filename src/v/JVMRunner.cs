@@ -140,6 +140,11 @@ namespace v
                 board = new BelnonorDUO();
             }
             Target = board as BelnonorDUO;
+            // An Arduino sketch's files (SD card, TMRpcm, TFT) are in SDDir of its solution's folder.
+            if (board is lornedex.compatibility.arduino.Arduino)
+            {
+                ((lornedex.compatibility.arduino.Arduino)board).Path = _dir;
+            }
             _lornedexRunnable = board as LornedexRunnable;
             if (_lornedexRunnable != null)
             {
