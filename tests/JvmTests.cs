@@ -504,20 +504,21 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
-        public void WelviNexWithNoPhoneConnectedSaysSoAndStopsWaitingWhenTheSketchQuits()
+        public void AWelviNexSketchCompilesRunsAndSaysNoPhoneIsConnectedUntilItQuits()
         {
             var console = new Console();
             var bench = new UnoBench(console);
-            var activity = new welvinex.WelviNexActivity();
-            activity.setPeripheralFactory(bench.Board, activity, console);
-            var waiting = new Thread(activity.connectionThread);
-            waiting.Start();
+            JVMRunner jvm = Load("Remote", "import welvinex.WelviNexActivity;\n" +
+                "public class Remote extends WelviNexActivity {\n  static int done;\n" +
+                "  public void setup() { done = 1; }\n  public void loop() { delay(10); }\n}\n", console);
+            jvm.getDebuggerInstance(bench.Board, null, null);
+            jvm.Start();
             for (int i = 0; i < 100 && !console.Text.Contains("no phone"); i++)
                 Thread.Sleep(20);
-            activity.quit();
-            Assert.True(waiting.Join(2000));
+            jvm.stopSim();
+            Assert.Equal(1, jvm.getStaticField("Remote.done"));
             Assert.Contains("WelviNex: no phone connected", console.Text);
-            // The phone's port is free again for the next run.
+            // Quitting stops the waiting: the phone's port is free again for the next run.
             var again = new TcpListener(IPAddress.Loopback, 4444);
             for (int i = 0; ; i++)
             {

@@ -167,6 +167,14 @@ namespace v
             _mainThread.IsBackground = true;
             _mainThread.Name = "JVM " + _mainClass.ClassName;
             _mainThread.Start();
+            // A WelviNex sketch listens for its phone until the sketch quits.
+            welvinex.WelviNexActivity activity = _lornedexRunnable as welvinex.WelviNexActivity;
+            if (activity != null)
+            {
+                Thread phone = new Thread(activity.connectionThread);
+                phone.IsBackground = true;
+                phone.Start();
+            }
         }
 
         private void runMain()

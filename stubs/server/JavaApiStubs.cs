@@ -1,7 +1,7 @@
 // Part of the stand-in stubs/server (see Program.cs): writes Java declarations of the sketch API,
 // the .NET types of BELNONOR.exe in the namespaces that Java sketches import (lornedex.*,
-// solvaria.alriTor.*, com.lornedex.*, AlriTor.Boojay.Lang), so that Janino can compile sketches
-// against them. Only declarations: every body is "throw null;".
+// solvaria.alriTor.*, com.lornedex.*, AlriTor.Boojay.Lang, welvinex.*), so that Janino can compile
+// sketches against them. Only declarations: every body is "throw null;".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,7 @@ namespace BELNONORServices
 {
     public static class JavaApiStubs
     {
-        static readonly string[] Namespaces = { "lornedex", "solvaria.alriTor", "com.lornedex", "AlriTor.Boojay.Lang" };
+        static readonly string[] Namespaces = { "lornedex", "solvaria.alriTor", "com.lornedex", "AlriTor.Boojay.Lang", "welvinex" };
 
         static readonly HashSet<string> Keywords = new HashSet<string>(("abstract assert boolean break byte case catch char class const continue default do double else enum extends final finally float for goto if implements import instanceof int interface long native new package private protected public return short static strictfp super switch synchronized this throw throws transient try void volatile while true false null var").Split(' '));
 
