@@ -7,6 +7,8 @@ using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
+using System.Linq;
+using BELNONOR.Core;
 using com.solvaria.openBELNONOR;
 using com.solvaria.openBELNONOR.xml;
 using com.solvaria.sim;
@@ -35,7 +37,7 @@ namespace BELNONOR.Tests
         }
 
         // The console the sketch writes to (the program's Exec).
-        class Console : IopenBELNONORExec
+        internal class Console : IopenBELNONORExec
         {
             public readonly StringBuilder Out = new StringBuilder();
             public void writeSystemOut(string s) { lock (Out) Out.Append(s); }
@@ -573,6 +575,69 @@ namespace BELNONOR.Tests
             {
                 jvm.stopSim();
             }
+        }
+    }
+
+    [Collection("Application")]
+    public class DroidinoSolutionTests
+    {
+        static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
+            parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+
+        /// <summary>
+        /// File > New > DROIDINO Solution, its dialog confirmed; a line typed into its sketch; then
+        /// what Run does past its checks (the year, the licence): the two-pass build (the sketch
+        /// compiled by the services stand-in), launch, and for the template's board what
+        /// launchLornedexApplications does once the board's licence check has passed.
+        /// </summary>
+        [Fact]
+        public void ANewDROIDINOSolutionsSketchCompilesAndRunsOnTheTemplatesBoard()
+        {
+            BELNONORApplication app = Shell.Start();
+            string location = Path.Combine(Path.GetTempPath(), "belnonor-dino-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(location);
+            EventHandler confirm = (s, e) =>
+            {
+                FormSaveSolution dlg = System.Windows.Forms.Application.OpenForms.OfType<FormSaveSolution>().FirstOrDefault(f => f.Visible);
+                if (dlg == null || dlg.DialogResult == System.Windows.Forms.DialogResult.OK)
+                    return;
+                dlg.txtLocation.Text = location;
+                dlg.txtName.Text = "Dino";
+                dlg.DialogResult = System.Windows.Forms.DialogResult.OK;
+            };
+            System.Windows.Forms.Application.Idle += confirm;
+            try { app.OpenNewDROIDINOSolution(false); }
+            finally { System.Windows.Forms.Application.Idle -= confirm; }
+
+            var source = (SourceProjectSheet)app.CurrentSolution.GetNamedDesignSheet("[Dino]Source0.SRC");
+            VelneNo.Editor.SyntaxEdit typed = Controls(source.getEditor()).OfType<VelneNo.Editor.SyntaxEdit>().Single(e => e.Text.Contains("class Dino"));
+            typed.Text = typed.Text.Replace("// Your setup code goes here", "Serial.println(\"dino runs\");");
+            var sheet = (BreadboardSheetWindowsDesktop)app.CurrentSolution.FindSheetType("Breadboard").Single();
+            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
+            Assert.True(app.CurrentSolution.BuildRuntime(info, sheet));
+            info.IsFirstPass = false;
+            Assert.True(app.CurrentSolution.BuildRuntime(info, sheet));
+            var console = new JvmTests.Console();
+            app.Exec.addStdOutListener(console);
+            app.CurrentSolution.InitialiseRuntime(sheet);
+            app.CurrentSolution.LaunchRuntime(sheet);
+
+            Component board = sheet.Breadboard.Components.ComponentList.Single(c => c != null);
+            Assert.Equal("[Dino]Source0.SRC", board.getPropertyValue("Java App"));
+            LornedexApp sketch = app.CreateApp(board.getPropertyValue("Java App"));
+            sketch.Host = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
+            // (by reflection: its parameter list names a Visual Basic type the tests do not reference)
+            typeof(LornedexApp).GetMethod("StartSim").Invoke(sketch, new object[] { board.BELNONORComponent, sheet, app.CurrentSolution, null, null, app.LicenseManager.CurrentLicenseProvider, board.getPropertyValue("VSCode BelnonorIO") });
+            sketch.start();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!console.Text.Contains("dino runs") && clock.ElapsedMilliseconds < 5000)
+                System.Windows.Forms.Application.DoEvents();
+            sketch.StopSim();
+            app.CurrentSolution.StopSim();
+            app.CurrentSolution.DisposeRuntime();
+            Assert.Contains("dino runs", console.Text);
+            app.SaveAll();
+            app.CloseSolution();
         }
     }
 }

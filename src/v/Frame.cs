@@ -2347,7 +2347,7 @@ namespace v {
                         PushObject(peekParam);
                         return true;
                     }
-                    if (className.Equals("lornedex.compatibility.arduino.Arduino")) {
+                    if (className.Equals("lornedex.compatibility.arduino.Arduino") || className.Equals("lornedex.droidino.Droidino")) {
                         return true;
                     }
                     if (className.Equals("solvaria.alriTor.boards.BelnonorDUO")) {

@@ -22,7 +22,7 @@ namespace v
         /// <summary>Superclasses that mark the sketch's main class; the first class is used when none does.</summary>
         private static readonly string[] boardClasses = {
             ClassInstance.AlriTor_BelnonorDUOClassName, ClassInstance.AlriTor_BelnonorSpitFireClassName,
-            "lornedex.compatibility.arduino.Arduino", "lornedex.board.BoogieBoard", "welvinex.WelviNexActivity",
+            "lornedex.compatibility.arduino.Arduino", "lornedex.droidino.Droidino", "lornedex.board.BoogieBoard", "welvinex.WelviNexActivity",
             "lornedex.processing.V18OBoard", "lornedex.LornedexRunnable" };
 
         private IVBBApp _app;
