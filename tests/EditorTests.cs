@@ -46,6 +46,43 @@ namespace BELNONOR.Tests
             File.Delete(path);
         }
 
+        // The colour the editor's text box shows at the start of a line's text.
+        static Color ColourAt(BELNONOREditor editor, int line, int column)
+        {
+            RichTextBox box = null;
+            foreach (Control c in editor.Editor.Controls)
+                box = box ?? c as RichTextBox;
+            box.Select(box.GetFirstCharIndexFromLine(line) + column, 1);
+            return box.SelectionColor;
+        }
+
+        [Fact]
+        public void TextLoadedBeforeTheEditorShowsAndTextUndoneOrRedoneIsColoured()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "; blink\r\n\tmovlw 5\r\n");
+            var editor = new BELNONOREditor();
+            editor.Language = new MPASM("");
+            editor.LoadFile(path);
+            var form = new Form();
+            editor.Dock = DockStyle.Fill;
+            form.Controls.Add(editor);
+            form.Show();
+            Application.DoEvents();
+            Assert.Equal(Color.Green.ToArgb(), ColourAt(editor, 0, 0).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), ColourAt(editor, 1, 1).ToArgb());
+
+            editor.SourceText = "; blink\n\tgoto 5\n";
+            editor.Editor.Source.Undo();
+            Assert.Equal(Color.Green.ToArgb(), ColourAt(editor, 0, 0).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), ColourAt(editor, 1, 1).ToArgb());
+            editor.Editor.Source.Redo();
+            Assert.Equal(Color.Green.ToArgb(), ColourAt(editor, 0, 0).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), ColourAt(editor, 1, 1).ToArgb());
+            form.Close();
+            File.Delete(path);
+        }
+
         [Fact]
         public void CurrentLineMarksOneLineAndMovesItsMark()
         {

@@ -283,6 +283,9 @@ namespace VelneNo.Editor
             Lines = new SyntaxStrings(this);
 
             box.TextChanged += (s, e) => TextEdited();
+            // Mono's RichTextBox drops the colours given before it shows: text loaded before the
+            // editor shows is painted again once it has.
+            box.HandleCreated += (s, e) => box.BeginInvoke(new Action(PaintAll));
             box.SelectionChanged += (s, e) => { if (!painting) { caretBeforeEdit = box.SelectionStart; CheckCompletion(); gutterPanel.Invalidate(); } };
             box.VScroll += (s, e) => gutterPanel.Invalidate();
             box.Resize += (s, e) => gutterPanel.Invalidate();
@@ -426,6 +429,8 @@ namespace VelneNo.Editor
             {
                 restoring = false;
             }
+            // Setting the whole text drops every line's colours, also those of the lines it kept.
+            PaintAll();
             box.Select(Math.Min(caret, box.TextLength), 0);
             box.ScrollToCaret();
         }
