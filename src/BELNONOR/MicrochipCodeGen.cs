@@ -153,22 +153,22 @@ namespace BELNONOR
 
         /// <summary>
         /// viewers[0] must be an ErrorListView and params[0] must hold the device name, which is
-        /// passed to MPASM as /p. Only files[0] is assembled. The path is lower-cased, so the .hex,
-        /// .lst and .err names derived from it are lower-case too.
+        /// passed to MPASM as /p. Only files[0] is assembled. The .asm extension is matched in any
+        /// case; the .hex, .lst and .err names keep the source's path and base name.
         /// </summary>
         public override bool Build(List<string> files, string main, IDebugView[] viewers, object[] @params)
         {
             ErrorListView errlist = (ErrorListView)viewers[0];
-            string mpaSrc = files[0].ToLower();
+            string mpaSrc = files[0];
             string targetHex = "";
             string targetLst = "";
             string targetErrors = "";
             string portParam = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(@params[0]);
-            if (mpaSrc.EndsWith(".asm"))
+            if (mpaSrc.EndsWith(".asm", StringComparison.OrdinalIgnoreCase))
             {
-                targetHex = mpaSrc.Replace(".asm", ".hex");
-                targetLst = mpaSrc.Replace(".asm", ".lst");
-                targetErrors = mpaSrc.Replace(".asm", ".err");
+                targetHex = stripExtension(mpaSrc) + ".hex";
+                targetLst = stripExtension(mpaSrc) + ".lst";
+                targetErrors = stripExtension(mpaSrc) + ".err";
 
                 // A hex file newer than the source is reused without assembling again. A stale one
                 // is deleted so that a failed assembly cannot leave an old image looking like a
