@@ -543,11 +543,12 @@ namespace DebugViewer
 						}
 					}
 					
-					// Assembler messages give only row and column; the file name stays unset and
-					// no source mapping is applied.
+					// Assembler messages give the file, row and column; no source mapping is
+					// applied.
 					int indx = txt.IndexOf(".asm(");
 					if (indx > 0)
 					{
+						this.filename_ = txt.Substring(0, indx + 4);
 						txt = txt.Substring(indx + 5, txt.IndexOf(")", indx) - indx - 5);
 						string[] parts = txt.Split(',');
 						this.rowNo_ = Conversions.ToInteger(parts[0]);

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using BELNONOR.Core;
+using BELNONOR.Languages.AnyEditor;
+using com.solvaria.interfaces;
+using com.solvaria.openBELNONOR;
+using DebugViewer;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    /// <summary>
+    /// The outside tools the builds hand on to: MPASMWIN (the stand-in stubs/mpasm, on Debian's
+    /// gpasm) for PIC assembler sources.
+    /// </summary>
+    [Collection("Application")]
+    public class ToolchainTests
+    {
+        static readonly string Repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+
+        const string Blink =
+            "        list p=16f84a\n" +
+            "        #include <p16f84a.inc>\n" +
+            "count   equ 0x0C\n" +
+            "        org 0\n" +
+            "start   bsf STATUS,RP0\n" +          // 5
+            "        bcf TRISB,0\n" +
+            "        bcf STATUS,RP0\n" +
+            "loop    movlw 1\n" +                 // 8
+            "        xorwf PORTB,f\n" +
+            "        movlw 4\n" +                 // 10
+            "        movwf count\n" +
+            "dl      decfsz count,f\n" +
+            "        goto dl\n" +
+            "        goto loop\n" +
+            "        end\n";
+
+        static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// An MPASM source project in a solution whose folder has capitals, built as buildMPASM
+        /// does behind its PIC licence check for a 16F84A: a source with two wrong lines lists
+        /// both with their lines (a click marks the line); mended, it builds, is loaded into a
+        /// 16F84A, steps line by line and toggles RB0.
+        /// </summary>
+        [Fact]
+        public void AnAsmSourceBuildsThroughTheMpasmStandInStepsAndBlinks()
+        {
+            BELNONORApplication app = new BELNONORApplication();
+            BELNONORCore.BELNONORApp = app;
+            app.ShowMain();
+            app.LicenseManager.RegisterDefaultProvider(new LicensingA());
+            string dir = Path.Combine(Path.GetTempPath(), "Belnonor-Asm-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            FormSaveSolution dlg = new FormSaveSolution();
+            dlg.txtLocation.Text = dir;
+            dlg.txtName.Text = "Blinky";
+            app.OpenSolutionFromFilename(null, "Arduino-SIM,Blinky,Breadboard LED on Pin 13,False");
+            ((BELNONORSolution)app.CurrentSolution).Save(dlg);
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            var sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "MPASM");
+            prj.AddDesign(sheet);
+            app.SelectDesignSheet(sheet, null, true);
+            sheet.addSourceFile("Blink.asm");
+            BELNONOREditor editor = Find<BELNONOREditor>(sheet.getEditor());
+            editor.SourceText = Blink.Replace("xorwf PORTB,f", "xorwf PORTX,f").Replace("movwf count", "movwff count");
+            app.SaveAll();
+
+            string before = MicrochipCodeGen.MPASMLocation;
+            MicrochipCodeGen.MPASMLocation = Path.Combine(Repo, "stubs/mpasm/MPASMWIN");
+            try
+            {
+                // What buildMPASM does once IsPicMicroLicensed lets it.
+                FieldInfo generator = typeof(SourceProjectSheet).GetField("theCodeGenerator", BindingFlags.Instance | BindingFlags.NonPublic);
+                var files = (List<string>)typeof(SourceProjectSheet).GetMethod("getSourceFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sheet, null);
+                Func<bool> build = () =>
+                {
+                    var codeGen = new MicrochipCodeGen(prj);
+                    generator.SetValue(sheet, codeGen);
+                    return codeGen.Build(files, "", new IDebugView[] { sheet.DebugMessages }, new string[] { "16F84A" });
+                };
+
+                Assert.False(build());
+                SourceGrid.Grid list = Find<SourceGrid.Grid>((Control)sheet.DebugMessages.createTab());
+                string shown = "";
+                for (int row = 1; row < list.RowsCount; row++)
+                    shown += list[row, 1].Value + "\n";
+                Assert.Matches("Error\\[113\\].*Blink.asm 9 : .*PORTX", shown);
+                Assert.Matches("Error\\[181\\].*Blink.asm 11 : .*movwff", shown);
+                MethodInfo click = typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic);
+                for (int y = 0; y < 200 && editor.CurrentLine != 11; y += 4)
+                    click.Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, y, 0) });
+                Assert.Equal(11, editor.CurrentLine);
+
+                editor.SourceText = Blink;
+                app.SaveAll();
+                Assert.True(build(), shown);
+            }
+            finally
+            {
+                MicrochipCodeGen.MPASMLocation = before;
+            }
+
+            // The 16F84A on its own nets, its program given by the source project's debugger.
+            var model = new OpenBELNONORModel(null, 2, null, new Debugger(), null);
+            var nets = new MemoryStream();
+            for (int pin = 1; pin <= 18; pin++)
+                nets.Write(new byte[] { 0, 0, 1, 0, 0, 1, 0, 0, (byte)pin, 1, (byte)'N' }, 0, 11);
+            model.Resolve(nets.ToArray());
+            IopenNorroTo props = new OpenNorroTo();
+            var pic = (IopenBELNONORInterface)Activator.CreateInstance(typeof(OpenBELNONORModel).Assembly.GetType("belnonor.componentImpl.PICMICROS.PIC16F84A", true), props, null, new Solution(null));
+            props.getNamedProperty("Project").Value = "[" + prj.DisplayName + "]Source0.SRC";
+            pic.GetType().GetMethod("setProperties").Invoke(pic, new object[] { props });
+            IopenBELNONORPortInterface pins = model.getComponentPins(1, pic, 18);
+            pic.wirePins(pins, new OpenBELNONORWiringErrors());
+            var cpu = (IDebugee)pic.GetType().GetMethod("getDebuggableCPU").Invoke(pic, null);
+            sheet.AttachDebugee(cpu);
+            Action<int> run = cycles =>
+            {
+                var info = new OpenBELNONORStepInfoImpl();
+                info.ForecastTimeStep = cycles * 1e-6;
+                pic.step(info.ForecastTimeStep, info);
+                pic.sweepPins(info.ForecastTimeStep);
+            };
+
+            var lines = new List<int>();
+            for (int i = 0; i < 8; i++)
+            {
+                sheet.doStep();
+                run(2);
+                sheet.notifyHalt();
+                lines.Add(editor.CurrentLine);
+            }
+            Assert.Equal(new[] { 6, 7, 8, 9, 10, 11, 12, 13 }, lines);
+
+            IOpenBELNONORVoltage rb0 = pins.getPin(6);
+            cpu.go();
+            int changes = 0;
+            bool level = rb0.isHigh();
+            for (int i = 0; i < 40; i++)
+            {
+                run(10);
+                if (rb0.isHigh() != level) { changes++; level = rb0.isHigh(); }
+            }
+            Assert.True(changes >= 2, "RB0 changed " + changes + " times");
+            app.CloseSolution();
+        }
+
+        class Debugger : IDebugger
+        {
+            public void attach(IDebugee debugee, string debuggerName) { }
+            public void notifyHalt(string debuggerName, string debuggeeMessage) { }
+        }
+    }
+}
