@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using ATMegaBELNONOR;
 using BELNONOR.Core;
 using BELNONOR.Languages.AnyEditor;
 using com.solvaria.interfaces;
@@ -14,7 +15,8 @@ namespace BELNONOR.Tests
 {
     /// <summary>
     /// The outside tools the builds hand on to: MPASMWIN (the stand-in stubs/mpasm, on Debian's
-    /// gpasm) for PIC assembler sources.
+    /// gpasm) for PIC assembler sources; the Arduino IDE, opened on the sketch through the desktop
+    /// opener, for the Uno's "Arduino IDE Monitor".
     /// </summary>
     [Collection("Application")]
     public class ToolchainTests
@@ -114,10 +116,7 @@ namespace BELNONOR.Tests
 
             // The 16F84A on its own nets, its program given by the source project's debugger.
             var model = new OpenBELNONORModel(null, 2, null, new Debugger(), null);
-            var nets = new MemoryStream();
-            for (int pin = 1; pin <= 18; pin++)
-                nets.Write(new byte[] { 0, 0, 1, 0, 0, 1, 0, 0, (byte)pin, 1, (byte)'N' }, 0, 11);
-            model.Resolve(nets.ToArray());
+            model.Resolve(OwnNets(1, 18));
             IopenNorroTo props = new OpenNorroTo();
             var pic = (IopenBELNONORInterface)Activator.CreateInstance(typeof(OpenBELNONORModel).Assembly.GetType("belnonor.componentImpl.PICMICROS.PIC16F84A", true), props, null, new Solution(null));
             props.getNamedProperty("Project").Value = "[" + prj.DisplayName + "]Source0.SRC";
@@ -155,6 +154,79 @@ namespace BELNONOR.Tests
             }
             Assert.True(changes >= 2, "RB0 changed " + changes + " times");
             app.CloseSolution();
+        }
+
+        /// <summary>
+        /// The Uno as an Arduino board binds it (BindCoprocessor, then wireCoprocessorPins with the
+        /// board's default "AVR App", "Arduino IDE Monitor"): wiring hands the sketch
+        /// &lt;folder&gt;/&lt;folder&gt;.ino to the desktop opener (here one on PATH that notes its
+        /// argument, where the IDE would open), and the &lt;folder&gt;.ino.standard.hex that the
+        /// IDE's Export compiled Binary then writes is loaded and runs: D13 blinks.
+        /// </summary>
+        [Fact]
+        public void TheUnosIdeMonitorOpensTheSketchAndRunsTheExportedBinary()
+        {
+            var solution = new Solution("Blinky");
+            string dir = solution.SolutionDirectory.LocalPath;
+            string name = Path.GetFileName(dir.TrimEnd('/'));
+            string bin = Path.Combine(dir, "bin");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + dir + "opened\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"").WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            var uno = new ATMega328Uno(null, new OpenNorroTo(), null, solution);
+            IopenBELNONORPortInterface pins;
+            try
+            {
+                uno.ConfigureAsCoprocessor();
+                uno.Firmware = DeviceSim.PROGRAM_ARDUINO_MONITOR;
+                var model = new OpenBELNONORModel(new Board(), 1, null, null, new Dictionary<string, IRuntimeProperty>());
+                model.Resolve(OwnNets(0, uno.PinCount));
+                pins = model.getComponentPins(0, uno, uno.PinCount);
+                uno.wirePins(pins, new OpenBELNONORWiringErrors());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            string opened = Path.Combine(dir, "opened");
+            for (int i = 0; i < 100 && !File.Exists(opened); i++)
+                System.Threading.Thread.Sleep(50);
+            Assert.Equal(dir + name + ".ino", File.ReadAllText(opened).Trim());
+
+            // PB5 (D13) high, about 1 ms, low, 1 ms, again.
+            Func<int, int, int> ldi = (d, k) => 0xE000 | ((k & 0xF0) << 4) | ((d - 16) << 4) | (k & 0x0F);
+            Func<int, int, int> output = (a, r) => 0xB800 | ((a & 0x30) << 5) | ((r & 0x1F) << 4) | (a & 0x0F);
+            File.WriteAllText(Path.Combine(dir, name + ".ino.standard.hex"), TestBench.Hex(
+                ldi(16, 0x20), output(4, 16), ldi(18, 0),
+                output(5, 16), ldi(24, 0xA0), ldi(25, 0x0F), 0x9701, 0xF7F1,
+                output(5, 18), ldi(24, 0xA0), ldi(25, 0x0F), 0x9701, 0xF7F1,
+                0xC000 | (-11 & 0xFFF)));
+            IOpenBELNONORVoltage d13 = pins.getPin(14);
+            int changes = 0;
+            bool level = d13.isHigh();
+            for (int i = 0; i < 3000 && changes < 4; i++)
+            {
+                var info = new OpenBELNONORStepInfoImpl();
+                info.ForecastTimeStep = 1e-4;
+                uno.step(info.ForecastTimeStep, info);
+                uno.sweepPins(info.ForecastTimeStep);
+                if (d13.isHigh() != level) { changes++; level = d13.isHigh(); }
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(changes >= 4, "D13 changed " + changes + " times");
+        }
+
+        /// <summary>
+        /// A net map where each pin of the component is its own net.
+        /// </summary>
+        static byte[] OwnNets(int component, int pinCount)
+        {
+            var nets = new MemoryStream();
+            for (int pin = 1; pin <= pinCount; pin++)
+                nets.Write(new byte[] { 0, 0, 1, 0, 0, (byte)component, 0, 0, (byte)pin, 1, (byte)'N' }, 0, 11);
+            return nets.ToArray();
         }
 
         class Debugger : IDebugger

@@ -1087,7 +1087,12 @@ namespace ATMegaBELNONOR
                 }
                 if (File.Exists(monitorFile)) {
                     if(!IsArduinoIDEOpen()){
-                        Process.Start(monitorFile);
+                        // Mono's shell execute finds the desktop opener for a document but never
+                        // runs it, so under Mono the opener (xdg-open) is started with the sketch.
+                        if (BELNONOR.BELNONORCore.IsRunningOnMono())
+                            Process.Start("xdg-open", "\"" + monitorFile + "\"");
+                        else
+                            Process.Start(monitorFile);
                     }
                 }
             }
