@@ -431,6 +431,10 @@ namespace BELNONOR.Core.References
                     {
                         myComponent = new BELNONOR.Core.CDK.ICEShield(BELNONORApp);
                     }
+                    else if (componentAssembly.Equals("BELNONOR.CDK.VZ_ICE"))
+                    {
+                        myComponent = new BELNONOR.CDK.VZ_ICE(BELNONORApp);
+                    }
                     else if (componentAssembly.Equals("BELNONOR.FirmataClient"))
                     {
                         myComponent = new FirmataClient(BELNONORApp);
@@ -448,6 +452,10 @@ namespace BELNONOR.Core.References
                         else if (componentAssembly == "ATMegaBELNONOR.ATMega328")
                         {
                             myComponent = new ATMegaBELNONOR.ATMega328(p, svg, BELNONORApp);
+                        }
+                        else if (componentAssembly == "ATMegaBELNONOR.ATtiny85")
+                        {
+                            myComponent = new ATMegaBELNONOR.ATtiny85(p, svg, BELNONORApp);
                         }
                     }
                     
