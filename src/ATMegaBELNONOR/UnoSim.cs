@@ -58,11 +58,11 @@ namespace ATMegaBELNONOR
         {
         }
         /// <summary>
-        /// Always returns null, so callers must handle having no package for this device.
+        /// The package argument is ignored and the 8-pin DIP package is always returned.
         /// </summary>
         public override DevicePackage CreatePackage(string package)
         {
-            DevicePackage device = null;
+            DevicePackage device = new ArduinoUNOSimDIP8Package(_solutionInfo);
             return device;
         }
     }
