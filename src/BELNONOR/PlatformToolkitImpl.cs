@@ -162,11 +162,15 @@ namespace BELNONOR
 			return new Uri(Application.CurrentPerspective.DefaultDirectory + Path.DirectorySeparatorChar);
 		}
 
+		/// <summary>
+		/// A name that is no resource is read as a file where one exists (the PIC writes its
+		/// footprint to temp.svg and draws it from there); null otherwise.
+		/// </summary>
 		public string GetStringResource(string name)
 		{
 			byte[] data = GetResourceBytes(name);
 			if (data == null)
-				return null;
+				return File.Exists(name) ? File.ReadAllText(name) : null;
 			return new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
 		}
 
