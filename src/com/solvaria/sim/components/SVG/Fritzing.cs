@@ -21,7 +21,7 @@ namespace com.solvaria.sim.components.SVG
 		public const string PROPERTY_FZP = "fzp";
 		public const string PROPERTY_SVG = "SchematicSVG";
 		public const string PROPERTY_PINS = "Pins";
-		private const string PLACEHOLDER = "<g><rect x=\"0\" y=\"0\" width=\"28\" height=\"28\" fill=\"red\" /></g>";
+		private const string PLACEHOLDER = "<g id=\"Fritzing\"><rect x=\"0\" y=\"0\" width=\"28\" height=\"28\" fill=\"red\" /></g>";
 
 		private IopenBELNONORProperty ptyFzp;
 		private IopenBELNONORProperty ptySVG;
@@ -86,7 +86,7 @@ namespace com.solvaria.sim.components.SVG
 			initialised = true;
 			IopenVBBSVG svg = SVG;
 			string drawing = getPropertyValueString(PROPERTY_SVG, PLACEHOLDER);
-			myPinout = svg.createGroup(drawing.StartsWith("<g") ? drawing : "<g>" + drawing + "</g>");
+			myPinout = svg.createGroup(drawing.StartsWith("<g") ? drawing : "<g id=\"Fritzing\">" + drawing + "</g>");
 			svg.SetActiveGraphic(myPinout);
 		}
 
