@@ -42,7 +42,7 @@ namespace BELNONOR
             this.editor.Controls.Add(this.text);
 
             // The whole file is loaded once into the text box; later edits stay in the control
-            // only.
+            // until the sheet is saved, which writes the box's text back to the file.
             this.text.Text = System.IO.File.ReadAllText(filename.LocalPath);
 
             AddTitle(this.editor);
@@ -127,14 +127,14 @@ namespace BELNONOR
             return this.editor;
         }
         /// <summary>
-        /// Returns an empty netlist XML element.
+        /// Returns the netlist text the sheet holds, as loaded from its file and edited since.
         /// 
         /// <param name="snapShot">If true, signifies that a full project save is being
         /// performed.</param>
         /// </summary>
         public override string ToXml(bool snapShot)
         {
-            return "<NET></NET>";
+            return this.text.Text;
         }
         #endregion
     }
