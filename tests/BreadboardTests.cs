@@ -1,8 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using BELNONOR.Core;
+using com.solvaria.interfaces;
+using NorroTo;
 using Xunit;
 
 namespace BELNONOR.Tests
@@ -13,6 +17,71 @@ namespace BELNONOR.Tests
     [Collection("Application")]
     public class BreadboardTests
     {
+        // A sheet holding one CDK code component, as the toolbox places it.
+        const string CodeSheet = @"<breadboard type=""Breadboard"">
+	<properties>
+	</properties>
+	<components>
+		<component>
+			<X>56</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>BELNONOR.CDK.CodeComponent</class>
+				<properties>
+				</properties>
+		</component>
+	</components>
+	<links>
+	</links>
+</breadboard>
+";
+
+        // What the properties panel's PinOut row does (NorroTo.showPinOutEditor): the editor reads
+        // the property, and OK writes the editor's text back into it.
+        static void PinOutEditorOk(IopenBELNONORProperty pinOut, string footprintName)
+        {
+            using (var editor = new PinoutEditor())
+            {
+                editor.Deserialise(pinOut.Value);
+                if (footprintName != null)
+                {
+                    Control(editor, "checkDIP").GetType().GetProperty("Checked").SetValue(Control(editor, "checkDIP"), true);
+                    Control(editor, "txtName").Text = footprintName;
+                    Control(editor, "lstSpacing").Text = "3";
+                }
+                pinOut.Value = editor.serialise();
+            }
+        }
+
+        static Control Control(PinoutEditor editor, string name) =>
+            (Control)typeof(PinoutEditor).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+
+        /// <summary>
+        /// The code component's pin-out editor, OK with its defaults (no DIP footprint), gives the
+        /// part its 14 pins and no footprint; OK again with a DIP footprint chosen adds it and
+        /// makes it the part's footprint, drawn with the 14 pins.
+        /// </summary>
+        [Fact]
+        public void TheCodeComponentsPinOutEditorGivesThePartItsPinsWithOrWithoutAFootprint()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, CodeSheet);
+            Component part = sheet.Breadboard.Components.ComponentList.Single(c => c != null);
+            IopenBELNONORProperty pinOut = part.Properties.getNamedProperty("PinOut");
+
+            PinOutEditorOk(pinOut, null);
+            Assert.Equal(29, Encoding.UTF8.GetString(Convert.FromBase64String(pinOut.Value)).Split(',').Length);
+            Assert.Equal("", part.getPropertyValue("Footprint"));
+
+            PinOutEditorOk(pinOut, "CHIP");
+            Assert.DoesNotContain(",", pinOut.Value);
+            Assert.Equal("DIP", part.getPropertyValue("Footprint"));
+            Assert.Equal(14, part.getPropertyValue("SVG").Split(new[] { "<pin " }, StringSplitOptions.None).Length - 1);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
         /// <summary>
         /// A netlist file (.NET) in a project keeps its nets through Save All, and an edit made in
         /// its sheet is what Save All writes.

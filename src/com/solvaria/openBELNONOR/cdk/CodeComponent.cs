@@ -275,14 +275,18 @@ namespace com.solvaria.openBELNONOR.cdk {
                      }
                      /// <summary>
                      /// PinOut is expected as two base64 parts separated by a comma. Part 0 is
-                     /// bot,top,height and part 1 is name/value pairs. Only the even entries become
-                     /// pin destinations.
+                     /// bot,top,height, or empty when the pin-out editor adds no DIP footprint,
+                     /// and part 1 is name/value pairs. Only the even entries become pin
+                     /// destinations.
                      /// </summary>
                      private void addDIPFootprint() {
                          String[] dat = ptyPinOut.Value.Split(new Char[] { ',' });
                          // Keeping only the second part removes the comma, so the next
                          // propertyChanged does not add the footprint a second time.
                          ptyPinOut.Value = dat[1];
+                         if (String.IsNullOrEmpty(dat[0])) {
+                             return;
+                         }
                          UTF8Encoding d = new UTF8Encoding();
                          String[] pinout = d.GetString(Convert.FromBase64String(dat[1])).Split(new Char[] { ',' });
                          // An odd trailing entry is dropped. For example, 5 values give 2 pins.
