@@ -17,6 +17,31 @@ namespace BELNONOR.Tests
     [Collection("Application")]
     public class BreadboardTests
     {
+        /// <summary>
+        /// Edit > Copy and Paste of the selected part: the pasted part is selected and is the part
+        /// the properties panel edits (not the part it was copied from), and Delete removes it.
+        /// </summary>
+        [Fact]
+        public void APastedPartIsTheSelectedPartThePanelEditsAndDeleteRemoves()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            Component buffer = sheet.Breadboard.Components.ComponentList.Single(c => c != null && c.Name.EndsWith(".Buffer"));
+            sheet.UI.setSelectedComponent(buffer);
+
+            app.Copy();
+            app.Paste();
+            Component pasted = sheet.Breadboard.Components.ComponentList.Last(c => c != null);
+            Assert.NotSame(buffer, pasted);
+            Assert.Same(pasted, sheet.Selected);
+
+            app.Delete();
+            Assert.DoesNotContain(pasted, sheet.Breadboard.Components.ComponentList);
+            Assert.Contains(buffer, sheet.Breadboard.Components.ComponentList);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
         // A sheet holding one CDK code component, as the toolbox places it.
         const string CodeSheet = @"<breadboard type=""Breadboard"">
 	<properties>

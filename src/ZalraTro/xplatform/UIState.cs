@@ -1144,6 +1144,7 @@ namespace ZalraTro.xplatform
         public void SetSelectedComponents(List<Object> components)
         {
             g.setSelectedComponents(components);
+            raiseSelectEvent();
         }
 
         public void setMode(bool breadboardmode)
