@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using BELNONOR.Core;
+using com.solvaria.interfaces;
+using NorroTo;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    /// <summary>
+    /// Editing on a breadboard sheet and the sheets beside it, in the running application.
+    /// </summary>
+    [Collection("Application")]
+    public class BreadboardTests
+    {
+        /// <summary>
+        /// Edit > Copy and Paste of the selected part: the pasted part is selected and is the part
+        /// the properties panel edits (not the part it was copied from), and Delete removes it.
+        /// </summary>
+        [Fact]
+        public void APastedPartIsTheSelectedPartThePanelEditsAndDeleteRemoves()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            Component buffer = sheet.Breadboard.Components.ComponentList.Single(c => c != null && c.Name.EndsWith(".Buffer"));
+            sheet.UI.setSelectedComponent(buffer);
+
+            app.Copy();
+            app.Paste();
+            Component pasted = sheet.Breadboard.Components.ComponentList.Last(c => c != null);
+            Assert.NotSame(buffer, pasted);
+            Assert.Same(pasted, sheet.Selected);
+
+            app.Delete();
+            Assert.DoesNotContain(pasted, sheet.Breadboard.Components.ComponentList);
+            Assert.Contains(buffer, sheet.Breadboard.Components.ComponentList);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        // A sheet holding one CDK code component, as the toolbox places it.
+        const string CodeSheet = @"<breadboard type=""Breadboard"">
+	<properties>
+	</properties>
+	<components>
+		<component>
+			<X>56</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>BELNONOR.CDK.CodeComponent</class>
+				<properties>
+				</properties>
+		</component>
+	</components>
+	<links>
+	</links>
+</breadboard>
+";
+
+        // What the properties panel's PinOut row does (NorroTo.showPinOutEditor): the editor reads
+        // the property, and OK writes the editor's text back into it.
+        static void PinOutEditorOk(IopenBELNONORProperty pinOut, string footprintName)
+        {
+            using (var editor = new PinoutEditor())
+            {
+                editor.Deserialise(pinOut.Value);
+                if (footprintName != null)
+                {
+                    Control(editor, "checkDIP").GetType().GetProperty("Checked").SetValue(Control(editor, "checkDIP"), true);
+                    Control(editor, "txtName").Text = footprintName;
+                    Control(editor, "lstSpacing").Text = "3";
+                }
+                pinOut.Value = editor.serialise();
+            }
+        }
+
+        static Control Control(PinoutEditor editor, string name) =>
+            (Control)typeof(PinoutEditor).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+
+        /// <summary>
+        /// The code component's pin-out editor, OK with its defaults (no DIP footprint), gives the
+        /// part its 14 pins and no footprint; OK again with a DIP footprint chosen adds it and
+        /// makes it the part's footprint, drawn with the 14 pins.
+        /// </summary>
+        [Fact]
+        public void TheCodeComponentsPinOutEditorGivesThePartItsPinsWithOrWithoutAFootprint()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, CodeSheet);
+            Component part = sheet.Breadboard.Components.ComponentList.Single(c => c != null);
+            IopenBELNONORProperty pinOut = part.Properties.getNamedProperty("PinOut");
+
+            PinOutEditorOk(pinOut, null);
+            Assert.Equal(29, Encoding.UTF8.GetString(Convert.FromBase64String(pinOut.Value)).Split(',').Length);
+            Assert.Equal("", part.getPropertyValue("Footprint"));
+
+            PinOutEditorOk(pinOut, "CHIP");
+            Assert.DoesNotContain(",", pinOut.Value);
+            Assert.Equal("DIP", part.getPropertyValue("Footprint"));
+            Assert.Equal(14, part.getPropertyValue("SVG").Split(new[] { "<pin " }, StringSplitOptions.None).Length - 1);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// A netlist file (.NET) in a project keeps its nets through Save All, and an edit made in
+        /// its sheet is what Save All writes.
+        /// </summary>
+        [Fact]
+        public void SaveAllWritesANetlistSheetsTextBackToItsFile()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Nets");
+            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Board.NET");
+            const string nets = "<NETS><NET><PIN componentId=\"0\" pin=\"1\" /></NET></NETS>";
+            File.WriteAllText(file.LocalPath, nets);
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            var sheet = (NetlistDesignSheet)prj.AddDesign(app.CurrentSolution, prj, file, null);
+
+            app.SaveAll();
+            Assert.Equal(nets, File.ReadAllText(file.LocalPath));
+
+            TextBox text = sheet.getEditor().Controls.OfType<TextBox>().Single();
+            text.Text = nets.Replace("pin=\"1\"", "pin=\"2\"");
+            app.SaveAll();
+            Assert.Equal(text.Text, File.ReadAllText(file.LocalPath));
+            app.CloseSolution();
+        }
+    }
+}
