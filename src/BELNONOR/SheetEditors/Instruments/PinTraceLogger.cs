@@ -116,6 +116,11 @@ namespace BELNONOR.SheetEditors.Instruments
                 {
                     p.registerListener(this);
                 }
+                // The rows are stamped by the scheduler of the breadboard's model.
+                foreach (DesignSheet sheet in Solution.FindSheetType(DESIGN_SHEET_TYPE_BREADBOARD))
+                {
+                    scheduler = ((com.solvaria.openBELNONOR.OpenBELNONORModel)((BreadboardSheetX)sheet).UI.OpenBELNONORModel).getScheduler;
+                }
                 configureGrid();
                 return true;
             }
@@ -167,15 +172,23 @@ namespace BELNONOR.SheetEditors.Instruments
 
         private bool refreshing;
         private AnalysisFilter filter;
+        private com.solvaria.openBELNONOR.OpenBELNONORSchedular scheduler;
 
         public void notifyVoltageChanged(IOpenBELNONORVoltage v)
         {
             string s = "";
-            double t = 0;
+            // The time the node stamps on the change, as its RisingEdge and FallingEdge read it:
+            // the scheduler's last sweep before the step that made the change.
+            double t = scheduler.CurrentTime;
             // With no filter every change is logged; otherwise only while the filter reports
             // triggered.
             if (filter == null || filter.Triggered)
             {
+                // One level per probe, then the functions, in the grid's column order.
+                foreach (LogicAnalyserProbe p in probes)
+                {
+                    s = s + p.getValue() + ",";
+                }
                 foreach (AnalyserFunction f in analysis)
                 {
                     // Values are joined by commas, so a Calc result that contains a comma would

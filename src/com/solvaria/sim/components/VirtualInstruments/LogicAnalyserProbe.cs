@@ -120,7 +120,9 @@ namespace com.solvaria.sim.components.VirtualInstruments
 
         public IOpenBELNONORVoltage registerListener(IOpenBELNONORVoltageChangeListener notify)
         {
-            return null;
+            if (myInputPin != null)
+                myInputPin.RegisterAsVoltageListener(notify);
+            return myInputPin;
         }
 
         public IOpenBELNONORVoltage VoltageNode { get { return myInputPin; } }
