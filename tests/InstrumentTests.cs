@@ -133,6 +133,47 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// The analyser re-arms after each capture it shows, and only then (the sheet repaints
+        /// every 50 ms here, as when it is uncovered or laid out): each capture holds the 555's
+        /// edges, at times from the capture's start that differ by the 555's high and low times.
+        /// </summary>
+        [Fact]
+        public void TheLogicAnalyserShowsThe555sEdgesCaptureAfterCapture()
+        {
+            Bench b = Launch();
+            LogicAnalyserProbe t = b.Analyser.LogicProbes.Single(p => p.Name == "T");
+            var captures = new List<List<VoltageSample>>();
+            var paint = Stopwatch.StartNew();
+            Run(3000, () =>
+            {
+                if (t.samples != null && !captures.Contains(t.samples))
+                    captures.Add(t.samples);
+                if (paint.ElapsedMilliseconds > 50)
+                {
+                    b.Analyser.getRuntime().Refresh();
+                    paint.Restart();
+                }
+            });
+            Stop(b);
+
+            // The capture armed at launch ends with the model's first step (0.1 s) before any
+            // edge, and the last was still running when the run stopped.
+            var shown = captures.Skip(1).Take(captures.Count - 2).ToList();
+            Assert.True(shown.Count >= 3, "captures: " + shown.Count);
+            foreach (List<VoltageSample> c in shown)
+            {
+                var edges = c.Skip(1).ToList();
+                // The capture runs its 20 divisions of 5 ms, its last edge within a period of the end.
+                Assert.InRange(c.Last().time, 0.1 - High - Low, 0.11);
+                for (int i = 1; i < edges.Count; i++)
+                {
+                    Assert.NotEqual(edges[i - 1].voltage, edges[i].voltage);
+                    Assert.Equal(edges[i - 1].voltage > 0.5 ? High : Low, edges[i].time - edges[i - 1].time, 4);
+                }
+            }
+        }
+
+        /// <summary>
         /// The logger lists each change of its probes, newest first, as a row of the time the
         /// model stamps on the change and the probes' levels: the 555's edges, two a period, and
         /// the switch going on and off when it is clicked.

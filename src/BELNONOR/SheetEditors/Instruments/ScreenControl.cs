@@ -211,7 +211,6 @@ namespace BELNONOR.SheetEditors.Instruments
                             g.DrawLine(minPen, (int) Math.Round(left), (int) Math.Round((double)(top + minOffset)), (int) Math.Round(right), (int) Math.Round((double)(top + minOffset)));
                         }
                     }
-                    this.theInstrument.ScreenRefreshed();
                 }
             }
             catch (Exception)

@@ -188,7 +188,7 @@ namespace BELNONOR.SheetEditors.Instruments
 		}
 
 		/// <summary>
-		/// Starts a new thread on every call, so each screen refresh gets its own follow-up.
+		/// Starts a new thread on every call, so each capture shown gets its own follow-up.
 		/// </summary>
 		public void ScreenRefreshed()
 		{
@@ -554,12 +554,13 @@ namespace BELNONOR.SheetEditors.Instruments
 
 		public void Display()
 		{
-			// Guarded so a capture is shown only once even though sweeps past the finish keep
-			// calling this.
+			// Guarded so a capture is shown and followed up only once even though sweeps past the
+			// finish keep calling this.
 			if (mSampling)
 			{
 				mSampling = false;
 				Updater();
+				ScreenRefreshed();
 			}
 		}
 
