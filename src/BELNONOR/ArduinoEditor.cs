@@ -50,7 +50,7 @@ namespace BELNONOR
 			// if none has one, the pin prompt starts empty and the steps prompt shows "100".
 			foreach (DesignSheet proj in BELNONORCore.BELNONORApp.CurrentSolution.FindSheetType("Breadboard")) {
 				BreadboardSheetWindowsDesktop d = (BreadboardSheetWindowsDesktop)proj;
-				parts= d.generateNamedNets("OpenBELNONORLibVB.Motors.Stepper");
+				parts= d.generateNamedNets("com.solvaria.sim.components.Motors.Stepper");
 				if( Operators.CompareString( parts , "", false ) != 0 ) {
 					string[] elements =parts.Split(',');
 					// The first four named nets become the default pin list p1..p4. Fewer than
@@ -59,7 +59,7 @@ namespace BELNONOR
 					parts =  StripPrefix( elements[0] + ", " + StripPrefix( elements[1] ) + ", " + StripPrefix( elements[2] ) ) + ", " + StripPrefix( elements[3] ) ;
 
 					List<IDXComponentCallback> found = new List<IDXComponentCallback>() ;
-				  d.FindComponent( "OpenBELNONORLibVB.Motors.Stepper" , found ) ;
+				  d.FindComponent( "com.solvaria.sim.components.Motors.Stepper" , found ) ;
 				  DEFAULT_STEPS = ((BELNONOR.Core.Component)found[0] ).getPropertyValue( "Steps per rotation" ) ;
 				  break ; 
 				}
@@ -83,7 +83,7 @@ namespace BELNONOR
 		private void appendLiquidCrystalConstructor() {
 			string namedNets = "";
 			foreach (DesignSheet proj in BELNONORCore.BELNONORApp.CurrentSolution.FindSheetType("Breadboard")) {
-				namedNets = ((BreadboardSheetWindowsDesktop) proj).generateNamedNets("OpenBELNONORLibVB.Display.LCD.HD44780");
+				namedNets = ((BreadboardSheetWindowsDesktop) proj).generateNamedNets("com.solvaria.sim.components.display.lcd.HD44780");
 				if( Operators.CompareString(namedNets, "", false) != 0 )
 				{
 					string[] nn = namedNets.Split(',');
