@@ -113,5 +113,39 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
+        /// <summary>
+        /// The sheet shown in each pane of the current view, top to bottom (null: an empty pane).
+        /// </summary>
+        static DesignSheet[] Panes(BELNONORApplication app)
+        {
+            Panel[] panes = app.GetViewManager.View.Controls.OfType<Panel>().Reverse().ToArray();
+            DesignSheet[] sheets = app.CurrentSolution.StartUpProject.Designs.Cast<DesignSheet>().ToArray();
+            return panes.Select(p => sheets.FirstOrDefault(s => p.Controls.Contains(s.getEditor()))).ToArray();
+        }
+
+        [Fact]
+        public void AViewWithAnEmptyPaneReopensWithEachSheetInItsPane()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Panes");
+            BreadboardSheetWindowsDesktop board = AddBreadboard(app, "Board.BELNONOR");
+            BreadboardSheetWindowsDesktop copy = AddBreadboard(app, "Copy.BELNONOR");
+            // View 3; the two sheets dropped into its middle and bottom panes.
+            app.SelectView(2);
+            Panel[] panes = app.GetViewManager.View.Controls.OfType<Panel>().Reverse().ToArray();
+            app.SelectDesignSheet(copy, panes[1]);
+            app.SelectDesignSheet(board, panes[2]);
+            Assert.Equal(new DesignSheet[] { null, copy, board }, Panes(app));
+            string solutionFile = app.CurrentSolution.SolutionVSM.LocalPath;
+            app.SaveAll();
+            app.CloseSolution();
+
+            app.OpenSolutionFromFilename(solutionFile);
+            app.SelectView(2);
+            DesignSheet[] reopened = Panes(app);
+            Assert.Equal(new[] { null, "Copy.BELNONOR", "Board.BELNONOR" }, reopened.Select(s => s?.DisplayName));
+            app.SaveAll();
+            app.CloseSolution();
+        }
     }
 }

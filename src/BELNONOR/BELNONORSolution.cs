@@ -579,7 +579,8 @@ namespace BELNONOR
 				{
 					foreach (IopenBELNONORXmlNode design in sheets)
 					{
-						DesignSheet designSheet = (DesignSheet) BELNONORCore.BELNONORApp.CurrentSolution.GetNamedDesignSheet(design.FirstChild.Value);
+						// An empty PANE is an empty pane.
+						DesignSheet designSheet = design.FirstChild == null ? null : (DesignSheet) BELNONORCore.BELNONORApp.CurrentSolution.GetNamedDesignSheet(design.FirstChild.Value);
 						designList.Add(designSheet);
 						panes--;
 					}

@@ -272,14 +272,11 @@ namespace BELNONOR
             public string getXml()
             {
                 string xml = "";
-                for (int i = 0; i <= this.view.Length - 1; i++)
+                for (int i = 0, upper = this.view.GetUpperBound(0) - 1; i <= upper; ++i)
                 {
-                    if (this.view[i] != null)
-                    {
-                        // Only filled slots are written, so an empty pane leaves no PANE element
-                        // and positions are lost on reload.
-                        xml = xml + "\t\t<PANE>" + view[i].getProjectExtendedName + "</PANE>\r\n";
-                    }
+                    // Every pane is written, an empty one as an empty PANE, so each sheet keeps
+                    // its position on reload.
+                    xml = xml + "\t\t<PANE>" + (this.view[i] != null ? view[i].getProjectExtendedName : "") + "</PANE>\r\n";
                 }
                 return xml;
             }
