@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BELNONOR.Core;
 using Xunit;
@@ -144,6 +145,95 @@ namespace BELNONOR.Tests
             app.SelectView(2);
             DesignSheet[] reopened = Panes(app);
             Assert.Equal(new[] { null, "Copy.BELNONOR", "Board.BELNONOR" }, reopened.Select(s => s?.DisplayName));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+        const string EchoSketch =
+            "import solvaria.alriTor.boards.*;\n" +
+            "public class Echo extends BelnonorDUO {\n" +
+            "  public void setup() { Serial.begin(9600); Serial.println(\"ready\"); }\n" +
+            "  public void loop() { while (Serial.available() > 0) Serial.print((char) Serial.read()); delay(1); }\n" +
+            "}\n";
+
+        /// <summary>
+        /// Runs the application's message loop, a step at a time, until the condition holds or 20 s
+        /// have passed.
+        /// </summary>
+        static bool Until(Func<bool> condition, Action step)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.ElapsedMilliseconds < 20000)
+            {
+                step();
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(1);
+            }
+            return condition();
+        }
+
+        [Fact]
+        public void ALineTypedIntoTheSerialMonitorComesBackFromTheEchoSketch()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Echo");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            // The sketch, in a Java source project (Add Java Source Project, Add New Java Source File).
+            File.WriteAllText(new Uri(app.CurrentSolution.SolutionDirectory, "Echo.java").LocalPath, EchoSketch);
+            var source = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "Java");
+            prj.AddDesign(source);
+            source.addSourceFile("Echo.java");
+            // A serial monitor sheet (Add Existing Item of a .MON file).
+            Uri monitorFile = new Uri(app.CurrentSolution.SolutionDirectory, "Monitor.MON");
+            File.WriteAllText(monitorFile.LocalPath, "<DESIGN type=\"SerialMonitor\" > </DESIGN>");
+            prj.AddDesign(app.CurrentSolution, prj, monitorFile, null);
+            var monitor = (SerialMonitorDesignSheet)app.CurrentSolution.FindSheetType("SerialMonitor").Single();
+            // The board running the sketch, on a breadboard.
+            BreadboardSheetWindowsDesktop sheet = AddBreadboard(app, "Echo.BELNONOR");
+            app.SelectNewComponent("com.solvaria.sim.components.uVM.containers.ArduinoStandard");
+            Click(sheet, 200, 200);
+            Component board = Parts(sheet).Single();
+            // Its Java App, the sketch's project; its AVR coprocessor without a program (not the
+            // Arduino IDE's monitor).
+            var settings = ((com.solvaria.sim.OpenBELNONORComponent)board.BELNONORComponent).Properties;
+            settings.getNamedProperty("Java App").Value = source.getProjectExtendedName;
+            settings.getNamedProperty("AVR App").Value = "Echo.hex";
+            app.SaveAll();
+
+            // Run, past its checks (the year, Solution.IsLicensed), as RunSim goes on; then, past
+            // the board's licence check, what launchLornedexApplications does for the board.
+            BELNONORSolutionX solution = app.CurrentSolution;
+            BELNONORCore.BELNONORApp.Exec.clear();
+            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
+            Assert.True(solution.BuildRuntime(info, sheet));
+            info.IsFirstPass = false;
+            Assert.True(solution.BuildRuntime(info, sheet));
+            solution.InitialiseRuntime(sheet);
+            solution.LaunchRuntime(sheet);
+            LornedexApp running = app.CreateApp(board.getPropertyValue("Java App"));
+            running.Host = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
+            running.StartSim((com.lornedex.apt.PeripheralFactory)board.BELNONORComponent, solution, solution, null, null, app.LicenseManager.CurrentLicenseProvider, board.getPropertyValue("VSCode BelnonorIO"));
+            running.start();
+            try
+            {
+                Control[] controls = AllControls(monitor.getEditor()).ToArray();
+                TextBox output = controls.OfType<TextBox>().Single(t => t.Multiline);
+                // The run loop hands the board a zero time step (no AVR program sets it), so its
+                // clock is moved on here a millisecond at a time, as JvmTests' bench does.
+                var uvm = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
+                Action step = () => uvm.step(0.001, new com.solvaria.openBELNONOR.OpenBELNONORStepInfoImpl());
+                Assert.True(Until(() => output.Text.Contains("ready"), step), output.Text);
+                // Typed into the monitor and sent.
+                controls.OfType<TextBox>().Single(t => !t.Multiline).Text = "hello";
+                Button send = controls.OfType<Button>().Single(b => b.Text == "Send");
+                typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(send, new object[] { EventArgs.Empty });
+                Assert.True(Until(() => output.Text.Contains("ready\r\nhello"), step), output.Text);
+            }
+            finally
+            {
+                running.StopSim();
+                solution.StopSim();
+                solution.DisposeRuntime();
+            }
             app.SaveAll();
             app.CloseSolution();
         }

@@ -557,6 +557,8 @@ namespace BELNONOR
                     ret = ((SourceProjectSheet)sheet).createLornedexApp();
                 }
             }
+            // What is typed into the serial monitor goes to this app's serial port.
+            attachToSerialMonitor(ret);
             return ret;
         }
 

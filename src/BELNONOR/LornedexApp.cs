@@ -36,11 +36,14 @@ namespace BELNONOR
 			this.myJVM = jvm;
 			this.stdOut = stdOut;
 		}
+		/// <summary>
+		/// The running sketch's board: the JVM's, where the app runs on the micro JVM.
+		/// </summary>
 		public lornedex.LornedexRunnable RunnableApp
 		{
 			get
 			{
-				return uvmRunnable;
+				return myJVM != null ? myJVM._lornedexRunnable : uvmRunnable;
 			}
 		}
 		public uVM Host

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using DebugViewer;
 using Microsoft.VisualBasic.CompilerServices;
-using lornedex.compatibility.arduino;
+using solvaria.alriTor.boards;
 using BELNONOR.Core;
 using com.solvaria.interfaces;
 
@@ -122,10 +122,10 @@ namespace BELNONOR
 			if (out_Renamed != null && Operators.CompareString(out_Renamed, "", false) != 0) {
 				// The serial port is looked up lazily on the first non-empty write and cached;
 				// attachApp resets the cache to null so a newly attached app gets its own port.
-				// Only an Arduino runnable supplies a port, so for any other app the text is
-				// silently dropped.
-				if (this.uart == null && this.app.RunnableApp is Arduino) {
-					Arduino localArduino = (Arduino) this.app.RunnableApp;
+				// Only a BelnonorDUO runnable (the sketch's board, Arduino among them) supplies a
+				// port, so for any other app the text is silently dropped.
+				if (this.uart == null && this.app.RunnableApp is BelnonorDUO) {
+					BelnonorDUO localArduino = (BelnonorDUO) this.app.RunnableApp;
 					this.uart = (IDataListener) localArduino.Serial.SerialPort;
 				}
 				if (this.uart != null) {
@@ -154,7 +154,14 @@ namespace BELNONOR
 
  
 
-		public void writeStdIn(string dataToRecieve) { }
+		/// <summary>
+		/// What is typed into the monitor and sent goes to the attached app's serial port; with no
+		/// app attached yet (no run) it is dropped.
+		/// </summary>
+		public void writeStdIn(string dataToRecieve) {
+			if (this.app != null)
+				writeStdOut(dataToRecieve);
+		}
 
 		public void addStdInListener(IopenBELNONORExec listener) { }
 
