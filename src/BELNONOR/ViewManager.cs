@@ -272,13 +272,17 @@ namespace BELNONOR
             public string getXml()
             {
                 string xml = "";
+                bool filled = false;
                 for (int i = 0, upper = this.view.GetUpperBound(0) - 1; i <= upper; ++i)
                 {
                     // Every pane is written, an empty one as an empty PANE, so each sheet keeps
                     // its position on reload.
                     xml = xml + "\t\t<PANE>" + (this.view[i] != null ? view[i].getProjectExtendedName : "") + "</PANE>\r\n";
+                    filled = filled || this.view[i] != null;
                 }
-                return xml;
+                // A view without sheets writes no PANE, so it is left to its default sheets on
+                // reload.
+                return filled ? xml : "";
             }
 
             public DesignSheet GetDefaultDesign()
