@@ -108,12 +108,14 @@ namespace BELNONOR.Tests
                 Wire(sheet, label, 1, lcd, w.Item1);
             }
 
+            // The LCD button of the Arduino editor's code toolbox.
             var editor = new ArduinoEditor(null, null, "Lcd");
             string prompt = Prompted(() => editor.AddComponent("LCD"));
             Assert.Equal("12, 11, 5, 4, 3, 2", prompt);
             app.SaveAll();
             app.CloseSolution();
         }
+
         /// <summary>
         /// The sheet shown in each pane of the current view, top to bottom (null: an empty pane).
         /// </summary>
