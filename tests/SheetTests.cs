@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BELNONOR.Core;
+using Xunit;
+
+namespace BELNONOR.Tests
+{
+    /// <summary>
+    /// The sheets around a running sketch (issue 26): the serial monitor, the Arduino editor's
+    /// prompts filled from the wired nets, and the layout of the view panes.
+    /// </summary>
+    [Collection("Application")]
+    public class SheetTests
+    {
+        /// <summary>
+        /// The pointer comes onto the sheet at x, y and clicks there (a new part picked up by the
+        /// pointer's move is put down on the release); then the window paints.
+        /// </summary>
+        static void Click(BreadboardSheetWindowsDesktop sheet, int x, int y, MouseButtons button = MouseButtons.Left)
+        {
+            sheet.UI.MouseMove(x - 1, y, 0);
+            sheet.UI.MouseMove(x, y, 0);
+            sheet.UI.MouseDown(x, y, (int)button, button == MouseButtons.Left, button == MouseButtons.Right);
+            sheet.UI.MouseUp(x, y, (int)button);
+            Application.DoEvents();
+        }
+
+        static void Wire(BreadboardSheetWindowsDesktop sheet, Component from, int fromPin, Component to, int toPin)
+        {
+            ZalraTro.pinRef a = sheet.UI.getPinsForComponent(from).Values.Single(p => p.PinNumber == fromPin);
+            ZalraTro.pinRef b = sheet.UI.getPinsForComponent(to).Values.Single(p => p.PinNumber == toPin);
+            sheet.UI.LinkMode = true;
+            Click(sheet, a.XScreen, a.YScreen);
+            Click(sheet, b.XScreen, b.YScreen);
+            Click(sheet, b.XScreen, b.YScreen, MouseButtons.Right);
+        }
+
+        static Component[] Parts(BreadboardSheetWindowsDesktop sheet) =>
+            sheet.Breadboard.Components.ComponentList.Where(c => c != null).ToArray();
+
+        /// <summary>
+        /// A new breadboard sheet in the solution's project, as Add > SolvaRia makes it, shown.
+        /// </summary>
+        static BreadboardSheetWindowsDesktop AddBreadboard(BELNONORApplication app, string name)
+        {
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            AddNewItem dsx = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
+            dsx.defaultName = name;
+            dsx.AddBreadboard();
+            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+            var sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + name);
+            app.SelectDesignSheet(sheet);
+            return sheet;
+        }
+
+        /// <summary>
+        /// Runs the action; the first InputBox it shows gives its text to the result and is
+        /// confirmed.
+        /// </summary>
+        static string Prompted(Action action)
+        {
+            string shown = null;
+            EventHandler read = (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
+                if (box == null || shown != null)
+                    return;
+                shown = AllControls(box).OfType<TextBox>().First().Text;
+                box.DialogResult = DialogResult.OK;
+            };
+            Application.Idle += read;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.Idle -= read;
+            }
+            return shown;
+        }
+
+        static IEnumerable<Control> AllControls(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
+
+        [Fact]
+        public void TheLiquidCrystalPromptShowsThePinsWiredToTheHD44780()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Lcd");
+            BreadboardSheetWindowsDesktop sheet = AddBreadboard(app, "Lcd.BELNONOR");
+            app.SelectNewComponent("com.solvaria.sim.components.display.lcd.HD44780");
+            Click(sheet, 100, 200);
+            Component lcd = Parts(sheet).Single();
+            // rs (pin 2), enable (pin 1), d4..d7 (pins 8..11) to net labels D12, D11, D5..D2.
+            var wiring = new[] { Tuple.Create(2, "D12"), Tuple.Create(1, "D11"), Tuple.Create(8, "D5"), Tuple.Create(9, "D4"), Tuple.Create(10, "D3"), Tuple.Create(11, "D2") };
+            int x = 40;
+            foreach (var w in wiring)
+            {
+                sheet.AddNet(w.Item2);
+                Click(sheet, x, 60);
+                x += 60;
+                Component label = Parts(sheet).Last();
+                Wire(sheet, label, 1, lcd, w.Item1);
+            }
+
+            // The LCD button of the Arduino editor's code toolbox.
+            var editor = new ArduinoEditor(null, null, "Lcd");
+            string prompt = Prompted(() => editor.AddComponent("LCD"));
+            Assert.Equal("12, 11, 5, 4, 3, 2", prompt);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// The sheet shown in each pane of the current view, top to bottom (null: an empty pane).
+        /// </summary>
+        static DesignSheet[] Panes(BELNONORApplication app)
+        {
+            Panel[] panes = app.GetViewManager.View.Controls.OfType<Panel>().Reverse().ToArray();
+            DesignSheet[] sheets = app.CurrentSolution.StartUpProject.Designs.Cast<DesignSheet>().ToArray();
+            return panes.Select(p => sheets.FirstOrDefault(s => p.Controls.Contains(s.getEditor()))).ToArray();
+        }
+
+        [Fact]
+        public void AViewWithAnEmptyPaneReopensWithEachSheetInItsPane()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Panes");
+            BreadboardSheetWindowsDesktop board = AddBreadboard(app, "Board.BELNONOR");
+            BreadboardSheetWindowsDesktop copy = AddBreadboard(app, "Copy.BELNONOR");
+            // View 3; the two sheets dropped into its middle and bottom panes.
+            app.SelectView(2);
+            Panel[] panes = app.GetViewManager.View.Controls.OfType<Panel>().Reverse().ToArray();
+            app.SelectDesignSheet(copy, panes[1]);
+            app.SelectDesignSheet(board, panes[2]);
+            Assert.Equal(new DesignSheet[] { null, copy, board }, Panes(app));
+            string solutionFile = app.CurrentSolution.SolutionVSM.LocalPath;
+            app.SaveAll();
+            app.CloseSolution();
+
+            app.OpenSolutionFromFilename(solutionFile);
+            app.SelectView(2);
+            DesignSheet[] reopened = Panes(app);
+            Assert.Equal(new[] { null, "Copy.BELNONOR", "Board.BELNONOR" }, reopened.Select(s => s?.DisplayName));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+        const string EchoSketch =
+            "import solvaria.alriTor.boards.*;\n" +
+            "public class Echo extends BelnonorDUO {\n" +
+            "  public void setup() { Serial.begin(9600); Serial.println(\"ready\"); }\n" +
+            "  public void loop() { while (Serial.available() > 0) Serial.print((char) Serial.read()); delay(1); }\n" +
+            "}\n";
+
+        /// <summary>
+        /// Runs the application's message loop, a step at a time, until the condition holds or 20 s
+        /// have passed.
+        /// </summary>
+        static bool Until(Func<bool> condition, Action step)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.ElapsedMilliseconds < 20000)
+            {
+                step();
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(1);
+            }
+            return condition();
+        }
+
+        [Fact]
+        public void ALineTypedIntoTheSerialMonitorComesBackFromTheEchoSketch()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Echo");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            // The sketch, in a Java source project (Add Java Source Project, Add New Java Source File).
+            File.WriteAllText(new Uri(app.CurrentSolution.SolutionDirectory, "Echo.java").LocalPath, EchoSketch);
+            var source = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "Java");
+            prj.AddDesign(source);
+            source.addSourceFile("Echo.java");
+            // A serial monitor sheet (Add Existing Item of a .MON file).
+            Uri monitorFile = new Uri(app.CurrentSolution.SolutionDirectory, "Monitor.MON");
+            File.WriteAllText(monitorFile.LocalPath, "<DESIGN type=\"SerialMonitor\" > </DESIGN>");
+            prj.AddDesign(app.CurrentSolution, prj, monitorFile, null);
+            var monitor = (SerialMonitorDesignSheet)app.CurrentSolution.FindSheetType("SerialMonitor").Single();
+            // The board running the sketch, on a breadboard.
+            BreadboardSheetWindowsDesktop sheet = AddBreadboard(app, "Echo.BELNONOR");
+            app.SelectNewComponent("com.solvaria.sim.components.uVM.containers.ArduinoStandard");
+            Click(sheet, 200, 200);
+            Component board = Parts(sheet).Single();
+            // Its Java App, the sketch's project; its AVR coprocessor without a program (not the
+            // Arduino IDE's monitor).
+            var settings = ((com.solvaria.sim.OpenBELNONORComponent)board.BELNONORComponent).Properties;
+            settings.getNamedProperty("Java App").Value = source.getProjectExtendedName;
+            settings.getNamedProperty("AVR App").Value = "Echo.hex";
+            app.SaveAll();
+
+            // Run, past its checks (the year, Solution.IsLicensed), as RunSim goes on; then, past
+            // the board's licence check, what launchLornedexApplications does for the board.
+            BELNONORSolutionX solution = app.CurrentSolution;
+            BELNONORCore.BELNONORApp.Exec.clear();
+            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
+            Assert.True(solution.BuildRuntime(info, sheet));
+            info.IsFirstPass = false;
+            Assert.True(solution.BuildRuntime(info, sheet));
+            solution.InitialiseRuntime(sheet);
+            solution.LaunchRuntime(sheet);
+            LornedexApp running = app.CreateApp(board.getPropertyValue("Java App"));
+            running.Host = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
+            running.StartSim((com.lornedex.apt.PeripheralFactory)board.BELNONORComponent, solution, solution, null, null, app.LicenseManager.CurrentLicenseProvider, board.getPropertyValue("VSCode BelnonorIO"));
+            running.start();
+            try
+            {
+                Control[] controls = AllControls(monitor.getEditor()).ToArray();
+                TextBox output = controls.OfType<TextBox>().Single(t => t.Multiline);
+                // The run loop hands the board a zero time step (no AVR program sets it), so its
+                // clock is moved on here a millisecond at a time, as JvmTests' bench does.
+                var uvm = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
+                Action step = () => uvm.step(0.001, new com.solvaria.openBELNONOR.OpenBELNONORStepInfoImpl());
+                Assert.True(Until(() => output.Text.Contains("ready"), step), output.Text);
+                // Typed into the monitor and sent.
+                controls.OfType<TextBox>().Single(t => !t.Multiline).Text = "hello";
+                Button send = controls.OfType<Button>().Single(b => b.Text == "Send");
+                typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(send, new object[] { EventArgs.Empty });
+                Assert.True(Until(() => output.Text.Contains("ready\r\nhello"), step), output.Text);
+            }
+            finally
+            {
+                running.StopSim();
+                solution.StopSim();
+                solution.DisposeRuntime();
+            }
+            app.SaveAll();
+            app.CloseSolution();
+        }
+    }
+}
