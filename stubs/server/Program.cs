@@ -243,8 +243,8 @@ namespace BELNONORServices
 
         #region SVG / Fritzing import
         // Request: token, licenses, [connector count and ids], SVG (ASCII). Reply: the drawing,
-        // "<svg>" + the root's content with each connector's pin + "</svg>", as one length-prefixed
-        // block; an empty reply (the clients' fallback) when the SVG cannot be read.
+        // "<svg><g>" + the root's content with each connector's pin + "</g></svg>", as one
+        // length-prefixed block; an empty reply (the clients' fallback) when the SVG cannot be read.
         static byte[] SvgImport(byte[] body, bool withConnectors)
         {
             Stream request = Unzip(body);
@@ -448,7 +448,8 @@ namespace BELNONORServices
     {
         /// <summary>
         /// The root's content less metadata, with a pin at the centre of each connector element
-        /// (rect, circle, ellipse, line), numbered from 1 in the order given.
+        /// (rect, circle, ellipse, line), numbered from 1 in the order given, in one group (the
+        /// clients strip the svg element and draw what is left as one element).
         /// </summary>
         public static string Import(string svg, string[] connectors)
         {
@@ -490,7 +491,7 @@ namespace BELNONORServices
             }
             string inner = System.Text.RegularExpressions.Regex.Replace(doc.DocumentElement.InnerXml, " xmlns(:\\w+)?=\"[^\"]*\"", "")
                 .Replace("xlink:", "").Replace("sodipodi:", "");
-            return "<svg>" + inner + "</svg>";
+            return "<svg><g>" + inner + "</g></svg>";
         }
 
         static double Number(XmlElement e, string name)

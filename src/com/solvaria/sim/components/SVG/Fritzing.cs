@@ -86,7 +86,7 @@ namespace com.solvaria.sim.components.SVG
 			initialised = true;
 			IopenVBBSVG svg = SVG;
 			string drawing = getPropertyValueString(PROPERTY_SVG, PLACEHOLDER);
-			myPinout = svg.createGroup(drawing.StartsWith("<g") ? drawing : "<g>" + drawing + "</g>");
+			myPinout = svg.createGroup("<g id=\"dummy\">" + drawing + "</g>");
 			svg.SetActiveGraphic(myPinout);
 		}
 
