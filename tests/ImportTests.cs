@@ -10,7 +10,8 @@ namespace BELNONOR.Tests
 {
     /// <summary>
     /// Files dropped on a breadboard (issue 19), through the drop handler the sheet hangs on its
-    /// drawing, in the running application.
+    /// drawing; and the code-snippet toolbox of an Arduino source sheet, in the running
+    /// application.
     /// </summary>
     [Collection("Application")]
     public class ImportTests
@@ -36,6 +37,16 @@ namespace BELNONOR.Tests
 
         static Component Part(BreadboardSheetX sheet, string cls) =>
             sheet.Breadboard.Components.ComponentList.Single(c => c != null && c.Name == cls);
+
+        static Button Entry(Control parent, string snippet)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                Button found = c is Button && ((string)c.Tag ?? "").StartsWith(snippet + ",") ? (Button)c : Entry(c, snippet);
+                if (found != null) return found;
+            }
+            return null;
+        }
 
         /// <summary>
         /// An .svg and a picture dropped together on the sheet's drawing: each becomes a part, the
@@ -93,6 +104,33 @@ namespace BELNONOR.Tests
             Component part = Part(sheet, "com.solvaria.svg.Fritzing");
             Assert.Equal("2", part.getPropertyValue("Pins"));
             Assert.Contains("<pin x=\"28\" y=\"45\" pin=\"2\"", part.getPropertyValue("SchematicSVG"));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// A source sheet of an Arduino and of a DROIDINO sketch, each with a sketch open: a click
+        /// on the template entry of the sheet's snippet toolbox puts the template into the editor.
+        /// </summary>
+        [Theory]
+        [InlineData("Java", "New Arduino Template", "public class Blink extends BelnonorDUO{")]
+        [InlineData("DROIDINO", "New DROID Template", "public class Blink extends WelviNexActivity{")]
+        public void ASnippetEntryOfTheSourceSheetsToolboxInsertsItsTextIntoTheEditor(string language, string snippet, string inserted)
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Snippets");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            SourceProjectSheet sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), language);
+            prj.AddDesign(sheet);
+            app.SelectDesignSheet(sheet, null, true);
+            sheet.addSourceFile("Blink.java");
+            // A click into the sketch selects its editor for the snippets.
+            typeof(Control).GetMethod("OnGotFocus", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(Find<BELNONOR.Languages.AnyEditor.BELNONOREditor>(sheet.getEditor()).Editor, new object[] { EventArgs.Empty });
+
+            Entry(app.MainForm, snippet).PerformClick();
+
+            Assert.Contains(inserted, sheet.CurrentEditor.SourceText);
             app.SaveAll();
             app.CloseSolution();
         }
