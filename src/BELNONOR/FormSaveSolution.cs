@@ -15,6 +15,7 @@ namespace BELNONOR
 		private Button butBrowse;
 		private Button butOK;
 		private Button butCancel;
+		private Label lblWhy;
 
 		public FormSaveSolution()
 		{
@@ -28,9 +29,25 @@ namespace BELNONOR
 			butBrowse = new Button { Text = "Browse...", Left = 372, Top = 39, Width = 80 };
 			butOK = new Button { Text = "OK", Left = 290, Top = 76, DialogResult = DialogResult.OK };
 			butCancel = new Button { Text = "Cancel", Left = 375, Top = 76, DialogResult = DialogResult.Cancel };
-			Controls.AddRange(new Control[] { lblName, txtName, lblLocation, txtLocation, butBrowse, butOK, butCancel });
+			lblWhy = new Label { Left = 10, Top = 80, Width = 270, ForeColor = System.Drawing.Color.DarkRed };
+			Controls.AddRange(new Control[] { lblName, txtName, lblLocation, txtLocation, butBrowse, butOK, butCancel, lblWhy });
 			AcceptButton = butOK;
 			CancelButton = butCancel;
+			// OK with a blank name keeps the dialog open and says why (the solution would be
+			// written into the location itself). A location typed relative is handed on from the
+			// current folder, whole, so location + name makes a path.
+			FormClosing += (s, e) =>
+			{
+				if (DialogResult != DialogResult.OK)
+					return;
+				if (txtName.Text.Trim() == "")
+				{
+					lblWhy.Text = "The solution needs a name.";
+					e.Cancel = true;
+					return;
+				}
+				txtLocation.Text = Path.Combine(Directory.GetCurrentDirectory(), txtLocation.Text);
+			};
 			butBrowse.Click += (s, e) =>
 			{
 				using (FolderBrowserDialog dlg = new FolderBrowserDialog())
