@@ -22,6 +22,7 @@ namespace BELNONOR
 		public ToolStripDropDownButton TutorialList;
 		public ToolStrip TutorialNavToolbar;
 		public ToolStripButton butRunSim;
+		public Panel PanelLicences;
 
 		private MenuStrip menu;
 		private ToolStrip toolbar;
@@ -59,8 +60,10 @@ namespace BELNONOR
 			createMenus();
 			createToolbars();
 			createStatusBar();
+			createLicences();
 
 			// Docking goes from the last control added inwards: the fill panel is added first.
+			Controls.Add(PanelLicences);
 			Controls.Add(PanelEditors);
 			Controls.Add(new Splitter { Dock = DockStyle.Right });
 			Controls.Add(PanelRHS);
@@ -137,7 +140,37 @@ namespace BELNONOR
 			ToolStripMenuItem menuSim = new ToolStripMenuItem("&Simulation");
 			menuSim.DropDownItems.AddRange(new ToolStripItem[] { menuRun, menuStop });
 
-			menu.Items.AddRange(new ToolStripItem[] { menuFile, menuEdit, menuView, menuSim });
+			ToolStripMenuItem menuTools = new ToolStripMenuItem("&Tools");
+			menuTools.DropDownItems.AddRange(new ToolStripItem[] {
+				item("&Options...", (s, e) => showOptions()),
+				item("&Licences", (s, e) => { PanelLicences.Visible = !PanelLicences.Visible; PanelLicences.BringToFront(); }) });
+
+			menu.Items.AddRange(new ToolStripItem[] { menuFile, menuEdit, menuView, menuSim, menuTools });
+		}
+
+		// The options dialog; its changes reach the open solution's editors.
+		private void showOptions()
+		{
+			if (My.MyProject.Forms.BELNONOROptions.ShowDialog(this) == DialogResult.OK && App.CurrentSolution != null)
+				App.CurrentSolution.UpdatePreferences();
+		}
+
+		/// <summary>
+		/// The licences view over the editors (Tools > Licences shows and hides it): LicensingA
+		/// paints each feature with its state and buy buttons, scrolled by the bar, and takes
+		/// the clicks on them.
+		/// </summary>
+		private void createLicences()
+		{
+			PanelLicences = new Panel { Dock = DockStyle.Fill, Visible = false, BackColor = Color.White };
+			VScrollBar scroll = new VScrollBar { Dock = DockStyle.Right, SmallChange = 84, LargeChange = 336 };
+			scroll.Maximum = BELNONORCore.getEmbeddedXMLDocument("LicenseFeatures.xml").SelectNodes("//FEATURE").Count * 84;
+			scroll.ValueChanged += (s, e) => PanelLicences.Invalidate();
+			PanelLicences.Controls.Add(scroll);
+			PanelLicences.Paint += (s, e) => LicensingA.DrawView(e.Graphics, scroll.Value);
+			PanelLicences.MouseClick += (s, e) => LicensingA.Click(e.X, e.Y);
+			// The wheel goes to the bar, which holds the focus while the view shows.
+			PanelLicences.VisibleChanged += (s, e) => { if (PanelLicences.Visible) scroll.Focus(); };
 		}
 
 		private void createToolbars()
