@@ -113,7 +113,7 @@ namespace BELNONOR {
         {
             string functionReturnValue = null;
             Uri fileName = SourceURI;
-            functionReturnValue = fileName.Segments[fileName.Segments.Length-1];
+            functionReturnValue = Uri.UnescapeDataString(fileName.Segments[fileName.Segments.Length-1]);
             return functionReturnValue;
         }
 

@@ -2572,9 +2572,9 @@ namespace BELNONOR
 				xml = xml + "\t<SOURCE-FILES>\r\n";
 				foreach (SourceEditor src in sourceFiles)
 				{
-					// Paths are written relative to the design file, which is the form the
-					// constructor passes to addSourceFile.
-					xml = xml + "\t\t<SOURCE>" + DesignFile.MakeRelativeUri(src.SourceURI).ToString() + "</SOURCE>\r\n";
+					// Paths are written relative to the design file, unescaped ("Blink Nine.java"),
+					// which is the form the constructor passes to addSourceFile.
+					xml = xml + "\t\t<SOURCE>" + System.Uri.UnescapeDataString(DesignFile.MakeRelativeUri(src.SourceURI).ToString()) + "</SOURCE>\r\n";
 				}
 				xml = xml + "\t</SOURCE-FILES>\r\n";
 			}

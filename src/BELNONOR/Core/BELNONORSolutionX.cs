@@ -175,7 +175,7 @@ namespace BELNONOR.Core
         /// </summary>
         public static string getFolderFromURI(Uri directory)
         {
-            System.IO.DirectoryInfo currentFileInfo = new System.IO.DirectoryInfo(directory.AbsolutePath);
+            System.IO.DirectoryInfo currentFileInfo = new System.IO.DirectoryInfo(directory.LocalPath);
 
             if (currentFileInfo.Extension == "")
             {
