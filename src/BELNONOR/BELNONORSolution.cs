@@ -918,19 +918,19 @@ namespace BELNONOR
 			
 			bool itWasRenamed = false;
 			
-			if (theSolutionTreeView.SelectedNode != null)
+			if (e.Node != null)
 			{
-				if (theSolutionTreeView.SelectedNode.Tag is DesignSheet)
+				if (e.Node.Tag is DesignSheet)
 				{
-					DesignSheet vbbsheet = (DesignSheet) theSolutionTreeView.SelectedNode.Tag;
+					DesignSheet vbbsheet = (DesignSheet) e.Node.Tag;
 					
 					// A sheet's own Rename decides acceptance; a false result cancels the edit and
 					// the old label stays.
 					itWasRenamed = vbbsheet.Rename(e.Label);
 				}
-				if (theSolutionTreeView.SelectedNode.Tag is SourceEditor)
+				if (e.Node.Tag is SourceEditor)
 				{
-					itWasRenamed = ((SourceEditor) theSolutionTreeView.SelectedNode.Tag).rename(e.Label);
+					itWasRenamed = ((SourceEditor) e.Node.Tag).rename(e.Label);
 				}
 			}
 			
@@ -944,14 +944,14 @@ namespace BELNONOR
 
 		private void ContextActionRename(object sender, System.EventArgs e)
 		{
-			if (theSolutionTreeView.SelectedNode != null)
+			if (theContextSelectedNode != null)
 			{
 				// Non-short-circuit | is fine here: both operands are type tests with no side
 				// effects.
-				if ((theSolutionTreeView.SelectedNode.Tag is DesignSheet | theSolutionTreeView.SelectedNode.Tag is SourceEditor))
+				if ((theContextSelectedNode.Tag is DesignSheet | theContextSelectedNode.Tag is SourceEditor))
 				{
 					theSolutionTreeView.LabelEdit = true;
-					theSolutionTreeView.SelectedNode.BeginEdit();
+					theContextSelectedNode.BeginEdit();
 				}
 			}
 		}
@@ -1032,17 +1032,17 @@ namespace BELNONOR
 		
 		private void ContextActionDelete(object sender, System.EventArgs e)
 		{
-			if (theSolutionTreeView.SelectedNode != null)
+			if (theContextSelectedNode != null)
 			{
-				// The type tests below run one after another on the current SelectedNode rather
+				// The type tests below run one after another on the right-clicked node rather
 				// than as else branches.
-				if (theSolutionTreeView.SelectedNode.Tag is BELNONORProject)
+				if (theContextSelectedNode.Tag is BELNONORProject)
 				{
-					if (Interaction.MsgBox("Are you sure you want to delete " + theSolutionTreeView.SelectedNode.Text, MsgBoxStyle.OkCancel, "Delete Project") == Microsoft.VisualBasic.MsgBoxResult.Ok)
+					if (Interaction.MsgBox("Are you sure you want to delete " + theContextSelectedNode.Text, MsgBoxStyle.OkCancel, "Delete Project") == Microsoft.VisualBasic.MsgBoxResult.Ok)
 					{
-						BELNONORProjectX remove = (BELNONORProjectX) theSolutionTreeView.SelectedNode.Tag;
+						BELNONORProjectX remove = (BELNONORProjectX) theContextSelectedNode.Tag;
 						Projects.Remove(remove);
-						theSolutionTreeView.Nodes.Remove(theSolutionTreeView.SelectedNode);
+						theContextSelectedNode.Remove();
 						
 						foreach (DesignSheet vb in remove.Designs)
 						{
@@ -1059,17 +1059,17 @@ namespace BELNONOR
 					}
 				}
 				
-				if (theSolutionTreeView.SelectedNode.Tag is BELNONOR.Core.DesignSheet)
+				if (theContextSelectedNode.Tag is BELNONOR.Core.DesignSheet)
 				{
-					if (Interaction.MsgBox("Ard you sure you want to delete " + theSolutionTreeView.SelectedNode.Text, MsgBoxStyle.OkCancel, "Delete Design Sheet") == Microsoft.VisualBasic.MsgBoxResult.Ok)
+					if (Interaction.MsgBox("Ard you sure you want to delete " + theContextSelectedNode.Text, MsgBoxStyle.OkCancel, "Delete Design Sheet") == Microsoft.VisualBasic.MsgBoxResult.Ok)
 					{
 						
-						DesignSheet sheet = (DesignSheet) theSolutionTreeView.SelectedNode.Tag;
+						DesignSheet sheet = (DesignSheet) theContextSelectedNode.Tag;
 						foreach (BELNONORProject p in Projects)
 						{
 							p.RemoveDesign(sheet);
 						}
-						theSolutionTreeView.Nodes.Remove(theSolutionTreeView.SelectedNode);
+						theContextSelectedNode.Remove();
 						solutionElements.Remove(sheet);
 						BELNONORCore.BELNONORApp.GetViewManager.Remove(sheet);
 						try
@@ -1082,14 +1082,14 @@ namespace BELNONOR
 					}
 				}
 
-				if (theSolutionTreeView.SelectedNode.Tag is BELNONOR.SourceEditor)
+				if (theContextSelectedNode.Tag is BELNONOR.SourceEditor)
 				{
-					if (Interaction.MsgBox("Ard you sure you want to delete " + theSolutionTreeView.SelectedNode.Text, MsgBoxStyle.OkCancel, "Delete Source Editor") == Microsoft.VisualBasic.MsgBoxResult.Ok)
+					if (Interaction.MsgBox("Ard you sure you want to delete " + theContextSelectedNode.Text, MsgBoxStyle.OkCancel, "Delete Source Editor") == Microsoft.VisualBasic.MsgBoxResult.Ok)
 					{
 						
-						SourceEditor sheet = (SourceEditor) theSolutionTreeView.SelectedNode.Tag;
+						SourceEditor sheet = (SourceEditor) theContextSelectedNode.Tag;
 						sheet.SourceProject.remove(sheet);
-						theSolutionTreeView.Nodes.Remove(theSolutionTreeView.SelectedNode);
+						theContextSelectedNode.Remove();
 						try 
 						{
 							File.Delete(sheet.SourceURI.LocalPath);
