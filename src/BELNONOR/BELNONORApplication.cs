@@ -888,14 +888,30 @@ namespace BELNONOR
             System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 
             // A new ViewManager is sized to the editor panel's current height for every solution
-            // that is opened.
+            // that is opened: the panels are shown first, as a hidden panel has no height yet.
+            ShowSolution();
             theViewManager = new ViewManager(theMainForm.PanelEditors.Height);
 
 
             theBELNONORSolution = new BELNONORSolution(BELNONORCore.BELNONORApp);
             // With a null filename a new solution is created. A true result, or a null filename,
             // means the solution needs a startup project, which is added below.
-            bool solutionUpdate = ((BELNONORSolution)CurrentSolution).CreateExistingSolution(filename);
+            bool solutionUpdate;
+            try
+            {
+                solutionUpdate = ((BELNONORSolution)CurrentSolution).CreateExistingSolution(filename);
+            }
+            catch (Exception)
+            {
+                // A file that is not a solution: loadXml has said so, and the program stays at its
+                // start state with no solution open.
+                theBELNONORSolution = null;
+                theMainForm.panelFixedToolbars.Controls.Clear();
+                theMainForm.PanelRHS.Visible = false;
+                theMainForm.PanelEditors.Visible = false;
+                System.Windows.Forms.Cursor.Current = Cursors.Default;
+                return;
+            }
             theMainForm.PanelSolution.Controls.Add(((BELNONORSolution)CurrentSolution).getControl());
 
             theMainForm.PanelProperties.Controls.Add(theNorroTo);
@@ -922,8 +938,6 @@ namespace BELNONOR
                     }
                 }
             }
-
-            ShowSolution();
 
             // The default design from the new view manager is selected after the panels are shown,
             // so it has a parent control to go into.
