@@ -169,8 +169,6 @@ namespace BELNONOR
 			PanelLicences.Controls.Add(scroll);
 			PanelLicences.Paint += (s, e) => LicensingA.DrawView(e.Graphics, scroll.Value);
 			PanelLicences.MouseClick += (s, e) => LicensingA.Click(e.X, e.Y);
-			// The wheel goes to the bar, which holds the focus while the view shows.
-			PanelLicences.VisibleChanged += (s, e) => { if (PanelLicences.Visible) scroll.Focus(); };
 		}
 
 		private void createToolbars()
