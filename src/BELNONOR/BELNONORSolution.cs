@@ -918,7 +918,8 @@ namespace BELNONOR
 			
 			bool itWasRenamed = false;
 			
-			if (e.Node != null)
+			// A label left as it was (Label null) renames nothing.
+			if (e.Node != null && e.Label != null)
 			{
 				if (e.Node.Tag is DesignSheet)
 				{
