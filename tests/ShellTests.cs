@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BELNONOR.Core;
 using Xunit;
@@ -84,6 +86,229 @@ namespace BELNONOR.Tests
             Application.DoEvents();
             Assert.Equal(new[] { "0.2 1.1" }, Shell.Nets(reopened));
             app.CloseSolution();
+        }
+
+        /// <summary>
+        /// Runs a handler that shows modal dialogs; each time the program idles, the visible dialog
+        /// (the topmost modal form) is handed to answer.
+        /// </summary>
+        static void WithDialogs(Action handler, Action<Form> answer)
+        {
+            EventHandler idle = (s, e) =>
+            {
+                Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (dlg != null && dlg.DialogResult == DialogResult.None)
+                    answer(dlg);
+            };
+            Application.Idle += idle;
+            try
+            {
+                handler();
+            }
+            finally
+            {
+                Application.Idle -= idle;
+            }
+        }
+
+        static string NewFolder()
+        {
+            string location = Path.Combine(Path.GetTempPath(), "belnonor-shell-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(location);
+            return location;
+        }
+
+        static ToolStripMenuItem Menu(BELNONORApplication app, string menu, string item)
+        {
+            ToolStripMenuItem top = app.MainForm.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == menu);
+            return top.DropDownItems.OfType<ToolStripMenuItem>().Single(m => m.Text == item);
+        }
+
+        [Fact]
+        public void ASolutionNamedWithASpaceIsMadeSavedClosedAndReopenedWithItsSketch()
+        {
+            BELNONORApplication app = Shell.Start();
+            string location = NewFolder();
+            WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
+            {
+                ((FormSaveSolution)dlg).txtLocation.Text = location;
+                ((FormSaveSolution)dlg).txtName.Text = "Blink Five";
+                dlg.DialogResult = DialogResult.OK;
+            });
+            string folder = Path.Combine(location, "Blink Five");
+            Assert.True(File.Exists(Path.Combine(folder, "Blink Five.VSM")));
+            Assert.True(File.Exists(Path.Combine(folder, "Blink Five.SIM")));
+            Assert.Contains("<SOURCE>Blink Five.java</SOURCE>", File.ReadAllText(Path.Combine(folder, "Source0.SRC")));
+            app.SaveAll();
+            app.CloseSolution();
+
+            // File > Recent Solutions: the newest entry, with its sketch in the editor.
+            int first = 0;
+            app.OpenSolutionFromFilename(app.MostRecentlyUsed.filename(ref first));
+            SourceProjectSheet source = (SourceProjectSheet)app.CurrentSolution.GetNamedDesignSheet("[Blink Five]Source0.SRC");
+            string sketch = Path.Combine(folder, "Blink Five.java");
+            Assert.Contains(Enumerable.Range(0, 8).Select(i => source.getSourceLine(sketch, i)), line => line.Contains("extends Droidino"));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        [Fact]
+        public void TheNewSolutionDialogRefusesABlankNameAndJoinsARelativeLocation()
+        {
+            BELNONORApplication app = Shell.Start();
+            // A location typed relative to the current folder, without a trailing separator.
+            string relative = "belnonor-rel-" + Guid.NewGuid().ToString("N");
+            bool refused = false;
+            try
+            {
+                WithDialogs(app.OpenNewDROIDSolution, dlg =>
+                {
+                    FormSaveSolution save = (FormSaveSolution)dlg;
+                    if (save.txtName.Text == "" && !refused)
+                    {
+                        dlg.DialogResult = DialogResult.OK;
+                        refused = dlg.Visible && dlg.Controls.OfType<Label>().Any(l => l.Text == "The solution needs a name.");
+                        return;
+                    }
+                    save.txtLocation.Text = relative;
+                    save.txtName.Text = "Droid1";
+                    dlg.DialogResult = DialogResult.OK;
+                });
+                Assert.True(refused);
+                string folder = Path.Combine(Directory.GetCurrentDirectory(), relative, "Droid1");
+                Assert.Equal(new Uri(folder + Path.DirectorySeparatorChar), app.CurrentSolution.SolutionDirectory);
+                Assert.True(File.Exists(Path.Combine(folder, "Source0.SRC")));
+                app.CloseSolution();
+            }
+            finally
+            {
+                if (Directory.Exists(relative))
+                    Directory.Delete(relative, true);
+            }
+        }
+
+        [Fact]
+        public void AFileThatIsNotASolutionLeavesTheProgramAtItsStart()
+        {
+            BELNONORApplication app = Shell.Start();
+            string bad = Path.Combine(NewFolder(), "bad.VSM");
+            File.WriteAllText(bad, "not a solution");
+            string message = null;
+            // "Invalid Solution File" is shown and answered.
+            WithDialogs(() => app.OpenSolutionFromFilename(bad), dlg =>
+            {
+                message = string.Join(" ", dlg.Controls.Cast<Control>().Select(c => c.Text)) + dlg.Text;
+                dlg.DialogResult = DialogResult.OK;
+            });
+            Assert.NotNull(message);
+            Assert.Null(app.CurrentSolution);
+            Assert.False(app.MainForm.PanelEditors.Visible);
+            Assert.Equal(BELNONORAppState.BELNONORAppSTART, app.State);
+        }
+
+        [Fact]
+        public void TheTreesDeleteAndRenameActOnTheRightClickedNode()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Tree");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            foreach (string name in new[] { "Breadboard1.BELNONOR", "Breadboard2.BELNONOR" })
+            {
+                AddNewItem dsx = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
+                dsx.defaultName = name;
+                dsx.AddBreadboard();
+                prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+            }
+            app.SaveAll();
+            TreeView tree = ((BELNONORSolution)app.CurrentSolution).getControl().Controls.OfType<TreeView>().Single();
+            Func<string, TreeNode> node = text => Nodes(tree.Nodes).SingleOrDefault(n => n.Text == text);
+            Action<TreeNode> rightClick = n => typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, n.Bounds.X + 2, n.Bounds.Y + 2, 0) });
+            Func<string, ToolStripItem> command = text => tree.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
+            tree.SelectedNode = node("Breadboard1.BELNONOR");
+
+            // Rename on Breadboard2: the label of the right-clicked node is edited to a new name.
+            rightClick(node("Breadboard2.BELNONOR"));
+            command("Rename").PerformClick();
+            Assert.True(node("Breadboard2.BELNONOR").IsEditing);
+            Assert.False(node("Breadboard1.BELNONOR").IsEditing);
+            typeof(TreeView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tree, new object[] { new NodeLabelEditEventArgs(node("Breadboard2.BELNONOR"), "Renamed.BELNONOR") });
+            string dir = app.CurrentSolution.SolutionDirectory.LocalPath;
+            Assert.True(File.Exists(Path.Combine(dir, "Renamed.BELNONOR")));
+            Assert.True(File.Exists(Path.Combine(dir, "Breadboard1.BELNONOR")));
+
+            // Delete on the renamed node, confirmed: it leaves the tree at once, with its file.
+            TreeNode renamed = Nodes(tree.Nodes).Single(n => n.Tag is DesignSheet && ((DesignSheet)n.Tag).DesignFile.LocalPath.EndsWith("Renamed.BELNONOR"));
+            rightClick(renamed);
+            WithDialogs(() => command("Delete").PerformClick(), dlg => dlg.DialogResult = DialogResult.OK);
+            Assert.DoesNotContain(renamed, Nodes(tree.Nodes));
+            Assert.False(File.Exists(Path.Combine(dir, "Renamed.BELNONOR")));
+            Assert.NotNull(node("Breadboard1.BELNONOR"));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        static TreeNode[] Nodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes))).ToArray();
+        }
+
+        [Fact]
+        public void TheFirstSolutionsPanesFillTheEditorsArea()
+        {
+            BELNONORApplication app = Shell.Start();
+            Assert.False(app.MainForm.PanelEditors.Visible);
+            WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
+            {
+                ((FormSaveSolution)dlg).txtLocation.Text = NewFolder();
+                ((FormSaveSolution)dlg).txtName.Text = "Panes";
+                dlg.DialogResult = DialogResult.OK;
+            });
+            // View 2: the breadboard's pane takes the top half of the editors area.
+            DesignSheet breadboard = app.CurrentSolution.FindSheetType("Breadboard").Single();
+            Panel pane = app.GetViewManager.getPanel(breadboard);
+            Assert.InRange(pane.Height, app.MainForm.PanelEditors.Height / 3, app.MainForm.PanelEditors.Height);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        [Fact]
+        public void ToolsOptionsOpensTheOptionsDialogAndKeepsAChange()
+        {
+            BELNONORApplication app = Shell.Start();
+            bool before = BELNONOROptions.IsEditorShowLinesEnabled;
+            try
+            {
+                WithDialogs(() => Menu(app, "&Tools", "&Options...").PerformClick(), dlg =>
+                {
+                    CheckBox lines = dlg.Controls.OfType<CheckBox>().Single(c => c.Text == "Show line numbers in editors");
+                    lines.Checked = !lines.Checked;
+                    dlg.AcceptButton.PerformClick();
+                });
+                Assert.Equal(!before, BELNONOROptions.IsEditorShowLinesEnabled);
+            }
+            finally
+            {
+                BELNONOROptions.IsEditorShowLinesEnabled = before;
+            }
+        }
+
+        [Fact]
+        public void ToolsLicencesPaintsEveryFeatureUnlicensed()
+        {
+            BELNONORApplication app = Shell.Start();
+            Menu(app, "&Tools", "&Licences").PerformClick();
+            Panel view = app.MainForm.PanelLicences;
+            Assert.True(view.Visible);
+            view.Refresh();
+            Application.DoEvents();
+            // DrawView records a buy button for each feature that is not licensed: all of them.
+            int features = BELNONORCore.getEmbeddedXMLDocument("LicenseFeatures.xml").SelectNodes("//FEATURE").Count;
+            System.Collections.ICollection buttons = (System.Collections.ICollection)typeof(LicensingA).GetField("buttons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal(features, buttons.Count);
+            Menu(app, "&Tools", "&Licences").PerformClick();
+            Assert.False(view.Visible);
         }
     }
 }
