@@ -106,30 +106,5 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
-
-        /// <summary>
-        /// A netlist file (.NET) in a project keeps its nets through Save All, and an edit made in
-        /// its sheet is what Save All writes.
-        /// </summary>
-        [Fact]
-        public void SaveAllWritesANetlistSheetsTextBackToItsFile()
-        {
-            BELNONORApplication app = Shell.Start();
-            Shell.NewArduinoSimSolution(app, "Nets");
-            Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Board.NET");
-            const string nets = "<NETS><NET><PIN componentId=\"0\" pin=\"1\" /></NET></NETS>";
-            File.WriteAllText(file.LocalPath, nets);
-            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
-            var sheet = (NetlistDesignSheet)prj.AddDesign(app.CurrentSolution, prj, file, null);
-
-            app.SaveAll();
-            Assert.Equal(nets, File.ReadAllText(file.LocalPath));
-
-            TextBox text = sheet.getEditor().Controls.OfType<TextBox>().Single();
-            text.Text = nets.Replace("pin=\"1\"", "pin=\"2\"");
-            app.SaveAll();
-            Assert.Equal(text.Text, File.ReadAllText(file.LocalPath));
-            app.CloseSolution();
-        }
     }
 }

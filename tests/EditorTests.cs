@@ -151,15 +151,6 @@ namespace BELNONOR.Tests
             "public void loop() { digitalWrite(13, HIGH); }\n" +
             "}\n";
 
-        static T Find<T>(Control parent) where T : Control
-        {
-            foreach (Control c in parent.Controls)
-            {
-                T found = c as T ?? Find<T>(c);
-                if (found != null) return found;
-            }
-            return null;
-        }
 
         [Fact]
         public void AJavaSheetIsSavedReopenedAndItsCompileErrorMarksTheLine()
@@ -183,18 +174,18 @@ namespace BELNONOR.Tests
             prj.AddDesign(sheet);
             app.SelectDesignSheet(sheet, null, true);
             sheet.addSourceFile("Blink.java");
-            Find<BELNONOREditor>(sheet.getEditor()).SourceText = Sketch;
+            Shell.Find<BELNONOREditor>(sheet.getEditor()).SourceText = Sketch;
             app.SaveAll();
 
             string saved = File.ReadAllText(new Uri(app.CurrentSolution.SolutionDirectory, "Blink.java").LocalPath);
             Assert.Equal(Sketch, saved.Replace("\r\n", "\n"));
             SourceProjectSheet reopened = new SourceProjectSheet(prj, file, "Java");
-            BELNONOREditor editor = Find<BELNONOREditor>(reopened.getEditor());
+            BELNONOREditor editor = Shell.Find<BELNONOREditor>(reopened.getEditor());
             Assert.Equal("pinMode(13, OUTPUT)", editor.LineText(4));
 
             // Verify: the stand-in's compile error is listed; a click on it marks its line.
             reopened.handleBuild(null);
-            SourceGrid.Grid list = Find<SourceGrid.Grid>((Control)reopened.DebugMessages.createTab());
+            SourceGrid.Grid list = Shell.Find<SourceGrid.Grid>((Control)reopened.DebugMessages.createTab());
             Assert.Contains("Blink.java(4,", list[2, 1].Value.ToString());
             MethodInfo click = typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic);
             for (int y = 0; y < 200 && editor.CurrentLine != 4; y += 4)

@@ -25,15 +25,6 @@ namespace BELNONOR.Tests
             return file;
         }
 
-        static T Find<T>(Control parent) where T : Control
-        {
-            foreach (Control c in parent.Controls)
-            {
-                T found = c as T ?? Find<T>(c);
-                if (found != null) return found;
-            }
-            return null;
-        }
 
         static Component Part(BreadboardSheetX sheet, string cls) =>
             sheet.Breadboard.Components.ComponentList.Single(c => c != null && c.Name == cls);
@@ -66,7 +57,7 @@ namespace BELNONOR.Tests
             BELNONORApplication app = Shell.Start();
             BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
 
-            ZalraTro.Control.Graphic graphic = Find<ZalraTro.Control.Graphic>(sheet.getEditor());
+            ZalraTro.Control.Graphic graphic = Shell.Find<ZalraTro.Control.Graphic>(sheet.getEditor());
             var drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { svg, png }), 0, 100, 100, DragDropEffects.Copy, DragDropEffects.Copy);
             typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(graphic, new object[] { drop });
 
@@ -126,7 +117,7 @@ namespace BELNONOR.Tests
             sheet.addSourceFile("Blink.java");
             // A click into the sketch selects its editor for the snippets.
             typeof(Control).GetMethod("OnGotFocus", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(Find<BELNONOR.Languages.AnyEditor.BELNONOREditor>(sheet.getEditor()).Editor, new object[] { EventArgs.Empty });
+                .Invoke(Shell.Find<BELNONOR.Languages.AnyEditor.BELNONOREditor>(sheet.getEditor()).Editor, new object[] { EventArgs.Empty });
 
             Entry(app.MainForm, snippet).PerformClick();
 

@@ -84,7 +84,8 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
-        /// A netlist file (.NET) in a project opens as a netlist sheet showing its text.
+        /// A netlist file (.NET) in a project opens as a netlist sheet showing its text, and keeps its
+        /// nets through Save All, which writes what the sheet holds.
         /// </summary>
         [Fact]
         public void ANetlistFileOpensAsASheetShowingItsText()
@@ -96,8 +97,16 @@ namespace BELNONOR.Tests
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
             var sheet = (NetlistDesignSheet)prj.AddDesign(app.CurrentSolution, prj, file, null);
             Assert.Equal(DesignSheet.DESIGN_SHEET_NETLIST, sheet.SheetType);
-            Assert.Equal(File.ReadAllText(file.LocalPath), sheet.getEditor().Controls.OfType<TextBox>().Single().Text);
+            TextBox text = sheet.getEditor().Controls.OfType<TextBox>().Single();
+            Assert.Equal(File.ReadAllText(file.LocalPath), text.Text);
+
+            // Save All writes the sheet's text back to its file: the nets as loaded, then an edit.
+            string nets = text.Text;
             app.SaveAll();
+            Assert.Equal(nets, File.ReadAllText(file.LocalPath));
+            text.Text = nets.Replace("pin=\"1\"", "pin=\"2\"");
+            app.SaveAll();
+            Assert.Equal(text.Text, File.ReadAllText(file.LocalPath));
             app.CloseSolution();
         }
     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using com.solvaria.interfaces;
 using com.solvaria.messages;
 using com.solvaria.openBELNONOR;
@@ -336,6 +337,17 @@ namespace BELNONOR.Tests
             LicensingA.Activate();
             app.ShowMain();
             return app;
+        }
+
+        /// <summary>The first control of type T in a control's tree, depth first.</summary>
+        public static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         /// <summary>

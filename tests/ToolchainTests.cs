@@ -40,15 +40,6 @@ namespace BELNONOR.Tests
             "        goto loop\n" +
             "        end\n";
 
-        static T Find<T>(Control parent) where T : Control
-        {
-            foreach (Control c in parent.Controls)
-            {
-                T found = c as T ?? Find<T>(c);
-                if (found != null) return found;
-            }
-            return null;
-        }
 
         /// <summary>
         /// An MPASM source project in a solution whose folder has capitals, built as buildMPASM
@@ -75,7 +66,7 @@ namespace BELNONOR.Tests
             prj.AddDesign(sheet);
             app.SelectDesignSheet(sheet, null, true);
             sheet.addSourceFile("Blink.asm");
-            BELNONOREditor editor = Find<BELNONOREditor>(sheet.getEditor());
+            BELNONOREditor editor = Shell.Find<BELNONOREditor>(sheet.getEditor());
             editor.SourceText = Blink.Replace("xorwf PORTB,f", "xorwf PORTX,f").Replace("movwf count", "movwff count");
             app.SaveAll();
 
@@ -94,7 +85,7 @@ namespace BELNONOR.Tests
                 };
 
                 Assert.False(build());
-                SourceGrid.Grid list = Find<SourceGrid.Grid>((Control)sheet.DebugMessages.createTab());
+                SourceGrid.Grid list = Shell.Find<SourceGrid.Grid>((Control)sheet.DebugMessages.createTab());
                 string shown = "";
                 for (int row = 1; row < list.RowsCount; row++)
                     shown += list[row, 1].Value + "\n";
