@@ -274,6 +274,33 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void AReopenedSolutionsBreadboardPartListScrollsToItsLastPart()
+        {
+            BELNONORApplication app = Shell.Start();
+            WithDialogs(app.OpenNewDROIDSolution, dlg =>
+            {
+                ((FormSaveSolution)dlg).txtLocation.Text = NewFolder();
+                ((FormSaveSolution)dlg).txtName.Text = "Parts";
+                dlg.DialogResult = DialogResult.OK;
+            });
+            app.SaveAll();
+            app.CloseSolution();
+            int first = 0;
+            app.OpenSolutionFromFilename(app.MostRecentlyUsed.filename(ref first));
+            Application.DoEvents();
+
+            // The part list's scroll bar, pulled to its end, brings the last part into sight.
+            DesignSheet breadboard = app.CurrentSolution.FindSheetType("Breadboard").Single();
+            FlowLayoutPanel list = (FlowLayoutPanel)typeof(BreadboardSheetWindowsDesktop).GetField("panelBreadboard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(breadboard);
+            Control last = list.Controls[list.Controls.Count - 1];
+            Assert.True(list.VerticalScroll.Visible);
+            list.VerticalScroll.Value = list.VerticalScroll.Maximum - list.VerticalScroll.LargeChange + 1;
+            Assert.InRange(last.Bottom, 0, list.ClientSize.Height);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        [Fact]
         public void ToolsOptionsOpensTheOptionsDialogAndKeepsAChange()
         {
             BELNONORApplication app = Shell.Start();

@@ -103,6 +103,9 @@ namespace BELNONOR
 				return;
 			IopenBELNONORXmlDocument doc = getEmbeddedXMLDocument(libXml);
 			panel.AutoScroll = true;
+			// Mono works out the scroll bars only in a layout made once the handle exists; a list
+			// that gets its handle at its final size (a reopened sheet) is laid out again then.
+			panel.HandleCreated += (s, e) => panel.PerformLayout();
 			foreach (IopenBELNONORXmlNode comp in doc.DocumentElement.SelectNodes("//BUTTON"))
 			{
 				IopenBELNONORXmlNode clsNode = comp.SelectSingleNode("CLASS");
