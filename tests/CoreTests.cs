@@ -137,12 +137,7 @@ namespace BELNONOR.Tests
             BELNONORSolutionX solution = app.CurrentSolution;
             Assert.False(solution.IsLicensed);
 
-            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
-            Assert.True(solution.BuildRuntime(info, sheet));
-            info.IsFirstPass = false;
-            Assert.True(solution.BuildRuntime(info, sheet));
-            solution.InitialiseRuntime(sheet);
-            solution.LaunchRuntime(sheet);
+            Shell.BuildAndLaunch(solution, sheet);
 
             var model = (OpenBELNONORModel)sheet.UI.OpenBELNONORModel;
             IOpenBELNONORVoltage between = model.GetNet(0, 1);

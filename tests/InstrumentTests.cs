@@ -98,12 +98,7 @@ namespace BELNONOR.Tests
             b.App.SelectDesignSheet(b.Logger, panes[0]);
             Application.DoEvents();
 
-            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
-            Assert.True(b.Solution.BuildRuntime(info, b.Sheet));
-            info.IsFirstPass = false;
-            Assert.True(b.Solution.BuildRuntime(info, b.Sheet));
-            b.Solution.InitialiseRuntime(b.Sheet);
-            b.Solution.LaunchRuntime(b.Sheet);
+            Shell.BuildAndLaunch(b.Solution, b.Sheet);
             b.Model = (OpenBELNONORModel)b.Sheet.UI.OpenBELNONORModel;
             b.Switch = (ToggleSwitch)b.Sheet.Breadboard.Components.ComponentList.Single(c => c != null && c.Name.EndsWith(".ToggleSwitch")).BELNONORComponent;
             return b;

@@ -613,21 +613,15 @@ namespace BELNONOR.Tests
             VelneNo.Editor.SyntaxEdit typed = Controls(source.getEditor()).OfType<VelneNo.Editor.SyntaxEdit>().Single(e => e.Text.Contains("class Dino"));
             typed.Text = typed.Text.Replace("// Your setup code goes here", "Serial.println(\"dino runs\");");
             var sheet = (BreadboardSheetWindowsDesktop)app.CurrentSolution.FindSheetType("Breadboard").Single();
-            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
-            Assert.True(app.CurrentSolution.BuildRuntime(info, sheet));
-            info.IsFirstPass = false;
-            Assert.True(app.CurrentSolution.BuildRuntime(info, sheet));
             var console = new JvmTests.Console();
             app.Exec.addStdOutListener(console);
-            app.CurrentSolution.InitialiseRuntime(sheet);
-            app.CurrentSolution.LaunchRuntime(sheet);
+            Shell.BuildAndLaunch(app.CurrentSolution, sheet);
 
             Component board = sheet.Breadboard.Components.ComponentList.Single(c => c != null);
             Assert.Equal("[Dino]Source0.SRC", board.getPropertyValue("Java App"));
             LornedexApp sketch = app.CreateApp(board.getPropertyValue("Java App"));
             sketch.Host = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
-            // (by reflection: its parameter list names a Visual Basic type the tests do not reference)
-            typeof(LornedexApp).GetMethod("StartSim").Invoke(sketch, new object[] { board.BELNONORComponent, sheet, app.CurrentSolution, null, null, app.LicenseManager.CurrentLicenseProvider, board.getPropertyValue("VSCode BelnonorIO") });
+            sketch.StartSim((com.lornedex.apt.PeripheralFactory)board.BELNONORComponent, sheet, app.CurrentSolution, null, null, app.LicenseManager.CurrentLicenseProvider, board.getPropertyValue("VSCode BelnonorIO"));
             sketch.start();
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!console.Text.Contains("dino runs") && clock.ElapsedMilliseconds < 5000)

@@ -205,12 +205,7 @@ namespace BELNONOR.Tests
             // the board's licence check, what launchLornedexApplications does for the board.
             BELNONORSolutionX solution = app.CurrentSolution;
             BELNONORCore.BELNONORApp.Exec.clear();
-            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
-            Assert.True(solution.BuildRuntime(info, sheet));
-            info.IsFirstPass = false;
-            Assert.True(solution.BuildRuntime(info, sheet));
-            solution.InitialiseRuntime(sheet);
-            solution.LaunchRuntime(sheet);
+            Shell.BuildAndLaunch(solution, sheet);
             LornedexApp running = app.CreateApp(board.getPropertyValue("Java App"));
             running.Host = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
             running.StartSim((com.lornedex.apt.PeripheralFactory)board.BELNONORComponent, solution, solution, null, null, app.LicenseManager.CurrentLicenseProvider, board.getPropertyValue("VSCode BelnonorIO"));

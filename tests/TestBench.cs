@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using BELNONOR.Core;
 using com.solvaria.interfaces;
 using com.solvaria.messages;
 using com.solvaria.openBELNONOR;
@@ -337,6 +338,20 @@ namespace BELNONOR.Tests
             LicensingA.Activate();
             app.ShowMain();
             return app;
+        }
+
+        /// <summary>
+        /// Run, past its checks (the year, Solution.IsLicensed), as RunSim goes on: the two-pass
+        /// build of the sheet's runtime, then its start.
+        /// </summary>
+        public static void BuildAndLaunch(BELNONORSolutionX solution, BreadboardSheetWindowsDesktop sheet)
+        {
+            var info = new BuildInfo(BELNONORCore.BELNONORApp, BuildChoices.STANDARD);
+            Xunit.Assert.True(solution.BuildRuntime(info, sheet));
+            info.IsFirstPass = false;
+            Xunit.Assert.True(solution.BuildRuntime(info, sheet));
+            solution.InitialiseRuntime(sheet);
+            solution.LaunchRuntime(sheet);
         }
 
         /// <summary>The first control of type T in a control's tree, depth first.</summary>
