@@ -155,18 +155,8 @@ namespace BELNONOR.Tests
         [Fact]
         public void AJavaSheetIsSavedReopenedAndItsCompileErrorMarksTheLine()
         {
-            BELNONORApplication app = new BELNONORApplication();
-            BELNONORCore.BELNONORApp = app;
-            app.ShowMain();
-            // The provider the program's start registers (licensing itself is refused).
-            app.LicenseManager.RegisterDefaultProvider(new LicensingA());
-            string dir = Path.Combine(Path.GetTempPath(), "belnonor-src-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            FormSaveSolution dlg = new FormSaveSolution();
-            dlg.txtLocation.Text = dir;
-            dlg.txtName.Text = "Blinky";
-            app.OpenSolutionFromFilename(null, "Arduino-SIM,Blinky,Breadboard LED on Pin 13,False");
-            ((BELNONORSolution)app.CurrentSolution).Save(dlg);
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Blinky");
 
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
             Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC");

@@ -50,17 +50,8 @@ namespace BELNONOR.Tests
         [Fact]
         public void AnAsmSourceBuildsThroughTheMpasmStandInStepsAndBlinks()
         {
-            BELNONORApplication app = new BELNONORApplication();
-            BELNONORCore.BELNONORApp = app;
-            app.ShowMain();
-            app.LicenseManager.RegisterDefaultProvider(new LicensingA());
-            string dir = Path.Combine(Path.GetTempPath(), "Belnonor-Asm-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            FormSaveSolution dlg = new FormSaveSolution();
-            dlg.txtLocation.Text = dir;
-            dlg.txtName.Text = "Blinky";
-            app.OpenSolutionFromFilename(null, "Arduino-SIM,Blinky,Breadboard LED on Pin 13,False");
-            ((BELNONORSolution)app.CurrentSolution).Save(dlg);
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Blinky");
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
             var sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "MPASM");
             prj.AddDesign(sheet);
