@@ -469,8 +469,12 @@ namespace BELNONOR.Tests
 
             jvm.getDebuggerInstance(bench.Board, null, null);
             jvm.Start();
-            for (int i = 0; i < 100 && !Equals(jvm.getStaticField("Player.done"), 1); i++)
-                Thread.Sleep(50);
+            // The board's clock runs: every 100th instruction of any sketch waits on it.
+            for (int ms = 0; ms < 5000 && !Equals(jvm.getStaticField("Player.done"), 1); ms++)
+            {
+                bench.Step();
+                Thread.Sleep(1);
+            }
             jvm.stopSim();
             GC.Collect();
             GC.WaitForPendingFinalizers();
@@ -515,8 +519,11 @@ namespace BELNONOR.Tests
                 "  public void setup() { done = 1; }\n  public void loop() { delay(10); }\n}\n", console);
             jvm.getDebuggerInstance(bench.Board, null, null);
             jvm.Start();
-            for (int i = 0; i < 100 && !console.Text.Contains("no phone"); i++)
-                Thread.Sleep(20);
+            for (int ms = 0; ms < 2000 && !(console.Text.Contains("no phone") && Equals(jvm.getStaticField("Remote.done"), 1)); ms++)
+            {
+                bench.Step();
+                Thread.Sleep(1);
+            }
             jvm.stopSim();
             Assert.Equal(1, jvm.getStaticField("Remote.done"));
             Assert.Contains("WelviNex: no phone connected", console.Text);

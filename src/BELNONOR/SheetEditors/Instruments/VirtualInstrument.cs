@@ -230,7 +230,6 @@ namespace BELNONOR.SheetEditors.Instruments
 		private void StartSampling()
 		{
 			mWaitingForTrigger = false;
-			mSampling = true;
 			mCaptureStart = previousSweep;
 			// The capture window is 20 divisions from the sample that started it; e.g. with
 			// TimeDiv 0.001 sampling stops after the first sweep past 0.020 later than that start.
@@ -241,6 +240,9 @@ namespace BELNONOR.SheetEditors.Instruments
 				// sweeps past the finish time still have room.
 				probe.StartSampling(22*TimeDiv); // 22 to allow a bit extra on the end
 			}
+			// Set last: the sweeps (on the simulation's thread) sample only once the window and
+			// the probes' new captures are in place.
+			mSampling = true;
 			captureLight.Sampling = true;
 		}
 
