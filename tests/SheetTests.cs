@@ -17,32 +17,6 @@ namespace BELNONOR.Tests
     public class SheetTests
     {
         /// <summary>
-        /// The pointer comes onto the sheet at x, y and clicks there (a new part picked up by the
-        /// pointer's move is put down on the release); then the window paints.
-        /// </summary>
-        static void Click(BreadboardSheetWindowsDesktop sheet, int x, int y, MouseButtons button = MouseButtons.Left)
-        {
-            sheet.UI.MouseMove(x - 1, y, 0);
-            sheet.UI.MouseMove(x, y, 0);
-            sheet.UI.MouseDown(x, y, (int)button, button == MouseButtons.Left, button == MouseButtons.Right);
-            sheet.UI.MouseUp(x, y, (int)button);
-            Application.DoEvents();
-        }
-
-        static void Wire(BreadboardSheetWindowsDesktop sheet, Component from, int fromPin, Component to, int toPin)
-        {
-            ZalraTro.pinRef a = sheet.UI.getPinsForComponent(from).Values.Single(p => p.PinNumber == fromPin);
-            ZalraTro.pinRef b = sheet.UI.getPinsForComponent(to).Values.Single(p => p.PinNumber == toPin);
-            sheet.UI.LinkMode = true;
-            Click(sheet, a.XScreen, a.YScreen);
-            Click(sheet, b.XScreen, b.YScreen);
-            Click(sheet, b.XScreen, b.YScreen, MouseButtons.Right);
-        }
-
-        static Component[] Parts(BreadboardSheetWindowsDesktop sheet) =>
-            sheet.Breadboard.Components.ComponentList.Where(c => c != null).ToArray();
-
-        /// <summary>
         /// A new breadboard sheet in the solution's project, as Add > SolvaRia makes it, shown.
         /// </summary>
         static BreadboardSheetWindowsDesktop AddBreadboard(BELNONORApplication app, string name)
@@ -94,18 +68,18 @@ namespace BELNONOR.Tests
             Shell.NewArduinoSimSolution(app, "Lcd");
             BreadboardSheetWindowsDesktop sheet = AddBreadboard(app, "Lcd.BELNONOR");
             app.SelectNewComponent("com.solvaria.sim.components.display.lcd.HD44780");
-            Click(sheet, 100, 200);
-            Component lcd = Parts(sheet).Single();
+            Shell.Click(sheet, 100, 200);
+            Component lcd = Shell.Parts(sheet).Single();
             // rs (pin 2), enable (pin 1), d4..d7 (pins 8..11) to net labels D12, D11, D5..D2.
             var wiring = new[] { Tuple.Create(2, "D12"), Tuple.Create(1, "D11"), Tuple.Create(8, "D5"), Tuple.Create(9, "D4"), Tuple.Create(10, "D3"), Tuple.Create(11, "D2") };
             int x = 40;
             foreach (var w in wiring)
             {
                 sheet.AddNet(w.Item2);
-                Click(sheet, x, 60);
+                Shell.Click(sheet, x, 60);
                 x += 60;
-                Component label = Parts(sheet).Last();
-                Wire(sheet, label, 1, lcd, w.Item1);
+                Component label = Shell.Parts(sheet).Last();
+                Shell.Wire(sheet, label, 1, lcd, w.Item1);
             }
 
             // The LCD button of the Arduino editor's code toolbox.
@@ -192,8 +166,8 @@ namespace BELNONOR.Tests
             // The board running the sketch, on a breadboard.
             BreadboardSheetWindowsDesktop sheet = AddBreadboard(app, "Echo.BELNONOR");
             app.SelectNewComponent("com.solvaria.sim.components.uVM.containers.ArduinoStandard");
-            Click(sheet, 200, 200);
-            Component board = Parts(sheet).Single();
+            Shell.Click(sheet, 200, 200);
+            Component board = Shell.Parts(sheet).Single();
             // Its Java App, the sketch's project; its AVR coprocessor without a program (not the
             // Arduino IDE's monitor).
             var settings = ((com.solvaria.sim.OpenBELNONORComponent)board.BELNONORComponent).Properties;

@@ -354,6 +354,38 @@ namespace BELNONOR.Tests
             solution.LaunchRuntime(sheet);
         }
 
+        /// <summary>
+        /// The pointer comes onto the sheet at x, y and clicks there (a new part picked up by the
+        /// pointer's move is put down on the release); then the window paints, which registers the
+        /// parts' pins with the drawing engine.
+        /// </summary>
+        public static void Click(BreadboardSheetWindowsDesktop sheet, int x, int y, MouseButtons button = MouseButtons.Left)
+        {
+            sheet.UI.MouseMove(x - 1, y, 0);
+            sheet.UI.MouseMove(x, y, 0);
+            sheet.UI.MouseDown(x, y, (int)button, button == MouseButtons.Left, button == MouseButtons.Right);
+            sheet.UI.MouseUp(x, y, (int)button);
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// The sheet's link tool (as its toolbar button sets it): a click on one pin, a click on
+        /// the other, and a right click ends the wire.
+        /// </summary>
+        public static void Wire(BreadboardSheetWindowsDesktop sheet, Component from, int fromPin, Component to, int toPin)
+        {
+            ZalraTro.pinRef a = sheet.UI.getPinsForComponent(from).Values.Single(p => p.PinNumber == fromPin);
+            ZalraTro.pinRef b = sheet.UI.getPinsForComponent(to).Values.Single(p => p.PinNumber == toPin);
+            sheet.UI.LinkMode = true;
+            Click(sheet, a.XScreen, a.YScreen);
+            Click(sheet, b.XScreen, b.YScreen);
+            Click(sheet, b.XScreen, b.YScreen, MouseButtons.Right);
+        }
+
+        /// <summary>The parts on a sheet, in the order they were placed.</summary>
+        public static Component[] Parts(BreadboardSheetX sheet) =>
+            sheet.Breadboard.Components.ComponentList.Where(c => c != null).ToArray();
+
         /// <summary>The first control of type T in a control's tree, depth first.</summary>
         public static T Find<T>(Control parent) where T : Control
         {

@@ -38,9 +38,6 @@ namespace BELNONOR.Tests
             "BELNONOR.FirmataHost", "BELNONOR.FirmataClient",
         };
 
-        static Component[] Parts(BreadboardSheetX sheet) =>
-            sheet.Breadboard.Components.ComponentList.Where(c => c != null).ToArray();
-
         /// <summary>
         /// The toolbox's buttons as createBreadboardToolbox makes them from TOOLBOX.XML, each
         /// clicked into the sheet's AddComponentBreadboard: the part is on the sheet with its
@@ -57,7 +54,7 @@ namespace BELNONOR.Tests
             foreach (Button button in panel.Controls.OfType<Button>().ToList())
             {
                 string cls = ((string)button.Tag).Split(',')[0];
-                Component[] before = Parts(sheet);
+                Component[] before = Shell.Parts(sheet);
                 try
                 {
                     sheet.AddComponentBreadboard(button, EventArgs.Empty);
@@ -67,7 +64,7 @@ namespace BELNONOR.Tests
                     failed.Add(cls + ": " + e.GetType().Name + " " + e.Message);
                     continue;
                 }
-                Component placed = Parts(sheet).Except(before).SingleOrDefault();
+                Component placed = Shell.Parts(sheet).Except(before).SingleOrDefault();
                 if (placed == null)
                 {
                     failed.Add(cls + ": not placed");
@@ -109,14 +106,14 @@ namespace BELNONOR.Tests
             const string pic = "belnonor.componentImpl.PICMICROS.PIC16F84A";
             sheet.AddComponentBreadboard(new Button { Tag = pic + ",PIC16F84A" }, EventArgs.Empty);
             sheet.UI.ManualPlace();
-            Assert.Equal(new[] { pic }, Parts(sheet).Select(c => c.Name));
+            Assert.Equal(new[] { pic }, Shell.Parts(sheet).Select(c => c.Name));
 
             File.Delete(sheet.DesignFile.LocalPath);
             sheet.Save(app.CurrentSolution.SolutionDirectory);
             app.CurrentSolution.StartUpProject.Reload("Breadboard");
             Application.DoEvents();
 
-            Assert.Equal(new[] { pic }, Parts(sheet).Select(c => c.Name));
+            Assert.Equal(new[] { pic }, Shell.Parts(sheet).Select(c => c.Name));
             app.SaveAll();
             app.CloseSolution();
         }
