@@ -905,12 +905,11 @@ namespace BELNONOR
             }
             catch (Exception)
             {
-                // A file that is not a solution: loadXml has said so, and the program stays at its
-                // start state with no solution open.
+                // A file that is not a solution: loadXml has said so. The half-made solution is
+                // dropped and the program goes back to its start state, as Close Solution leaves it.
                 theBELNONORSolution = null;
+                CloseSolution();
                 theMainForm.panelFixedToolbars.Controls.Clear();
-                theMainForm.PanelRHS.Visible = false;
-                theMainForm.PanelEditors.Visible = false;
                 System.Windows.Forms.Cursor.Current = Cursors.Default;
                 return;
             }

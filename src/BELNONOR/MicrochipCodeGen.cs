@@ -166,9 +166,10 @@ namespace BELNONOR
             string portParam = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(@params[0]);
             if (mpaSrc.EndsWith(".asm", StringComparison.OrdinalIgnoreCase))
             {
-                targetHex = stripExtension(mpaSrc) + ".hex";
-                targetLst = stripExtension(mpaSrc) + ".lst";
-                targetErrors = stripExtension(mpaSrc) + ".err";
+                string stem = stripExtension(mpaSrc);
+                targetHex = stem + ".hex";
+                targetLst = stem + ".lst";
+                targetErrors = stem + ".err";
 
                 // A hex file newer than the source is reused without assembling again. A stale one
                 // is deleted so that a failed assembly cannot leave an old image looking like a
