@@ -309,5 +309,23 @@ namespace BELNONOR.Tests
             Menu(app, "&Tools", "&Licences").PerformClick();
             Assert.False(view.Visible);
         }
+
+        [Fact]
+        public void ViewMenuItemsShowTheLayoutsOfTheViewStripButtons()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Views");
+            ToolStrip strip = Shell.Find<ToolStrip>(((BELNONORSolution)app.CurrentSolution).getControl());
+            for (int i = 1; i <= 3; i++)
+            {
+                // The view-strip's button i, then View > View i: the same layout of i panes.
+                strip.Items[i - 1].PerformClick();
+                Control layout = app.MainForm.PanelEditors.Controls[0];
+                Menu(app, "&View", "View &" + i).PerformClick();
+                Assert.Same(layout, app.MainForm.PanelEditors.Controls[0]);
+                Assert.Equal(i, layout.Controls.OfType<Panel>().Count());
+            }
+            app.CloseSolution();
+        }
     }
 }

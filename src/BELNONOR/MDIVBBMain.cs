@@ -131,7 +131,7 @@ namespace BELNONOR
 			ToolStripMenuItem menuView = new ToolStripMenuItem("&View");
 			for (int i = 1; i <= 3; i++)
 			{
-				int view = i;
+				int view = i - 1;
 				menuView.DropDownItems.Add(item("View &" + i, (s, e) => { if (App.GetViewManager != null) App.SelectView(view); }));
 			}
 
