@@ -327,5 +327,29 @@ namespace BELNONOR.Tests
             }
             app.CloseSolution();
         }
+
+        [Fact]
+        public void ASolutionSavedWithAnEmptyFirstPaneReopensShowingItsSheets()
+        {
+            BELNONORApplication app = Shell.Start();
+            WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
+            {
+                ((FormSaveSolution)dlg).txtLocation.Text = NewFolder();
+                ((FormSaveSolution)dlg).txtName.Text = "Moved";
+                dlg.DialogResult = DialogResult.OK;
+            });
+            // The breadboard dragged from the tree onto the sketch's pane: the top pane is left empty.
+            DesignSheet source = app.CurrentSolution.GetNamedDesignSheet("[Moved]Source0.SRC");
+            app.SelectDesignSheet(app.CurrentSolution.FindSheetType("Breadboard").Single(), (Panel)source.getEditor().Parent);
+            app.SaveAll();
+            string vsm = File.ReadAllText(app.CurrentSolution.SolutionVSM.LocalPath);
+            app.CloseSolution();
+            int first = 0;
+            app.OpenSolutionFromFilename(app.MostRecentlyUsed.filename(ref first));
+            Assert.Contains("<PANE></PANE>", vsm);
+            Assert.True(app.MainForm.PanelEditors.Contains(app.CurrentSolution.FindSheetType("Breadboard").Single().getEditor()));
+            app.SaveAll();
+            app.CloseSolution();
+        }
     }
 }

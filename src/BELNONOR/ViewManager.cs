@@ -287,9 +287,13 @@ namespace BELNONOR
 
             public DesignSheet GetDefaultDesign()
             {
-                // DefaultViewPanel is used as a raw index and may point at an empty slot, giving
-                // null.
-                return this.view[(int)BELNONORCore.BELNONORApp.CurrentPerspective.DefaultViewPanel];
+                // The perspective's pane, or where that pane is empty the first pane with a sheet.
+                DesignSheet design = this.view[(int)BELNONORCore.BELNONORApp.CurrentPerspective.DefaultViewPanel];
+                for (int i = 0; design == null && i < this.view.Length; i++)
+                {
+                    design = this.view[i];
+                }
+                return design;
             }
 
             private Panel createPanel(DockStyle dock)
