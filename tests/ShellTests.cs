@@ -351,5 +351,47 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
+
+        [Fact]
+        public void ABuyButtonAndTheAppExportAreHandedToTheDesktopsOpener()
+        {
+            // The desktop's opener (xdg-open) as a script that notes what it is handed.
+            string bin = NewFolder(), opened = Path.Combine(bin, "opened"), path = Environment.GetEnvironmentVariable("PATH");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + opened + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try
+            {
+                BELNONORApplication app = Shell.Start();
+                Menu(app, "&Tools", "&Licences").PerformClick();
+                app.MainForm.PanelLicences.Refresh();
+                LicensingA.BuyButton buy = ((System.Collections.IEnumerable)typeof(LicensingA).GetField("buttons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Cast<LicensingA.BuyButton>().First();
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(app.MainForm.PanelLicences, new object[] { new MouseEventArgs(MouseButtons.Left, 1, buy.x + 2, buy.y + 2, 0) });
+                Menu(app, "&Tools", "&Licences").PerformClick();
+
+                // The App editor's export of a reopened DROIDINO solution's sketch (named ARDUINO then).
+                WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
+                {
+                    ((FormSaveSolution)dlg).txtLocation.Text = bin;
+                    ((FormSaveSolution)dlg).txtName.Text = "Export";
+                    dlg.DialogResult = DialogResult.OK;
+                });
+                app.CloseSolution();
+                int first = 0;
+                app.OpenSolutionFromFilename(app.MostRecentlyUsed.filename(ref first));
+                app.ExportBELNONORProxy("[Export]Source0.SRC");
+                app.SaveAll();
+                app.CloseSolution();
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while ((!File.Exists(opened) || File.ReadAllLines(opened).Length < 2) && clock.ElapsedMilliseconds < 5000)
+                    System.Threading.Thread.Sleep(50);
+                Assert.Equal(new[] { "http://www.store.example/PayPayPal.aspx?Product=" + buy.url, Path.Combine(bin, "Export", "Export.rpc") }, File.ReadAllLines(opened));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+        }
     }
 }

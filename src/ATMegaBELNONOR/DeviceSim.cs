@@ -1087,12 +1087,7 @@ namespace ATMegaBELNONOR
                 }
                 if (File.Exists(monitorFile)) {
                     if(!IsArduinoIDEOpen()){
-                        // Mono's shell execute finds the desktop opener for a document but never
-                        // runs it, so under Mono the opener (xdg-open) is started with the sketch.
-                        if (BELNONOR.BELNONORCore.IsRunningOnMono())
-                            Process.Start("xdg-open", "\"" + monitorFile + "\"");
-                        else
-                            Process.Start(monitorFile);
+                        BELNONOR.BELNONORCore.OpenWithDesktop(monitorFile);
                     }
                 }
             }

@@ -34,6 +34,18 @@ namespace BELNONOR
 			return Type.GetType("Mono.Runtime") != null;
 		}
 
+		/// <summary>
+		/// Opens a document or address with the desktop's opener. Mono's shell execute finds the
+		/// opener for it but never runs it, so under Mono the opener (xdg-open) is started with it.
+		/// </summary>
+		public static void OpenWithDesktop(string document)
+		{
+			if (IsRunningOnMono())
+				System.Diagnostics.Process.Start("xdg-open", "\"" + document + "\"");
+			else
+				System.Diagnostics.Process.Start(document);
+		}
+
 		public static Stream getEmbeddedStream(string name)
 		{
 			return Assembly.GetExecutingAssembly().GetManifestResourceStream(name);

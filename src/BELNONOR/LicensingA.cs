@@ -207,10 +207,10 @@ public class LicensingA : ILicenseProvider
             {
                 if (Operators.CompareString(bb.url, "0", false) == 0)
                 {
-                    System.Diagnostics.Process.Start("http://www.store.example/Main.aspx?TAB=7");
+                    BELNONORCore.OpenWithDesktop("http://www.store.example/Main.aspx?TAB=7");
                 }
                 else{
-                    System.Diagnostics.Process.Start("http://www.store.example/PayPayPal.aspx?Product=" + bb.url);
+                    BELNONORCore.OpenWithDesktop("http://www.store.example/PayPayPal.aspx?Product=" + bb.url);
                 }
                 break;
             }

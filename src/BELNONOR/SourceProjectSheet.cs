@@ -1628,7 +1628,7 @@ namespace BELNONOR
 			string msg = v.JVMRunner.ExportRPC(BELNONORApp, appEngine, getSourceFiles().ToArray(), Solution.SolutionDirectory.LocalPath, "115200");
 			if (msg != null && File.Exists(msg))
 			{
-				System.Diagnostics.Process.Start(msg);
+				BELNONORCore.OpenWithDesktop(msg);
 			}
 
 
