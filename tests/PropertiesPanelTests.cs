@@ -55,6 +55,56 @@ namespace BELNONOR.Tests
             }
         }
 
+        // The logo chosen with the pin-out editor's Browse button (a PNG picked in its file dialog)
+        // is stored with the DIP footprint the editor writes, and the code component given the
+        // editor's text draws it on the chip.
+        [Fact]
+        public void TheLogoChosenInThePinOutEditorIsDrawnOnTheChip()
+        {
+            var colour = System.Drawing.Color.FromArgb(12, 34, 56);
+            string png = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            using (var logo = new System.Drawing.Bitmap(6, 3))
+            {
+                using (var gr = System.Drawing.Graphics.FromImage(logo))
+                    gr.Clear(colour);
+                logo.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            app.SelectNewComponent("BELNONOR.CDK.CodeComponent");
+            Shell.Click(sheet, 300, 200);
+            IopenBELNONORProperty pinOut = ((com.solvaria.sim.OpenBELNONORComponent)Shell.Parts(sheet).Last().BELNONORComponent).Properties.getNamedProperty("PinOut");
+            using (var editor = new PinoutEditor())
+            {
+                editor.Deserialise(pinOut.Value);
+                Func<string, Control> control = name => (Control)typeof(PinoutEditor).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                EventHandler choose = (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
+                    if (dialog == null)
+                        return;
+                    AllOf(dialog).OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = png;
+                    AllOf(dialog).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+                };
+                Application.Idle += choose;
+                Click(control("Button1"));
+                Application.Idle -= choose;
+                ((CheckBox)control("checkDIP")).Checked = true;
+                control("txtName").Text = "CHIP";
+                control("lstSpacing").Text = "3";
+                pinOut.Value = editor.serialise();
+            }
+            using (var bmp = new System.Drawing.Bitmap(600, 400))
+            {
+                using (var gr = System.Drawing.Graphics.FromImage(bmp))
+                    sheet.UI.g.draw(new ZalraTro.Platform.GraphicsWinImpl(gr), true);
+                Assert.Contains(Enumerable.Range(0, 600 * 400).Select(i => bmp.GetPixel(i % 600, i / 600).ToArgb()), c => c == colour.ToArgb());
+            }
+            app.SaveAll();
+            app.CloseSolution();
+        }
+        static IEnumerable<Control> AllOf(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllOf(x)));
+
         // The application as the panel and the core's properties see it: descriptions translate
         // to themselves, selecting a sheet does nothing, nothing runs.
         class App : RealProxy

@@ -477,7 +477,6 @@ namespace NorroTo
         private const int COL_NAME = 1;
         private const int COL_IO = 2;
         private SourceGrid.Grid g;
-        private string b64Original;
         private SourceGrid.Grid gOld = default;
         private Bitmap bmp = default;
         private Bitmap bmpView = default;
@@ -599,7 +598,7 @@ namespace NorroTo
             {
                 // Only the first character of the spacing text is kept, so "5 " is stored as "5".
                 // The spacing text must not be empty, or Substring throws.
-                string dataStr = txtName.Text + "," + lstSpacing.Text.Substring(0, 1) + "," + b64Original + ",";
+                string dataStr = txtName.Text + "," + lstSpacing.Text.Substring(0, 1) + "," + logoB64 + ",";
                 // The footprint fields are joined with commas before encoding. A comma inside the
                 // display name would therefore add an extra field.
                 string dataB64 = Convert.ToBase64String(encoding.GetBytes(dataStr));
