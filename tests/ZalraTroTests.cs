@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace BELNONOR.Tests
@@ -66,6 +67,26 @@ namespace BELNONOR.Tests
 
             Assert.True(sheet.g.pick(90, 80, true));
             Assert.Equal("test.Lamp", sheet.g.getPickedObjectName());
+        }
+
+        /// <summary>
+        /// A part turned with the sheet's Rotate Right and put back with Edit > Undo is saved
+        /// unturned, and comes back so when the sheet is read again.
+        /// </summary>
+        [Fact]
+        public void AnUndoneRotationStaysUndoneOnceSavedAndReopened()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            sheet.UI.setSelectedComponent(Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer")));
+            sheet.UI.rotateRight();
+            app.Undo();
+            app.SaveAll();
+            app.CurrentSolution.StartUpProject.Reload("Breadboard");
+            Application.DoEvents();
+
+            Assert.Equal(0, Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer")).rotation);
+            app.CloseSolution();
         }
     }
 }

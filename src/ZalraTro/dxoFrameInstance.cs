@@ -696,6 +696,7 @@ namespace ZalraTro {
                         dxFrame frame = (dxFrame)GraphicsFrame;
                         myComponent.UndoManager.AppendUndo(UndoableAction.ComponentRotate, this, frame.Rotation);
                         frame.Rotation = orientation;
+                        myComponent.Rotation = orientation;
                         myComponent.IsDirty = true;
                     }
                     break; }
