@@ -88,5 +88,33 @@ namespace BELNONOR.Tests
             Assert.Equal(0, Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer")).rotation);
             app.CloseSolution();
         }
+
+        /// <summary>
+        /// A resistor wired to an LED and turned with the sheet's Rotate Right keeps the wire's end
+        /// on its pin: the wire still joins the two pins, and does so once saved and reopened.
+        /// </summary>
+        [Fact]
+        public void ARotatedResistorKeepsItsWireOnItsPinOnceSavedAndReopened()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            app.SelectNewComponent("com.solvaria.sim.components.Breadboard.Resistor");
+            Shell.Click(sheet, 140, 252);
+            app.SelectNewComponent("com.solvaria.sim.components.userio.Led1");
+            Shell.Click(sheet, 308, 252);
+            var resistor = Shell.Parts(sheet)[3];
+            Shell.Wire(sheet, resistor, 2, Shell.Parts(sheet)[4], 1);
+            string[] before = Shell.Nets(sheet);
+            sheet.UI.setSelectedComponent(resistor);
+            sheet.UI.rotateRight();
+            Application.DoEvents();
+            Assert.Equal(before, Shell.Nets(sheet));
+
+            app.SaveAll();
+            app.CurrentSolution.StartUpProject.Reload("Breadboard");
+            Application.DoEvents();
+            Assert.Equal(before, Shell.Nets(sheet));
+            app.CloseSolution();
+        }
     }
 }

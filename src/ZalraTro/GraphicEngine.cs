@@ -2841,6 +2841,7 @@ namespace ZalraTro
 		{
 			if (mySelectedObjects != null)
 			{
+				myLinks.resolveSnapToPins(this, true);
 				mySelectedObjects.rotateLeft();
 				InvokeDraw(false);
 			}
@@ -2849,6 +2850,7 @@ namespace ZalraTro
 		{
 			if (mySelectedObjects != null)
 			{
+				myLinks.resolveSnapToPins(this, true);
 				mySelectedObjects.rotateRight();
 				InvokeDraw(false);
 			}
