@@ -117,5 +117,39 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
+
+        /// <summary>
+        /// A pin diagram sheet (what Add New Pin Diagram Sheet adds, behind the CDK licence) lists
+        /// the pin-diagram parts of CDK.xml in its toolbox. Without the licence the library stays
+        /// out of the part registry; with its parts registered as the registry's scan does once
+        /// CDK is licensed, a pin placed from the toolbox comes back when the sheet is read again.
+        /// </summary>
+        [Fact]
+        public void APinDiagramSheetListsItsPartsAndAPlacedPinComesBack()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Diagram");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, "PinDiagram0.DIA"), null);
+            var sheet = (PinDiagramSheet)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]PinDiagram0.DIA");
+            app.SelectDesignSheet(sheet);
+            Application.DoEvents();
+            Button[] buttons = Shell.Find<FlowLayoutPanel>(sheet.getEditor()).Controls.OfType<Button>().ToArray();
+            string[] names = buttons.Select(b => ((string)b.Tag).Split(',')[0]).ToArray();
+            Assert.Equal(new[] { "Origin", "Frame", "Grid", "Icon", "Image", "PinLine", "PinCircle", "PinConnect", "PinConnectBlue" }
+                .Select(n => "OpenBELNONORLibVB.Drawing." + n), names);
+            Assert.DoesNotContain("CDK.xml", app.skin.getToolbarLibraries().Cast<string>());
+
+            foreach (string name in names)
+                ((BELNONOR.Core.References.ReferenceManagerX)app.References).add(new BELNONOR.Core.References.ReferenceClass(app, name));
+            sheet.AddComponentBreadboard(buttons[6], EventArgs.Empty);
+            sheet.UI.ManualPlace();
+            app.SaveAll();
+            prj.Reload("PinDiagram");
+            Application.DoEvents();
+
+            Assert.Equal(new[] { "OpenBELNONORLibVB.Drawing.PinCircle" }, Shell.Parts(sheet).Select(c => c.Name));
+            app.CloseSolution();
+        }
     }
 }

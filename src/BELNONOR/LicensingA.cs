@@ -440,7 +440,7 @@ public class LicensingA : ILicenseProvider
 
             if (!BELNONORCore.BELNONORApp.LicenseManager.IsCDKLicensed)
             {
-                exclude.Add("CDK.xml", "CDK.xml");
+                exclude.Add("CDK.XML", "CDK.XML");
             }
 
             return exclude;
