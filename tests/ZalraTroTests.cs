@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace BELNONOR.Tests
@@ -66,6 +67,54 @@ namespace BELNONOR.Tests
 
             Assert.True(sheet.g.pick(90, 80, true));
             Assert.Equal("test.Lamp", sheet.g.getPickedObjectName());
+        }
+
+        /// <summary>
+        /// A part turned with the sheet's Rotate Right and put back with Edit > Undo is saved
+        /// unturned, and comes back so when the sheet is read again.
+        /// </summary>
+        [Fact]
+        public void AnUndoneRotationStaysUndoneOnceSavedAndReopened()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            sheet.UI.setSelectedComponent(Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer")));
+            sheet.UI.rotateRight();
+            app.Undo();
+            app.SaveAll();
+            app.CurrentSolution.StartUpProject.Reload("Breadboard");
+            Application.DoEvents();
+
+            Assert.Equal(0, Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer")).rotation);
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// A resistor wired to an LED and turned with the sheet's Rotate Right keeps the wire's end
+        /// on its pin: the wire still joins the two pins, and does so once saved and reopened.
+        /// </summary>
+        [Fact]
+        public void ARotatedResistorKeepsItsWireOnItsPinOnceSavedAndReopened()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            app.SelectNewComponent("com.solvaria.sim.components.Breadboard.Resistor");
+            Shell.Click(sheet, 140, 252);
+            app.SelectNewComponent("com.solvaria.sim.components.userio.Led1");
+            Shell.Click(sheet, 308, 252);
+            var resistor = Shell.Parts(sheet)[3];
+            Shell.Wire(sheet, resistor, 2, Shell.Parts(sheet)[4], 1);
+            string[] before = Shell.Nets(sheet);
+            sheet.UI.setSelectedComponent(resistor);
+            sheet.UI.rotateRight();
+            Application.DoEvents();
+            Assert.Equal(before, Shell.Nets(sheet));
+
+            app.SaveAll();
+            app.CurrentSolution.StartUpProject.Reload("Breadboard");
+            Application.DoEvents();
+            Assert.Equal(before, Shell.Nets(sheet));
+            app.CloseSolution();
         }
     }
 }
