@@ -477,6 +477,7 @@ namespace NorroTo
         private const int COL_NAME = 1;
         private const int COL_IO = 2;
         private SourceGrid.Grid g;
+        private string b64Original;
         private SourceGrid.Grid gOld = default;
         private Bitmap bmp = default;
         private Bitmap bmpView = default;
