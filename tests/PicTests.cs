@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR;
@@ -425,6 +427,32 @@ namespace BELNONOR.Tests
 
                 Assert.Equal("", errors.CriticalErrors);
                 Assert.True(highs > 3 && lows > 3, "LED pin high " + highs + " times, low " + lows + " times");
+            }
+        }
+
+        /// <summary>
+        /// A PIC16F84A placed from the toolbox by an ordinary user: the placing thread's file
+        /// system user is "nobody" (setfsuid), as for a program not run by root. Its outline is
+        /// drawn from a file the part writes where that user may write.
+        /// </summary>
+        [Collection("Application")]
+        public class ForAnOrdinaryUser
+        {
+            [DllImport("libc")]
+            static extern int setfsuid(int uid);
+
+            [Fact]
+            public void APic16F84APlacedFromTheToolboxIsDrawn()
+            {
+                BELNONORApplication app = Shell.Start();
+                BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+                int user = setfsuid(65534);
+                try { sheet.AddComponentBreadboard(new System.Windows.Forms.Button { Tag = "belnonor.componentImpl.PICMICROS.PIC16F84A,PIC16F84A" }, EventArgs.Empty); }
+                finally { setfsuid(user); }
+                sheet.UI.ManualPlace();
+                Assert.True(Shell.Parts(sheet).Last().SVG.IsGraphicSet);
+                app.SaveAll();
+                app.CloseSolution();
             }
         }
     }

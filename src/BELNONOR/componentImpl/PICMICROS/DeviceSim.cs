@@ -1011,10 +1011,10 @@ namespace belnonor.componentImpl.PICMICROS
                 svg = svg.Replace("@SIGNATURE", myDevicePackage.Signature);
 
 
-                // With t empty this writes "\temp.svg", which is relative to the root of the
-                // current drive.
-                File.WriteAllText(t + "\\temp.svg", svg);
-                SVG.SetActiveGraphic(SVG.createGroup(t + "\\temp.svg", DeviceName + myDevicePackage.Signature));
+                var tempSvg = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "temp.svg");
+                File.WriteAllText(tempSvg, svg);
+                SVG.SetActiveGraphic(SVG.createGroup(tempSvg, DeviceName + myDevicePackage.Signature));
+                File.Delete(tempSvg);
             }
             SVG.RefreshAll();
 
