@@ -283,9 +283,9 @@ namespace belnonor.componentImpl.PICMICROS
                         int pc;
                         try
                         {
-                            // The address sits in columns 1 to 6. A line too short or not hex
-                            // there gives pc 0.
-                            pc = picNumeric.Hex2Dec(s.Substring(1, 6).Trim());
+                            // The address starts in the first column (4 digits for 16F
+                            // parts, 6 for 18F). A line too short or not hex there gives pc 0.
+                            pc = picNumeric.Hex2Dec(s.Substring(0, 6).Trim());
                         }
                         catch (Exception ex)
                         {
@@ -355,9 +355,9 @@ namespace belnonor.componentImpl.PICMICROS
                             {
                                 int listFileLineNum = ((int)Math.Round(Conversion.Val(Microsoft.VisualBasic.Strings.Mid(s, 23, 5))));
 
-                                string hex = s.Substring(1, 6).Trim();
-                                // Source lines with no address in columns 1 to 6 are left out of
-                                // both maps.
+                                string hex = s.Substring(0, 6).Trim();
+                                // Source lines with no address in the first 6 columns are left
+                                // out of both maps.
                                 if (hex != "")
                                 {
                                     pc = picNumeric.Hex2Dec(hex);
