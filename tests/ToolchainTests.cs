@@ -38,6 +38,7 @@ namespace BELNONOR.Tests
             "dl      decfsz count,f\n" +
             "        goto dl\n" +
             "        goto loop\n" +
+            "        __CONFIG _CP_OFF & _WDT_OFF & _XT_OSC\n" +   // 15: the word at 0x2007, past the 1K program
             "        end\n";
 
 
@@ -45,7 +46,8 @@ namespace BELNONOR.Tests
         /// An MPASM source project in a solution whose folder has capitals, built as buildMPASM
         /// does behind its PIC licence check for a 16F84A: a source with two wrong lines lists
         /// both with their lines (a click marks the line); mended, it builds, is loaded into a
-        /// 16F84A, steps line by line and toggles RB0.
+        /// 16F84A (its configuration word past the program left out), steps line by line (the
+        /// listing's 2007 is not read as PC 7) and toggles RB0.
         /// </summary>
         [Fact]
         public void AnAsmSourceBuildsThroughTheMpasmStandInStepsAndBlinks()

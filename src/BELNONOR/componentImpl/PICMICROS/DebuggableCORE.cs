@@ -701,7 +701,7 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 // Marks ROM dirty so the next go or step reprograms the device from program.
                 this.isProgrammed = false;
-                Array.Copy(rom, 0, this.program, start, len);
+                Array.Copy(rom, 0, this.program, start, Math.Min(len, this.program.Length - start));
             }
             catch (Exception exception1)
             {
