@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using ATMegaBELNONOR;
+using BELNONOR.Core;
 using com.lornedex.apt;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR;
@@ -233,6 +235,72 @@ namespace BELNONOR.Tests
             var line = new byte[8];
             int n = port.OutputStream.Read(line, 0, line.Length);
             Assert.Equal("Hi", Encoding.ASCII.GetString(line, 0, n));
+        }
+
+        /// <summary>
+        /// A Java blink sketch on an Uno placed on a sheet and left at its default AVR App, the
+        /// Arduino IDE's monitor, with no exported HEX: Run past its checks, then what
+        /// launchLornedexApplications does for the board. Time passes for the sheet while no AVR
+        /// program is loaded, so each delay(500) holds D13 for half a second of the board's time.
+        /// </summary>
+        [Collection("Application")]
+        public class OnARunningSheet
+        {
+            [Fact]
+            public void ABlinkSketchTogglesD13OnAnUnoLeftAtItsDefaultAvrApp()
+            {
+                BELNONORApplication app = Shell.Start();
+                BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+                BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+                File.WriteAllText(new Uri(app.CurrentSolution.SolutionDirectory, "Blink.java").LocalPath,
+                    "import solvaria.alriTor.boards.*;\npublic class Blink extends BelnonorDUO {\n" +
+                    "  public void setup() { pinMode(13, OUTPUT); }\n" +
+                    "  public void loop() { digitalWrite(13, HIGH); delay(500); digitalWrite(13, LOW); delay(500); }\n}\n");
+                var source = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "Java");
+                prj.AddDesign(source);
+                source.addSourceFile("Blink.java");
+                app.SelectNewComponent("com.solvaria.sim.components.uVM.containers.ArduinoStandard");
+                Shell.Click(sheet, 80, 100);
+                Component board = Shell.Parts(sheet).Last();
+                sheet.AddNet("D13");
+                Shell.Click(sheet, 40, 250);
+                Assert.Equal(DeviceSim.PROGRAM_ARDUINO_MONITOR, board.getPropertyValue("AVR App"));
+                ((com.solvaria.sim.OpenBELNONORComponent)board.BELNONORComponent).Properties.getNamedProperty("Java App").Value = source.getProjectExtendedName;
+                app.SaveAll();
+
+                // The desktop opener the monitor hands the sketch to (README): here one that does nothing.
+                string bin = Path.Combine(app.CurrentSolution.SolutionDirectory.LocalPath, "bin");
+                Directory.CreateDirectory(bin);
+                System.Diagnostics.Process.Start("ln", "-s /bin/true \"" + bin + "/xdg-open\"").WaitForExit();
+                string path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+                try { Shell.BuildAndLaunch(app.CurrentSolution, sheet); }
+                finally { Environment.SetEnvironmentVariable("PATH", path); }
+                LornedexApp sketch = app.CreateApp(board.getPropertyValue("Java App"));
+                var uvm = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
+                sketch.Host = uvm;
+                sketch.StartSim(uvm, sheet, app.CurrentSolution, null, null, app.LicenseManager.CurrentLicenseProvider, board.getPropertyValue("VSCode BelnonorIO"));
+                sketch.start();
+                var toggles = new List<double>();
+                bool level = false;
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (toggles.Count < 4 && clock.ElapsedMilliseconds < 20000)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    if (board.Nets.getPin(14).isHigh() != level)
+                    {
+                        level = !level;
+                        toggles.Add(uvm.CurrentTime);
+                    }
+                }
+                sketch.StopSim();
+                app.CurrentSolution.StopSim();
+                app.CurrentSolution.DisposeRuntime();
+                app.CloseSolution();
+                Assert.True(toggles.Count == 4, "D13 toggled at " + string.Join(", ", toggles) + " s");
+                for (int i = 1; i < toggles.Count; i++)
+                    Assert.InRange(toggles[i] - toggles[i - 1], 0.4, 0.6);
+            }
         }
     }
 }

@@ -1330,6 +1330,16 @@ namespace ATMegaBELNONOR
                     return result1;
                 }
             }
+            else
+            {
+                // With no AVR program loaded the step's time passes all the same.
+                if (realTime == null)
+                    realTime = Stopwatch.StartNew();
+                this._elapsedTime += stepInfo.ForecastTimeStep;
+                stepInfo.LocalElapsedTime = this._elapsedTime;
+                stepInfo.ActualElapsedTime = stepInfo.ForecastTimeStep;
+                stepInfo.NextChangeForecast = t;
+            }
             // Reloads can happen even when nothing is loaded, so a sketch that failed to parse is
             // picked up again once the monitored source changes.
             if (_monitoringArduino && this._hexMon.UpdateAvailable)
