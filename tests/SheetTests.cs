@@ -132,15 +132,13 @@ namespace BELNONOR.Tests
             "}\n";
 
         /// <summary>
-        /// Runs the application's message loop, a step at a time, until the condition holds or 20 s
-        /// have passed.
+        /// Runs the application's message loop until the condition holds or 20 s have passed.
         /// </summary>
-        static bool Until(Func<bool> condition, Action step)
+        static bool Until(Func<bool> condition)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!condition() && clock.ElapsedMilliseconds < 20000)
             {
-                step();
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(1);
             }
@@ -188,16 +186,12 @@ namespace BELNONOR.Tests
             {
                 Control[] controls = AllControls(monitor.getEditor()).ToArray();
                 TextBox output = controls.OfType<TextBox>().Single(t => t.Multiline);
-                // The run loop hands the board a zero time step (no AVR program sets it), so its
-                // clock is moved on here a millisecond at a time, as JvmTests' bench does.
-                var uvm = (com.solvaria.sim.components.uVM.uVM)board.BELNONORComponent;
-                Action step = () => uvm.step(0.001, new com.solvaria.openBELNONOR.OpenBELNONORStepInfoImpl());
-                Assert.True(Until(() => output.Text.Contains("ready"), step), output.Text);
+                Assert.True(Until(() => output.Text.Contains("ready")), output.Text);
                 // Typed into the monitor and sent.
                 controls.OfType<TextBox>().Single(t => !t.Multiline).Text = "hello";
                 Button send = controls.OfType<Button>().Single(b => b.Text == "Send");
                 typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(send, new object[] { EventArgs.Empty });
-                Assert.True(Until(() => output.Text.Contains("ready\r\nhello"), step), output.Text);
+                Assert.True(Until(() => output.Text.Contains("ready\r\nhello")), output.Text);
             }
             finally
             {
