@@ -196,8 +196,13 @@ namespace BELNONOR.Tests
             // Each row is later than the one below it; the 555's edges come two a period.
             for (int i = 1; i < rows.Count; i++)
                 Assert.True(rows[i].Time > rows[i - 1].Time);
-            int edges = Enumerable.Range(1, rows.Count - 1).Count(i => rows[i].T != rows[i - 1].T && rows[i].Time > clicks[0] && rows[i].Time <= clicks[1]);
+            var flips = Enumerable.Range(1, rows.Count - 1).Where(i => rows[i].T != rows[i - 1].T).ToList();
+            int edges = flips.Count(i => rows[i].Time > clicks[0] && rows[i].Time <= clicks[1]);
             Assert.InRange((double)edges, 2 * (clicks[1] - clicks[0]) / (High + Low) - 2, 2 * (clicks[1] - clicks[0]) / (High + Low) + 2);
+            // Each level lasts as the analyser shows it, from the edge that started it (the first
+            // high, from the empty capacitor, is longer).
+            for (int k = 2; k < flips.Count; k++)
+                Assert.Equal(rows[flips[k - 1]].T == "1" ? High : Low, rows[flips[k]].Time - rows[flips[k - 1]].Time, 4);
             // The switch goes on and off, each at the model's time of its click (its change
             // comes with the next step, at most the 555's longest).
             var toggles = Enumerable.Range(1, rows.Count - 1).Where(i => rows[i].S != rows[i - 1].S).ToList();

@@ -10,10 +10,10 @@ namespace BELNONOR.SheetEditors.Instruments
     using com.solvaria.sim.components.VirtualInstruments;
 
     /// <summary>
-    /// Logger sheet: registers as a voltage listener on each probe at build time and shows one row
-    /// per change, newest first, holding at most 499 data rows.
+    /// Logger sheet: is the instrument of each of its probes at build time and shows one row per
+    /// sweep in which they change, newest first, holding at most 499 data rows.
     /// </summary>
-    public class PinTraceLogger : DesignSheet, IOpenBELNONORVoltageChangeListener
+    public class PinTraceLogger : DesignSheet, TriggerListener
     {
         private Panel gxPanel;
         private List<LogicAnalyserProbe> probes;
@@ -114,12 +114,7 @@ namespace BELNONOR.SheetEditors.Instruments
                 filter = controlPanel.Filter;
                 foreach (LogicAnalyserProbe p in probes)
                 {
-                    p.registerListener(this);
-                }
-                // The rows are stamped by the scheduler of the breadboard's model.
-                foreach (DesignSheet sheet in Solution.FindSheetType(DESIGN_SHEET_TYPE_BREADBOARD))
-                {
-                    scheduler = ((com.solvaria.openBELNONOR.OpenBELNONORModel)((BreadboardSheetX)sheet).UI.OpenBELNONORModel).getScheduler;
+                    p.Instrument = this;
                 }
                 configureGrid();
                 return true;
@@ -172,14 +167,15 @@ namespace BELNONOR.SheetEditors.Instruments
 
         private bool refreshing;
         private AnalysisFilter filter;
-        private com.solvaria.openBELNONOR.OpenBELNONORSchedular scheduler;
 
-        public void notifyVoltageChanged(IOpenBELNONORVoltage v)
+        public void Display()
+        {
+        }
+
+        // A probe's sweep after its level changed, at the model time t of the change.
+        public void SweepProbes(double t)
         {
             string s = "";
-            // The time the node stamps on the change, as its RisingEdge and FallingEdge read it:
-            // the scheduler's last sweep before the step that made the change.
-            double t = scheduler.CurrentTime;
             // With no filter every change is logged; otherwise only while the filter reports
             // triggered.
             if (filter == null || filter.Triggered)
