@@ -39,7 +39,7 @@ namespace BELNONOR.Tests
         /// The 555's output (pin 3 at 228,142) and the switch's far side (114,114) each run to a
         /// probe of each instrument; C1, R1 and R2 give the 555 its times.
         /// </summary>
-        static string Breadboard(string analyser, string logger) =>
+        static string Breadboard(string analyser, string logger, string c) =>
             "<breadboard type=\"Breadboard\"><GX><XOFFSET>0</XOFFSET><YOFFSET>0</YOFFSET><ZOOM>1</ZOOM></GX><properties></properties><components>\n"
             + Part("com.solvaria.sim.components.VirtualInstruments.LogicAnalyserProbe", 300, 158, "Instrument", analyser, "Name", "T")
             + Part("com.solvaria.sim.components.VirtualInstruments.LogicAnalyserProbe", 350, 158, "Instrument", analyser, "Name", "S")
@@ -49,7 +49,7 @@ namespace BELNONOR.Tests
             + Part("com.solvaria.sim.components.userio.ToggleSwitch", 100, 100)
             + Part("com.solvaria.sim.components.timers.NE555", 200, 100, "C", "C1", "R1-ASTABLE", "R1", "R2-ASTABLE", "R2")
             + Part("com.solvaria.sim.components.Circuit.VDD", 28, 28)
-            + Part("com.solvaria.sim.components.Breadboard.Radial", 100, 250, "Value", "1u", "ValueType", "Capacitance", "ID", "C1")
+            + Part("com.solvaria.sim.components.Breadboard.Radial", 100, 250, "Value", c, "ValueType", "Capacitance", "ID", "C1")
             + Part("com.solvaria.sim.components.Breadboard.Resistor", 150, 280, "Resistance", "10k", "ID", "R1")
             + Part("com.solvaria.sim.components.Breadboard.Resistor", 150, 320, "Resistance", "10k", "ID", "R2")
             + "</components><links><g id=\"NETLIST_REPRESENTATION\" stroke=\"blue\" stroke-width=\"1\">\n"
@@ -72,7 +72,7 @@ namespace BELNONOR.Tests
         /// The solution with its three sheets, the analyser on a 5 ms/div time base (its saved
         /// settings, trace mode and time base index 7), launched.
         /// </summary>
-        static Bench Launch()
+        static Bench Launch(string c = "1u")
         {
             var b = new Bench { App = Shell.Start() };
             Shell.NewArduinoSimSolution(b.App, "Scope");
@@ -81,7 +81,7 @@ namespace BELNONOR.Tests
             string analyser = "[" + prj.DisplayName + "]LogicAnalyser1.VLI", logger = "[" + prj.DisplayName + "]TraceLog1.VLG";
             File.WriteAllText(new Uri(b.Solution.SolutionDirectory, "LogicAnalyser1.VLI").LocalPath,
                 "<VIRTUAL-LOGIC-ANALYSER>\r\n\t<SETTINGS mode=\"1\"  timebase=\"7\"  />\r\n</VIRTUAL-LOGIC-ANALYSER>\r\n");
-            File.WriteAllText(new Uri(b.Solution.SolutionDirectory, "Scope.BELNONOR").LocalPath, Breadboard(analyser, logger));
+            File.WriteAllText(new Uri(b.Solution.SolutionDirectory, "Scope.BELNONOR").LocalPath, Breadboard(analyser, logger, c));
             // What Add > Logic Analyser and Add > Pin Trace Logger do once their dialog is
             // confirmed, then Add > Existing Item with the breadboard.
             foreach (string file in new[] { "LogicAnalyser1.VLI", "TraceLog1.VLG", "Scope.BELNONOR" })
@@ -209,6 +209,25 @@ namespace BELNONOR.Tests
             Assert.Equal(new[] { "1", "0" }, toggles.Select(i => rows[i].S));
             for (int k = 0; k < 2; k++)
                 Assert.InRange(rows[toggles[k]].Time - clicks[k], -1e-9, High);
+        }
+
+        /// <summary>
+        /// With C 10n (about 4.8 kHz) the logger's rows come faster than the grid keeps them: the
+        /// window answers within a second at every turn, and the newest row is within a second of
+        /// the model's time.
+        /// </summary>
+        [Fact]
+        public void ThePinTraceLoggerKeepsUpWithAFast555AndTheWindowAnswers()
+        {
+            Bench b = Launch("10n");
+            SourceGrid.Grid grid = b.Logger.getRuntime().Controls.OfType<SourceGrid.Grid>().Single();
+            var turn = Stopwatch.StartNew();
+            long longest = 0;
+            Run(4000, () => { longest = Math.Max(longest, turn.ElapsedMilliseconds); turn.Restart(); });
+            double model = b.Model.ElapsedTime, newest = double.Parse(((string)grid[1, 0].Value).Split(' ')[0]);
+            Stop(b);
+            Assert.InRange(longest, 0, 1000);
+            Assert.InRange(model - newest, 0, 1);
         }
     }
 }

@@ -239,6 +239,11 @@ namespace BELNONOR.SheetEditors.Instruments
             {
                 try
                 {
+                    // Only the newest 499 pairs can stay in the grid; older ones are not inserted.
+                    while (updateQueue.Count > 2 * 499)
+                    {
+                        updateQueue.Dequeue();
+                    }
                     while (updateQueue.Count > 0)
                     {
                         double cur = Convert.ToDouble(updateQueue.Dequeue());
