@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BELNONOR.Core;
 using BELNONOR.SheetEditors.Instruments;
@@ -72,7 +73,7 @@ namespace BELNONOR.Tests
         /// The solution with its three sheets, the analyser on a 5 ms/div time base (its saved
         /// settings, trace mode and time base index 7), launched.
         /// </summary>
-        static Bench Launch(string c = "1u")
+        static Bench Launch(string c = "1u", bool launch = true)
         {
             var b = new Bench { App = Shell.Start() };
             Shell.NewArduinoSimSolution(b.App, "Scope");
@@ -97,6 +98,8 @@ namespace BELNONOR.Tests
             b.App.SelectDesignSheet(b.Analyser, panes[1]);
             b.App.SelectDesignSheet(b.Logger, panes[0]);
             Application.DoEvents();
+            if (!launch)
+                return b;
 
             Shell.BuildAndLaunch(b.Solution, b.Sheet);
             b.Model = (OpenBELNONORModel)b.Sheet.UI.OpenBELNONORModel;
@@ -228,6 +231,31 @@ namespace BELNONOR.Tests
             Stop(b);
             Assert.InRange(longest, 0, 1000);
             Assert.InRange(model - newest, 0, 1);
+        }
+
+        static void Click(Control c) =>
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+
+        /// <summary>
+        /// A probe's Instrument drop-down in the properties panel lists the solution's instrument
+        /// sheets; the logger picked there for the analyser's probe T takes T as its own probe.
+        /// </summary>
+        [Fact]
+        public void TheProbesInstrumentListOffersTheAnalyserAndTheLogger()
+        {
+            Bench b = Launch(launch: false);
+            Component t = Shell.Parts(b.Sheet).First(c => c.BELNONORComponent is LogicAnalyserProbe);
+            b.Sheet.SelectComponent(t);
+            Control names = b.App.PropertyEditor.Controls["Panel1"], values = b.App.PropertyEditor.Controls["Panel2"];
+            Click(names.Controls["Instrument"]);
+            Click(values.Controls.OfType<PictureBox>().Single());
+            ListBox list = values.Controls.OfType<ListBox>().Single();
+            Assert.Equal(new[] { "--Scope--", "LogicAnalyser1.VLI", "TraceLog1.VLG" }, list.Items.Cast<object>().Select(i => i.ToString()));
+            list.SelectedIndex = 2;
+            Click(list);
+            Assert.Contains(t.BELNONORComponent, Shell.Find<LogControlBox>(b.Logger.getEditor()).Probes);
+            b.App.SaveAll();
+            b.App.CloseSolution();
         }
     }
 }

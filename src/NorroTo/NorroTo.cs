@@ -1707,7 +1707,7 @@ namespace NorroTo
 
             if (PopulateApplicationsEvent != null)
             {
-                PopulateApplicationsEvent(msgList, "Instruments");
+                PopulateApplicationsEvent(msgList, "VLI");
             }
 
             string savedProject = "";
