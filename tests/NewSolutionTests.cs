@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BELNONOR.Core;
+using BELNONOR.SheetEditors.Instruments;
 using Xunit;
 
 namespace BELNONOR.Tests
@@ -102,6 +105,53 @@ namespace BELNONOR.Tests
             // Reading it back names the DROIDINO sheet ARDUINO (older Droidino projects); that
             // counts as a change, so it is saved before closing.
             app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// The solution tree's context menu: Add Pin Trace Logger on the project adds a logger
+        /// sheet once its dialog is confirmed, and Add Existing Project on the solution adds the
+        /// project of the .SIM picked in its file dialog, with its sheets.
+        /// </summary>
+        [Fact]
+        public void TheTreesMenuAddsAPinTraceLoggerAndAnExistingProject()
+        {
+            BELNONORApplication app = Start();
+            New(app.OpenNewBoogieSolution, "Other");
+            string other = app.CurrentSolution.StartUpProject.DesignFile.LocalPath;
+            app.CloseSolution();
+            Shell.NewArduinoSimSolution(app, "Main");
+            var solution = (BELNONORSolution)app.CurrentSolution;
+            TreeView tree = solution.getControl().Controls.OfType<TreeView>().Single();
+            void Command(TreeNode node, string text, Action<Form> answer)
+            {
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0) });
+                ToolStripItem item = tree.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
+                Assert.True(item.Available);
+                EventHandler idle = (s, e) =>
+                {
+                    Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                    if (dlg != null && dlg.DialogResult == DialogResult.None)
+                        answer(dlg);
+                };
+                Application.Idle += idle;
+                try { item.PerformClick(); }
+                finally { Application.Idle -= idle; }
+            }
+
+            Command(solution.StartUpProject.Node, "Add Pin Trace Logger", dlg => dlg.DialogResult = DialogResult.OK);
+            Assert.IsType<PinTraceLogger>(solution.GetNamedDesignSheet("[Main]TraceLog0.VLG"));
+            app.SaveAll();   // closing a changed solution would ask first
+            // The file dialog: the path typed into its File name box, then Open.
+            IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+            Command(solution.RootNode, "Add Existing Project", dlg =>
+            {
+                All(dlg).OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = other;
+                All(dlg).OfType<Button>().Single(c => c.Text == "Open").PerformClick();
+            });
+            Assert.Equal(new[] { "Main", "Other" }, solution.Projects.Select(p => p.DisplayName));
+            Assert.NotNull(solution.GetNamedDesignSheet("[Other]BoogieBB.BELNONOR"));
             app.CloseSolution();
         }
     }

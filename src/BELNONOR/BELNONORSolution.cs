@@ -89,6 +89,7 @@ namespace BELNONOR
 		ToolStripItem menuAddLCD;
 
 		ToolStripItem menuAddLogicAnalyser;
+		ToolStripItem menuAddPinTraceLogger;
 		ToolStripItem menuAddAutoFAB;
 		ToolStripItem menuAddBELNONOR;
 		
@@ -196,6 +197,7 @@ namespace BELNONOR
 		{
 			//Instruments
             menuAddLogicAnalyser = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Logic Analyser", (Image) BELNONORCore.getEmbeddedBitmap("Tree_LogicAnalyser.bmp"), new System.EventHandler(this.ContextActionAddLogicAnalyser)));
+            menuAddPinTraceLogger = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Pin Trace Logger", (Image) BELNONORCore.getEmbeddedBitmap("Tree_LogicAnalyser.bmp"), new System.EventHandler(this.ContextActionAddPinTraceLogger)));
 		}
         
 		
@@ -238,6 +240,7 @@ namespace BELNONOR
 			if (BELNONORCore.BELNONORApp.CurrentPerspective is SolvaRiaPerspective)
 			{
 				allGroups = new List<ToolStripMenuItem>();
+				menuAddExistingProject = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Existing Project", (Image) BELNONORCore.getEmbeddedBitmap("Tree_BELNONORProject.bmp"), new System.EventHandler(this.ContextActionAddExistingProject)));
                 createInstruments();
 				
 				createSourceProjects();
@@ -373,7 +376,7 @@ namespace BELNONOR
 					{
                         // Null entries are skipped by ShowMenus, so items not created under the
                         // current perspective or licence can be listed here without checks.
-                        ShowMenus(new ToolStripItem[]{menuAddAndroidResource, menuAddWelviNexDesignSheet, menuAddBELNONOR, menuAddFlowCode, menuAddMPASMSourceProject, menuAddArduinoJavaSourceProject, menuAddBoogieSourceProject, menuAddSequencer, menuAddLogicAnalyser, menuAddLCD, menuAddAutoFAB, menuAddAndroidResource, menuAddMicrochipCodeGen, menuAddArduinoCodeGen, menuAddXMLSourceFile, menuAddPinDiagram});
+                        ShowMenus(new ToolStripItem[]{menuAddAndroidResource, menuAddWelviNexDesignSheet, menuAddBELNONOR, menuAddFlowCode, menuAddMPASMSourceProject, menuAddArduinoJavaSourceProject, menuAddBoogieSourceProject, menuAddSequencer, menuAddLogicAnalyser, menuAddPinTraceLogger, menuAddLCD, menuAddAutoFAB, menuAddAndroidResource, menuAddMicrochipCodeGen, menuAddArduinoCodeGen, menuAddXMLSourceFile, menuAddPinDiagram});
 						// The non-short-circuit & evaluates both sides, which is harmless here
 						// because both are plain null comparisons.
 						if (menuEditPaste != null & copiedNode != null)
