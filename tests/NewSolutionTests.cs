@@ -154,5 +154,26 @@ namespace BELNONOR.Tests
             Assert.NotNull(solution.GetNamedDesignSheet("[Other]BoogieBB.BELNONOR"));
             app.CloseSolution();
         }
+        /// <summary>
+        /// A sheet double-clicked in the solution tree shows in the pane, also where a pin trace
+        /// logger was dragged onto it.
+        /// </summary>
+        [Fact]
+        public void ASheetDoubleClickedInTheTreeShowsInThePane()
+        {
+            BELNONORApplication app = Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, "TraceLog1.VLG"), null);
+            app.SelectView(0);
+            Panel pane = app.GetViewManager.View.Controls.OfType<Panel>().Single();
+            app.SelectDesignSheet(prj.GetNamedDesignSheet("[Gates]TraceLog1.VLG"), pane);
+            TreeView tree = ((BELNONORSolution)app.CurrentSolution).getControl().Controls.OfType<TreeView>().Single();
+            tree.SelectedNode = sheet.Node;
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { EventArgs.Empty });
+            Assert.Equal(new Control[] { sheet.getEditor() }, pane.Controls.Cast<Control>());
+            app.SaveAll();
+            app.CloseSolution();
+        }
     }
 }

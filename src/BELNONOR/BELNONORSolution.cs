@@ -319,7 +319,8 @@ namespace BELNONOR
 			if (n.Tag is DesignSheet)
 			{
 				DesignSheet d = (DesignSheet) n.Tag;
-				BELNONORCore.BELNONORApp.SelectDesignSheet(d);
+				// Forced, so the sheet shows in its pane even where another sheet is shown.
+				BELNONORCore.BELNONORApp.SelectDesignSheet(d, null, true);
 				
 				BELNONORCore.BELNONORApp.PropertyEditor.setProperties(d.SheetProperties, d,"Design Sheet Properties");
 			}
