@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BELNONOR.Core;
 using BELNONOR.SheetEditors.Instruments;
@@ -39,7 +40,7 @@ namespace BELNONOR.Tests
         /// The 555's output (pin 3 at 228,142) and the switch's far side (114,114) each run to a
         /// probe of each instrument; C1, R1 and R2 give the 555 its times.
         /// </summary>
-        static string Breadboard(string analyser, string logger) =>
+        static string Breadboard(string analyser, string logger, string c) =>
             "<breadboard type=\"Breadboard\"><GX><XOFFSET>0</XOFFSET><YOFFSET>0</YOFFSET><ZOOM>1</ZOOM></GX><properties></properties><components>\n"
             + Part("com.solvaria.sim.components.VirtualInstruments.LogicAnalyserProbe", 300, 158, "Instrument", analyser, "Name", "T")
             + Part("com.solvaria.sim.components.VirtualInstruments.LogicAnalyserProbe", 350, 158, "Instrument", analyser, "Name", "S")
@@ -49,7 +50,7 @@ namespace BELNONOR.Tests
             + Part("com.solvaria.sim.components.userio.ToggleSwitch", 100, 100)
             + Part("com.solvaria.sim.components.timers.NE555", 200, 100, "C", "C1", "R1-ASTABLE", "R1", "R2-ASTABLE", "R2")
             + Part("com.solvaria.sim.components.Circuit.VDD", 28, 28)
-            + Part("com.solvaria.sim.components.Breadboard.Radial", 100, 250, "Value", "1u", "ValueType", "Capacitance", "ID", "C1")
+            + Part("com.solvaria.sim.components.Breadboard.Radial", 100, 250, "Value", c, "ValueType", "Capacitance", "ID", "C1")
             + Part("com.solvaria.sim.components.Breadboard.Resistor", 150, 280, "Resistance", "10k", "ID", "R1")
             + Part("com.solvaria.sim.components.Breadboard.Resistor", 150, 320, "Resistance", "10k", "ID", "R2")
             + "</components><links><g id=\"NETLIST_REPRESENTATION\" stroke=\"blue\" stroke-width=\"1\">\n"
@@ -72,7 +73,7 @@ namespace BELNONOR.Tests
         /// The solution with its three sheets, the analyser on a 5 ms/div time base (its saved
         /// settings, trace mode and time base index 7), launched.
         /// </summary>
-        static Bench Launch()
+        static Bench Launch(string c = "1u", bool launch = true)
         {
             var b = new Bench { App = Shell.Start() };
             Shell.NewArduinoSimSolution(b.App, "Scope");
@@ -81,7 +82,7 @@ namespace BELNONOR.Tests
             string analyser = "[" + prj.DisplayName + "]LogicAnalyser1.VLI", logger = "[" + prj.DisplayName + "]TraceLog1.VLG";
             File.WriteAllText(new Uri(b.Solution.SolutionDirectory, "LogicAnalyser1.VLI").LocalPath,
                 "<VIRTUAL-LOGIC-ANALYSER>\r\n\t<SETTINGS mode=\"1\"  timebase=\"7\"  />\r\n</VIRTUAL-LOGIC-ANALYSER>\r\n");
-            File.WriteAllText(new Uri(b.Solution.SolutionDirectory, "Scope.BELNONOR").LocalPath, Breadboard(analyser, logger));
+            File.WriteAllText(new Uri(b.Solution.SolutionDirectory, "Scope.BELNONOR").LocalPath, Breadboard(analyser, logger, c));
             // What Add > Logic Analyser and Add > Pin Trace Logger do once their dialog is
             // confirmed, then Add > Existing Item with the breadboard.
             foreach (string file in new[] { "LogicAnalyser1.VLI", "TraceLog1.VLG", "Scope.BELNONOR" })
@@ -97,6 +98,8 @@ namespace BELNONOR.Tests
             b.App.SelectDesignSheet(b.Analyser, panes[1]);
             b.App.SelectDesignSheet(b.Logger, panes[0]);
             Application.DoEvents();
+            if (!launch)
+                return b;
 
             Shell.BuildAndLaunch(b.Solution, b.Sheet);
             b.Model = (OpenBELNONORModel)b.Sheet.UI.OpenBELNONORModel;
@@ -196,14 +199,63 @@ namespace BELNONOR.Tests
             // Each row is later than the one below it; the 555's edges come two a period.
             for (int i = 1; i < rows.Count; i++)
                 Assert.True(rows[i].Time > rows[i - 1].Time);
-            int edges = Enumerable.Range(1, rows.Count - 1).Count(i => rows[i].T != rows[i - 1].T && rows[i].Time > clicks[0] && rows[i].Time <= clicks[1]);
+            var flips = Enumerable.Range(1, rows.Count - 1).Where(i => rows[i].T != rows[i - 1].T).ToList();
+            int edges = flips.Count(i => rows[i].Time > clicks[0] && rows[i].Time <= clicks[1]);
             Assert.InRange((double)edges, 2 * (clicks[1] - clicks[0]) / (High + Low) - 2, 2 * (clicks[1] - clicks[0]) / (High + Low) + 2);
+            // Each level lasts as the analyser shows it, from the edge that started it (the first
+            // high, from the empty capacitor, is longer).
+            for (int k = 2; k < flips.Count; k++)
+                Assert.Equal(rows[flips[k - 1]].T == "1" ? High : Low, rows[flips[k]].Time - rows[flips[k - 1]].Time, 4);
             // The switch goes on and off, each at the model's time of its click (its change
             // comes with the next step, at most the 555's longest).
             var toggles = Enumerable.Range(1, rows.Count - 1).Where(i => rows[i].S != rows[i - 1].S).ToList();
             Assert.Equal(new[] { "1", "0" }, toggles.Select(i => rows[i].S));
             for (int k = 0; k < 2; k++)
                 Assert.InRange(rows[toggles[k]].Time - clicks[k], -1e-9, High);
+        }
+
+        /// <summary>
+        /// With C 10n (about 4.8 kHz) the logger's rows come faster than the grid keeps them: the
+        /// window answers within a second at every turn, and the newest row is within a second of
+        /// the model's time.
+        /// </summary>
+        [Fact]
+        public void ThePinTraceLoggerKeepsUpWithAFast555AndTheWindowAnswers()
+        {
+            Bench b = Launch("10n");
+            SourceGrid.Grid grid = b.Logger.getRuntime().Controls.OfType<SourceGrid.Grid>().Single();
+            var turn = Stopwatch.StartNew();
+            long longest = 0;
+            Run(4000, () => { longest = Math.Max(longest, turn.ElapsedMilliseconds); turn.Restart(); });
+            double model = b.Model.ElapsedTime, newest = double.Parse(((string)grid[1, 0].Value).Split(' ')[0]);
+            Stop(b);
+            Assert.InRange(longest, 0, 1000);
+            Assert.InRange(model - newest, 0, 1);
+        }
+
+        static void Click(Control c) =>
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+
+        /// <summary>
+        /// A probe's Instrument drop-down in the properties panel lists the solution's instrument
+        /// sheets; the logger picked there for the analyser's probe T takes T as its own probe.
+        /// </summary>
+        [Fact]
+        public void TheProbesInstrumentListOffersTheAnalyserAndTheLogger()
+        {
+            Bench b = Launch(launch: false);
+            Component t = Shell.Parts(b.Sheet).First(c => c.BELNONORComponent is LogicAnalyserProbe);
+            b.Sheet.SelectComponent(t);
+            Control names = b.App.PropertyEditor.Controls["Panel1"], values = b.App.PropertyEditor.Controls["Panel2"];
+            Click(names.Controls["Instrument"]);
+            Click(values.Controls.OfType<PictureBox>().Single());
+            ListBox list = values.Controls.OfType<ListBox>().Single();
+            Assert.Equal(new[] { "--Scope--", "LogicAnalyser1.VLI", "TraceLog1.VLG" }, list.Items.Cast<object>().Select(i => i.ToString()));
+            list.SelectedIndex = 2;
+            Click(list);
+            Assert.Contains(t.BELNONORComponent, Shell.Find<LogControlBox>(b.Logger.getEditor()).Probes);
+            b.App.SaveAll();
+            b.App.CloseSolution();
         }
     }
 }
