@@ -1249,6 +1249,7 @@ namespace ATMegaBELNONOR
         public  double step(double timeStep, IopenBELNONORStepInfo stepInfo)
         {
             double t = 0.01;
+            double newTick = stepInfo.ForecastTimeStep;
 
             //Be ware that changes must be implimented in sweepPins function
             if (loaded)
@@ -1264,7 +1265,6 @@ namespace ATMegaBELNONOR
                         _lastPerformanceUpdated = 0;
                     }
 
-                    double newTick = stepInfo.ForecastTimeStep;
                     // Cleared before the loop so only changes made during this step can end it
                     // early.
                     outputChanged = false;
@@ -1307,14 +1307,6 @@ namespace ATMegaBELNONOR
                     {
                         t = Math.Min(t, uart1.Step(timeStep));
                     }
-                    // _elapsedTime holds only simulated seconds. draw compares it with the
-                    // stopwatch to show the speed as a percentage of real time.
-                    this._elapsedTime += newTick;
-                    stepInfo.LocalElapsedTime = this._elapsedTime;
-                    stepInfo.ActualElapsedTime = newTick;
-                    // t starts at 0.01 s and is only lowered by the UART, so the host is never
-                    // asked to wait longer than 10 ms.
-                    stepInfo.NextChangeForecast = t;
 
 
                 }
@@ -1325,16 +1317,20 @@ namespace ATMegaBELNONOR
                     return result1;
                 }
             }
-            else
+            else if (realTime == null)
             {
-                // With no AVR program loaded the step's time passes all the same.
-                if (realTime == null)
-                    realTime = Stopwatch.StartNew();
-                this._elapsedTime += stepInfo.ForecastTimeStep;
-                stepInfo.LocalElapsedTime = this._elapsedTime;
-                stepInfo.ActualElapsedTime = stepInfo.ForecastTimeStep;
-                stepInfo.NextChangeForecast = t;
+                // With no AVR program loaded the step's time passes all the same, shown against
+                // real time from the first step.
+                realTime = Stopwatch.StartNew();
             }
+            // _elapsedTime holds only simulated seconds. draw compares it with the
+            // stopwatch to show the speed as a percentage of real time.
+            this._elapsedTime += newTick;
+            stepInfo.LocalElapsedTime = this._elapsedTime;
+            stepInfo.ActualElapsedTime = newTick;
+            // t starts at 0.01 s and is only lowered by the UART, so the host is never
+            // asked to wait longer than 10 ms.
+            stepInfo.NextChangeForecast = t;
             // Reloads can happen even when nothing is loaded, so a sketch that failed to parse is
             // picked up again once the monitored source changes.
             if (_monitoringArduino && this._hexMon.UpdateAvailable)
