@@ -588,9 +588,6 @@ namespace BELNONOR.Tests
     [Collection("Application")]
     public class DroidinoSolutionTests
     {
-        static IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent) =>
-            parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
-
         /// <summary>
         /// File > New > DROIDINO Solution, its dialog confirmed; a line typed into its sketch; then
         /// what Run does past its checks (the year, the licence): the two-pass build (the sketch
@@ -601,23 +598,10 @@ namespace BELNONOR.Tests
         public void ANewDROIDINOSolutionsSketchCompilesAndRunsOnTheTemplatesBoard()
         {
             BELNONORApplication app = Shell.Start();
-            string location = Path.Combine(Path.GetTempPath(), "belnonor-dino-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(location);
-            EventHandler confirm = (s, e) =>
-            {
-                FormSaveSolution dlg = System.Windows.Forms.Application.OpenForms.OfType<FormSaveSolution>().FirstOrDefault(f => f.Visible);
-                if (dlg == null || dlg.DialogResult == System.Windows.Forms.DialogResult.OK)
-                    return;
-                dlg.txtLocation.Text = location;
-                dlg.txtName.Text = "Dino";
-                dlg.DialogResult = System.Windows.Forms.DialogResult.OK;
-            };
-            System.Windows.Forms.Application.Idle += confirm;
-            try { app.OpenNewDROIDINOSolution(false); }
-            finally { System.Windows.Forms.Application.Idle -= confirm; }
+            Shell.New(() => app.OpenNewDROIDINOSolution(false), "Dino");
 
             var source = (SourceProjectSheet)app.CurrentSolution.GetNamedDesignSheet("[Dino]Source0.SRC");
-            VelneNo.Editor.SyntaxEdit typed = Controls(source.getEditor()).OfType<VelneNo.Editor.SyntaxEdit>().Single(e => e.Text.Contains("class Dino"));
+            VelneNo.Editor.SyntaxEdit typed = Shell.AllControls(source.getEditor()).OfType<VelneNo.Editor.SyntaxEdit>().Single(e => e.Text.Contains("class Dino"));
             typed.Text = typed.Text.Replace("// Your setup code goes here", "Serial.println(\"dino runs\");");
             var sheet = (BreadboardSheetWindowsDesktop)app.CurrentSolution.FindSheetType("Breadboard").Single();
             var console = new JvmTests.Console();

@@ -26,34 +26,6 @@ namespace BELNONOR.Tests
             return app;
         }
 
-        /// <summary>
-        /// Runs a File > New handler; its Save Solution dialog, once shown, gets the name and a new
-        /// folder under the temp folder, and OK.
-        /// </summary>
-        static void New(Action handler, string name)
-        {
-            string location = Path.Combine(Path.GetTempPath(), "belnonor-new-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(location);
-            EventHandler confirm = (s, e) =>
-            {
-                FormSaveSolution dlg = Application.OpenForms.OfType<FormSaveSolution>().FirstOrDefault(f => f.Visible);
-                if (dlg == null || dlg.DialogResult == DialogResult.OK)
-                    return;
-                dlg.txtLocation.Text = location;
-                dlg.txtName.Text = name;
-                dlg.DialogResult = DialogResult.OK;
-            };
-            Application.Idle += confirm;
-            try
-            {
-                handler();
-            }
-            finally
-            {
-                Application.Idle -= confirm;
-            }
-        }
-
         static string Saved(BELNONORApplication app, string file)
         {
             return File.ReadAllText(new Uri(app.CurrentSolution.SolutionDirectory, file).LocalPath);
@@ -63,7 +35,7 @@ namespace BELNONOR.Tests
         public void ABoogieSolutionHasTheTemplateBreadboardAndABoogieSourceSheet()
         {
             BELNONORApplication app = Start();
-            New(app.OpenNewBoogieSolution, "Boogie1");
+            Shell.New(app.OpenNewBoogieSolution, "Boogie1");
 
             Assert.Equal(new[] { "BoogieBB.BELNONOR" }, app.CurrentSolution.FindSheetType("Breadboard").Select(s => s.DisplayName));
             SourceProjectSheet source = (SourceProjectSheet)app.CurrentSolution.GetNamedDesignSheet("[Boogie1]Source0.SRC");
@@ -77,7 +49,7 @@ namespace BELNONOR.Tests
         public void ADROIDSolutionHasABreadboardAndADROIDINOSourceSheet()
         {
             BELNONORApplication app = Start();
-            New(app.OpenNewDROIDSolution, "Droid1");
+            Shell.New(app.OpenNewDROIDSolution, "Droid1");
 
             Assert.Equal(new[] { "BoogieBB.BELNONOR" }, app.CurrentSolution.FindSheetType("Breadboard").Select(s => s.DisplayName));
             Assert.Contains("language=\"DROIDINO\"", Saved(app, "Source0.SRC"));
@@ -89,7 +61,7 @@ namespace BELNONOR.Tests
         public void ADROIDINOSolutionsSketchIsSavedAndOpensAgainFromItsVSM()
         {
             BELNONORApplication app = Start();
-            New(() => app.OpenNewDROIDINOSolution(false), "Dino1");
+            Shell.New(() => app.OpenNewDROIDINOSolution(false), "Dino1");
             string solutionFile = app.CurrentSolution.SolutionVSM.LocalPath;
 
             Assert.Contains("<SOURCE>Dino1.java</SOURCE>", Saved(app, "Source0.SRC"));
@@ -117,7 +89,7 @@ namespace BELNONOR.Tests
         public void TheTreesMenuAddsAPinTraceLoggerAndAnExistingProject()
         {
             BELNONORApplication app = Start();
-            New(app.OpenNewBoogieSolution, "Other");
+            Shell.New(app.OpenNewBoogieSolution, "Other");
             string other = app.CurrentSolution.StartUpProject.DesignFile.LocalPath;
             app.CloseSolution();
             Shell.NewArduinoSimSolution(app, "Main");
@@ -129,27 +101,13 @@ namespace BELNONOR.Tests
                     .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0) });
                 ToolStripItem item = tree.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
                 Assert.True(item.Available);
-                EventHandler idle = (s, e) =>
-                {
-                    Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
-                    if (dlg != null && dlg.DialogResult == DialogResult.None)
-                        answer(dlg);
-                };
-                Application.Idle += idle;
-                try { item.PerformClick(); }
-                finally { Application.Idle -= idle; }
+                Shell.WithDialogs(item.PerformClick, answer);
             }
 
             Command(solution.StartUpProject.Node, "Add Pin Trace Logger", dlg => dlg.DialogResult = DialogResult.OK);
             Assert.IsType<PinTraceLogger>(solution.GetNamedDesignSheet("[Main]TraceLog0.VLG"));
             app.SaveAll();   // closing a changed solution would ask first
-            // The file dialog: the path typed into its File name box, then Open.
-            IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-            Command(solution.RootNode, "Add Existing Project", dlg =>
-            {
-                All(dlg).OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = other;
-                All(dlg).OfType<Button>().Single(c => c.Text == "Open").PerformClick();
-            });
+            Command(solution.RootNode, "Add Existing Project", dlg => Shell.ChooseFile(dlg, other));
             Assert.Equal(new[] { "Main", "Other" }, solution.Projects.Select(p => p.DisplayName));
             Assert.NotNull(solution.GetNamedDesignSheet("[Other]BoogieBB.BELNONOR"));
             app.CloseSolution();

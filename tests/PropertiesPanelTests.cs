@@ -78,17 +78,7 @@ namespace BELNONOR.Tests
             {
                 editor.Deserialise(pinOut.Value);
                 Func<string, Control> control = name => (Control)typeof(PinoutEditor).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
-                EventHandler choose = (s, e) =>
-                {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
-                    if (dialog == null)
-                        return;
-                    AllOf(dialog).OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = png;
-                    AllOf(dialog).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
-                };
-                Application.Idle += choose;
-                Click(control("Button1"));
-                Application.Idle -= choose;
+                Shell.WithDialogs(() => Click(control("Button1")), dialog => Shell.ChooseFile(dialog, png));
                 ((CheckBox)control("checkDIP")).Checked = true;
                 control("txtName").Text = "CHIP";
                 control("lstSpacing").Text = "3";
@@ -103,7 +93,6 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
-        static IEnumerable<Control> AllOf(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllOf(x)));
 
         // The application as the panel and the core's properties see it: descriptions translate
         // to themselves, selecting a sheet does nothing, nothing runs.

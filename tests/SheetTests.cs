@@ -38,28 +38,15 @@ namespace BELNONOR.Tests
         static string Prompted(Action action)
         {
             string shown = null;
-            EventHandler read = (s, e) =>
+            Shell.WithDialogs(action, box =>
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
-                if (box == null || shown != null)
+                if (shown != null)
                     return;
-                shown = AllControls(box).OfType<TextBox>().First().Text;
+                shown = Shell.AllControls(box).OfType<TextBox>().First().Text;
                 box.DialogResult = DialogResult.OK;
-            };
-            Application.Idle += read;
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Application.Idle -= read;
-            }
+            });
             return shown;
         }
-
-        static IEnumerable<Control> AllControls(Control c) =>
-            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
 
         [Fact]
         public void TheLiquidCrystalPromptShowsThePinsWiredToTheHD44780()
@@ -184,7 +171,7 @@ namespace BELNONOR.Tests
             running.start();
             try
             {
-                Control[] controls = AllControls(monitor.getEditor()).ToArray();
+                Control[] controls = Shell.AllControls(monitor.getEditor()).ToArray();
                 TextBox output = controls.OfType<TextBox>().Single(t => t.Multiline);
                 Assert.True(Until(() => output.Text.Contains("ready")), output.Text);
                 // Typed into the monitor and sent.

@@ -60,36 +60,6 @@ namespace BELNONOR.Tests
             app.CloseSolution();
         }
 
-        /// <summary>
-        /// Runs a handler that shows modal dialogs; each time the program idles, the visible dialog
-        /// (the topmost modal form) is handed to answer.
-        /// </summary>
-        static void WithDialogs(Action handler, Action<Form> answer)
-        {
-            EventHandler idle = (s, e) =>
-            {
-                Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
-                if (dlg != null && dlg.DialogResult == DialogResult.None)
-                    answer(dlg);
-            };
-            Application.Idle += idle;
-            try
-            {
-                handler();
-            }
-            finally
-            {
-                Application.Idle -= idle;
-            }
-        }
-
-        static string NewFolder()
-        {
-            string location = Path.Combine(Path.GetTempPath(), "belnonor-shell-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(location);
-            return location;
-        }
-
         static ToolStripMenuItem Menu(BELNONORApplication app, string menu, string item)
         {
             ToolStripMenuItem top = app.MainForm.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == menu);
@@ -100,13 +70,8 @@ namespace BELNONOR.Tests
         public void ASolutionNamedWithASpaceIsMadeSavedClosedAndReopenedWithItsSketch()
         {
             BELNONORApplication app = Shell.Start();
-            string location = NewFolder();
-            WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
-            {
-                ((FormSaveSolution)dlg).txtLocation.Text = location;
-                ((FormSaveSolution)dlg).txtName.Text = "Blink Five";
-                dlg.DialogResult = DialogResult.OK;
-            });
+            string location = Shell.NewFolder();
+            Shell.New(() => app.OpenNewDROIDINOSolution(false), "Blink Five", location);
             string folder = Path.Combine(location, "Blink Five");
             Assert.True(File.Exists(Path.Combine(folder, "Blink Five.VSM")));
             Assert.True(File.Exists(Path.Combine(folder, "Blink Five.SIM")));
@@ -133,7 +98,7 @@ namespace BELNONOR.Tests
             bool refused = false;
             try
             {
-                WithDialogs(app.OpenNewDROIDSolution, dlg =>
+                Shell.WithDialogs(app.OpenNewDROIDSolution, dlg =>
                 {
                     FormSaveSolution save = (FormSaveSolution)dlg;
                     if (save.txtName.Text == "" && !refused)
@@ -163,11 +128,11 @@ namespace BELNONOR.Tests
         public void AFileThatIsNotASolutionLeavesTheProgramAtItsStart()
         {
             BELNONORApplication app = Shell.Start();
-            string bad = Path.Combine(NewFolder(), "bad.VSM");
+            string bad = Path.Combine(Shell.NewFolder(), "bad.VSM");
             File.WriteAllText(bad, "not a solution");
             string message = null;
             // "Invalid Solution File" is shown and answered.
-            WithDialogs(() => app.OpenSolutionFromFilename(bad), dlg =>
+            Shell.WithDialogs(() => app.OpenSolutionFromFilename(bad), dlg =>
             {
                 message = string.Join(" ", dlg.Controls.Cast<Control>().Select(c => c.Text)) + dlg.Text;
                 dlg.DialogResult = DialogResult.OK;
@@ -213,7 +178,7 @@ namespace BELNONOR.Tests
             // Delete on the renamed node, confirmed: it leaves the tree at once, with its file.
             TreeNode renamed = Nodes(tree.Nodes).Single(n => n.Tag is DesignSheet && ((DesignSheet)n.Tag).DesignFile.LocalPath.EndsWith("Renamed.BELNONOR"));
             rightClick(renamed);
-            WithDialogs(() => command("Delete").PerformClick(), dlg => dlg.DialogResult = DialogResult.OK);
+            Shell.WithDialogs(() => command("Delete").PerformClick(), dlg => dlg.DialogResult = DialogResult.OK);
             Assert.DoesNotContain(renamed, Nodes(tree.Nodes));
             Assert.False(File.Exists(Path.Combine(dir, "Renamed.BELNONOR")));
             Assert.NotNull(node("Breadboard1.BELNONOR"));
@@ -231,12 +196,7 @@ namespace BELNONOR.Tests
         {
             BELNONORApplication app = Shell.Start();
             Assert.False(app.MainForm.PanelEditors.Visible);
-            WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
-            {
-                ((FormSaveSolution)dlg).txtLocation.Text = NewFolder();
-                ((FormSaveSolution)dlg).txtName.Text = "Panes";
-                dlg.DialogResult = DialogResult.OK;
-            });
+            Shell.New(() => app.OpenNewDROIDINOSolution(false), "Panes");
             // View 2: the breadboard's pane takes the top half of the editors area.
             DesignSheet breadboard = app.CurrentSolution.FindSheetType("Breadboard").Single();
             Panel pane = app.GetViewManager.getPanel(breadboard);
@@ -249,12 +209,7 @@ namespace BELNONOR.Tests
         public void AReopenedSolutionsBreadboardPartListScrollsToItsLastPart()
         {
             BELNONORApplication app = Shell.Start();
-            WithDialogs(app.OpenNewDROIDSolution, dlg =>
-            {
-                ((FormSaveSolution)dlg).txtLocation.Text = NewFolder();
-                ((FormSaveSolution)dlg).txtName.Text = "Parts";
-                dlg.DialogResult = DialogResult.OK;
-            });
+            Shell.New(app.OpenNewDROIDSolution, "Parts");
             app.SaveAll();
             app.CloseSolution();
             int first = 0;
@@ -279,7 +234,7 @@ namespace BELNONOR.Tests
             bool before = BELNONOROptions.IsEditorShowLinesEnabled;
             try
             {
-                WithDialogs(() => Menu(app, "&Tools", "&Options...").PerformClick(), dlg =>
+                Shell.WithDialogs(() => Menu(app, "&Tools", "&Options...").PerformClick(), dlg =>
                 {
                     CheckBox lines = dlg.Controls.OfType<CheckBox>().Single(c => c.Text == "Show line numbers in editors");
                     lines.Checked = !lines.Checked;
@@ -332,12 +287,7 @@ namespace BELNONOR.Tests
         public void ASolutionSavedWithAnEmptyFirstPaneReopensShowingItsSheets()
         {
             BELNONORApplication app = Shell.Start();
-            WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
-            {
-                ((FormSaveSolution)dlg).txtLocation.Text = NewFolder();
-                ((FormSaveSolution)dlg).txtName.Text = "Moved";
-                dlg.DialogResult = DialogResult.OK;
-            });
+            Shell.New(() => app.OpenNewDROIDINOSolution(false), "Moved");
             // The breadboard dragged from the tree onto the sketch's pane: the top pane is left empty.
             DesignSheet source = app.CurrentSolution.GetNamedDesignSheet("[Moved]Source0.SRC");
             app.SelectDesignSheet(app.CurrentSolution.FindSheetType("Breadboard").Single(), (Panel)source.getEditor().Parent);
@@ -356,7 +306,7 @@ namespace BELNONOR.Tests
         public void ABuyButtonAndTheAppExportAreHandedToTheDesktopsOpener()
         {
             // The desktop's opener (xdg-open) as a script that notes what it is handed.
-            string bin = NewFolder(), opened = Path.Combine(bin, "opened"), path = Environment.GetEnvironmentVariable("PATH");
+            string bin = Shell.NewFolder(), opened = Path.Combine(bin, "opened"), path = Environment.GetEnvironmentVariable("PATH");
             File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + opened + "'\n");
             System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
             Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
@@ -371,12 +321,7 @@ namespace BELNONOR.Tests
                 Menu(app, "&Tools", "&Licences").PerformClick();
 
                 // The App editor's export of a reopened DROIDINO solution's sketch (named ARDUINO then).
-                WithDialogs(() => app.OpenNewDROIDINOSolution(false), dlg =>
-                {
-                    ((FormSaveSolution)dlg).txtLocation.Text = bin;
-                    ((FormSaveSolution)dlg).txtName.Text = "Export";
-                    dlg.DialogResult = DialogResult.OK;
-                });
+                Shell.New(() => app.OpenNewDROIDINOSolution(false), "Export", bin);
                 app.CloseSolution();
                 int first = 0;
                 app.OpenSolutionFromFilename(app.MostRecentlyUsed.filename(ref first));

@@ -397,6 +397,65 @@ namespace BELNONOR.Tests
             return null;
         }
 
+        /// <summary>A control's tree, depth first.</summary>
+        public static IEnumerable<Control> AllControls(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
+
+        /// <summary>Mono's file dialog answered: the path typed into its File name box, then Open.</summary>
+        public static void ChooseFile(Form dialog, string path)
+        {
+            AllControls(dialog).OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            AllControls(dialog).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+        }
+
+        /// <summary>
+        /// A new folder under the temp folder.
+        /// </summary>
+        public static string NewFolder()
+        {
+            string location = Path.Combine(Path.GetTempPath(), "belnonor-shell-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(location);
+            return location;
+        }
+
+        /// <summary>
+        /// Runs a File > New handler; its Save Solution dialog, once shown, gets the name and the
+        /// location (by default a new folder under the temp folder), and OK.
+        /// </summary>
+        public static void New(Action handler, string name, string location = null)
+        {
+            location = location ?? NewFolder();
+            WithDialogs(handler, dlg =>
+            {
+                ((FormSaveSolution)dlg).txtLocation.Text = location;
+                ((FormSaveSolution)dlg).txtName.Text = name;
+                dlg.DialogResult = DialogResult.OK;
+            });
+        }
+
+        /// <summary>
+        /// Runs a handler that shows modal dialogs; each time the program idles, the visible dialog
+        /// (the topmost modal form) is handed to answer.
+        /// </summary>
+        public static void WithDialogs(Action handler, Action<Form> answer)
+        {
+            EventHandler idle = (s, e) =>
+            {
+                Form dlg = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (dlg != null && dlg.DialogResult == DialogResult.None)
+                    answer(dlg);
+            };
+            Application.Idle += idle;
+            try
+            {
+                handler();
+            }
+            finally
+            {
+                Application.Idle -= idle;
+            }
+        }
+
         /// <summary>
         /// File > New > Arduino Simulation Solution, as OpenNewArduinoSimSolution does once its
         /// dialog is confirmed, in a new folder under the temp folder: a saved solution with one
@@ -404,10 +463,8 @@ namespace BELNONOR.Tests
         /// </summary>
         public static void NewArduinoSimSolution(BELNONORApplication app, string name)
         {
-            string location = Path.Combine(Path.GetTempPath(), "belnonor-shell-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(location);
             FormSaveSolution dlg = new FormSaveSolution();
-            dlg.txtLocation.Text = location;
+            dlg.txtLocation.Text = NewFolder();
             dlg.txtName.Text = name;
             app.OpenSolutionFromFilename(null, "Arduino-SIM," + dlg.txtName.Text + ",Breadboard LED on Pin 13,False");
             ((BELNONORSolution)app.CurrentSolution).Save(dlg);
