@@ -303,6 +303,38 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void AProjectAddedFromAnotherSolutionIsSavedInItsOwnFolderAndReopened()
+        {
+            BELNONORApplication app = Shell.Start();
+            // The other solution, Gates: its sheet Gates.BELNONOR holds an inverter, a buffer and VDD.
+            Shell.OpenGates(app);
+            app.SaveAll();
+            string other = app.CurrentSolution.StartUpProject.DesignFile.LocalPath;
+            app.CloseSolution();
+            // Main (saved as from a second Gates): its own sheet of the same name holds two inverters.
+            Shell.OpenGates(app, Shell.GatesSheet.Replace("Logic.Buffer", "Logic.Inverter"));
+            ((BELNONORSolution)app.CurrentSolution).Save(new FormSaveSolution { txtLocation = { Text = Shell.NewFolder() }, txtName = { Text = "Main" } });
+            app.SaveAll();
+            string vsm = app.CurrentSolution.SolutionVSM.LocalPath;
+            Func<string[]> files = () => new[] { Path.GetDirectoryName(vsm), Path.GetDirectoryName(other) }.SelectMany(Directory.GetFiles)
+                .Where(f => f != vsm).Select(f => f + "\n" + File.ReadAllText(f)).ToArray();
+            string[] before = files();
+
+            // Add Existing Project on the solution node, once its file dialog gives Gates.SIM; then Ctrl+S:
+            // the files of both folders but Main.VSM keep their content.
+            app.AddExistingBELNONORProject(other);
+            app.SaveAll();
+            Assert.Equal(before, files());
+            app.CloseSolution();
+            int first = 0;
+            app.OpenSolutionFromFilename(app.MostRecentlyUsed.filename(ref first));
+            Func<string, string[]> parts = name => Shell.Parts((BreadboardSheetX)app.CurrentSolution.GetNamedDesignSheet(name)).Select(c => c.BELNONORComponent.GetType().Name).ToArray();
+            Assert.Equal(new[] { "Inverter", "Inverter", "VDD" }, parts("[Main]Gates.BELNONOR"));
+            Assert.Equal(new[] { "Inverter", "Buffer", "VDD" }, parts("[Gates]Gates.BELNONOR"));
+            app.CloseSolution();
+        }
+
+        [Fact]
         public void ABuyButtonAndTheAppExportAreHandedToTheDesktopsOpener()
         {
             // The desktop's opener (xdg-open) as a script that notes what it is handed.

@@ -168,13 +168,14 @@ namespace BELNONOR.Core
 
 		/// <summary>
 		/// The project file goes into the solution directory under the solution's folder name
-		/// when it has no file there yet; sheets that name the old project follow the new name.
-		/// Each sheet is then saved into the same directory, and the project file last.
+		/// when it has no file yet, or on Save As (the two directories differ) when its file is
+		/// elsewhere; sheets that name the old project follow the new name. Each sheet is then
+		/// saved into the project's directory, and the project file last.
 		/// </summary>
 		public virtual void Save(Uri solutionDirectory, Uri previousSolutionDirectory)
 		{
 			string oldName = Name;
-			if (DesignFile == null || !BELNONORApp.PlatformToolkit.MatchDirectory(solutionDirectory, DesignFile))
+			if (DesignFile == null || solutionDirectory != previousSolutionDirectory && !BELNONORApp.PlatformToolkit.MatchDirectory(solutionDirectory, DesignFile))
 			{
 				DesignFile = new Uri(solutionDirectory, BELNONORSolutionX.getFolderFromURI(solutionDirectory) + Extension);
 				if (theTreeNode != null)
@@ -185,7 +186,7 @@ namespace BELNONOR.Core
 			{
 				if (!newName.Equals(oldName))
 					design.updateNewProjectPointers(newName, oldName);
-				design.Save(solutionDirectory);
+				design.Save(ProjectDirectory);
 			}
 			BELNONORApp.PlatformToolkit.WriteStringToUri(DesignFile, ToXml(false));
 		}
