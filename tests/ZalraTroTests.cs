@@ -91,7 +91,9 @@ namespace BELNONOR.Tests
 
         /// <summary>
         /// A resistor wired to an LED and turned with the sheet's Rotate Right keeps the wire's end
-        /// on its pin: the wire still joins the two pins, and does so once saved and reopened.
+        /// on its pin: the wire still joins the two pins. Edit > Undo puts the part and the wire's
+        /// end back together (after two turns, the first turn stays), and the wire still joins the
+        /// pins once saved and reopened.
         /// </summary>
         [Fact]
         public void ARotatedResistorKeepsItsWireOnItsPinOnceSavedAndReopened()
@@ -107,6 +109,14 @@ namespace BELNONOR.Tests
             string[] before = Shell.Nets(sheet);
             sheet.UI.setSelectedComponent(resistor);
             sheet.UI.rotateRight();
+            Application.DoEvents();
+            Assert.Equal(before, Shell.Nets(sheet));
+            sheet.UI.rotateRight();
+            app.Undo();
+            Application.DoEvents();
+            Assert.Equal(90, resistor.rotation);
+            Assert.Equal(before, Shell.Nets(sheet));
+            app.Undo();
             Application.DoEvents();
             Assert.Equal(before, Shell.Nets(sheet));
 

@@ -2841,7 +2841,10 @@ namespace ZalraTro
 		{
 			if (mySelectedObjects != null)
 			{
+				UndoManager.UndoSnapshot();
 				myLinks.resolveSnapToPins(this, true);
+				foreach (dxLink link in myLinks.dependentsubsetFromPins(mySelectedObjects.getAllSelectedPins(this)))
+					link.UndoSnapShot(UndoManager);
 				mySelectedObjects.rotateLeft();
 				InvokeDraw(false);
 			}
@@ -2850,7 +2853,10 @@ namespace ZalraTro
 		{
 			if (mySelectedObjects != null)
 			{
+				UndoManager.UndoSnapshot();
 				myLinks.resolveSnapToPins(this, true);
+				foreach (dxLink link in myLinks.dependentsubsetFromPins(mySelectedObjects.getAllSelectedPins(this)))
+					link.UndoSnapShot(UndoManager);
 				mySelectedObjects.rotateRight();
 				InvokeDraw(false);
 			}
