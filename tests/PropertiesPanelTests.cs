@@ -230,6 +230,31 @@ namespace BELNONOR.Tests
             }
         }
 
+        // With 15 rows, as a DIP chip has, a pane tall enough for all shows no scroll bar; the pane
+        // shortened after the part is shown gets a bar whose end, as far as the user can move it,
+        // shows the last row whole.
+        [Fact]
+        public void TheScrollBarReachesTheLastRowAfterThePaneIsShortened()
+        {
+            using (var rig = new Rig(p =>
+            {
+                for (int i = 0; i < 10; i++)
+                    p.add(p.createProperty("P" + i));
+            }))
+            {
+                VScrollBar bar = rig.Panel.Controls.OfType<VScrollBar>().Single();
+                rig.Window.Height = 600;
+                Assert.False(bar.Visible);
+
+                rig.Window.Height = 300;
+                bar.Value = bar.Maximum - bar.LargeChange + 1;
+                Raise(bar, "OnScroll", new ScrollEventArgs(ScrollEventType.ThumbPosition, bar.Value));
+
+                Assert.True(bar.Visible);
+                Assert.InRange(rig.Names.Controls["P9"].Bottom, 0, rig.Names.Height);
+            }
+        }
+
         // A "(sketch)" property lists its fixed options, then the solution's sketches under a
         // header per project; a pick stores "[project]name" and the row shows the name.
         [Fact]

@@ -697,7 +697,6 @@ namespace NorroTo
                 propertyLabels = new Collection();
                 VScrollBar1.Visible = false;
                 IopenBELNONORProperty[] l = myProperties.getProperties();
-                int y = 0;
                 for (int i = 0; i <= l.Length - 1; i += 1)
                 {
                     IopenBELNONORProperty op = l[i];
@@ -705,33 +704,43 @@ namespace NorroTo
                     {
                         addPropertyName(op);
                         addPropertyValue(op);
-
-                        y += FONT_HEIGHT;
                     }
-                }
-                // y becomes how far the rows plus 34 pixels overrun the control. For example 20
-                // rows give 340 + 34 - 392 = -18, so no scroll bar is shown. Maximum is set even
-                // when the bar is hidden.
-                y = y + 34 - this.Height;
-                VScrollBar1.Minimum = 0;
-                VScrollBar1.SmallChange = FONT_HEIGHT;
-                VScrollBar1.Value = 0;
-                if (y > 0)
-                {
-                    VScrollBar1.Maximum = y;
-
-                    VScrollBar1.Visible = true;
-
-                }
-                else //no need for scroll bar visible = false
-                {
-                    VScrollBar1.Maximum = y;
-                    VScrollBar1.Visible = false;
                 }
 
                 previoush = -1;
-                ResizeControls(0, false);
+                SetScrollRange();
             }
+        }
+
+        /// <summary>
+        /// Sets the bar for the rows in Panel1 and shows them from the top row; Panel1_SizeChanged
+        /// calls it again when the pane is resized. y is how far the rows overrun Panel1, in whole
+        /// rows. A row is 16 high, so Panel1 shows (Height + 1) / 17 whole rows: 15 rows in a
+        /// Panel1 164 high, which shows 9, give 255 - 153 = 102, and when all rows fit y is 0 or
+        /// less and no scroll bar is shown. The user can move the bar only up to Maximum -
+        /// LargeChange + 1, so with LargeChange a row Maximum is y + 16. Maximum is set even when
+        /// the bar is hidden.
+        /// </summary>
+        private void SetScrollRange()
+        {
+            int y = Panel1.Controls.Count * FONT_HEIGHT - (Panel1.Height + 1) / FONT_HEIGHT * FONT_HEIGHT;
+            VScrollBar1.Minimum = 0;
+            VScrollBar1.SmallChange = FONT_HEIGHT;
+            VScrollBar1.LargeChange = FONT_HEIGHT;
+            VScrollBar1.Value = 0;
+            if (y > 0)
+            {
+                VScrollBar1.Maximum = y + FONT_HEIGHT - 1;
+
+                VScrollBar1.Visible = true;
+
+            }
+            else //no need for scroll bar visible = false
+            {
+                VScrollBar1.Maximum = y;
+                VScrollBar1.Visible = false;
+            }
+            ResizeControls(0, false);
         }
 
         private void addPropertyName(IopenBELNONORProperty prop)
@@ -2252,6 +2261,7 @@ namespace NorroTo
             {
                 ctl.Width = Panel1.Width;
             }
+            SetScrollRange();
         }
 
         private void PanelDescription_Paint(object sender, PaintEventArgs e)
