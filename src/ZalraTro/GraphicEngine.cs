@@ -2837,14 +2837,23 @@ namespace ZalraTro
 		{
 			mySelectedObjects.clear();
 		}
+		/// <summary>
+		/// Before a turn, as a move begins: the open undo step is closed, the wires' ends stick to
+		/// the pins, and the wires on the selected pins are recorded for undo, so one Undo puts the
+		/// part and its wires back.
+		/// </summary>
+		private void RotateBegin()
+		{
+			UndoManager.UndoSnapshot();
+			myLinks.resolveSnapToPins(this, true);
+			foreach (dxLink link in myLinks.dependentsubsetFromPins(mySelectedObjects.getAllSelectedPins(this)))
+				link.UndoSnapShot(UndoManager);
+		}
 		public void rotateLeft()
 		{
 			if (mySelectedObjects != null)
 			{
-				UndoManager.UndoSnapshot();
-				myLinks.resolveSnapToPins(this, true);
-				foreach (dxLink link in myLinks.dependentsubsetFromPins(mySelectedObjects.getAllSelectedPins(this)))
-					link.UndoSnapShot(UndoManager);
+				RotateBegin();
 				mySelectedObjects.rotateLeft();
 				InvokeDraw(false);
 			}
@@ -2853,10 +2862,7 @@ namespace ZalraTro
 		{
 			if (mySelectedObjects != null)
 			{
-				UndoManager.UndoSnapshot();
-				myLinks.resolveSnapToPins(this, true);
-				foreach (dxLink link in myLinks.dependentsubsetFromPins(mySelectedObjects.getAllSelectedPins(this)))
-					link.UndoSnapShot(UndoManager);
+				RotateBegin();
 				mySelectedObjects.rotateRight();
 				InvokeDraw(false);
 			}
