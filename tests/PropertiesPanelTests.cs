@@ -255,6 +255,28 @@ namespace BELNONOR.Tests
             }
         }
 
+        // Scrolling with a row's editor open moves the editor with its row: every value stays
+        // beside its name and the text box beside the row it was opened on.
+        [Fact]
+        public void AnOpenEditorScrollsWithItsRow()
+        {
+            using (var rig = new Rig(p =>
+            {
+                for (int i = 0; i < 10; i++)
+                    p.add(p.createProperty("P" + i));
+            }))
+            {
+                VScrollBar bar = rig.Panel.Controls.OfType<VScrollBar>().Single();
+                rig.Window.Height = 300;
+                rig.Select("R1-ASTABLE");
+                bar.Value = 17;
+                Raise(bar, "OnScroll", new ScrollEventArgs(ScrollEventType.SmallIncrement, 17));
+
+                Assert.All(rig.Names.Controls.Cast<Control>(), name => Assert.Equal(name.Top, rig.ValueLabel(name.Name).Top));
+                Assert.Equal(rig.ValueLabel("R1-ASTABLE").Top, rig.Values.Controls.OfType<TextBox>().Single().Top);
+            }
+        }
+
         // A "(sketch)" property lists its fixed options, then the solution's sketches under a
         // header per project; a pick stores "[project]name" and the row shows the name.
         [Fact]

@@ -2161,8 +2161,9 @@ namespace NorroTo
 
         /// <summary>
         /// Lays out rows by position in each panel's Controls collection, not by property. Panel1
-        /// and Panel2 rows therefore line up only while both collections hold the same count in the
-        /// same order.
+        /// and Panel2 rows therefore line up only while both collections hold their rows in the
+        /// same order. Panel2's rows are its Labels; an open editor (text box, button, list) is
+        /// moved as far as the rows, so it stays where it was opened beside its row.
         /// </summary>
         private void ResizeControls(int topcontrol, bool suspend)
         {
@@ -2173,6 +2174,7 @@ namespace NorroTo
             // nothing. drawProperties resets it to -1 to force a layout at offset 0.
             if (newTop != previoush)
             {
+                int shift = newTop - previoush;
                 previoush = newTop;
 
                 if (suspend)
@@ -2188,8 +2190,15 @@ namespace NorroTo
                 newTop = previoush;
                 foreach (Control ctl in Panel2.Controls)
                 {
-                    ctl.Top = newTop;
-                    newTop += FONT_HEIGHT;
+                    if (ctl is Label)
+                    {
+                        ctl.Top = newTop;
+                        newTop += FONT_HEIGHT;
+                    }
+                    else
+                    {
+                        ctl.Top += shift;
+                    }
                 }
                 if (suspend)
                 {
