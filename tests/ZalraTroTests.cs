@@ -92,8 +92,8 @@ namespace BELNONOR.Tests
         /// <summary>
         /// A resistor wired to an LED and turned with the sheet's Rotate Right keeps the wire's end
         /// on its pin: the wire still joins the two pins. Edit > Undo puts the part and the wire's
-        /// end back together (after two turns, the first turn stays), and the wire still joins the
-        /// pins once saved and reopened.
+        /// end back together (after two turns, the first turn stays); a turn after an Undo turns the
+        /// wire's end with the part again, and the wire still joins the pins once saved and reopened.
         /// </summary>
         [Fact]
         public void ARotatedResistorKeepsItsWireOnItsPinOnceSavedAndReopened()
@@ -118,12 +118,54 @@ namespace BELNONOR.Tests
             Assert.Equal(before, Shell.Nets(sheet));
             app.Undo();
             Application.DoEvents();
+            sheet.UI.rotateRight();
+            Application.DoEvents();
             Assert.Equal(before, Shell.Nets(sheet));
 
             app.SaveAll();
             app.CurrentSolution.StartUpProject.Reload("Breadboard");
             Application.DoEvents();
             Assert.Equal(before, Shell.Nets(sheet));
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// The buffer, wired on both sides, dragged down with the sheet's Move tool: one Edit >
+        /// Undo puts it and both wires' ends back, joined; a drag after an Undo takes the wires'
+        /// ends along again. An Undo right after opening changes nothing.
+        /// </summary>
+        [Fact]
+        public void OneUndoOfADragPutsThePartAndItsWiresBack()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            var buffer = Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer"));
+            string[] before = Shell.Nets(sheet);
+            app.Undo();
+            Application.DoEvents();
+            Assert.Equal(before, Shell.Nets(sheet));
+            sheet.UI.MoveMove = true;
+            void Drag()
+            {
+                sheet.UI.MouseMove(139, 56, 0);
+                sheet.UI.MouseMove(140, 56, 0);
+                sheet.UI.MouseDown(140, 56, (int)MouseButtons.Left, true, false);
+                Application.DoEvents();
+                sheet.UI.MouseMove(140, 140, (int)MouseButtons.Left);
+                sheet.UI.MouseUp(140, 140, (int)MouseButtons.Left);
+                Application.DoEvents();
+            }
+            Drag();
+            app.Undo();
+            Application.DoEvents();
+            Drag();
+            Assert.Equal(before, Shell.Nets(sheet));
+            app.Undo();
+            Application.DoEvents();
+
+            Assert.Equal(56, buffer.y);
+            Assert.Equal(before, Shell.Nets(sheet));
+            app.SaveAll();
             app.CloseSolution();
         }
     }

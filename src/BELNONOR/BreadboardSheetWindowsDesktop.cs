@@ -28,9 +28,6 @@ namespace BELNONOR
         public BreadboardSheetWindowsDesktop(BELNONORProjectX project, Uri filename) : base(project, filename)
         {
         }
-        public override void Reloaded()
-        {
-        }
         public void selectActivate()
         {
             BELNONORCore.BELNONORApp.SelectCurrentDesignSheet(this, null);

@@ -1532,6 +1532,7 @@ namespace ZalraTro
 			new dxRECT(uiState.ScreenRectangle);
 			if (!selectionPasted)
 			{
+				globalPins.RefreshPinSnapCoords(this);
 				myLinks.resolveSnapToPins(this, true);
 			}
 			selectionPasted = false;
@@ -2845,6 +2846,7 @@ namespace ZalraTro
 		private void RotateBegin()
 		{
 			UndoManager.UndoSnapshot();
+			globalPins.RefreshPinSnapCoords(this);
 			myLinks.resolveSnapToPins(this, true);
 			foreach (dxLink link in myLinks.dependentsubsetFromPins(mySelectedObjects.getAllSelectedPins(this)))
 				link.UndoSnapShot(UndoManager);

@@ -1657,6 +1657,7 @@ namespace ZalraTro.xplatform
                     }
                     else if (!info.CtrlKey)
                         g.mouseOverSelectionSelect();
+                    raiseSelectEvent();
                     // A picked object (id not -1) starts a move. Empty space, or Alt held, starts
                     // a rubber-band window instead.
                     if ((g.getTopmostPickedObjectId() != -1) && !info.AltKey)
@@ -1668,7 +1669,6 @@ namespace ZalraTro.xplatform
                         mySelectionWindowDrawing = true;
                         g.beginWindow(x, y);
                     }
-                    raiseSelectEvent();
                     break;
                 case STATE_SELECT:
                 case STATE_FREE_ROTATE:
