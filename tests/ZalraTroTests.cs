@@ -129,6 +129,19 @@ namespace BELNONOR.Tests
             app.CloseSolution();
         }
 
+        /// <summary>The sheet's Move tool drags the buffer from 140,56 down to 140,140.</summary>
+        static void Drag(BreadboardSheetWindowsDesktop sheet)
+        {
+            sheet.UI.MoveMove = true;
+            sheet.UI.MouseMove(139, 56, 0);
+            sheet.UI.MouseMove(140, 56, 0);
+            sheet.UI.MouseDown(140, 56, (int)MouseButtons.Left, true, false);
+            Application.DoEvents();
+            sheet.UI.MouseMove(140, 140, (int)MouseButtons.Left);
+            sheet.UI.MouseUp(140, 140, (int)MouseButtons.Left);
+            Application.DoEvents();
+        }
+
         /// <summary>
         /// The buffer, wired on both sides, dragged down with the sheet's Move tool: one Edit >
         /// Undo puts it and both wires' ends back, joined; a drag after an Undo takes the wires'
@@ -144,26 +157,70 @@ namespace BELNONOR.Tests
             app.Undo();
             Application.DoEvents();
             Assert.Equal(before, Shell.Nets(sheet));
-            sheet.UI.MoveMove = true;
-            void Drag()
-            {
-                sheet.UI.MouseMove(139, 56, 0);
-                sheet.UI.MouseMove(140, 56, 0);
-                sheet.UI.MouseDown(140, 56, (int)MouseButtons.Left, true, false);
-                Application.DoEvents();
-                sheet.UI.MouseMove(140, 140, (int)MouseButtons.Left);
-                sheet.UI.MouseUp(140, 140, (int)MouseButtons.Left);
-                Application.DoEvents();
-            }
-            Drag();
+            Drag(sheet);
             app.Undo();
             Application.DoEvents();
-            Drag();
+            Drag(sheet);
             Assert.Equal(before, Shell.Nets(sheet));
             app.Undo();
             Application.DoEvents();
 
             Assert.Equal(56, buffer.y);
+            Assert.Equal(before, Shell.Nets(sheet));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// A resistor placed on the sheet and undone (the snap, then the place) is off the sheet
+        /// and out of the saved file; redone, it is back and a new wire joins its pin.
+        /// </summary>
+        [Fact]
+        public void APlaceUndoneIsNotSavedAndRedoneTakesAWire()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            string file = new System.Uri(app.CurrentSolution.SolutionDirectory, "Gates.BELNONOR").LocalPath;
+            app.SelectNewComponent("com.solvaria.sim.components.Breadboard.Resistor");
+            Shell.Click(sheet, 140, 252);
+            Assert.Equal(4, Shell.Parts(sheet).Length);
+            app.Undo();
+            app.Undo();
+            Application.DoEvents();
+            Assert.Equal(3, Shell.Parts(sheet).Length);
+            app.SaveAll();
+            Assert.DoesNotContain("Resistor", System.IO.File.ReadAllText(file));
+
+            app.Redo();
+            app.Redo();
+            Application.DoEvents();
+            var resistor = Shell.Parts(sheet)[3];
+            Shell.Wire(sheet, resistor, 1, Shell.Parts(sheet)[2], 1);
+            Assert.Contains(Shell.Nets(sheet), net => net.Split(' ').Length == 3);
+            app.SaveAll();
+            Assert.Contains("Resistor", System.IO.File.ReadAllText(file));
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// The buffer, wired on both sides, deleted and brought back by Undo (also after a Redo and
+        /// a second Undo): a drag with the Move tool takes both wires' ends along.
+        /// </summary>
+        [Fact]
+        public void AnUndoneDeleteKeepsThePartsWiresOnTheNextMove()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            var buffer = Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer"));
+            string[] before = Shell.Nets(sheet);
+            sheet.UI.setSelectedComponent(buffer);
+            app.Delete();
+            app.Undo();
+            app.Redo();
+            app.Undo();
+            Application.DoEvents();
+            Drag(sheet);
+            Assert.Equal(140, buffer.y);
             Assert.Equal(before, Shell.Nets(sheet));
             app.SaveAll();
             app.CloseSolution();

@@ -1304,9 +1304,12 @@ namespace ZalraTro
                   param = (RenderableEdit)action.ActionParam;
                   foreach (dxoFrameInstance d in param.Edits)
                   {
-                      if (what == UndoableAction.ComponentPlace)
+                      // An instance that keeps pins is off the sheet: they go back. Else it is on
+                      // the sheet: its pins come out and are kept for the next replay.
+                      if (d.RestorePointPins != null)
                       {
                           myGE.globalPins.RestorePinsForComponent(d.component, d.RestorePointPins);
+                          d.RestorePointPins = null;
                       }
                       else
                       {

@@ -290,6 +290,7 @@ namespace BELNONOR.Core
         {
             switch (action.ActionToUndo)
             {
+                case UndoableAction.ComponentPlace:
                 case UndoableAction.ComponentDelete:
                 case UndoableAction.ComponentMoveXY:
                 case UndoableAction.ComponentZOrder:
