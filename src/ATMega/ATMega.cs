@@ -353,7 +353,7 @@ namespace ATMega
                 0x07);
 
             // *** PCIFR - Pin Change Interrupt Flag Register  ***
-            f.getRegister(0x3B).makeReadWriteRegister(new RegisterReadHandler(ReadPCIFR), 0x07, new RegisterWriteHandler(WritePCIFR), 0x07);
+            f.getRegister(0x3B).makeInterruptFlagRegister(new RegisterReadHandler(ReadPCIFR), 0x07, new RegisterWriteHandler(WritePCIFR), 0x07);
 
             // *** PCMSK2 - Pin Change Mask Register 2 ***
             f.getRegister(0x6D).makeReadWriteRegister(new RegisterReadHandler(ReadPCMSK2), new RegisterWriteHandler(WritePCMSK2));
