@@ -399,8 +399,8 @@ namespace ATMega {
 		#endregion
 
 		/// <summary>
-		/// Index = MUX value 0..7. The array has only six entries, so MUX 6 or 7 would index past
-		/// its end in Tick.
+		/// Index = MUX value 0..7. The array has only six entries, so MUX 6 or 7 converts 0 V in
+		/// Tick.
 		/// </summary>
 		private ATMegaPins.Pins[] ADCPins = { ATMegaPins.Pins.PC0, ATMegaPins.Pins.PC1, ATMegaPins.Pins.PC2, ATMegaPins.Pins.PC3, ATMegaPins.Pins.PC4, ATMegaPins.Pins.PC5 };
 
@@ -626,34 +626,33 @@ namespace ATMega {
 				case 0:
 				case 1:
 					// Prescaler 0 and 1 both divide by 2. Factor = 2^ADPS otherwise, e.g. ADPS=5 →
-					// 32 ticks per ADC cycle. prescalerCount must reset at the match. If ADPS is
-					// lowered below the current count, the counter only matches again after
-					// wrapping the int.
-					if(prescalerCount != 2)
+					// 32 ticks per ADC cycle. prescalerCount resets once the factor is reached,
+					// also when ADPS is lowered below the current count.
+					if(prescalerCount < 2)
 						return;
 					break;
 				case 2:
-					if(prescalerCount != 4)
+					if(prescalerCount < 4)
 						return;
 					break;
 				case 3:
-					if(prescalerCount != 8)
+					if(prescalerCount < 8)
 						return;
 					break;
 				case 4:
-					if(prescalerCount != 16)
+					if(prescalerCount < 16)
 						return;
 					break;
 				case 5:
-					if(prescalerCount != 32)
+					if(prescalerCount < 32)
 						return;
 					break;
 				case 6:
-					if(prescalerCount != 64)
+					if(prescalerCount < 64)
 						return;
 					break;
 				case 7:
-					if(prescalerCount != 128)
+					if(prescalerCount < 128)
 						return;
 					break;
 			}
@@ -761,7 +760,7 @@ namespace ATMega {
 						case 0x5:
 						case 0x6:
 						case 0x7:
-							volt = (float)pins.GetVoltage(ADCPins[ADMUX & 0x0F]);
+							volt = (ADMUX & 0x0F) < ADCPins.Length ? (float)pins.GetVoltage(ADCPins[ADMUX & 0x0F]) : 0f;
 							break;
 						case 0x8:
 							volt = Temperature;
@@ -780,22 +779,24 @@ namespace ATMega {
 							break;
 					}
 					// Result = volt*1024/vref truncated, e.g. 2.5 V with vref 5 V gives 512. Volt
-					// exactly equal to vref is pinned to 1023. A volt above vref is not clamped,
+					// exactly equal to vref is pinned to 1023. A volt above vref is clamped to 1023,
 					// and a zero or negative vref gives 0.
 					if(vref > 0) {
 						if(volt == vref)
 							conversionValue = 1023;
 						else
-							conversionValue = (ushort)((volt * 1024f) / vref);
+							conversionValue = (ushort)System.Math.Min((volt * 1024f) / vref, 1023f);
 					}
 					else {
 						conversionValue = 0;
 					}
 					
-					// ADENTurnedOn is never cleared in the code shown, so after the first enable
-					// every conversion takes 25 ADC cycles.
-					if(ADENTurnedOn)
+					// ADENTurnedOn is cleared once used, so only the first conversion after enable
+					// takes 25 ADC cycles.
+					if(ADENTurnedOn) {
 						conversionTicks = 25;
+						ADENTurnedOn = false;
+					}
 					else
 						conversionTicks = 13;
 				}
@@ -831,8 +832,8 @@ namespace ATMega {
 		}
 
 		/// <summary>
-		/// Restores register defaults and detaches from clkADC. PRR, the ADCL lock, the prescaler
-		/// count and any conversion in progress are left as they were.
+		/// Restores register defaults and detaches from clkADC. The ADCL lock, the prescaler count
+		/// and any conversion in progress are cleared. PRR is left as it was.
 		/// </summary>
 		public override void Reset() {
 			ADMUX = 0;
@@ -841,6 +842,10 @@ namespace ATMega {
 			ADCH = 0;
 			ADCSRB = 0;
 			DIDR0 = 0;
+			bADCLRead = false;
+			prescalerCount = 0;
+			awaitingConversion = false;
+			conversionTicks = 0;
 
 			((ADCClock)clockSource.getClock(ClockSource.Clocks.clkADC)).tickEvent -= Tick;
 		}
