@@ -235,14 +235,15 @@ namespace ATMega
         public string disAssemble(int block)
         {
             string stringOut = "";
+            ushort word;
+            Instruction instruction;
             // The ushort wraps for block 64 and above, and the loop limit is then never reached.
             ushort i = (ushort)(block * 0x400);
 
             while (i < ((block + 1) * 0x400))
             {
                 stringOut = stringOut + i.ToString("x").PadLeft(4, '0') + " ";
-                // This overwrites the word field that Tick uses, so disassembling between ticks
-                // can disturb a pending RETI check.
+                // Uses local word and instruction, so the fields that Tick uses stay untouched.
                 word = memory[i];   // Read instruction
                 if (InstructionCache[i] != null)
                 {
