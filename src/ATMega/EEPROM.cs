@@ -185,7 +185,7 @@ namespace ATMega
                     masterWriteTick = 4;
                 }
 
-                if (EECR_EEMPE || EECR_EERE)
+                if (EECR_EEMPE || EECR_EERE || EECR_EERIE)
                 {
                     ((FlashClock)clockSource.getClock(ClockSource.Clocks.clkFLASH)).tickEvent -= Tick;
                     // Start Listening for Flash Clock
@@ -272,8 +272,11 @@ namespace ATMega
                 
                 EECR_EEPE = false;
                 datamemory.IndicateRegisterChange(0x3f); // EECR
-                // Stop Listening For Flash Clock
-                ((FlashClock)clockSource.getClock(ClockSource.Clocks.clkFLASH)).tickEvent -= Tick;
+                // Stop Listening For Flash Clock once the EEMPE countdown has ended
+                if (masterWriteTick == 0)
+                {
+                    ((FlashClock)clockSource.getClock(ClockSource.Clocks.clkFLASH)).tickEvent -= Tick;
+                }
             }
 
 
@@ -284,8 +287,11 @@ namespace ATMega
                 datamemory.IndicateRegisterChange(0x40);
                 EECR_EERE = false;
                 datamemory.IndicateRegisterChange(0x3f); // EECR
-                // Stop Listening For Flash Clock
-                ((FlashClock)clockSource.getClock(ClockSource.Clocks.clkFLASH)).tickEvent -= Tick;
+                // Stop Listening For Flash Clock once the EEMPE countdown has ended
+                if (masterWriteTick == 0)
+                {
+                    ((FlashClock)clockSource.getClock(ClockSource.Clocks.clkFLASH)).tickEvent -= Tick;
+                }
                     
             }
 
