@@ -25,9 +25,9 @@ namespace ATMega
             s = garvalin.OpCode.Extract(instruction, 0x0007);
 
             // Bit 6 is the sign of the seven-bit offset. A negative value is negated via two's
-            // complement on six bits, e.g. k=0x7F gives -1.
+            // complement on seven bits, e.g. k=0x7F gives -1.
             if (garvalin.BitField.Get(k, 6))
-                k1 = (short)(-( ((~k + 1) & 0x3f) ));
+                k1 = (short)(-( ((~k + 1) & 0x7f) ));
             else
                 k1 = (short)k;
 
