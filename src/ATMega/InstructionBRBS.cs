@@ -26,7 +26,7 @@ namespace ATMega
 
             // This is the same seven-bit sign extension as in BRBC, so k ranges from -64 to 63.
             if (garvalin.BitField.Get(k, 6))
-                k1 = (short)(-((~k + 1) & 0x3f));
+                k1 = (short)(-((~k + 1) & 0x7f));
             else
                 k1 = (short)k;
 
