@@ -52,7 +52,8 @@ namespace ATMega
 			if (TCNT2 == TOP)
 			{
 				direction = Direction.DOWN;
-				TCNT2--;
+				if (TCNT2 > 0)
+					TCNT2--;
 				OCR2A = OCR2A_DB;
 				OCR2B = OCR2B_DB;
 			}

@@ -502,7 +502,9 @@ namespace ATMega {
             // 255 the count goes 254, 255, 254, so TOP lasts for only one tick.
             if (TCNT0 == (useRegister ? OCR0A : 255)) {
                 direction = Direction.DOWN;
-                TCNT0 -= 1;
+                if (TCNT0 > 0) {
+                    TCNT0 -= 1;
+                }
 
                 OCR0A = OCR0A_DB;
                 OCR0B = OCR0B_DB;
