@@ -71,8 +71,12 @@ namespace ATMega {
                     }
                 }
             }
-            // The compare registers are never written here, so OCR1A_DB and OCR1B_DB take no
-            // effect in this generator.
+            // The compare registers are loaded from OCR1A_DB and OCR1B_DB at BOTTOM, so new
+            // values take effect once per period.
+            if ((TCNT == 0)) {
+                OCR1A = OCR1A_DB;
+                OCR1B = OCR1B_DB;
+            }
             PhaseFrequencyCorrectPWMFormGenerator1.CompareOutputMode mode;
             if ((TCNT == OCR1A)) {
                 mode = ((PhaseFrequencyCorrectPWMFormGenerator1.CompareOutputMode)(this.GetCompareOutPutMatchA(TCCR1A)));
