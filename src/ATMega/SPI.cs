@@ -371,6 +371,8 @@ namespace ATMega {
                 SPSR_SPIF = false;
             if (readWhileWCOLIsSet)
                 SPSR_WCOL = false;
+            readWhileSPIFIsSet = false;
+            readWhileWCOLIsSet = false;
             return SPDR;
         }
         private void SPDR_write(byte content) {
@@ -379,6 +381,8 @@ namespace ATMega {
                 SPSR_SPIF = false;
             if (readWhileWCOLIsSet)
                 SPSR_WCOL = false;
+            readWhileSPIFIsSet = false;
+            readWhileWCOLIsSet = false;
 
             // SPDR keeps the written byte only if no master transfer follows. MasterSend then
             // shifts it out and replaces it with the received byte.
