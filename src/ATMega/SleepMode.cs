@@ -325,6 +325,7 @@ namespace ATMega {
 			} else {
 				if (seq == BODSSequence.AWAITING_ON_OFF) {
 					if (tempBODS) {
+						BitField.Set(ref MCUCR, MCUCR_BODS);
 						tickCount = 3;
 						seq = BODSSequence.AWAITING_OFF_OFF;
 					}
