@@ -45,6 +45,7 @@ namespace ATMega
                     if (waiting)
                     {
                         this._device.TWDR = result;
+                        this._device.SetStatus(BitField.Get(this._device.TWCR, TwoWire.TWEA) ? (byte)0x50 : (byte)0x58);
                     }
                 }
             }
