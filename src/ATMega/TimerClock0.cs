@@ -183,6 +183,9 @@ namespace ATMega
 			{
 				if(TCNT0++ == 0xFF)
 				{
+					//Fast PWM loads the buffered compare values at BOTTOM
+					OCR0A = OCR0A_DB;
+					OCR0B = OCR0B_DB;
 					//Overflow Flag
 					TIFR0 |= 1;
 					//Interrupt           
