@@ -7,7 +7,7 @@ using Microsoft.VisualBasic;
 namespace ATMega
 {
     /// <summary>
-    /// Timer/Counter1 model. It is driven by every clkIO tick, and by PD4 edges when an external
+    /// Timer/Counter1 model. It is driven by every clkIO tick, and by PD5 edges when an external
     /// clock is selected. The 8-bit register handlers route 16-bit access through the shared TEMP
     /// byte.
     /// </summary>
@@ -180,7 +180,7 @@ namespace ATMega
             ((IOClock)clockSource.getClock(ClockSource.Clocks.clkIO)).tickEvent += new AbstractClock.Tick(Tick);
 
             //Register Pin Change Handler
-            pins.AddHandler(ATMegaPins.Pins.PD4, new ATMegaPins.Change(T0Change));
+            pins.AddHandler(ATMegaPins.Pins.PD5, new ATMegaPins.Change(T0Change));
 
 
             TCNTBlocked = false;
@@ -353,7 +353,7 @@ namespace ATMega
             if (BitField.Get(TCCR1B, ICNC1) == true)
             {
                 // The filter needs four samples in a row to match the first one. Any sample that
-                // differs resets the count to 0, and the returns below leave prevICP1/prevACO
+                // differs starts a new run from that sample, and the returns below leave prevICP1/prevACO
                 // unchanged until the fourth sample. A sequence such as H,H,H,H reaches 4. Once 4
                 // is reached, the next sample starts a new run.
                 if (sameCounter == 4)
@@ -365,7 +365,8 @@ namespace ATMega
                 else
                 {
                     //This nedge is not the first or the last one
-                    sameCounter = currICP == currentPinExpectation ? ++sameCounter : 0;
+                    if (currICP == currentPinExpectation) sameCounter++;
+                    else { currentPinExpectation = currICP; sameCounter = 1; }
                 }
 
                 if (sameCounter != 4) return;
@@ -407,7 +408,7 @@ namespace ATMega
 
         private void T0Change(PowerLevel before, PowerLevel after)
         {
-            // Clock select 6 counts on falling PD4 edges and 7 on rising edges. With these
+            // Clock select 6 counts on falling PD5 edges and 7 on rising edges. With these
             // settings, Tick below neither prescales nor steps the counter.
             if ((TCCR1B & 7) == 6 && before == PowerLevel.HIGH && after == PowerLevel.LOW)
             {
@@ -525,6 +526,8 @@ namespace ATMega
             TCNT = 0;
             OCR1A = 0;
             OCR1B = 0;
+            OCR1A_DB = 0;
+            OCR1B_DB = 0;
             ICR1 = 0;
 
             TEMP = 0;
