@@ -251,8 +251,8 @@ namespace ATMega
             // raised again on every tick until then.
             if (BitField.Get(TIMSK2, OCIE2B) && BitField.Get(TIFR2, OCF2B))
             {
-                controller.SetPending(InterruptController.InterruptVectors.TIMER0_COMPB);
-                controller.setIntVecClearer(InterruptController.InterruptVectors.TIMER0_COMPB, delegate
+                controller.SetPending(InterruptController.InterruptVectors.TIMER2_COMPB);
+                controller.setIntVecClearer(InterruptController.InterruptVectors.TIMER2_COMPB, delegate
                 {
                     BitField.Clear(ref TIFR2, OCF2B);
                 });
@@ -299,8 +299,6 @@ namespace ATMega
         private void TOSC1Change(garvalin.PowerLevel before, garvalin.PowerLevel after)
         {
             if (!BitField.Get(ASSR, AS2))
-                return;
-            if (!BitField.Get(ASSR, EXCLK))
                 return;
             TimerTick();
         }
