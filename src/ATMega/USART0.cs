@@ -467,10 +467,10 @@ namespace ATMega
 		private bool UCSR0A_RXC0Read() { lock(this) { return UCSR0A_RXC0; } }
 		private bool UCSR0A_TXC0Read() { return UCSR0A_TXC0; }
 		/// <summary>
-		/// Writing 0 is ignored. Only a 1 changes TXC0, and it also re-arms the TX-complete
-		/// interrupt.
+		/// Writing 0 is ignored. Only a 1 changes TXC0, clearing it and the TX-complete
+		/// interrupt request.
 		/// </summary>
-		private void UCSR0A_TXC0Write(bool content) { if (content) { UCSR0A_TXC0 = true; doTXCInt = true; } }
+		private void UCSR0A_TXC0Write(bool content) { if (content) { UCSR0A_TXC0 = false; doTXCInt = false; } }
 		private bool UCSR0A_UDRE0Read() { return UCSR0A_UDRE0; }
 		private bool UCSR0A_FE0Read() { return UCSR0A_FE0; }
 		private bool UCSR0A_DOR0Read() { return UCSR0A_DOR0; }
@@ -504,7 +504,8 @@ namespace ATMega
 			}
 
 			USARTEnableEventArgs args = new USARTEnableEventArgs(UCSR0B_TXEN0, UCSR0B_RXEN0);
-			EnabledChanged(this, args);
+			if (EnabledChanged != null)
+				EnabledChanged(this, args);
 		}
 
 		private bool UCSR0B_TXEN0Read() { return UCSR0B_TXEN0; }
@@ -513,9 +514,13 @@ namespace ATMega
 			if (value) {
 				UCSR0B_TXEN0 = value;
 			}
+			else {
+				UCSR0B_TXEN0 = false;
+			}
 
 			USARTEnableEventArgs args = new USARTEnableEventArgs(UCSR0B_TXEN0, UCSR0B_RXEN0);
-			EnabledChanged(this, args);
+			if (EnabledChanged != null)
+				EnabledChanged(this, args);
 		}
 
 		private bool UCSR0B_UCSZ02Read() { return UCSR0B_UCSZ02; }
@@ -553,10 +558,10 @@ namespace ATMega
 		private void PRUSART0Write(bool content)
 		{
 			PRR_PRUSART0 = content;
-			// Setting PRUSART0 keeps Tick subscribed, with a single subscription. Clearing it
-			// unsubscribes, which stops all USART interrupt requests until the bit is set again or
+			// Clearing PRUSART0 keeps Tick subscribed, with a single subscription. Setting it
+			// unsubscribes, which stops all USART interrupt requests until the bit is cleared again or
 			// Reset runs.
-			if (content) {
+			if (!content) {
 				((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
 				((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
 			}
