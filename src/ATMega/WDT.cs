@@ -153,7 +153,7 @@ namespace ATMega
 			memory = (DataMemory)deviceManager[DeviceManager.Devices.DATA_MEMORY];
 
 			file.getRegister(96).registerBitReadHandler(7, () => { return WDTCSR_WDIF; });
-			file.getRegister(96).registerBitWriteHandler(7, (value) => { if (value) WDTCSR_WDIF = value; });
+			file.getRegister(96).registerBitWriteHandler(7, (value) => { if (value) WDTCSR_WDIF = false; });
 			file.getRegister(96).registerBitReadHandler(6, () => { return WDTCSR_WDIE; });
 			file.getRegister(96).registerBitWriteHandler(6, (value) => { if (value) WDTCSR_WDIE = value; });
 			file.getRegister(96).registerBitReadHandler(4, () => { return WDTCSR_WDCE; });
