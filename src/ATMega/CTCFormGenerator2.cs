@@ -64,7 +64,7 @@ namespace ATMega {
                 }
                 BitField.Clear(ref TCCR2B, 7);
             }
-            // Bit 6 does the same for OC2B. This is the only path that drives OC2B.
+            // Bit 6 does the same for OC2B.
             if (BitField.Get(TCCR2B, 6)) {
                 switch (GetCompareOutPutMatchB(TCCR2A)) {
                     case (byte)CTCFormGenerator2.CompareOutputMode.DISCONNECTED:
@@ -118,6 +118,29 @@ namespace ATMega {
                         OC2AChanged = true;
                         break;
                     default:
+                        break;
+                }
+            }
+
+            if (TCNT2 == OCR2B) {
+                switch ((CompareOutputMode)GetCompareOutPutMatchB(TCCR2A)) {
+                    case CompareOutputMode.DISCONNECTED:
+                        break;
+                    case CompareOutputMode.TOGGLE:
+                        if (OC2B == PowerLevel.HIGH) {
+                            OC2B = PowerLevel.LOW;
+                        } else if (OC2B == PowerLevel.LOW) {
+                            OC2B = PowerLevel.HIGH;
+                        }
+                        OC2BChanged = true;
+                        break;
+                    case CompareOutputMode.CLEAR:
+                        OC2B = PowerLevel.LOW;
+                        OC2BChanged = true;
+                        break;
+                    case CompareOutputMode.SET:
+                        OC2B = PowerLevel.HIGH;
+                        OC2BChanged = true;
                         break;
                 }
             }

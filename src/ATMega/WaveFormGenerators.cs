@@ -336,6 +336,30 @@ namespace ATMega {
 
 
             }
+
+            if (TCNT0 == OCR0B) {
+                switch ((CompareOutputMode)GetCompareOutPutMatchB(TCCR0A)) {
+                    case CompareOutputMode.DISCONNECTED:
+                        break;
+                    case CompareOutputMode.TOGGLE:
+                        if (OC0B == PowerLevel.HIGH) {
+                            OC0B = PowerLevel.LOW;
+                        }
+                        else if (OC0B == PowerLevel.LOW) {
+                            OC0B = PowerLevel.HIGH;
+                        }
+                        OC0BChanged = true;
+                        break;
+                    case CompareOutputMode.CLEAR:
+                        OC0B = PowerLevel.LOW;
+                        OC0BChanged = true;
+                        break;
+                    case CompareOutputMode.SET:
+                        OC0B = PowerLevel.HIGH;
+                        OC0BChanged = true;
+                        break;
+                }
+            }
         }
     }
     #endregion
