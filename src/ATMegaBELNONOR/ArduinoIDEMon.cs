@@ -120,8 +120,8 @@ namespace ATMegaBELNONOR
         /// </summary>
         void monitorBUILD_LoadHex(Object sender, FileSystemEventArgs e)
         {
-            // Only names ending in "ino.standard.hex" count, whatever the watcher filter is.
-            if (e.Name.EndsWith("ino.standard.hex"))
+            // Names ending in "ino.standard.hex" count, as does the monitored hex file itself.
+            if (e.Name.EndsWith("ino.standard.hex") || string.Equals(e.Name, System.IO.Path.GetFileName(standardHexName), StringComparison.OrdinalIgnoreCase))
             {
                 hexFile = e.FullPath;
                 System.Console.WriteLine("Loading Arduino IDE " + hexFile);
