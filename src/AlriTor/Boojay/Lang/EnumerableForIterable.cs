@@ -48,10 +48,16 @@ namespace AlriTor.Boojay.Lang
 		} 
 		
 		/// <summary>
-		/// A new iterator over the source list, so each enumeration starts from the first element.
+		/// A new iterator over the source list, so each enumeration starts from the first element;
+		/// an instance built from an iterator is its own cursor.
 		/// </summary>
 		public override Enumerator GetEnumerator ()
 		{
+			if(source_ == null)
+			{
+				return this;
+			}
+			
 			EnumerableForIterable result = new EnumerableForIterable(source_.iterator());
 			
 			return result;
