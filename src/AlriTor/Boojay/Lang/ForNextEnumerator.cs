@@ -37,14 +37,14 @@ namespace AlriTor.Boojay.Lang
 		
 		public bool MoveNext() 
 		{
-			// The first call yields start with no bound check. Later calls add step and then
+			// The first call yields start unless it equals finish. Later calls add step and then
 			// compare with finish.
 			if (isFirst == true)
 			{
 				val = start;
 				isFirst = false;
 				
-				return true;
+				return val != finish;
 			}
 			else
 			{
