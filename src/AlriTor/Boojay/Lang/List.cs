@@ -38,6 +38,8 @@ namespace AlriTor.Boojay.Lang
 			
 			set
 			{
+				// ArrayList.set stores nothing, so the element is replaced by removing and inserting.
+				remove(index);
 				add(index, value);
 			}
 		}
