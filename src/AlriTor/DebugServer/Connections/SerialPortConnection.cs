@@ -34,8 +34,8 @@ namespace AlriTor.DebugServer.Connections
         }
 
         /// <summary>
-        /// Always returns true, even when the port name or baud text is invalid or the port cannot
-        /// open, because the exception is swallowed.
+        /// Returns false when the port name or baud text is invalid or the port cannot open,
+        /// and true when the port opened.
         /// </summary>
         bool ISerialConnection.Open() {
     
@@ -48,6 +48,8 @@ namespace AlriTor.DebugServer.Connections
                 _rpcConnection.Open();
             }
             catch (Exception) {
+
+                return false;
 
          
             }
