@@ -68,6 +68,9 @@ namespace AlriTor.DebugServer.Connections {
 
                     DataReceivedEvent(state.buffer, bytesRead);
                 }
+                else {
+                    return;
+                }
 
                 handler.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, 
                     new AsyncCallback(ReadCallback), state);
@@ -90,7 +93,7 @@ namespace AlriTor.DebugServer.Connections {
 
             IsBelnonorRunning = false;
 
-            _reset.Close();
+            _reset.Set();
 
             if (_handler != null) {
 
