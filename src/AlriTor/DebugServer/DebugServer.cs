@@ -168,6 +168,8 @@ namespace AlriTor.DebugServer
         {
             List<String> files = new List<string>();
             files.Add(TEMP_JAVA);
+            if (_jvm != null)
+                _jvm.stopSim();
             _jvm = new JVMRunner(BELNONORApp, files.ToArray(), "Janino", @"C:\Users\DevUser\Temp\Janino\", _listener, false, janino);
             BELNONORApp.SendToast(new ConsoleMessage("Reloading JVM", "/Assets/Toasts/Reload.png", "/Assets/Toasts/JVM.png"));
             _jvm.Load();
