@@ -541,7 +541,7 @@ namespace BELNONOR
                         CurrentSolution.PopulateApplications(applications, "GrapeVine");
                         if (applications.Count > 0)
                         {
-                            sheet = CurrentSolution.GetNamedDesignSheet(applications[1]);
+                            sheet = CurrentSolution.GetNamedDesignSheet(applications[0]);
                         }
                     }
                 }
@@ -846,7 +846,7 @@ namespace BELNONOR
             dlg.ShowDialog();
             if (dlg.DialogResult == DialogResult.OK)
             {
-                OpenSolutionFromFilename(null, "Droid," + dlg.txtName.Text);
+                OpenSolutionFromFilename(null, "Droidino," + dlg.txtName.Text);
                 ((BELNONORSolution)CurrentSolution).Save(dlg);
                 ((SourceProjectSheet)CurrentSolution.GetNamedDesignSheet('[' + dlg.txtName.Text + "]Source0.SRC")).addSourceFile(dlg.targetDir + dlg.txtName.Text + ".belnonor");
                 SaveAll();
@@ -947,7 +947,7 @@ namespace BELNONOR
 
             System.Windows.Forms.Cursor.Current = Cursors.Default;
             // OPEN is set before the tutorial list is built. ManageTutorialList reads
-            // SolutionDirectory, so that must be set by now.
+            // SolutionDirectory, so the list stays empty until that is set.
             State = BELNONORAppState.BELNONORAppOPEN;
 
             ManageTutorialList();
@@ -995,7 +995,11 @@ namespace BELNONOR
             BELNONORCore.BELNONORApp.MainForm.TutorialList.Tag = "";
 
             // Tutorials are the sibling folders of the solution's folder. This needs a saved
-            // solution; a null SolutionDirectory throws here.
+            // solution; with a null SolutionDirectory the list is left empty.
+            if (BELNONORCore.BELNONORApp.CurrentSolution.SolutionDirectory == null)
+            {
+                return;
+            }
             string currentDir = BELNONORCore.BELNONORApp.CurrentSolution.SolutionDirectory.LocalPath;
             DirectoryInfo dirSelected = new DirectoryInfo(currentDir);
             // Seeded with the drive root so the first comparison cannot match a real sibling.
