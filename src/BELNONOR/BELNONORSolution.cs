@@ -966,7 +966,7 @@ namespace BELNONOR
 		private TreeNode copiedNode;
 		private void ContextActionCopy(object sender, System.EventArgs e)
 		{
-			copiedNode = theSolutionTreeView.SelectedNode;
+			copiedNode = theContextSelectedNode;
 		}
 		
 		/// <summary>
@@ -1288,7 +1288,8 @@ namespace BELNONOR
 		/// Only files directly in the old folder are copied. .vsm, .sim, .java and .src are
 		/// skipped. The .ino and .ino.standard.hex files are copied only when named after the old
 		/// folder, and they are renamed after the new folder: "Old\Old.ino" becomes "New\New.ino".
-		/// Other .hex files are not copied. CopyTo throws if the target file already exists.
+		/// Other .hex files are not copied. Existing target files are overwritten; nothing is
+		/// copied when the target is the old folder itself.
 		/// </summary>
 		private void CopySolutionFiles(Uri previousSolutionDirectory, Uri targetDirectory)
 		{
@@ -1297,7 +1298,7 @@ namespace BELNONOR
 			// ignore the vsm, src and sim extensions
 			// do selectively keep the HEX files (we have been bitten!)
 			// also copy any Sketch/Arduino files ino, hex
-			if (previousSolutionDirectory != null)
+			if (previousSolutionDirectory != null && previousSolutionDirectory != targetDirectory)
 			{
 				DirectoryInfo previous = new DirectoryInfo(previousSolutionDirectory.LocalPath);
 				DirectoryInfo target = new DirectoryInfo(targetDirectory.LocalPath);
@@ -1315,18 +1316,18 @@ namespace BELNONOR
 						case ".ino":
 							if (file.Name == previous.Name + ".ino")
 							{
-								file.CopyTo(targetDirectory.LocalPath + target.Name + ".ino");
+								file.CopyTo(targetDirectory.LocalPath + target.Name + ".ino", true);
 							}
 							break;
 						case ".hex":
 							// Arduino Hex
 							if (file.Name == previous.Name + ".ino.standard.hex")
 							{
-								file.CopyTo(targetDirectory.LocalPath + target.Name + ".ino.standard.hex");
+								file.CopyTo(targetDirectory.LocalPath + target.Name + ".ino.standard.hex", true);
 							}
 							break;
 						default: 
-							file.CopyTo(targetDirectory.LocalPath + file.Name);
+							file.CopyTo(targetDirectory.LocalPath + file.Name, true);
 							break;
 					}
 				}
