@@ -3227,7 +3227,7 @@ namespace belnonor
                     if (cadd == 1 | (workValue & 15) > 9)
                     {
                         lowNibble = checked(workValue + 6) & 15;
-                        cadd = 1;
+                        cadd = (workValue & 15) > 9 ? 1 : 0;
                     }
 
                     else
@@ -3244,7 +3244,7 @@ namespace belnonor
 
                     else
                     {
-                        highNibble = checked(highNibble - (DC ? 1 : 0));
+                        highNibble = checked(highNibble + ((workValue & 15) > 9 ? 1 : 0));
                     }
 
                     regW = checked(16 * highNibble + lowNibble);
@@ -3689,10 +3689,10 @@ namespace belnonor
                                         }
                                         else
                                         {
-                                            // Word 9 is byte address 18. A low-priority entry
+                                            // Word 12 is byte address 0x18. A low-priority entry
                                             // clears only GIEL, so a high-priority interrupt can
                                             // still be taken.
-                                            myPC = 9;
+                                            myPC = 12;
                                             INTIF.GIEL = false;
                                         }
                                     }
