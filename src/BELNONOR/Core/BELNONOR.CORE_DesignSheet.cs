@@ -382,7 +382,7 @@ namespace BELNONOR.Core
 					}
 					// The counter goes before the extension. For example, Sheet.bb, then
 					// Sheet0.bb, then Sheet1.bb.
-					outputfile = new Uri(projectDirectory, filename.Replace(Extension, Convert.ToString(count) + Extension));
+					outputfile = new Uri(projectDirectory, filename.EndsWith(Extension) ? filename.Replace(Extension, Convert.ToString(count) + Extension) : filename + Convert.ToString(count));
 					count++;
 				}
 			}
