@@ -102,6 +102,10 @@ namespace BELNONOR.Core
             }
 
             string vData = ToXml();
+            if (string.IsNullOrEmpty(vData))
+            {
+                throw new InvalidOperationException("The solution could not be converted to XML.");
+            }
             BELNONORApp.PlatformToolkit.WriteStringToUri(_solutionFile, vData);
         }
 
