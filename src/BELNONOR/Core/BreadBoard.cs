@@ -146,6 +146,7 @@ namespace BELNONOR.Core
 			catch (System.Exception x) {
 				BELNONORApp.SendToast(new ConsoleMessage(x.ToString(), "/Assets/Toasts/Warning.png"));
 			}
+			isLoading = false;
 			// Runs whether or not loading failed, so components added before an error are still
 			// drawn.
 			myComponents.draw();
@@ -308,7 +309,7 @@ namespace BELNONOR.Core
 			{
 				try
 				{
-					return (Component)(mydx.getSelectedComponents()[1]);
+					return (Component)(mydx.getSelectedComponents()[0]);
 				}
 				catch (System.Exception ex)
 				{
@@ -441,7 +442,7 @@ namespace BELNONOR.Core
 		public string getFormattedFilename(string filename)
 		{
 			int last = 0;
-			last = filename.IndexOf('\\');
+			last = filename.LastIndexOf('\\');
 			if (last <= 0)
 			{
 				//2005-11-09
@@ -449,7 +450,7 @@ namespace BELNONOR.Core
 			}
 			else
 			{
-				string abbr = filename.Substring(last);
+				string abbr = filename.Substring(last + 1);
 				return "[" + abbr + "]" + filename;
 			}
 		}
