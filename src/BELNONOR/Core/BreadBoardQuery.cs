@@ -111,7 +111,7 @@ namespace BELNONOR.Core
 							{
 								results.Add(component);
 							}
-							if (string.IsNullOrEmpty(value))
+							else if (string.IsNullOrEmpty(value))
 							{
 								results.Add(component);
 							}
