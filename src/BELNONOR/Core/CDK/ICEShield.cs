@@ -1098,7 +1098,7 @@ namespace BELNONOR.Core.CDK
                 int j = _package.MapArduinoPin(i);
 
                 IOpenBELNONORVoltage p = portInterface.getPin(j);
-                if ((p!=null)&& (!boundPeripheralPins.Contains(p)))
+                if ((p!=null)&& (!boundPeripheralPins.Contains(p)) && (i < pinCodes.Length))
                 {
                     myRemotePins[i] = new RemotePinImpl(this, i, pinCodes[i], p,board,false);
 
