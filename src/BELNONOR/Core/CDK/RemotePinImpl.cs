@@ -185,7 +185,7 @@ namespace BELNONOR.Core.CDK
                         if (!host)
                         {
                             Parent.PinMode(Pin, BELNONOR.Core.CDK.PeripheralProxy.INPUT); // resets the pin
-                            Parent.AnalogWriteReport(Pin, 0); // turn off PWM device
+                            Parent.AnalogWriteReport(board_.PIN_TO_ANALOG(Pin), 0); // turn off PWM device
                         }
                         else
                         {
@@ -488,8 +488,9 @@ namespace BELNONOR.Core.CDK
                 // another source drives the pin; register it as a sink.
                 if (Voltage.IsPWM)
                 {
-                    // In this PWM branch RegisteredAsSink is not set, unlike the digital branch
-                    // below, so a later registerSources call would register the sink again.
+                    // In this PWM branch RegisteredAsSink is set, as in the digital branch below,
+                    // so Sweep forwards voltage changes to the attached process.
+                    RegisteredAsSink = true;
                     Voltage.RegisterAsVoltageSink(Parent.GetComponent());
                     PinMode = MODE_ANALOG;
                     // Uses the currentVoltage cached at registration time, not a fresh reading.
