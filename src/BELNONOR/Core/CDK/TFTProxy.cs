@@ -165,7 +165,7 @@ namespace BELNONOR.Core.CDK
         /// <param name="color"></param>
         public void AppendPixel(int x, int y, int color)
         {
-            // The Append methods enqueue without taking the drawList lock that Render and the
+            // The Append methods enqueue under the same drawList lock that Render and the
             // decoder use.
             DrawCommand command = new DrawCommand();
             command.command = TFT_DRAWRECT;
@@ -174,7 +174,10 @@ namespace BELNONOR.Core.CDK
             command.y0 = y;
             command.y1 = y + 1;
             command.DrawColor = color;
-            drawList.Enqueue(command);
+            lock (drawList)
+            {
+                drawList.Enqueue(command);
+            }
         }
         /// <summary>
         /// append a filled rect
@@ -193,7 +196,10 @@ namespace BELNONOR.Core.CDK
             command.y0 = y;
             command.y1 = y + h;
             command.DrawColor = color;
-            drawList.Enqueue(command);
+            lock (drawList)
+            {
+                drawList.Enqueue(command);
+            }
         }
         /// <summary>
         /// draw a rect
@@ -211,7 +217,10 @@ namespace BELNONOR.Core.CDK
             command.y0 = y;
             command.y1 = y + h;
             command.DrawColor = color;
-            drawList.Enqueue(command);
+            lock (drawList)
+            {
+                drawList.Enqueue(command);
+            }
         }
        
         /// <summary>
