@@ -758,7 +758,7 @@ namespace BELNONOR.Core {
                 myIObject.Bounds = BELNONORApp.PlatformToolkit.CreateRectangle(left, top, width, height);
         }
 
-        private static Stopwatch MouseMouse_lastDraw = new Stopwatch();
+        private static Stopwatch MouseMouse_lastDraw = Stopwatch.StartNew();
         private static int MouseMouse_lastX;
         private static int MouseMouse_lastY;
         public void MouseMove(int x, int y, int xAbs, int yAbs, int button) {
