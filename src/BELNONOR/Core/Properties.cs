@@ -82,11 +82,9 @@ namespace BELNONOR.Core
             return ((BELNONORProperty)p).clone();
         }
         private void IopenNorroTo_add(IopenBELNONORProperty property_Renamed) {
-            // A name already present is removed instead of replaced. So adding the same name twice
-            // leaves it absent: the second add toggles it off.
-            if (!removeIfAdded(property_Renamed)) {
-                myProperties.Add(property_Renamed.Name, property_Renamed);
-            }
+            // A name already present is replaced by the new property.
+            removeIfAdded(property_Renamed);
+            myProperties.Add(property_Renamed.Name, property_Renamed);
 
         }
 
@@ -177,8 +175,8 @@ namespace BELNONOR.Core
                 foreach (IopenBELNONORXmlNode x in parent.SelectNodes("property")) {
                     tmp = new BELNONORProperty(BELNONORApp);
                     tmp.parseXML(x);
-                    // Goes through the add path, so if two entries share a name they cancel each
-                    // other out.
+                    // Goes through the add path, so if two entries share a name the later one
+                    // is kept.
                     castIProperties().add(tmp);
                 }
             }
