@@ -107,7 +107,7 @@ namespace BELNONOR.Core.References
 
                 if (i != -1)
                 {
-                    temp = temp.Substring(i - 1);
+                    temp = temp.Substring(0, i);
                 }
                 return (temp);
             }
