@@ -259,7 +259,12 @@ namespace BELNONOR.Core.References
 		public IopenBELNONORXmlDocument getVisijLib(string Name)
 		{
 			//when you have the name
-			return getVisijLib(Name);
+			foreach (Dictionary<string, IopenBELNONORXmlDocument> lib in myVisjReferences.Values) {
+				if (lib.ContainsKey(Name)) {
+					return lib[Name];
+				}
+			}
+			return null;
 		}
 
 		private string getVisijLibName(IopenBELNONORXmlDocument xml)
