@@ -626,15 +626,19 @@ namespace BELNONOR
             {
                 object name = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(l, null, "list", new object[] { i }, null, null, null));
                 object insertIndex = null;
+                int before = this.myNumElements;
                 this.AddItem(ref name, ref insertIndex);
                 NewLateBinding.LateSetComplex(l, null, "list", new object[]
                 {
                     i,
                     name
                 }, null, null, true, false);
-                object index = i + 1;
+                object index = RuntimeHelpers.GetObjectValue(this.newIndex);
                 object value = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(l, null, "ItemData", new object[] { i }, null, null, null));
-                this.SetItemdata(ref index, ref value);
+                if (this.myNumElements > before)
+                {
+                    this.SetItemdata(ref index, ref value);
+                }
                 NewLateBinding.LateSetComplex(l, null, "ItemData", new object[]
                 {
                     i,
@@ -715,9 +719,8 @@ namespace BELNONOR
                         this.AddItem(ref name, ref insertIndex);
                         start = pos + 1;
                         pos = Strings.InStr(start, text, this.mySep, CompareMethod.Binary);
-                        // Data is set at position i, which matches the new entry only when the
-                        // list was empty before the call.
-                        object index = i;
+                        // Data is set at the position of the entry just added.
+                        object index = RuntimeHelpers.GetObjectValue(this.newIndex);
                         object value = Strings.Mid(text, start, pos - start);
                         this.SetItemdata(ref index, ref value);
                         start = pos + 1;
@@ -794,9 +797,8 @@ namespace BELNONOR
                 this.AddItem(ref name, ref insertIndex);
                 position = next + 1;
                 next = Strings.InStr(position, memostr, this.mySep, CompareMethod.Binary);
-                // As in MemoTo, data is set at position i, counted from the first entry of the
-                // list.
-                object index = i;
+                // Data is set at the position of the entry just added.
+                object index = RuntimeHelpers.GetObjectValue(this.newIndex);
                 object value = Conversion.Val(Strings.Mid(memostr, position, next - position));
                 this.SetItemdata(ref index, ref value);
                 position = next + 1;
