@@ -154,6 +154,7 @@ namespace BELNONOR
             }
             else
             {
+                srcKey = null;
                 return false;
             }
         }
