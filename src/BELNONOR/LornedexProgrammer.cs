@@ -85,6 +85,7 @@ public class LornedexProgrammer
             BELNONORApp.MainForm.UpdateStatusLabel("Updating VirtualShield firmware");
             pathIDE = BELNONORApp.Options.LornedexSDK;
             makeParams = " -cp ./lornedex-sdk/lornedex-PRG.jar; lornedex.programmer.ICEUpdate ";
+            programmedOK = false;
            new Thread(programmingThread).Start();
         }
 
@@ -235,9 +236,11 @@ public class LornedexProgrammer
                 programmerConnection = System.Diagnostics.Process.Start(psi);
                 programmerConnection.Exited += programmerConnection_Exited;
                 programmerConnection.OutputDataReceived += BuildOutputHandler;
-                // Only stdout is read asynchronously. Stderr and stdin are redirected but never
+                programmerConnection.ErrorDataReceived += BuildOutputHandler;
+                // Stdout and stderr are read asynchronously. Stdin is redirected but never
                 // read.
                 programmerConnection.BeginOutputReadLine();
+                programmerConnection.BeginErrorReadLine();
                 programmerConnection.WaitForExit();
                 if (stdOut != null)
                 {
