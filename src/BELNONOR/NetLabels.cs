@@ -39,7 +39,10 @@ namespace BELNONOR
                     Name = c.getPropertyValue("Name");
                     BELNONOR.Core.Component startNet = ((BELNONOR.Core.Component)nets[Name]);
                     startNet = this.traverseToLast(ref startNet);
-                    startNet.Sibling = c;
+                    if (!object.ReferenceEquals(startNet, c))
+                    {
+                        startNet.Sibling = c;
+                    }
 			    } catch (Exception exception) {
                 Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError((Exception)exception);
 				    this.nets.Add(c, Name, null, null);
