@@ -97,6 +97,7 @@ namespace BELNONOR {
                 return name;
             }
             set {
+                name = value;
                 base.DisplayName = value;
             }
         }
