@@ -4,6 +4,7 @@ using Microsoft.VisualBasic.CompilerServices;
 using com.solvaria.openBELNONOR;
 using System.Xml;
 using System.Linq;
+using System.Text.RegularExpressions;
 using com.solvaria;
 
 namespace BELNONOR
@@ -59,6 +60,7 @@ namespace BELNONOR
 				if (component != null) {
 					if (Operators.CompareString(component.getPropertyValue("Net"), "VDD", false) == 0) voltage = component.getPropertyValue("Value");
 					XmlDocument subcircuit = getSchematic(component);
+					if (subcircuit.DocumentElement == null) continue;
 					// Net numbers are turned into voltage nodes before labels are renumbered,
 					// using the part's own component id.
 					processNetList(component, subcircuit, netlist);
@@ -98,12 +100,18 @@ namespace BELNONOR
 				// Only values starting with "@" are treated as label references; all others stay
 				// as they are.
 				if (refName.StartsWith("@")) {
-					foreach (MappedReference @ref  in refMap) {
-						refName = refName.Replace(@ref.RefOld, @ref.RefNew);
-					}
+					refName = replaceRefs(refName, refMap);
 					xmlNode.Value = refName;
 				}
 			}
+		}
+		
+		private static string replaceRefs(string text, Collection refMap)
+		{
+			var refs = refMap.Cast<MappedReference>().Where(r => r.RefOld.Length > 0).OrderByDescending(r => r.RefOld.Length).ToList();
+			if (refs.Count == 0) return text;
+			string pattern = "(?:" + string.Join("|", refs.Select(r => Regex.Escape(r.RefOld))) + ")(?!\\d)";
+			return Regex.Replace(text, pattern, m => refs.First(r => r.RefOld == m.Value).RefNew);
 		}
 		
 		private  int getNewIndex(string raw)
