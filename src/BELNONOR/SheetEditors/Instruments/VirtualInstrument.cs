@@ -514,6 +514,7 @@ namespace BELNONOR.SheetEditors.Instruments
 			}
 			
 			LayoutControlPanel();
+			LayoutTriggerPanel();
 			return true;
 		}
 
