@@ -139,9 +139,8 @@ namespace BELNONOR
 			string[] result = new string[nodes.Count+1]; int n = 0;
 			
 			 foreach (XmlNode node in nodes) {
-				// node.Value is read from an element node, so each entry holds that element's
-				// Value rather than its inner text.
-				result[n] = node.Value; n = n + 1;}
+				// Each entry holds the element's inner text, which is the subsheet name.
+				result[n] = node.InnerText; n = n + 1;}
 			
 			return result; 
 			
