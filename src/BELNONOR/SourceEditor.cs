@@ -91,14 +91,20 @@ namespace BELNONOR {
             try {
                 Uri old = SourceURI;
                 string oldName = this.getDisplayName();
+                string oldRelative = this.designFileRelative;
                 // Every occurrence of the old file name inside the relative path is replaced,
                 // including matches in directory names.
                 this.designFileRelative = this.designFileRelative.Replace(oldName, newName);
                 Uri newFile = SourceURI;
                 // The URI is computed both before and after the path change, so the file is moved
-                // from the old location to the new one. On any failure the method returns false,
-                // and designFileRelative stays changed.
-                FileSystem.Rename(old.LocalPath, newFile.LocalPath);
+                // from the old location to the new one. If the move fails, designFileRelative is
+                // restored and the method returns false.
+                try {
+                    FileSystem.Rename(old.LocalPath, newFile.LocalPath);
+                } catch {
+                    this.designFileRelative = oldRelative;
+                    throw;
+                }
                 parentProject.update(this);
                 return true;
             } catch (Exception e) {
