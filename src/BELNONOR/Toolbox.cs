@@ -83,7 +83,8 @@ namespace BELNONOR
         public void DisposeMe()
         {
             this.panel.Controls.Clear();
-            this.myToolBar.Items.Clear();
+            if (this.myToolBar != null)
+                this.myToolBar.Items.Clear();
             this.LibGroups.Clear();
             this.panel = null;
             this.myToolBar = null;
