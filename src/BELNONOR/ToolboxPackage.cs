@@ -29,9 +29,9 @@ namespace BELNONOR {
             }
             set
             {
-                // The "key" suffix is stored with the image name, so the getter never returns the
+                // The image name is stored as given, so the getter returns the
                 // value that was set.
-                myImage = value + "key";
+                myImage = value;
             }
         }
     }
