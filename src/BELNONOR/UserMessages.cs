@@ -42,8 +42,7 @@ namespace BELNONOR
 		/// </summary>
 		public static object getMessage(ref object id)
 		{
-			// Stays null for unknown ids. USER_MESSAGE_CLOSE_WHILE_RUNNING has no branch, so it
-			// also returns null.
+			// Stays null for unknown ids.
 			object functionReturnValue = null;
 			object tempVar = id;
 			if (Operators.ConditionalCompareObjectEqual(tempVar, USER_MSG_APPLICATION_NAME, false))
@@ -72,6 +71,10 @@ namespace BELNONOR
             else if (Operators.ConditionalCompareObjectEqual(tempVar, USER_MESSAGE_REVERT_SAVED_BREADBOARD, false))
             {
                 functionReturnValue = "Breadboard already open; revert to saved Breadboard?";
+			}
+            else if (Operators.ConditionalCompareObjectEqual(tempVar, USER_MESSAGE_CLOSE_WHILE_RUNNING, false))
+            {
+                functionReturnValue = "The Breadboard is still running. Do you want to stop it and close?";
 			}
             else if (Operators.ConditionalCompareObjectEqual(tempVar, USER_MESSAGE_ADD_COMPONENT, false))
             {
