@@ -452,7 +452,7 @@ namespace BELNONOR
 			// Strips matching outer quotes repeatedly. A single '"' also matches at both ends and
 			// is reduced to an empty string.
 			while (Operators.CompareString(Strings.Left(output, 1), "\"", false) == 0 & Operators.CompareString(Strings.Right(output, 1), "\"", false) == 0) {
-				output = Strings.Mid(output, 2, Strings.Len(output) - 2);
+				output = Strings.Mid(output, 2, Math.Max(Strings.Len(output) - 2, 0));
 			}
 			return output;
 		}
@@ -461,7 +461,7 @@ namespace BELNONOR
 			// Same stripping as trimQuotes, but the result is also written back through the ref
 			// argument.
 			while (Operators.CompareString(Strings.Left(removeFromMe, 1), "\"", false) == 0 & Operators.CompareString(Strings.Right(removeFromMe, 1), "\"", false) == 0) {
-				removeFromMe = Strings.Mid(removeFromMe, 2, Strings.Len(removeFromMe) - 2);
+				removeFromMe = Strings.Mid(removeFromMe, 2, Math.Max(Strings.Len(removeFromMe) - 2, 0));
 			}
 			var output = removeFromMe;
 			return output;

@@ -85,7 +85,7 @@ namespace BELNONOR
             // test fails. On an empty string neither end matches, and the loop does not run.
             while ((Operators.CompareString(Strings.Left(removeFromMe, 1), "\"", false) == 0 & Operators.CompareString(Strings.Right(removeFromMe, 1), "\"", false) == 0))
             {
-                removeFromMe = Strings.Mid(removeFromMe, 2, Strings.Len(removeFromMe) - 2);
+                removeFromMe = Strings.Mid(removeFromMe, 2, System.Math.Max(Strings.Len(removeFromMe) - 2, 0));
             }
 
             return removeFromMe;
