@@ -340,7 +340,7 @@ namespace BELNONOR
             {
                 for (int i = 0, upper = this.view.GetUpperBound(0) - 1; i <= upper; ++i)
                 {
-                    if ((object)this.view[i] != (object)design)
+                    if ((object)this.view[i] == (object)design)
                     {
                         return this.viewPanels[i];
                     }
