@@ -93,15 +93,14 @@ namespace BELNONOR
 
         /// <summary>
         /// Builds a single self-closing properties line with one name="value" attribute per
-        /// property, indented by tabDepth tabs. Values are inserted as they stand, with no XML
-        /// escaping.
+        /// property, indented by tabDepth tabs. Values are XML-escaped before they are inserted.
         /// </summary>
         public static string getPropertyValuesXML(ref int tabDepth, ref IopenNorroTo props)
         {
             string xml = new string('\t', tabDepth) + "<properties ";
             foreach (IopenBELNONORProperty prop in props.getProperties())
             {
-                xml = xml + prop.Name + "=\"" + prop.Value + "\" ";
+                xml = xml + prop.Name + "=\"" + System.Security.SecurityElement.Escape(System.Convert.ToString(prop.Value)) + "\" ";
             }
             return xml + " />\r\n";
         }
