@@ -3639,8 +3639,11 @@ namespace belnonor
                                 if (woken)
                                     asleep = false;
                                 else
-                                    // skip tick while in sleep
+                                {
+                                    // skip tick while in sleep, spending one clock
+                                    timeAvailable = timeAvailable - 1;
                                     continue;
+                                }
                             }
                             else
                             {

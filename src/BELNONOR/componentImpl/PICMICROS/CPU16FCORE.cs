@@ -349,7 +349,7 @@ namespace belnonor.componentImpl.PICMICROS
                 case 0x102:
                 case 0x182:
                     {
-                        pc_reg = value;
+                        pc_reg = ((pclath_reg & 0x1f) << 8) | (value & 0xff);
                         break;
                     }
                 case 0x0a:
@@ -833,7 +833,7 @@ namespace belnonor.componentImpl.PICMICROS
             // Subtraction is literal minus W. A negative result wraps into 0..255 and clears C, so
             // C means "no borrow". Example: 0x05-0x07 = -2, which becomes 0xFE with C clear.
             int value = decode.operand1 - w_reg;
-            DC_ = ((value & 0xf) - (w_reg & 0xf)) >= 0;
+            DC_ = ((decode.operand1 & 0xf) - (w_reg & 0xf)) >= 0;
             Z_ = value == 0;
             if (value < 0)
             {
@@ -947,8 +947,8 @@ namespace belnonor.componentImpl.PICMICROS
             int value = readRAM(nextPC);
             // The file register minus W, with the same borrow rule as SUBLW. Z is tested before
             // wrapping, so it is set only for an exact zero.
-            value = value - w_reg;
             DC_ = ((value & 0xf) - (w_reg & 0xf)) >= 0;
+            value = value - w_reg;
             Z_ = value == 0;
             if (value < 0)
             {
@@ -1457,15 +1457,16 @@ namespace belnonor.componentImpl.PICMICROS
                             myCPUClocks = 0;
                         }
 
-                        // While asleep, each pass with the count at 0 polls for a wake event. The
-                        // pass returns to the top of the loop without spending a clock from the
-                        // budget.
+                        // While asleep, each pass with the count at 0 polls for a wake event. A
+                        // pass that finds no event spends one clock from the budget and returns
+                        // to the top of the loop.
                         if (interrupt.wakeFromSleep())
                         {
                             asleep = false;
                         }
                         else
-                        { // no wake event so do not clock
+                        { // no wake event so only spend a clock
+                            clocks = clocks - 1;
                             continue;
                         }
                     }

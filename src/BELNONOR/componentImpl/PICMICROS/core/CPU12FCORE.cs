@@ -123,9 +123,8 @@ namespace belnonor.componentImpl.PICMICROS.core
                 case 2:
                 case 130:
                 {
-                    // The full written value is stored without masking to 8 bits. Any PCLATH merge
-                    // happens outside this method.
-                    this.pc_reg = value;
+                    // The written byte is the low byte of PC, and PCLATH gives the high bits.
+                    this.pc_reg = ((this.pclath_reg & 0x1f) << 8) | (value & 0xff);
                     break;
                 }
                 case 10:
