@@ -217,8 +217,8 @@ namespace belnonor.componentImpl.PICMICROS
                 resetCPU(); // base
 
                 // After a program is loaded, the debugger is set to break on the first
-                // instruction.
-                debug_flag = (int)picMod.DEBUG_FLAG_VALUES.doBreak;
+                // instruction; a pending PC request is kept for doStep to apply.
+                debug_flag = (int)picMod.DEBUG_FLAG_VALUES.doBreak | (debug_flag & DEBUG_SETPC);
                 PDB_ = true;
                 TOB_ = true;
             }

@@ -773,10 +773,9 @@ namespace belnonor.componentImpl.PICMICROS
                 {
                     this.ram[f] = writeVal;
                 }
-                else
+                else if (this.myMemoryMap[f] != -1)
                 {
-                    // Mapped writes go to the translated slot; an unmapped entry of -1 would index
-                    // out of range.
+                    // Mapped writes go to the translated slot; an unmapped entry of -1 is ignored.
                     this.ram[this.myMemoryMap[f]] = writeVal;
                 }
             }
@@ -808,8 +807,9 @@ namespace belnonor.componentImpl.PICMICROS
             this.debug_wasHalted = false;
             this.programDevice();
             this.resetTrace();
-            // Clears every control flag, including not programmed, so doStep runs freely.
-            this.debug_flag = 0;
+            // Clears the halted, step and not programmed flags so doStep runs freely; pending
+            // reset and PC requests are kept for doStep to apply.
+            this.debug_flag &= (DEBUG_RESET | DEBUG_SETPC);
             this.myRealTime.Start();
             // Resumes from the live PC if a trace replay was active.
             if (this.myPCBak != -1)
