@@ -163,10 +163,10 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 string getPersist = "";
                 int x = 0;
-                // UBound is Length - 1, so the loop stops at Length - 2 and leaves out the last
-                // byte. Output is comma-terminated hex with no zero padding. For example, {0x0A,
-                // 0xFF, 0x00} gives "A,FF,".
-                for (; (x <= checked((int)(Microsoft.VisualBasic.Information.UBound(this.eeprom, 1) - 1))); x = checked((x + 1)))
+                // UBound is Length - 1, so the loop covers every byte. Output is comma-terminated
+                // hex with no zero padding. For example, {0x0A,
+                // 0xFF, 0x00} gives "A,FF,0,".
+                for (; (x <= checked((int)(Microsoft.VisualBasic.Information.UBound(this.eeprom, 1)))); x = checked((x + 1)))
                 {
                     getPersist = (getPersist + (Conversion.Hex(this.eeprom[x]) + ","));
                 }
