@@ -130,8 +130,6 @@ namespace belnonor.componentImpl.PICMICROS
 			{
 				@out.WriteLine("	BCF INTCON, INTE ; Disabled INT0 interrupt");
 			}
-            
-			@out.WriteLine("	BCF OPTION_REG, INTEDG ; Interrupt on falling edge");
 		}
 
         public override string SFR_TMRL
