@@ -109,8 +109,9 @@ namespace belnonor.componentImpl.PICMICROS
 			this.doGOTO("Loop");
 
 			this.PrintLn(";Read address 0 as polled not interrupt");
-			MOVF_W( ADDRESS_LSB );
-			device.EEPROMWrite(@out,ADDRESS_LSB,ADDRESS_MSB);
+			this.MOVLW(0);
+			MOVWF( ADDRESS_LSB );
+			device.EEPROMRead(@out,ADDRESS_LSB,ADDRESS_MSB);
             device.EEPROMPoll(@out);
             // Bit 0 is set only if port bit 5 is clear, that is when no mismatch was flagged.
             BTFSS( this.device.StdPort, "5" );
