@@ -332,7 +332,7 @@ namespace belnonor.componentImpl.PICMICROS
         //'1 = Initiate Start condition on SDA and SCL pins
         //'0 = Start condition Idle
 
-			SSPCON2 = buildRegister(false, false, myACKDITAcknowledgeDataBit, myACKENAcknowledgeSequenceEnable, myRCENReceiveEnable, myPENStopConditionEnable, myRSENRepeatStartCondition, mySENStartConditionEnabled);
+			SSPCON2 = buildRegister(false, myACKSTATAcknowledgeStatusBit, myACKDITAcknowledgeDataBit, myACKENAcknowledgeSequenceEnable, myRCENReceiveEnable, myPENStopConditionEnable, myRSENRepeatStartCondition, mySENStartConditionEnabled);
     
 			return SSPCON2;
 		}
@@ -754,7 +754,8 @@ namespace belnonor.componentImpl.PICMICROS
                 //This is the clock edge--sample the negative ACK
                 myInterrupt.doSSPInterrupt();
                 // SDA high in the ACK slot means NACK, which ends the read. SDA low means the
-                // master wants another byte, which is sent from the current shift register.
+                // master wants another byte; the hold is taken again so the application can load
+                // SSPBUF and set CKP before the byte is sent.
                 if(myCurrentSDA)
                 {
                     //This is a nack--go to idle
@@ -763,7 +764,8 @@ namespace belnonor.componentImpl.PICMICROS
                 else
                 {
                     //we ack'd so there is more data
-                    myState = SLAVE_WRITE_BYTE;
+                    myCKPClockPolaritySelectBit = false;
+                    myState = SLAVE_WRITE_ACKNOWLEDGE_UNTIL_RELEASED;
                 }
             }
             break;
@@ -805,6 +807,7 @@ namespace belnonor.componentImpl.PICMICROS
                     else
                     {
                         myInterrupt.doBusCollision();
+                        mySENStartConditionEnabled = false;
                         myState = IDLE_BUS;
                         driveSDALow(false);
                         driveSCLLow(false);
@@ -826,6 +829,7 @@ namespace belnonor.componentImpl.PICMICROS
                     else
                     {
                         myInterrupt.doBusCollision();
+                        mySENStartConditionEnabled = false;
                         myState = IDLE_BUS;
                         driveSDALow(false);
                         driveSCLLow(false);
@@ -940,7 +944,7 @@ namespace belnonor.componentImpl.PICMICROS
                             loadBaudGenerator();
                             //' we're in the ack window 1 clock cycle
                             //' capture the acknowledge
-                            myACKSTATAcknowledgeStatusBit = mySDA.isLow();
+                            myACKSTATAcknowledgeStatusBit = mySDA.isHigh();
                             //'this should interupt so the applicaton can
                             //'let us know How to proceed
                             myInterrupt.doSSPInterrupt();
@@ -1208,6 +1212,7 @@ namespace belnonor.componentImpl.PICMICROS
         else
         {
             myInterrupt.doBusCollision();
+            mySENStartConditionEnabled = false;
         }
     }
 	}
