@@ -291,6 +291,7 @@ namespace belnonor.componentImpl.PICMICROS
                         {
                             pc = 0;
                         }
+                        assert = "";
                         try
                         {
                             if (s.Length > 28)
@@ -365,7 +366,7 @@ namespace belnonor.componentImpl.PICMICROS
                                     // higher. Line 35 in the second block maps to 65571 in pc2src.
                                     if (listFileLineNum < lastListFileLineNum) offset += 0x10000;
                                     lastListFileLineNum = listFileLineNum;
-                                    if (listFileLineNum >= src2pc.Length)
+                                    while ((assemSrc ? listFileLineNum : lineNum) >= src2pc.Length)
                                     {
                                         // Grows to 2n+1 entries, so 100 becomes 201. Existing
                                         // entries are copied over.
