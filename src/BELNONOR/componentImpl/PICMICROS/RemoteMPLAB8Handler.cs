@@ -44,8 +44,17 @@ namespace belnonor.componentImpl.PICMICROS
             var buffer = new byte[1025];
             var localEndPoint = new IPEndPoint(IPAddress.Loopback, device.DebugPort);
             listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            listener.Bind(localEndPoint);
-            listener.Listen(10);
+            try
+            {
+                listener.Bind(localEndPoint);
+                listener.Listen(10);
+            }
+            catch (Exception e)
+            {
+                listener.Close();
+                listener = null;
+                return;
+            }
             try
             {
                 handler = listener.Accept();
@@ -64,6 +73,12 @@ namespace belnonor.componentImpl.PICMICROS
                             if (!ProcessCommands(fifo, handler))
                                 break;
                         }
+                        else
+                            break;
+                    }
+                    catch (SocketException e) when (e.SocketErrorCode != SocketError.TimedOut && e.SocketErrorCode != SocketError.WouldBlock)
+                    {
+                        break;
                     }
                     catch (Exception e) // nothing to receive or timed out, keep going.
                     {
@@ -76,6 +91,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             catch (Exception e)
             {
+                listener.Close();
             }
             listener = null;
             if (running)
@@ -352,6 +368,14 @@ namespace belnonor.componentImpl.PICMICROS
 
             public void Write(byte[] buf, int pos, int len)
             {
+                if (writePos + len > buffer.Length)
+                {
+                    Array.Copy(buffer, readPos, buffer, 0, writePos - readPos);
+                    writePos -= readPos;
+                    readPos = 0;
+                    if (writePos + len > buffer.Length)
+                        Array.Resize(ref buffer, Math.Max(buffer.Length * 2, writePos + len));
+                }
                 Array.Copy(buf, pos, buffer, writePos, len);
                 writePos += len;
             }
