@@ -70,7 +70,9 @@ namespace belnonor.componentImpl.PICMICROS {
 							myWiredRCPin.UnRegisterAsVoltageSink(myParent);
 						}
 						myUART.RXPin = null;
-						unRegisterPeripheral();
+						if (!myTXEN_TransmitterEnabled) {
+							unRegisterPeripheral();
+						}
 					}
 				}
 			}
@@ -116,7 +118,9 @@ namespace belnonor.componentImpl.PICMICROS {
 							myWiredTXPin.UnRegisterAsVoltageSource(myParent);
 						}
 						myUART.TXPin = null;
-						unRegisterPeripheral();
+						if (!(mySPEN_SerialPortEnabled && (myCREN_ContinuousReceiveEnable || mySREN_SingleReceiveEnable))) {
+							unRegisterPeripheral();
+						}
 					}
 				}
 			}
@@ -167,11 +171,12 @@ namespace belnonor.componentImpl.PICMICROS {
 		[System.Runtime.CompilerServices.IndexerName("RCREG")]
 		public int this[bool destructive] {
 			get { 
-				// Always reads slot 0; a destructive read lowers the count and clears RCIF once
-				// the queue is empty.
+				// Always reads slot 0; a destructive read moves the next byte forward, lowers the
+				// count and clears RCIF once the queue is empty.
 				if (myRCPointer >= 0) {
 					int result = myRCREG[0];
 					if (destructive) {
+						myRCREG[0] = myRCREG[1];
 						myRCPointer -= 1;
 						if (myRCPointer == -1) {
 							setRCIF(false);
@@ -238,7 +243,7 @@ namespace belnonor.componentImpl.PICMICROS {
 			this.currentBaudStep = this.baudGeneratorSteps;
 			// The sample point is half a bit period, for example 64 steps give 32.
 			this.baudSampleStep = (int) Math.Round(((double) this.baudGeneratorSteps / 2d));
-			myInterruptLogic.TXIF = true;
+			setTXIF(true);
 			myTRMT_TSRAvailable = true;
 			// Bit period = steps * clock period.
 			myUART.BitPeriod = baudGeneratorSteps * clockPeriod;
