@@ -300,8 +300,8 @@ namespace belnonor.componentImpl.PICMICROS
 			get
 			{
 				int result;
-				// The byte is always taken from slot 0. A destructive read only lowers the
-				// pointer, and RCIF is cleared once the pointer falls back to -1. When the buffer
+				// The byte is always taken from slot 0. A destructive read moves slot 1 into slot 0
+				// and lowers the pointer, and RCIF is cleared once the pointer falls back to -1. When the buffer
 				// is empty the read returns 0 and leaves FERR and RX9D unchanged.
 				if (myRCPointer >= 0)
 				{
@@ -310,6 +310,7 @@ namespace belnonor.componentImpl.PICMICROS
 					myRX9_9thBitofReceivedData = myRCREG[0].Bit9;
 					if (destructive)
 					{
+						myRCREG[0] = myRCREG[1];
 						myRCPointer--;
 						if (myRCPointer == -1)
 						{
@@ -639,7 +640,7 @@ namespace belnonor.componentImpl.PICMICROS
 		/// Each bit is held for baudGeneratorSteps + 1 clock calls: on reaching zero the step count
 		/// is reloaded and the bit is driven, then it is decremented on the following calls.
 		/// Position 0 is the start bit, 1 to 8 are data bits with the least significant bit first,
-		/// and 9 to 11 are driven high.
+		/// and 9 to 11 are driven high, except that position 9 carries TX9D in 9-bit mode.
 		/// </summary>
 		private void handleTransmit()
 		{
@@ -659,7 +660,7 @@ namespace belnonor.componentImpl.PICMICROS
 					}
 					else if (i >= 9 && i <= 10)
 					{
-						setTX(true);
+						setTX(i == 9 && myTX9 ? myTXD : true);
 					}
 					else if (i == 11)
 					{
@@ -673,12 +674,11 @@ namespace belnonor.componentImpl.PICMICROS
 						{
 							setTXIF(true);
 							// This reads myTXREG, the byte the TXREG setter buffered while the
-							// shift register was busy, and restarts transmission with it. Setting
-							// TXREG afterwards goes through the setter again while
-							// myTRMT_TSRAvailable is false.
+							// shift register was busy, and restarts transmission with it. TXIF
+							// stays set so the buffer slot shows as free
+							// again.
 							int tmp = TXREG;
 							transmitByte(ref tmp); //flash out the second byte in the fifo
-							TXREG = tmp;
 						}
 						return;
 					}
