@@ -50,8 +50,8 @@ namespace belnonor.componentImpl.PICMICROS
 				if (myEnabled)
 				{
 					// SourceLine 0 marks a pc with no source line; the mark moves forward to the
-					// next mapped pc. The loop has no upper bound check against myMaxPC.
-					while (myBreaks[currentPC].SourceLine == 0)
+					// next mapped pc. The loop stops at myMaxPC.
+					while (currentPC < myMaxPC && myBreaks[currentPC].SourceLine == 0)
 					{
 						currentPC++;
 					}
