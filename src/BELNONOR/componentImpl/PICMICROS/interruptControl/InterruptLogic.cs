@@ -330,8 +330,8 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
 
             set
             {
-                this.iRC2IE = picNumeric.testBit(value, 5);
-                this.iTX2IE = picNumeric.testBit(value, 4);
+                this.iRC2IF = picNumeric.testBit(value, 5);
+                this.iTX2IF = picNumeric.testBit(value, 4);
                 this.myChanged = true;
             }
         }
@@ -347,6 +347,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
             set
             {
                 this.iRC2IE = picNumeric.testBit(value, 5);
+                this.iTX2IE = picNumeric.testBit(value, 4);
                 this.myChanged = true;
             }
         }
