@@ -113,9 +113,8 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             if (prioritiesEnabled)
             {
-                // GIE gates high-priority requests and GIEL gates low ones; for example GIE false
-                // and GIEL true with a low event pending still returns true.
-                return (GIE && highPriorityEvents  || GIEL && lowPriorityEvents );
+                // GIE gates high-priority requests and low ones need both GIE and GIEL set.
+                return (GIE && highPriorityEvents  || GIE && GIEL && lowPriorityEvents );
             }
             else
                 return base.onInterrupt();
