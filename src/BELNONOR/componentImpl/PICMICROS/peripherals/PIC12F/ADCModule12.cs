@@ -93,7 +93,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
     {
       get
       {
-        int num = this.channel << 2;
+        int num = this.channel < 0 ? 0 : this.channel << 2;
         if (this.myEnabled)
           ++num;
         if (this.rightJustified)
