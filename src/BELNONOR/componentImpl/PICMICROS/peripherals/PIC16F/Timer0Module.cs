@@ -37,6 +37,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       this.T0CLK = T0CLK;
       this.interrupt = interrupt;
       this.myEnabled = true;
+      this.myOverflowValue = 256 << this.myPreScalorShifter;
     }
         /// <summary>
         /// Builds an assembler-style line for the option register. Bit 0x20 selects the T0CKI
@@ -189,10 +190,11 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
         case 1:
         case 257:
             
-          // The written value is stored unscaled, even though reads shift it by the prescaler.
-          myCounter = value;
+          // The written value is stored scaled by the prescaler, matching the shift done on reads.
+          myCounter = value << myPreScalorShifter;
             // The next two cycles are not counted after a write to the counter register.
             myInhibit = 2;
+            myPreviousClocks = (int) cpu.getClockCount();
           break;
         case 129:
         case 385:
