@@ -119,8 +119,9 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       switch (address - 14)
       {
         case 0:
-                this.myCounter = value;
+                this.myCounter = (this.myCounter & 65280) + value;
                 myInhibit = 2;
+                this.myPreviousClocks = (int) cpu.getClockCount();
 
           break;
         case 1:
@@ -128,6 +129,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
                 // the next two cycles.
                 this.myCounter = (this.myCounter & (int) byte.MaxValue) + (value << 8);
                 myInhibit = 2;
+                this.myPreviousClocks = (int) cpu.getClockCount();
 
           break;
         case 2:
@@ -421,7 +423,8 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       {
         if (this.myTimerMode)
         {
-          flag5 = true;
+          // Timer mode counts CPU clocks in doCount.
+          flag5 = false;
         }
         else
         {
@@ -433,7 +436,6 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
               flag5 = true;
               this.myTMR1OscCurrent = this.myTMR1OscCurrent + this.myTMR1OscPeriod;
             }
-            flag5 = true;
           }
           else
             flag5 = this.myWaitForFallingEdge & this.C0.FallingEdge;
@@ -460,7 +462,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
           this.myCapture1Prescalor = this.myCapture1Prescalor + 1;
           int num = this.myCapture1Prescalor;
           int captureFactor = this.myCapture1PrescalorFactor;
-          bool captFlag = num == captureFactor;
+          bool captFlag = num >= captureFactor;
           if (captFlag)
           {
             this.myCapture1Prescalor = 0;
@@ -479,7 +481,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
           this.myCapture2Prescalor = this.myCapture2Prescalor + 1;
           int num = this.myCapture2Prescalor;
           int captureFactor = this.myCapture2PrescalorFactor;
-          bool captFlag = num == captureFactor;
+          bool captFlag = num >= captureFactor;
           if (captFlag)
           {
             this.myCapture2Prescalor = 0;
@@ -553,6 +555,14 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
                 myInhibit = 0;
             }
       this.myPreviousClocks = (int) cpu.getClockCount();
+            if (this.myEnabled && this.myTimerMode)
+            {
+                this.myPreScalor = this.myPreScalor + num1;
+                num1 = this.myPreScalor / Conversions.ToInteger(BELNONORDefs.scaleFactor);
+                this.myPreScalor = this.myPreScalor % Conversions.ToInteger(BELNONORDefs.scaleFactor);
+            }
+            else
+                num1 = 0;
             this.myCounter = this.myCounter + num1;
             if (myCounter < 0)
             {
@@ -576,6 +586,8 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
 
     public void setTimer1Control(ref int T1CONValue)
     {
+      // Brings the count up to date under the old setting, so time spent disabled is not counted.
+      this.doCount();
       // T1CON bits 5..4 select the prescaler: 0..3 gives 1, 2, 4 or 8. This value is stored in a
       // shared static, so every Timer1 instance uses it.
       BELNONORDefs.scaleFactor = Math.Pow(2.0, (double) ((T1CONValue & 48) / 16));
@@ -586,9 +598,8 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
             bool flag = this.myEnabled & !this.myTimerMode;
             this.myTimerMode = !picNumeric.testBit(T1CONValue, 1);
       this.myEnabled = picNumeric.testBit(T1CONValue, 0);
-            // External edges are counted only if the timer was already on the external clock
-            // before this write and still is after it.
-            this.myWaitForFallingEdge = this.myEnabled & !this.myTimerMode & flag;
+            // External edges are counted whenever the timer is on and uses the external clock.
+            this.myWaitForFallingEdge = this.myEnabled & !this.myTimerMode;
       this.registerPeripheral();
     }
 
