@@ -26,7 +26,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
         {
             myADCPins = ADCPins;
             myInterrupt = interrupt;
-            channel = -1;
+            channel = 0;
 
         }
 
