@@ -293,15 +293,17 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
                         needToRegisterSink = true;
                         registerPeripheral();
                         break;
-                    // Modes 6 and 7 do not call registerPeripheral here, so they rely on an
-                    // earlier registration for sweep to run.
+                    // Modes 6 and 7 call registerPeripheral here, so sweep runs for them
+                    // as well.
                     case 0x6: // every 4th rising edge
                         captureCount = 4;
                         needToRegisterSink = true;
+                        registerPeripheral();
                         break;
                     case 0x7: // every 16th rising edge
                         captureCount = 16;
                         needToRegisterSink = true;
+                        registerPeripheral();
                         break;
                     case 0x8:
                         break;
