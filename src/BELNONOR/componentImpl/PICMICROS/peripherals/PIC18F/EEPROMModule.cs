@@ -204,6 +204,10 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
                         writeTime = 4000 / 1000000.0; //4 ms to write
                         registerPeripheral();
                     }
+                    else
+                    {
+                        WR = false;
+                    }
                 }
                 // Setting RD loads EEDATA at once from the current address. The RD field itself is
                 // not set here, so reads show RD as 0.

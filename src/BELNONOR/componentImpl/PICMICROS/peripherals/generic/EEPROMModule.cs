@@ -168,7 +168,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.generic
 				WREN = (value & 0x04) != 0;
 
 				// WR cannot be set again while a write is pending, and writing 0 does not clear
-				// it; only stepPeripheral clears it.
+				// it; only stepPeripheral clears it. A WR that starts no write is cleared at once.
 				if(!WR)
 				{
 					WR = (value & 0x02) != 0;
@@ -181,6 +181,10 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.generic
 						eeprom.Write(eepromAddress, data);
 						writeTime = 0.002;
 						registerPeripheral();
+					}
+					else
+					{
+						WR = false;
 					}
 				}
 
