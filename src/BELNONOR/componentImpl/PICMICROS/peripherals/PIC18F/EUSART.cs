@@ -324,7 +324,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
                     {
                         if (myWiredTXPin.isARegisteredVoltageSource(this.parent))
                         {
-                            myWiredTXPin.PeripheralLocked = true;
+                            myWiredTXPin.PeripheralLocked = false;
                             myWiredTXPin.UnRegisterAsVoltageSource(this.parent);
 
                         }
