@@ -199,7 +199,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F {
         ///</summary>
         public int read(int address) {
             // In internal-clock mode the count is brought up to date before any register is read.
-            if (!counterMode) {  // update the control values
+            if (!counterMode && myEnabled) {  // update the control values
                 doCount();
             }
             switch (address) {
@@ -230,7 +230,8 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F {
                 case Timer0ModuleCounterLow:   /*TMR0L 0xfd6 (54 of 80) initilize to 0 */
                     //the same variable is used for the high and low
                     //values so we need to set the low bits in it
-                    myCounter = (HighBuffer << 8) + value;
+                    myCounter = (long)((HighBuffer << 8) + value) << myPreScalorShifter;
+                    myPreviousClocks = cpu.getClockCount();
                     break;
                 case Timer0ModuleCounterHigh:   /*TMR0H (53 of 80) initilize to 0 and buffers the high value to go in the timer*/
                     HighBuffer = (byte)value;
