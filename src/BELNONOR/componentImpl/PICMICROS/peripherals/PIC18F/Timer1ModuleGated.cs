@@ -272,9 +272,10 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
             if (address == SFR_TMR1L)
             {
                 // TMR1H is buffered and only applied when TMR1L is written. The written count is
-                // reduced by 2, and it is stored without prescale scaling although reads shift it
-                // down.
-                myCounter = (HighBufferWrite << 8) + value-2;
+                // scaled to raw clocks by the prescale, as reads shift it down, and then reduced
+                // by 2.
+                myCounter = (((long)((HighBufferWrite << 8) + value)) << myPreScalorShifter) - 2;
+                myPreviousClocks = cpu.getClockCount();
             }
             else if (address == SFR_TMR1H)
             {
