@@ -107,8 +107,10 @@ namespace belnonor.componentImpl.PICMICROS
                 // Only the low nibble picks pins and references; bit 7 alone picks justification.
                 myADCON1 = value;
                 myADFMRightJustified = picNumeric.testBit(value, 7);
-                // No case clears myUseVREFPos or myUseVREFNeg, so once a setting turns an external
-                // reference on, later settings keep it.
+                // Both reference flags are cleared first, so only a setting that names an external
+                // reference turns it on.
+                myUseVREFPos = false;
+                myUseVREFNeg = false;
                 switch (value & 0xf)
                 {
 
@@ -135,7 +137,7 @@ namespace belnonor.componentImpl.PICMICROS
                         break;
 
                     case 0x4:
-                        myUseVREFPos = true;
+                        myUseVREFPos = false;
                         myPortAInputMask = 0x34;
                         myPortEInputMask = 0xff;
                         break;
@@ -187,7 +189,7 @@ namespace belnonor.componentImpl.PICMICROS
                     case 0xd:
                         myUseVREFPos = true;
                         myUseVREFNeg = true;
-                        myPortAInputMask = 0x2a;
+                        myPortAInputMask = 0x30;
                         myPortEInputMask = 0x7;
                         break;
 
@@ -285,9 +287,9 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                // Scales by max alone, not by max minus min: with min 1 and max 5, an input of 3
-                // gives round(1023*2/5) = 409.
-                d = Convert.ToInt32(Math.Round(1023 * (ADC - min) / max));
+                // Scales by max minus min: with min 1 and max 5, an input of 3
+                // gives round(1023*2/4) = 512.
+                d = Convert.ToInt32(Math.Round(1023 * (ADC - min) / (max - min)));
             }
 
             if (myADFMRightJustified)
