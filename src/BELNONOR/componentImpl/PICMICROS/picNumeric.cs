@@ -43,9 +43,9 @@ namespace belnonor.componentImpl.PICMICROS
         public static int clrBit(int testByte, int bit)
         {
             // Setting the bit first makes the subtraction always remove exactly that bit. The
-            // short cast limits the result to the 16-bit signed range. Example: clrBit(0x0F, 2)
+            // ushort cast limits the result to the 16-bit unsigned range. Example: clrBit(0x0F, 2)
             // gives 0x0B.
-            var returnValue = (short)(testByte | (1 << bit)) - (1 << bit);
+            var returnValue = (ushort)((testByte | (1 << bit)) - (1 << bit));
             return returnValue;
         }
 
