@@ -61,12 +61,16 @@ namespace belnonor.componentImpl.PICMICROS
             // With implementedBanks = 2 this marks cells 0 to 511; implementedBanks above 16 would
             // run past the array.
             for (ibank = 0; ibank <= (256 * implementedBanks - 1); ibank++)
+            {
                 myRAM[ibank].implemented = true;
+                myRAM[ibank].implementationAddress = ibank;
+            }
             ibank = 0;
             do
             {
                 // 3968 + 127 = 4095, the top of the 4096 cell block.
                 myRAM[ibank + 3968].implemented = true;
+                myRAM[ibank + 3968].implementationAddress = ibank + 3968;
                 ibank += 1;
             } while (!(ibank > 127));
         }
