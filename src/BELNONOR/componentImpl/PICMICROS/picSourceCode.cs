@@ -73,9 +73,8 @@ namespace belnonor.componentImpl.PICMICROS {
 		// add label
 		private void addIfLabel(ref object lst, string label, ref int SourceLine) {
 			label = this.getLabel(label);
-			// getLabel runs again on the already-trimmed text, so the label is accepted only if a
-			// second trim still finds one.
-			if (Operators.CompareString(this.getLabel(label), "", true) != 0) {
+			// The label is accepted when getLabel found one.
+			if (Operators.CompareString(label, "", true) != 0) {
 
 				object[] parms = new object[] { label };
 				bool[] copyBack = new bool[] { true };
@@ -162,8 +161,8 @@ namespace belnonor.componentImpl.PICMICROS {
 		public string getSource() {
 			string text = "";
 			int i = 0;
-			int loopTo = this.maxLine - 1;
-			for (i = 0; i <= loopTo; i++) {
+			int loopTo = this.maxLine;
+			for (i = 1; i <= loopTo; i++) {
 				text = text + this.mySource[i] + "\r\n";
 			}
 			return text;
