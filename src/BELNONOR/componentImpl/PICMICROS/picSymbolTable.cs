@@ -191,7 +191,7 @@ namespace belnonor.componentImpl.PICMICROS
                 addSymbol(newSymb, ref obj);
                 tempplace = Conversions.ToInteger(obj);
 
-            } while (islast(parseMe, oldplace) == false);
+            } while (oldplace != 0 && islast(parseMe, oldplace) == false);
         }
 
         public string toString_Renamed()
