@@ -272,10 +272,6 @@ namespace belnonor.componentImpl.PICMICROS
                             countPulse = true;
                             myTMR1OscCurrent += myTMR1OscPeriod;
                         }
-                        // This assignment runs whether or not the oscillator period elapsed, so
-                        // every step counts.
-                        countPulse = true;
-
                     }
                     else
                     {
@@ -311,7 +307,7 @@ namespace belnonor.componentImpl.PICMICROS
                         myCapture1Prescalor++;
                         // Factor 1 fires on every matching edge, and factors 4 or 16 fire on every
                         // 4th or 16th edge.
-                        if (myCapture1Prescalor == myCapture1PrescalorFactor)
+                        if (myCapture1Prescalor >= myCapture1PrescalorFactor)
                         {
                             myCapture1Prescalor = 0;
                             myInterrupt.doCCP1Interrupt();
@@ -385,7 +381,7 @@ namespace belnonor.componentImpl.PICMICROS
             myEnabled = picNumeric.testBit(T1CONValue, TMR1ON);
 
             // only delay if enabled and counting from pin C0
-            myWaitForFallingEdge = myEnabled && myTimerMode == 0 && prevMode;
+            myWaitForFallingEdge = myEnabled && myTimerMode == 0;
         }
 
         public void reset_Renamed(ref picRAM ram, double oscPeriod)
