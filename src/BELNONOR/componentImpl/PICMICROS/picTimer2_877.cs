@@ -216,7 +216,7 @@ namespace belnonor.componentImpl.PICMICROS
                     }
                     else
                     {
-                        myCounter = myCounter + 1;
+                        myCounter = (myCounter + 1) & 0xFF;
                         myPreScalor = 0;
                     }
                 }
