@@ -14,8 +14,8 @@ namespace belnonor.componentImpl.PICMICROS {
 		}
 
 		public void setAddressHigh(ref int address) {
-			// Stored already shifted, so the address is high*256+low; high 3 and low 5 give 773.
-			this.addressHigh = address * 256;
+			// Stored already shifted, so the address is (high&15)*256+low; high 3 and low 5 give 773.
+			this.addressHigh = (address & 0x0F) * 256;
 		}
 
 		public void writeData(ref int data) {
