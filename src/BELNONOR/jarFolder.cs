@@ -42,9 +42,9 @@ namespace BELNONOR
 
 		private bool isAVBBFile (ref object filename)
 		{
-			// Only the last four characters are compared after lowercasing, so "X.BELNONOR" matches;
-			// names shorter than four characters never do.
-			return Operators.CompareString (Strings.LCase (Strings.Right (Conversions.ToString (filename), 4)), ".belnonor", false) == 0;
+			// Only the last nine characters are compared after lowercasing, so "X.BELNONOR" matches;
+			// names shorter than nine characters never do.
+			return Operators.CompareString (Strings.LCase (Strings.Right (Conversions.ToString (filename), 9)), ".belnonor", false) == 0;
 		}
 		
 		
