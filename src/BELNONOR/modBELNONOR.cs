@@ -58,19 +58,17 @@ namespace BELNONOR
             t -= 60 * min;
             var sec = (int)Math.Round(Conversion.Int(t));
             t -= sec;
-            // Math.Round can round up here, e.g. a remainder of 0.9996 gives 1000 ms, and the
-            // later remainders then turn negative.
-            var _msec = (int)Math.Round(t / 0.001d);
-            t -= _msec * 0.001d;
-            // Microseconds are taken off t before nanoseconds are computed, but they are not added
-            // to the text. So 61.0012345 gives "1m:1s:1ms:500ns".
-            var _usec = (int)Math.Round(t / 0.000001d);
-            t -= _usec * 0.000001d;
-            var _nsec = (int)Math.Round(t / 1E-09d);
+            // The remainder is rounded once to whole nanoseconds and then split, so no part is
+            // negative and none reads 1000 unless the remainder rounds up to a whole second.
+            var _ns = (long)Math.Round(t / 1E-09d);
+            var _msec = (int)(_ns / 1000000);
+            var _usec = (int)(_ns / 1000 % 1000);
+            var _nsec = (int)(_ns % 1000);
             object retValue = default;
             retValue = AddObject(AddObject(retValue, Conversions.ToString(min)), "m:");
             retValue = AddObject(AddObject(retValue, Conversions.ToString(sec)), "s:");
             retValue = AddObject(AddObject(retValue, Conversions.ToString(_msec)), "ms:");
+            retValue = AddObject(AddObject(retValue, Conversions.ToString(_usec)), "us:");
             retValue = AddObject(AddObject(retValue, Conversions.ToString(_nsec)), "ns");
             return retValue;
         }
