@@ -68,7 +68,7 @@ namespace BELNONOR
         [DllImport("kernel32", EntryPoint = "CreatePipe", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern int CreatePipe(ref int phReadPipe, ref int phWritePipe, ref SECURITY_ATTRIBUTES lpPipeAttributes, int nSize);
         [DllImport("kernel32", EntryPoint = "ReadFile", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        public static extern int ReadFile(int hFile, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpBuffer, int nNumberOfBytesToRead, ref int lpNumberOfBytesRead, OVERLAPPED lpOverlapped);
+        public static extern int ReadFile(int hFile, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpBuffer, int nNumberOfBytesToRead, ref int lpNumberOfBytesRead, ref OVERLAPPED lpOverlapped);
         [DllImport("kernel32", EntryPoint = "PeekNamedPipe", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern int PeekNamedPipe(int hNamedPipe, [MarshalAs(UnmanagedType.AnsiBStr)] ref string lpBuffer, int nBufferSize, ref int lpBytesRead, ref int lpTotalBytesAvail, ref int lpBytesLeftThisMessage);
         [DllImport("kernel32", EntryPoint = "CreateProcessA", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
@@ -123,6 +123,9 @@ namespace BELNONOR
             }
             else
             {
+                // The output is never read here, so the read end is closed before the child starts;
+                // its writes then fail instead of waiting on a full pipe.
+                CloseHandle(hPipeRead);
                 globalStartupInfo.cb = Strings.Len(globalStartupInfo);
                 // 0x100 + 0x1 = 0x101 makes CreateProcess honour both hStdOutput and wShowWindow.
                 // Without STARTF_USESHOWWINDOW the SW_HIDE below would be ignored.
@@ -189,7 +192,7 @@ namespace BELNONOR
                     // The buffer is pre-filled to bufferAvail characters because ReadFile writes
                     // into the existing string storage and cannot grow it.
                     var BufOut = new string('A', bufferAvail);
-                    if (ReadFile(hPipeRead, ref BufOut, bufferAvail, ref position, lpOverlapped) == 1)
+                    if (ReadFile(hPipeRead, ref BufOut, bufferAvail, ref position, ref lpOverlapped) == 1)
                     {
                         // Only the first position characters hold data actually read; the rest is
                         // filler.
