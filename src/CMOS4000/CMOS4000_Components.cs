@@ -908,9 +908,9 @@ namespace CMOS4000
 	{
 		public CMOS4066(IVBBApp solutionInfo) : base(solutionInfo)
 		{
-			// ClassName is overwritten with "4016", so this part reports itself under the 4016
+			// ClassName is overwritten with "4066", so this part reports itself under its own
 			// name.
-			ClassName = "4016";
+			ClassName = "4066";
 		}
 	}
 }
