@@ -109,8 +109,7 @@ namespace CMOS4000
                         shiftValue++;
                 }
 
-                // Only O0 to O3 are driven from the state; O4 is wired and registered but never
-                // written here.
+                // O0 to O4 are driven from the state.
                 if (O0 != null)
                     O0.BooleanVoltage = (0 != (shiftValue & 1));
                 if (O1 != null)
@@ -119,6 +118,8 @@ namespace CMOS4000
                     O2.BooleanVoltage = (0 != (shiftValue & 4));
                 if (O3 != null)
                     O3.BooleanVoltage = (0 != (shiftValue & 8));
+                if (O4 != null)
+                    O4.BooleanVoltage = (0 != (shiftValue & 16));
 
             }
         }
