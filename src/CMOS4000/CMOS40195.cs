@@ -86,8 +86,8 @@ namespace CMOS4000
 			// Check that the minimum connections are met
 			if (isWired)
 			{
-				// Reset here is active high and overrides the clock.
-				if (MR.isHigh ())
+				// Reset here is active low and overrides the clock.
+				if (!MR.isHigh ())
 				{
 					shiftValue = 0;
 				}
