@@ -73,13 +73,13 @@ namespace CMOS4000
 			{
 				if (MR.isHigh ())
 				{
-					// Reset returns to count 0 but drives O0 low while doing so; the outputs
+					// Reset returns to count 0 and drives O0 high while doing so; the outputs
 					// follow the count again once MR goes low.
 					shiftValue = 0x01;
 					// Update Outputs
 					if (O0 != null)
 					{
-						O0.setLow ();
+						O0.setHigh ();
 					}
 					if (O1 != null)
 					{
