@@ -51,10 +51,9 @@ namespace CMOS4000
             registerInputs(SD1, J1, CP1, K1, CD1, SD2, J2, CP2, K2, CD2);
             registerOutputs(0, O1, O1N, O2, O2N);
 
-            // A half runs only when set, J, clock and K are all connected; clear and both outputs
-            // are used without a null test.
-            this.is1Wired = SD1 != null && J1 != null && CP1 != null && K1 != null;
-            this.is2Wired = SD2 != null && J2 != null && CP2 != null && K2 != null;
+            // A half runs only when set, J, clock, K, clear and both outputs are all connected.
+            this.is1Wired = SD1 != null && J1 != null && CP1 != null && K1 != null && CD1 != null && O1 != null && O1N != null;
+            this.is2Wired = SD2 != null && J2 != null && CP2 != null && K2 != null && CD2 != null && O2 != null && O2N != null;
         }
 
         public override void sweepPins(double elapsedTime)
