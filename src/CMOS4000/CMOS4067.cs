@@ -99,12 +99,16 @@ namespace CMOS4000
             // Only the select and enable pins are registered as inputs; Z and the Y pins carry the
             // joined signal and are neither inputs nor driven outputs.
             registerInputs(new IOpenBELNONORVoltage[] { A0, A1, A2, A3, E });
-            // Computed for callers; sweepPins does not consult it before using E, A0..A3 and Z.
+            // Computed for callers; sweepPins returns early when it is false.
             isWired = !AnyNull(new IOpenBELNONORVoltage[] { A0, A1, A2, A3, E, Z });
             address = -1;
         }
         public override void sweepPins(double elapsedTime)
         {
+            if (!isWired)
+            {
+                return;
+            }
             // E high disables the switch: any existing join is broken and nothing is selected
             // until E goes low again.
             if (E.isHigh())
