@@ -61,12 +61,12 @@ namespace CMOS4000
             O4 = portInterface.getPin(CMOS4071_O4);
             registerInputs(new IOpenBELNONORVoltage[] { I1, I2, I3, I4, I5, I6, I7, I8 });
             registerOutputs(new IOpenBELNONORVoltage[] { O1, O2, O3, O4 }, 0);
-            // Each gate's flag tests only its two inputs; the output pin is not checked before it
-            // is written in sweepPins.
-            is1Wired = I1 != null && I2 != null;
-            is2Wired = I3 != null && I4 != null;
-            is3Wired = I5 != null && I6 != null;
-            is4Wired = I7 != null && I8 != null;
+            // Each gate's flag tests its two inputs and its output pin, which is written in
+            // sweepPins.
+            is1Wired = I1 != null && I2 != null && O1 != null;
+            is2Wired = I3 != null && I4 != null && O2 != null;
+            is3Wired = I5 != null && I6 != null && O3 != null;
+            is4Wired = I7 != null && I8 != null && O4 != null;
         }
         /// <summary>
         /// Gates are evaluated independently, so a gate with a missing input keeps its last output
