@@ -67,12 +67,12 @@ namespace CMOS4000
             registerInputs(new IOpenBELNONORVoltage[] { I1, I2, I3, I4, I5, I6, I7, I8, });
             registerOutputs(new IOpenBELNONORVoltage[] { O1, O2, O3, O4 }, 0.0);
 
-            // Only the inputs are null-checked, so a gate with both inputs present writes to its
-            // output without checking it.
-            is1Wired = (I1 != null && I2 != null);
-            is2Wired = (I3 != null && I4 != null);
-            is3Wired = (I5 != null && I6 != null);
-            is4Wired = (I7 != null && I8 != null);
+            // Inputs and output are null-checked, so a gate writes to its output only when
+            // all three of its pins are present.
+            is1Wired = (I1 != null && I2 != null && O1 != null);
+            is2Wired = (I3 != null && I4 != null && O2 != null);
+            is3Wired = (I5 != null && I6 != null && O3 != null);
+            is4Wired = (I7 != null && I8 != null && O4 != null);
         }
 
         public override void sweepPins(Double elapsedTime)
