@@ -49,6 +49,7 @@ namespace CMOS4000 {
 		/// </summary>
 		internal int shiftRegister = 0; // we're 8-bits in this part, 
 										// but let's use the whole int for easy rollover overflow
+		internal int outputLatch = 0;
 		internal bool myisWired = false;
 		internal bool registered = false;
 
@@ -125,7 +126,7 @@ namespace CMOS4000 {
 				   // While Strobe is held high each clock edge updates the parallel outputs at
 				   // once, so they follow the register.
 				   if (Strobe.isHigh()) {
-					   setOutputRegister();
+					   setOutputRegister(true);
 				   }
 					
 				}
@@ -136,9 +137,10 @@ namespace CMOS4000 {
 				}
 
 				// Either strobe edge copies the register, so the latched outputs also catch the
-				// value present when the strobe drops.
-				if (Strobe.RisingEdge || Strobe.FallingEdge) {
-					setOutputRegister();					
+				// value present when the strobe drops. An Enable edge drives or floats the outputs
+				// with the latched value.
+				if (Strobe.RisingEdge || Strobe.FallingEdge || Enable.RisingEdge || Enable.FallingEdge) {
+					setOutputRegister(Strobe.RisingEdge || Strobe.FallingEdge);					
 				}
 				
 			}			
@@ -147,11 +149,15 @@ namespace CMOS4000 {
 
 		
 		/// <summary>
-		/// Copies the register to the parallel outputs when Enable is high; when Enable is low it
-		/// withdraws them as voltage sources so they float. The registered flag keeps registration
+		/// Copies the register to the output latch when load is set, and the latch to the parallel
+		/// outputs when Enable is high; when Enable is low it withdraws them as voltage sources so
+		/// they float. The registered flag keeps registration
 		/// and withdrawal from repeating on every call.
 		/// </summary>
-		private void  setOutputRegister() {
+		private void  setOutputRegister(bool load) {
+			if (load) {
+				outputLatch = shiftRegister;
+			}
 			if (Enable.isHigh()) {
 				if (!registered) {
 					
@@ -184,33 +190,32 @@ namespace CMOS4000 {
 				}
 				
 				if (O0 != null) {
-					O0.BooleanVoltage = (shiftRegister & MASK_BIT_0) != 0;
+					O0.BooleanVoltage = (outputLatch & MASK_BIT_0) != 0;
 				}
 				if (O1 != null) {
-					O1.BooleanVoltage = (shiftRegister & MASK_BIT_1) != 0;
+					O1.BooleanVoltage = (outputLatch & MASK_BIT_1) != 0;
 				}
 				if (O2 != null) {
-					O2.BooleanVoltage = (shiftRegister & MASK_BIT_2) != 0;
+					O2.BooleanVoltage = (outputLatch & MASK_BIT_2) != 0;
 				}
 				if (O3 != null) {
-					O3.BooleanVoltage = (shiftRegister & MASK_BIT_3) != 0;
+					O3.BooleanVoltage = (outputLatch & MASK_BIT_3) != 0;
 				}
 				if (O4 != null) {
-					O4.BooleanVoltage = (shiftRegister & MASK_BIT_4) != 0;
+					O4.BooleanVoltage = (outputLatch & MASK_BIT_4) != 0;
 				}
 				if (O5 != null) {
-					O5.BooleanVoltage = (shiftRegister & MASK_BIT_5) != 0;
+					O5.BooleanVoltage = (outputLatch & MASK_BIT_5) != 0;
 				}
 				if (O6 != null) {
-					O6.BooleanVoltage = (shiftRegister & MASK_BIT_6) != 0;
+					O6.BooleanVoltage = (outputLatch & MASK_BIT_6) != 0;
 				}
 				if (O7 != null) {
-					O7.BooleanVoltage = (shiftRegister & MASK_BIT_7) != 0;
+					O7.BooleanVoltage = (outputLatch & MASK_BIT_7) != 0;
 				}
 				
 			} else {
-				// Withdrawal happens only on a strobe or clock event, not as soon as Enable
-				// changes.
+				// Withdrawal happens on a strobe, clock or Enable event.
 				if (registered) {
 
 					if (O0 != null) {
