@@ -143,7 +143,7 @@ namespace CMOS4000
                 {
                     output = 0;
                 }
-                else if ( PH.isHigh())
+                else if ( !PH.isHigh())
                 {
                     output = lookup[latch];
                 }
