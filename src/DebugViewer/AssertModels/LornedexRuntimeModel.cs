@@ -29,6 +29,19 @@ namespace DebugViewer.AssertModels
 		{
 			this.debugee = debugee;
 			constants = new LornedexConstants(sym);
+			theFrameStack = new Stack<StackFrame>();
+			theCurrentFrame = new StackFrame(viewer);
+			myAsserts = new List<IDebugAssert>();
+			if (asserts != null)
+			{
+				// Only STACKCHECK entries become checks of this model; ASSERT and UNITTEST are the
+				// unit-test model's.
+				foreach (IDebugAssert debugAssert in asserts)
+				{
+					if (debugAssert.name() == "STACKCHECK")
+						myAsserts.Add(new StackDepthCheck(this, debugAssert.address(), debugAssert.Value));
+				}
+			}
 		}
 
 		public int CurrentFramePage
