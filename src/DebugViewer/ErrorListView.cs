@@ -111,9 +111,14 @@ namespace DebugViewer
 			if (Strings.StrComp(this.language, "PBASIC", CompareMethod.Binary) == 0)
 			{
 				int i = msg.IndexOf("(");
+				int j = msg.IndexOf(",");
+				if (i < 0 || j < i)
+				{
+					bmp = this.imgError;
+					return msg;
+				}
 				string filename = msg.Substring(0, i);
 				
-				int j = msg.IndexOf(",");
 				string lineNo = msg.Substring(i + 1, j - i - 1);
 				
 				string message = "";
@@ -132,9 +137,9 @@ namespace DebugViewer
 				// Adding 3 skips the opening marker itself, so part1 is only the text between the
 				// two markers.
 				i = msg.IndexOf("***") + 3;
-				j = msg.IndexOf("***", i);
+				j = i >= 3 ? msg.IndexOf("***", i) : -1;
 				
-				string part1 = msg.Substring(i, j - i).Trim();
+				string part1 = j >= 0 ? msg.Substring(i, j - i).Trim() : msg.Trim();
 				
 				message = message + part1 + "(" + filename + ")";
 				
