@@ -66,10 +66,9 @@ namespace DebugViewer {
                 XmlNode node = (XmlNode) loopTo.Current;
                 g.Rows.Insert(g.RowsCount);
                 g[g.Rows.Count - 1, 0] = new SourceGrid.Cells.Image(bmp);
-                // Each CLASS element needs text in both "name" and "location", or this throws
-                // partway through filling.
-                g[g.Rows.Count - 1, 1] = new SourceGrid.Cells.Cell(node.Attributes["name"].FirstChild.Value.Replace("/", "."));
-                g[g.Rows.Count - 1, 2] = new SourceGrid.Cells.Cell(node.Attributes["location"].FirstChild.Value);
+                // A CLASS element without text in "name" or "location" gets an empty cell there.
+                g[g.Rows.Count - 1, 1] = new SourceGrid.Cells.Cell((node.Attributes["name"]?.Value ?? "").Replace("/", "."));
+                g[g.Rows.Count - 1, 2] = new SourceGrid.Cells.Cell(node.Attributes["location"]?.Value ?? "");
             }
             g.Dock = DockStyle.Fill;
             g.ResumeLayout();
