@@ -151,7 +151,7 @@ namespace DebugViewer
                     {
                         // srcMap holds word PCs; shifting left by one gives the address the
                         // debugee uses.
-                        debugee.Breakpoint = (srcMap[bp] << 1);
+                        debugee.Breakpoint = (srcMap[bp - 1] << 1);
                     }
                 }
             }
@@ -162,7 +162,7 @@ namespace DebugViewer
                 {
                     if (debugee != null)
                     {
-                        debugee.clearBreakpoint(srcMap[bp] << 1);
+                        debugee.clearBreakpoint(srcMap[bp - 1] << 1);
                     }
                 }
             }
