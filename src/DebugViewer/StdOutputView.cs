@@ -119,6 +119,8 @@ namespace DebugViewer
 			tmp.Controls.Add(this.txtSend);
 			tmp.Controls.Add(this.btnSend);
 			tmp.Controls.Add(this.btnClear);
+			tmp.Controls.Add(this.btnStop);
+			tmp.Controls.Add(this.btnPlay);
 			
 			tmp.Dock = DockStyle.Top;
 			return tmp;
