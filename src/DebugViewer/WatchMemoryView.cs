@@ -188,12 +188,11 @@ namespace DebugViewer
         {
             try
             {
-                // Grid row 0 is the header, so the first data row is 1. The VB Collection is also
-                // indexed from 1, so a row number maps straight to a list position, as long as
-                // every watched name has a row. With nothing selected, the lookup throws and the
-                // catch swallows it.
+                // The selected row's symbol name is the key of its watch, since a watched name that
+                // is not in the symbol table has no row. With nothing selected, the lookup throws and
+                // the catch swallows it.
                 int index = this.g.Selection.GetSelectionRegion().GetRowsIndex()[0];
-                watched.Remove(index);
+                watched.Remove(Conversions.ToString(this.g[index, 3].Value));
                 this.initialiseWatch();
             }
             catch (Exception ex)
@@ -201,11 +200,26 @@ namespace DebugViewer
             }
         }
 
+        // The list position (from 1) of the watch shown in a grid row.
+        private int listIndex(int row)
+        {
+            string sym = Conversions.ToString(this.g[row, 3].Value);
+            int i = 1;
+            foreach (object o in this.watched)
+            {
+                if (Conversions.ToString(o) == sym)
+                    return i;
+                i = checked(i + 1);
+            }
+            return row;
+        }
+
         private void handleIncWatch(object sender, EventArgs e)
         {
             try
             {
-                int index = this.g.Selection.GetSelectionRegion().GetRowsIndex()[0];
+                int row = this.g.Selection.GetSelectionRegion().GetRowsIndex()[0];
+                int index = listIndex(row);
                 // Row 1 is already at the top, so there is nothing to move.
                 if (index == 1)
                     return;
@@ -239,7 +253,7 @@ namespace DebugViewer
                 this.watched = w;
                 initialiseWatch();
                 // Keep the moved symbol selected at its new row.
-                this.g.Selection.SelectRow(checked(index - 1), true);
+                this.g.Selection.SelectRow(checked(row - 1), true);
             }
             catch (Exception ex)
             {
@@ -250,7 +264,8 @@ namespace DebugViewer
         {
             try
             {
-                int index = this.g.Selection.GetSelectionRegion().GetRowsIndex()[0];
+                int row = this.g.Selection.GetSelectionRegion().GetRowsIndex()[0];
+                int index = listIndex(row);
                 // The last row cannot move down.
                 if (index == watched.Count)
                     return;
@@ -282,7 +297,7 @@ namespace DebugViewer
 
                 this.watched = w;
                 initialiseWatch();
-                this.g.Selection.SelectRow(checked(index + 1), true);
+                this.g.Selection.SelectRow(checked(row + 1), true);
             }
             catch (Exception ex)
             {
