@@ -155,15 +155,15 @@ namespace DebugViewer
 		    lock (msgLock)
 		    {
 			    msg = msg + o;
-		    }
 
-		    // Only one delayed update is started at a time; later writes just append to msg and
-		    // are picked up by that update.
-		    if (!waitingToUpdate)
-		    {
-			    waitingToUpdate = true;
-                Thread t = new Thread(new ThreadStart(delayedUpdate));
-                t.Start();
+			    // Only one delayed update is started at a time; later writes just append to msg and
+			    // are picked up by that update.
+			    if (!waitingToUpdate)
+			    {
+				    waitingToUpdate = true;
+                    Thread t = new Thread(new ThreadStart(delayedUpdate));
+                    t.Start();
+			    }
 		    }
 
 	    }
@@ -196,6 +196,8 @@ namespace DebugViewer
                 {
                     newMsg = txt.Text + msg; 
                     msg = "";
+                    // Cleared together with taking msg, so a later write starts a new update.
+                    waitingToUpdate = false;
                 }
                 // Keeps only the last 10000 characters so the text box does not grow without
                 // limit.
@@ -205,17 +207,14 @@ namespace DebugViewer
                 }
                 txt.Text = newMsg;
                 // Puts the caret at the end so ScrollToCaret shows the newest output.
-                txt.SelectionStart = newMsg.Length - 1;
+                txt.SelectionStart = Math.Max(0, newMsg.Length - 1);
                 txt.ScrollToCaret();
-
-                // Cleared only after a successful update; an exception before this leaves it true
-                // and no further delayed update is started.
-                waitingToUpdate = false;
 
             }
             catch (Exception e)
             {
                 Exception f = e;
+                System.Diagnostics.Debug.WriteLine(f);
             }
 
 	    }
