@@ -640,7 +640,7 @@ namespace NorroTo {
                         do {
                             buffer2.Add((string)ListBox1.Items[j]);
                             ListBox1.Items.RemoveAt(j);
-                        } while (j < ListBox1.Items.Count && (calcDepth((string)ListBox1.Items[j]) >= j_depth));
+                        } while (j < ListBox1.Items.Count && (calcDepth((string)ListBox1.Items[j]) > j_depth));
                         foreach (string s in buffer) {
                             ListBox1.Items.Insert(j, s.Substring(2 * (depth - j_depth)));
                         }
@@ -664,6 +664,7 @@ namespace NorroTo {
                     ListBox1.SelectedIndex = i;
                 }
             }
+            RefreshExpression();
         }
         private void Button5_Click(object sender, EventArgs e) {
             int ind = ListBox1.SelectedIndex;
