@@ -193,7 +193,7 @@ namespace OpenBELNONOR.Platform.Windows.DesignSheets
         }
         /// <summary>
         /// Compares a snapshot of the current XML with the saved file. Any error, including an
-        /// unsaved sheet with a null DesignFile, reports the sheet as unchanged.
+        /// unsaved sheet with a null DesignFile, reports the sheet as changed.
         /// </summary>
         public bool IsChanged
         {
@@ -209,7 +209,7 @@ namespace OpenBELNONOR.Platform.Windows.DesignSheets
                 }
                 catch (Exception)
                 {
-                    return false;
+                    return true;
                 }
                 
             }
