@@ -25,9 +25,9 @@ namespace SourceGrid
 		/// </summary>
 		SingleClick = 4,
 		/// <summary>
-		/// Value 9 sets bit 8 together with the F2Key bit, so Default evaluates to 1 | 2 | 9 = 11.
+		/// Permit the edit of the cells when cursor is on it and any key has been pressed.
 		/// </summary>
-		AnyKey = 9,
+		AnyKey = 8,
 		/// <summary>
 		/// Permit the edit of the cells when cell receive focus, for example on tab key.
 		/// </summary>
