@@ -114,8 +114,8 @@ namespace TTL74XX
 			int Y1 = 0;
 			int Y2 = 0;
 			
-			if (G1.isLow()) {
-				if (C1.isHigh()) {
+			if ((G1 != null) && (G1.isLow())) {
+				if ((C1 != null) && (C1.isHigh())) {
 					// Normal mode select (Demultiplexer)
 					Y1 = (1 << lAd) ^ C2_PIN;
 				} else {
@@ -127,8 +127,8 @@ namespace TTL74XX
 				Y1 = C2_PIN;
 			}
 			
-			if (G2.isLow()) {
-				if (C2.isLow()) {
+			if ((G2 != null) && (G2.isLow())) {
+				if ((C2 != null) && (C2.isLow())) {
 					// Normal mode select (Demultiplexer)
 					Y2 = (1 << lAd) ^ C2_PIN;
 				} else {
