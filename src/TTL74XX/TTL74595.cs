@@ -98,7 +98,7 @@ namespace TTL74XX
             {
                 // Master reset is level-sensitive and checked before the clocks, so while MR is
                 // low a shift still applies on top of the cleared value.
-                if (MR.isLow()) shiftRegister = 0x00;
+                if (MR.isLow()) { shiftRegister = 0x00; needsUpdate = true; }
                 if (ST.RisingEdge)
                 {
                     // The latch is taken before the shift below, so when ST and SH rise in the
@@ -109,9 +109,10 @@ namespace TTL74XX
                 if (SH.RisingEdge)
                 {
                     // The register is never masked, so older bits keep moving above bit 7; only
-                    // bits 0-7 and bit 8 are ever read.
+                    // bits 0-7 are ever read.
                     shiftRegister = shiftRegister << 1;
                     if (DS.isHigh()) shiftRegister = shiftRegister + 1;
+                    needsUpdate = true;
                 }
                 if (OE.isLow())
                 {
@@ -137,10 +138,9 @@ namespace TTL74XX
                         setBit(Q5, (latchRegister & (1 << 5)) >> 5);
                         setBit(Q6, (latchRegister & (1 << 6)) >> 6);
                         setBit(Q7, (latchRegister & (1 << 7)) >> 7);
-                        // Q7R is taken from bit 8 of the shift register, not from the latch, so it
-                        // follows the shift clock and is only written when the latch or output
-                        // state changes.
-                        setBit(Q7R, (shiftRegister & (1 << 8)) >> 8);
+                        // Q7R is taken from bit 7 of the shift register, not from the latch, so it
+                        // follows the shift clock.
+                        setBit(Q7R, (shiftRegister & (1 << 7)) >> 7);
                     }
                 }
                 else
