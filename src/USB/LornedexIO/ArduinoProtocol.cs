@@ -196,8 +196,7 @@ namespace USB.LornedexIO
 
 		private void CompactInput()
 		{
-			// The shift is limited by the UART reader too, which is clamped at zero so it never
-			// goes negative.
+			// The UART reader moves back with the shift, clamped at zero so it never goes negative.
 			int shift = Math.Min(_inReadPos, _inWritePos);
 			if (shift <= 0)
 			{
@@ -532,6 +531,7 @@ namespace USB.LornedexIO
 			_inLen = 0;
 			_inWritePos = 0;
 			_inReadPos = 0;
+			_inUARTReadPos = 0;
 			_outReadPos = 0;
 			_outWritePos = 0;
 		}
@@ -565,6 +565,7 @@ namespace USB.LornedexIO
 						_counter = _hid.IncrementCounter(); 
 						_addressedBlocks = new List<byte[]>(); 
 						_watchDogTimer = Stopwatch.StartNew();
+						_maxAddress = 0;
 						Dequeue();
 						Dequeue();
 
