@@ -80,7 +80,7 @@ namespace USB.LornedexIO
         public void Start(BelnonorIODevice device)
         {
             _hid = device.BelnonorHID;
-            new Thread(HIDExchange).Start();
+            new Thread(HIDExchange) { IsBackground = true }.Start();
         }
         /// <summary>
         /// Returns the index of the first 0xFF after position 0, or -1 if there is none. Index 0 is
@@ -137,11 +137,12 @@ namespace USB.LornedexIO
                     _hid.Write(buf, 0, buf.Length);
 
                     // Scan the received bytes until we find another frame marker
-                    int responseLen = (int)(byte)response[0];
-                    // response[0] holds the byte count; the data follows from index 1.
+                    byte[] received = _hid.ReadAvailableBytes();
+                    int responseLen = received == null ? 0 : received.Length;
+                    // The bytes read from the device are appended to the receive buffer.
                     if (responseLen > 0)
                     {
-                        Array.Copy(response, 1, receivePacketBuffer, receivePacketLen, responseLen);
+                        Array.Copy(received, 0, receivePacketBuffer, receivePacketLen, responseLen);
                         receivePacketLen += responseLen;
                         while (positionToHeadOfNextPacketFrame())
                         {
@@ -285,8 +286,15 @@ namespace USB.LornedexIO
                 {
                     // Header byte plus length byte plus payload. Example: a 5-byte packet writes 7
                     // bytes.
-                    _hid.Write(writeLast, 0, writeLast[1] + 2);
-                    ProcessResponse(_hid.ReadAvailableBytes());
+                    try
+                    {
+                        _hid.Write(writeLast, 0, writeLast[1] + 2);
+                        ProcessResponse(_hid.ReadAvailableBytes());
+                    }
+                    catch (Exception)
+                    {
+                        running = false;
+                    }
                 }
             }
         }
