@@ -131,13 +131,13 @@ namespace USB.LornedexIO
         private static void writeSector(int[] hex, int startAddress, int len, StreamWriter p, bool skipBlanks)
         {
             int chunkLength = 0;
-            StringBuilder sbChunk = new StringBuilder();
+            StringBuilder sbChunk = null;
             writeSectorRecord(startAddress, p);
             for (int i = 0; i < len; ++i)
             {
                 // A flush also runs when chunkLength is 8 and only blanks came before, in which
                 // case sbChunk can be null.
-                if (chunkLength == 8 || (skipBlanks && hex[i] == 0 && chunkLength > 0))
+                if (chunkLength == 8 || (skipBlanks && (hex[i] == 0 || hex[i] == -1) && chunkLength > 0))
                 {
                     writeLine(p, startAddress, chunkLength, sbChunk.ToString(), false);
                     chunkLength = 0;
