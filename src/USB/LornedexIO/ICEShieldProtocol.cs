@@ -307,8 +307,8 @@ namespace USB.LornedexIO
                 while (true)
                 {
                     _hid.Write(request, 0, request.Length);
-                    // Data comes from the shared response array, which this loop never refills.
-                    int lenOfPacket = response[0];
+                    // Data is read into the shared response array after the length slot.
+                    int lenOfPacket = _hid.ReadBytes(response, 1, response.Length - 1);
                     if (lenOfPacket > 0)
                     {
                         Array.Copy(response, 1, receivePacketBuffer, receivePacketLen, lenOfPacket);
@@ -386,13 +386,31 @@ namespace USB.LornedexIO
                 {
                     if (sizeDecodedPacket > 0)
                     {
-                        // Locks because readers on other threads pull from _decodedPacket. The
-                        // write position only goes back to 0 once the queue has been drained, so
-                        // the queue has to be emptied before it reaches 10000 bytes.
-                        lock (_decodedPacket)
+                        // Locks because readers on other threads pull from _decodedPacket. Unread
+                        // bytes are moved to the front when the end is reached, and the thread
+                        // waits while the queue has no room.
+                        bool stored = false;
+                        while (!stored && _parent.IsRunning)
                         {
-                            Array.Copy(receivePacketBuffer, 0, _decodedPacket, _decodedBytesWritePos, sizeDecodedPacket);
-                            _decodedBytesWritePos += sizeDecodedPacket;
+                            lock (_decodedPacket)
+                            {
+                                if (_decodedBytesWritePos + sizeDecodedPacket > _decodedPacket.Length)
+                                {
+                                    Array.Copy(_decodedPacket, _decodedBytesReadPos, _decodedPacket, 0, _decodedBytesWritePos - _decodedBytesReadPos);
+                                    _decodedBytesWritePos -= _decodedBytesReadPos;
+                                    _decodedBytesReadPos = 0;
+                                }
+                                if (_decodedBytesWritePos + sizeDecodedPacket <= _decodedPacket.Length)
+                                {
+                                    Array.Copy(receivePacketBuffer, 0, _decodedPacket, _decodedBytesWritePos, sizeDecodedPacket);
+                                    _decodedBytesWritePos += sizeDecodedPacket;
+                                    stored = true;
+                                }
+                            }
+                            if (!stored)
+                            {
+                                Thread.Sleep(1);
+                            }
                         }
                         //
                         // Manage the Sequence number 
