@@ -140,7 +140,7 @@ namespace USB.LornedexIO
                 if (!_device.Open())
                 {
                     NotifyListeners("Failed. Rescan to reload devices\r\n");
-                    return;
+                    throw new IOException();
                 }
                 NotifyListeners("OK\r\n");
 
@@ -160,7 +160,7 @@ namespace USB.LornedexIO
                 if (!BootMode())
                 {
                     NotifyListeners("Failed\r\n");
-                    return;
+                    throw new IOException();
                 }
                 NotifyListeners("OK\r\n");
 
@@ -168,7 +168,7 @@ namespace USB.LornedexIO
                 if (!EraseDevice())
                 {
                     NotifyListeners("Failed\r\n");
-                    return;
+                    throw new IOException();
                 }
                 NotifyListeners("OK\r\n");
 
@@ -188,7 +188,7 @@ namespace USB.LornedexIO
                     catch (Exception)
                     {
                     }
-                    return;
+                    throw new IOException();
                 }
 
                 // End of the road for HIDBOOTONLY Stuff 
@@ -617,6 +617,7 @@ namespace USB.LornedexIO
             }
             catch (Exception)
             {
+                return false;
             }
             NotifyListeners("OK in " + (swTimer.ElapsedMilliseconds - startTime) + "ms\r\n");
             return true;
