@@ -320,7 +320,7 @@ namespace VelneNo.Syntax.CodeCompletion {
 
             ISyntaxAttribute macroNode = node.FindAttribute("Macro Body");
             if (macroNode != null) {
-              if(members.UseHtmlFormatting)
+              if(members != null && members.UseHtmlFormatting)
                 fullDescr += " " + StringToHtml(macroNode.Value.ToString());
               else
                 fullDescr += " " + macroNode.Value.ToString();
