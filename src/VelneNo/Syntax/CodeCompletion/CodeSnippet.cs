@@ -404,7 +404,7 @@ namespace VelneNo.Syntax.CodeCompletion
     /// </remarks>
     public virtual ICodeSnippetMember InsertSnippetMember(int index)
     {
-      ICodeSnippetMember result_comp = (ICodeSnippetMember)(new CodeSnippetMember());
+      ICodeSnippetMember result_comp = (ICodeSnippetMember)(new CodeSnippetMember((ICodeSnippetMembers)this));
       base.Insert(index, (ICodeCompletionProviderItem)result_comp);
       return result_comp;
     }
