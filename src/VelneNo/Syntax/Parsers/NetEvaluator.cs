@@ -551,8 +551,14 @@ namespace VelneNo.Syntax.Parsers
 			return true;
 
 		// Only the first child is taken as the macro body. A macro whose body names itself
-		// recurses without limit.
-		return Eval(node.ChildList[0]);
+		// gives null for that inner use while it is being expanded.
+		if(!expanding.Add(node))
+			return null;
+		try {
+			return Eval(node.ChildList[0]);
+		} finally {
+			expanding.Remove(node);
+		}
 	}
 
 	/// <summary>
@@ -782,8 +788,8 @@ namespace VelneNo.Syntax.Parsers
 			}
 
 			// is it string constant?
-			if (value.StartsWith("\"") && value.EndsWith("\"")) {
-				// A lone quote gives Substring(1, -1), which throws ArgumentOutOfRangeException.
+			if (value.Length >= 2 && value.StartsWith("\"") && value.EndsWith("\"")) {
+				// A lone quote is not taken as a string constant.
 				obj = value.Substring(1, value.Length - 2);
 				return true;
 			}
@@ -877,5 +883,6 @@ namespace VelneNo.Syntax.Parsers
 
 	private ISyntaxNodes defines = new SyntaxNodes();
 	private IList<Rectangle> undefinedSections = new List<Rectangle>();
+	private HashSet<ISyntaxNode> expanding = new HashSet<ISyntaxNode>();
 	}
 }
