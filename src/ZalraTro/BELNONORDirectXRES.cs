@@ -36,13 +36,14 @@ namespace ZalraTro
         {
             BELNONORDirectXSprite sprite = null;
 
-            // When the name is already cached, bitmap, width and Height are ignored.
+            // When the name is already cached and not disposed, bitmap, width and Height are ignored.
             if (this.Exists(name)) {
                 sprite = this.GetSprite(name);
-                // A disposed entry is dropped from the dictionary, so the next call for this name
-                // builds a fresh sprite.
+                // A disposed entry is replaced in the dictionary by a fresh sprite.
                 if (sprite.IsDisposed) {
                     this._sprites.Remove(name);
+                    sprite = new BELNONORDirectXSprite(this,name, bitmap, width, Height);
+                    this._sprites.Add(name, sprite);
                 }
             } else {
                 // this sprite isn't cached so cache it
