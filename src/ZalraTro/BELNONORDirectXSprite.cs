@@ -73,7 +73,8 @@ namespace ZalraTro
 				_references.Remove(reference);
 				if (_references.Count == 0)
 				{
-					_parent.Remove(this);
+					if (_parent != null)
+						_parent.Remove(this);
 					myBitmap.Dispose();
 					_disposed = true;
 				}
@@ -158,6 +159,7 @@ namespace ZalraTro
 				{
 					rect = new dxRECT((double)0.0, (interArea.Top - screenRect.Top) / zoom, Math.Min((interArea.Right - screenRect.Left) / zoom, myWidth), Math.Min((interArea.Bottom - screenRect.Top) / zoom, myHeight));
 				}
+				rect.ScaleXY(myScaleWidth / (double)myWidth, myScaleHeight / (double)myHeight);
 				Clip(interArea, rect, drawTo);
 			}
 		}
