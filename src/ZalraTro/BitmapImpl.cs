@@ -46,8 +46,11 @@ namespace ZalraTro
                     // bitmap and hash keep their earlier values.
                     byte[] data = Convert.FromBase64String(b64);
                     System.IO.MemoryStream ms = new System.IO.MemoryStream(data);
-                    // The bitmap is built from the stream that is then disposed.
-                    _bitmap = new Bitmap(ms);
+                    // The bitmap is copied from one built on the stream, so the stream can then be disposed.
+                    using (Bitmap decoded = new Bitmap(ms))
+                    {
+                        _bitmap = new Bitmap(decoded);
+                    }
                     // Here the hash covers the decoded input bytes as received, not a re-encoding
                     // of the bitmap.
                     CalculateHash(data);
