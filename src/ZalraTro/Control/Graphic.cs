@@ -367,7 +367,7 @@ namespace ZalraTro.Control
             addButton("Zoom", tbr, BUTTON_ZOOM, ToolBarButtonStyle.ToggleButton);
             addButton("ZoomIn", tbr, BUTTON_ZOOMIN, ToolBarButtonStyle.PushButton);
             addButton("ZoomOut", tbr, BUTTON_ZOOMOUT, ToolBarButtonStyle.PushButton);
-            addButton("Region Zoom", tbr, BUTTON_ZOOMWINDOW, ToolBarButtonStyle.PushButton);
+            addButton("Region Zoom", tbr, BUTTON_ZOOMWINDOW, ToolBarButtonStyle.ToggleButton);
             addButton("Zoom Extents", tbr, BUTTON_ZOOMEXTENTS, ToolBarButtonStyle.PushButton);
             addButton("Restore Origin", tbr, BUTTON_ZOOMORIGIN, ToolBarButtonStyle.PushButton);
             ToolStripButton lockOriginButton = addButton("Lock Origin", tbr, BUTTON_LOCKORIGIN, ToolBarButtonStyle.ToggleButton);
@@ -442,9 +442,9 @@ namespace ZalraTro.Control
         private void addShowFunctionBlocks(int tbr)
         {
             showFunctionBlocks = new ToolStripButton();
-            showFunctionBlocks.Visible = ((int)Math.Pow(2, (BUTTON_SHOWNETS)) & tbr) != 0;
+            showFunctionBlocks.Visible = ((int)Math.Pow(2, (BUTTON_SHOWFUNCTIONBLOCKS)) & tbr) != 0;
             showFunctionBlocks.CheckOnClick = true;
-            showFunctionBlocks.Image = myToolbarImages.Images[BUTTON_SHOWNETS];
+            showFunctionBlocks.Image = myToolbarImages.Images[BUTTON_SHOWFUNCTIONBLOCKS];
             // ImageIndex also identifies the button: selectNone skips it by this value.
             showFunctionBlocks.ImageIndex = BUTTON_SHOWFUNCTIONBLOCKS;
             myToolbar.Items.Add(showFunctionBlocks);
@@ -770,6 +770,7 @@ namespace ZalraTro.Control
                 if(b.ImageIndex == BUTTON_LOCKORIGIN ||
                    b.ImageIndex == BUTTON_SHOWNETS ||
                    b.ImageIndex == BUTTON_CLEAN ||
+                   b.ImageIndex == BUTTON_PCBPREVIEW ||
                    b.ImageIndex == BUTTON_SHOWFUNCTIONBLOCKS){/*toggle buttons*/
                     continue;
                 }
