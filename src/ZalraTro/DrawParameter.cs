@@ -38,7 +38,6 @@ namespace ZalraTro
         private string child_;
 
         private List<IDrawParameterChanged> listenerList = new List<IDrawParameterChanged>();
-        private Dictionary<string, Dictionary<string, DrawParameter>> listenerlookup = new Dictionary<string, Dictionary<string, DrawParameter>>();
         private Dictionary<string, DrawParameter> paramRepository_;
 
         public DrawParameter(string name, string child)
@@ -55,22 +54,6 @@ namespace ZalraTro
         {
 
             paramRepository_ = @params;
-
-            if (!String.IsNullOrEmpty(ChildName))
-            {
-                if (!listenerlookup.ContainsKey(ChildName))
-                {
-                    listenerlookup.Add(ChildName, new Dictionary<string, DrawParameter>());
-                }
-
-                Dictionary<string, DrawParameter> dc = listenerlookup[ChildName];
-
-                if (dc.ContainsKey(Name))
-                {
-                    dc.Remove(Name);
-                }
-                dc.Add(Name, this);
-            }
 
 
             if (@params.ContainsKey(Name))
@@ -239,11 +222,13 @@ namespace ZalraTro
                 d.parameterChanged(this);
             }
 
-            if (this.listenerlookup != null)
+            // The parameters that inherit from this one are those of the same repository naming
+            // it as their child.
+            if (paramRepository_ != null)
             {
-                if (this.listenerlookup.ContainsKey(this.Name))
+                foreach (DrawParameter dp in paramRepository_.Values)
                 {
-                    foreach (DrawParameter dp in this.listenerlookup[this.Name].Values)
+                    if (dp.ChildName == this.Name)
                     {
                         dp.notifyListeners();
                     }
