@@ -211,7 +211,7 @@ namespace ZalraTro
                     // An opacity string of 0.5 gives 128, since Convert.ToInt32 rounds 127.5 to
                     // the even value. GetNamedAttribute always supplies "1" here when nothing is
                     // inherited, so the result is 255.
-                    _opacity = Convert.ToInt32(255.0* Convert.ToDouble(context.GetNamedAttribute("opacity")));
+                    _opacity = Convert.ToInt32(255.0* BELNONORConverter.ToDouble(context.GetNamedAttribute("opacity")));
                 }
                 else
                 {
@@ -581,6 +581,10 @@ namespace ZalraTro
                 arv = -1;
                 arw = null;
                 myFillColorName = null;
+                none_fill = false;
+                none_stroke = false;
+                myOpacityValue = -1;
+                _opacity = -1;
                 this.dirtyBrushPen = true;
 
                 parseAttributes(xml.Attributes);
