@@ -1505,11 +1505,11 @@ namespace ZalraTro
 			UndoManager.UndoSnapshot();
 			_movePending = true;
 			_moveRightButton = isRIghtButtonDown;
-			// For the pixel renderer the move is set up here. The vector renderer sets it up again
+			// For the pixel renderer the move is set up here. The vector renderer sets it up
 			// in draw() through _movePending, against the graphics it is given.
-			DoMoveBegin(null, isRIghtButtonDown);
 			if (IsPixelRenderer)
 			{
+				DoMoveBegin(null, isRIghtButtonDown);
 				InvokeDrawDoubleBufferToScreen();
 			}
 			else
@@ -1880,7 +1880,10 @@ namespace ZalraTro
 							{
 								// An IDirty target that still reports dirty is queued again into
 								// the fresh list, so it is processed on the next draw.
-								drawListUpdates.Add(arr);
+								lock (drawListUpdatesLock)
+								{
+									drawListUpdates.Add(arr);
+								}
 							}
 			}
 			uiState.RaiseDisplayRefreshed();
@@ -2083,7 +2086,8 @@ namespace ZalraTro
 								{
 									g.DrawImage(myDDDoubleBuffSurf, 0, 0);
 								}
-								localg.Dispose();
+								if (IsPixelRenderer)
+									localg.Dispose();
 							}
 							// In link mode the finished frame is kept as the background. The
 							// rubber-band link can then be erased by copying it back.
@@ -2517,13 +2521,13 @@ namespace ZalraTro
 						frame = (dxoFrameInstance)renderable;
 						r = renderable.getScreenRECT();
 						c = frame.component;
-						// The part's screen bounds are set before the event, so its handler sees
-						// where it is drawn.
-						c.setBounds(r.Left, r.Top, r.Width, r.Height);
 						try
 						{
 							if (c != null)
 							{
+								// The part's screen bounds are set before the event, so its handler sees
+								// where it is drawn.
+								c.setBounds(r.Left, r.Top, r.Width, r.Height);
 								switch (eventType)
 								{
 									case ZalraTroEngine.MOUSE_EVENT_CLICK:
@@ -3273,7 +3277,7 @@ namespace ZalraTro
 			public string Xml()
 			{
 				// This component name never produces an element.
-				if (component.name == "com.solvaria.sim.components.DrawingPinNet") { return ""; };
+				if (component.name == "com.solvaria.sim.components.Drawing.PinNet") { return ""; };
 				string ret = "";
 				if (pinOne != null)
 				{
