@@ -144,9 +144,8 @@ public class PinRects
                         if (p.SnapHash == null)
                         {
                             // A pin without a snap hash means snap coordinates were never
-                            // refreshed for it; the whole overlay pass stops here and nothing is
-                            // drawn.
-                            return;
+                            // refreshed for it; that pin is skipped and not drawn.
+                            continue;
                         }
 
                         // Only one pin per snapped grid spot is drawn; when two pins share a spot,
