@@ -334,7 +334,7 @@ namespace ZalraTro.Platform
            }
            colorName = colorName.ToLower();
            if (colorTable.ContainsKey(colorName))
-               return colorTable[colorName];
+               return ((ColorImpl)colorTable[colorName]).Clone();
            else if (colorName.StartsWith("rgb")|| 
                colorName.StartsWith("argb"))
            {
