@@ -139,6 +139,7 @@ namespace ZalraTro.Platform {
                     path.AddEllipse(x, y, width, height);
                     clip.AddPath(path, false);
 
+                    GraphicsState clipState = g.Save();
                     Region region = new Region(clip);
                     // Excluding those corners leaves only the ellipse drawable, so the image comes
                     // out cropped to an oval.
@@ -147,9 +148,9 @@ namespace ZalraTro.Platform {
 
                     g.DrawImage(((BitmapImpl)image).Bitmap, x, y, width, height);
 
-                    // ResetClip also removes any clip the caller had set before this call, not
-                    // only the corner exclusion.
-                    g.ResetClip();
+                    // Restoring the saved state removes only the corner exclusion and keeps any
+                    // clip the caller had set before this call.
+                    g.Restore(clipState);
 
                 } else {
                     g.DrawImage(((BitmapImpl)image).Bitmap, x, y, width, height);
@@ -432,8 +433,10 @@ namespace ZalraTro.Platform {
 
         com.solvaria.interfaces.IBitmap com.solvaria.interfaces.IGraphics.createBitmap(String filename) {
             // Copying into a new Bitmap is meant to avoid keeping the file open through the drawn
-            // image, but the loaded image itself is not disposed here.
-            return new BitmapImpl(new System.Drawing.Bitmap(System.Drawing.Image.FromFile(filename)));
+            // image, and the loaded image itself is disposed once copied.
+            using (System.Drawing.Image loaded = System.Drawing.Image.FromFile(filename)) {
+                return new BitmapImpl(new System.Drawing.Bitmap(loaded));
+            }
         }
 
         com.solvaria.interfaces.IBitmap com.solvaria.interfaces.IGraphics.createB64Image(String b64) {
