@@ -269,6 +269,7 @@ namespace ZalraTro
 			{
 				mySelectedObjects.Remove(l);
 			}
+			allPins = null;
 		}
 		
 		public void markAsMoving()
@@ -521,6 +522,7 @@ namespace ZalraTro
 		public void remove(IDXRenderable obj)
 		{
 			mySelectedObjects.Remove(obj);
+			allPins = null;
 		}
 		
 		public void toggle( IDXRenderable obj)
@@ -624,7 +626,7 @@ namespace ZalraTro
 					{
 						if (obj is dxoFrameInstance)
 						{
-							showResize = ((dxoFrameInstance) obj).component.IsResizable;
+							showResize = ((dxoFrameInstance) obj).component != null && ((dxoFrameInstance) obj).component.IsResizable;
 						}
 					}
 
