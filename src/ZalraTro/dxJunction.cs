@@ -137,15 +137,15 @@ namespace ZalraTro
         }
 
         /// <summary>
-        /// Uses integer parsing, so a fractional cx or cy throws. If cx is present, cy must also be
+        /// Parses cx and cy as doubles, so fractional values are accepted. If cx is present, cy must also be
         /// present.
         /// </summary>
         public bool parse(com.solvaria.interfaces.IopenBELNONORXmlNode node)
         {
             if (node.Attributes.GetNamedItem("cx") != null)
             {
-                myX = int.Parse(node.Attributes.GetNamedItem("cx").Value);
-                myY = int.Parse(node.Attributes.GetNamedItem("cy").Value);
+                myX = double.Parse(node.Attributes.GetNamedItem("cx").Value, System.Globalization.CultureInfo.InvariantCulture);
+                myY = double.Parse(node.Attributes.GetNamedItem("cy").Value, System.Globalization.CultureInfo.InvariantCulture);
                 return true;
             }
             else
