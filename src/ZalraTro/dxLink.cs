@@ -283,7 +283,7 @@ namespace ZalraTro
         {
             get
             {
-                return myWeight;
+                return myWidth;
             }
             set
             {
@@ -303,8 +303,8 @@ namespace ZalraTro
                 _ColorName = value;
                 // The colour is resolved from its SVG name and made half transparent. The alpha is
                 // applied only when the lookup gives a colour.
-                _Color = GraphicEngine.GX.getSVGColor(value).Clone();
-                if (_Color != null) { _Color.A = LINK_ALPHA; } 
+                _Color = GraphicEngine.GX.getSVGColor(value);
+                if (_Color != null) { _Color = _Color.Clone(); _Color.A = LINK_ALPHA; } 
             }
 
         }
@@ -325,7 +325,7 @@ namespace ZalraTro
         {
             get
             {
-                return Last.pin;
+                return Last.linkedPin;
             }
             set
             {
