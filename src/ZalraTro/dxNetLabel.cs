@@ -90,10 +90,10 @@ namespace ZalraTro
 			string s = null;
 			// The text is written 5 units above the node, so a label read back as markup sits
 			// above the circle drawn at (myX, myY).
-			s = new string('\t', tabDepth) + "<text x=|" + BELNONORConverter.ToString(myX) + "| y=|" + BELNONORConverter.ToString(myY - 5) + "|>" + myText + "</text>\r\n";
+			s = new string('\t', tabDepth) + "<text x=|" + BELNONORConverter.ToString(myX) + "| y=|" + BELNONORConverter.ToString(myY - 5) + "|>" + myText.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("|", "&#124;") + "</text>\r\n";
 			s = s + new string('\t', tabDepth) + "<circle cx=|" + BELNONORConverter.ToString(myX) + "| cy=|" + BELNONORConverter.ToString(myY) + "| r=|1|/>\r\n";
 			// Attribute quotes are built with '|' to avoid escaping, then all swapped for '"' at
-			// once; a '|' inside myText also becomes '"'.
+			// once; myText is written as character references, so a '|' inside it is kept.
 			return s.Replace('|', '"');
 		}
 
