@@ -137,8 +137,8 @@ namespace ZalraTro
         /// </summary>
         public int currentBox {
             set {
-                myX1 = System.Math.Min(myLines.line(4 * value).x1, myLines.line(4 * value + 2).x1);
-                myX2 = System.Math.Max(myLines.line(4 * value).x1, myLines.line(4 * value + 2).x1);
+                myX1 = System.Math.Min(myLines.line(4 * value).x1, myLines.line(4 * value + 2).x2);
+                myX2 = System.Math.Max(myLines.line(4 * value).x1, myLines.line(4 * value + 2).x2);
                 myY1 = System.Math.Min(myLines.line(4 * value).y1, myLines.line(4 * value + 2).y1);
                 myY2 = System.Math.Max(myLines.line(4 * value).y1, myLines.line(4 * value + 2).y1);
             }
