@@ -123,18 +123,22 @@ namespace ZalraTro {
                 // Drawn only in the pass that matches its moving state: moving instances in the
                 // moving pass, the others in the static pass.
                 context.pushVisible(context.visible && (context.DrawMoving == myMoving));
-                dxRECT R = GraphicsFrame.draw(context);
-                // The component paints itself only during a cache pass, into the frame's
-                // rectangle.
-                if (myComponent != null && context.drawCache) {
-                    myComponent.draw(context.drawOnto,context.Zoom,R.Left,R.Top,R.Width,R.Height);
+                try {
+                    dxRECT R = GraphicsFrame.draw(context);
+                    // The component paints itself only during a cache pass, into the frame's
+                    // rectangle.
+                    if (myComponent != null && context.drawCache) {
+                        myComponent.draw(context.drawOnto,context.Zoom,R.Left,R.Top,R.Width,R.Height);
+                    }
+                    // Updates the existing rectangle object. Callers that keep the returned rectangle
+                    // see later draws change it.
+                    myscreenRect.setBoundary(R);
                 }
-                // Updates the existing rectangle object. Callers that keep the returned rectangle
-                // see later draws change it.
-                myscreenRect.setBoundary(R);
-                context.popVisible();
-                context.popTransform();
-                context.popFrameInstance();
+                finally {
+                    context.popVisible();
+                    context.popTransform();
+                    context.popFrameInstance();
+                }
                 return myscreenRect;
             }
             catch (Exception) {
@@ -706,6 +710,9 @@ namespace ZalraTro {
                         dxFrame frame = (dxFrame)GraphicsFrame;
                         myComponent.UndoManager.AppendUndo(UndoableAction.ComponentScale, this, new double[] { frame.X, frame.Y, frame.ScalorX });
                         frame.Scale(xyScale[0], xyScale[1], xyScale[2]);
+                        myComponent.scalor = (float)frame.getScalor;
+                        myComponent.x = (float)frame.X;
+                        myComponent.y = (float)frame.Y;
                         myComponent.IsDirty = true;
                     }
                     break; }
