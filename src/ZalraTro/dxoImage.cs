@@ -54,9 +54,13 @@ namespace ZalraTro
         /// </summary>
         public void ValueChanged(IGraphicUpdate g, IopenBELNONORXmlNode node)
         {
-            // This throws if the value changes before the first draw has built a sprite.
-            this.sprite.Dispose(this);
+            // No sprite exists before the first draw has built one.
+            if (this.sprite != null)
+                this.sprite.Dispose(this);
+            IBitmap oldBmp = this.bmpOrig;
             this.bmpOrig = loadImage(node.FirstChild.Value);
+            if (oldBmp != null)
+                oldBmp.Dispose();
             sprite = null;
         }
 
