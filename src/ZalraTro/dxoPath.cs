@@ -155,7 +155,7 @@ namespace ZalraTro
       //^^^ if we get here, we need to guess/test the preceeding command
       if (previousInstruction == 'M' || previousInstruction == 'm')
       {
-        return 'l';//'l' follows 'm' or 'M' if no other is given
+        return previousInstruction == 'M' ? 'L' : 'l';//'L' follows 'M' and 'l' follows 'm' if no other is given
       }
 
       return previousInstruction;//as good a guess as any
@@ -259,6 +259,7 @@ namespace ZalraTro
       {
         while (isNextInstruction(ref place, parseMe))
         {
+          int startPlace = place;
 
           instruction = getInstruction(ref place, parseMe, instruction);
 
@@ -271,6 +272,8 @@ namespace ZalraTro
               break;
             case 'm':
               drawInstruction = parseParams(DRAW_REL_MOVEPEN, ref place, parseMe, 2);
+              x = x + drawInstruction.param[0];
+              y = y + drawInstruction.param[1];
               break;
             case 'l':
               drawInstruction = parseParams(DRAW_REL_LINE, ref place, parseMe, 2);
@@ -286,21 +289,29 @@ namespace ZalraTro
             // and param[6].
             case 'a'://arc...which we currently do as a scaled circle and honestly it isn't a great approx yet
               drawInstruction = parseParams(DRAW_REL_ELLIPTICCURVE, ref place, parseMe, 7);
+              x = x + drawInstruction.param[5];
+              y = y + drawInstruction.param[6];
               break;
             case 'A':
               drawInstruction = parseParams(DRAW_ABS_ELLIPTICCURVE, ref place, parseMe, 7);
+              x = drawInstruction.param[5];
+              y = drawInstruction.param[6];
               break;
             case 'h':
               drawInstruction = parseParams(DRAW_REL_HORIZONTALLINE, ref place, parseMe, 1);
+              x = x + drawInstruction.param[0];
               break;
             case 'H':
               drawInstruction = parseParams(DRAW_ABS_HORIZONTALLINE, ref place, parseMe, 1);
+              x = drawInstruction.param[0];
               break;
             case 'v':
               drawInstruction = parseParams(DRAW_REL_VERTICALLINE, ref place, parseMe, 1);
+              y = y + drawInstruction.param[0];
               break;
             case 'V':
               drawInstruction = parseParams(DRAW_ABS_VERTICALLINE, ref place, parseMe, 1);
+              y = drawInstruction.param[0];
               break;
             case 'C':
               drawInstruction = parseParams(DRAW_ABS_BEZIERCURVE, ref place, parseMe, 6);
@@ -352,6 +363,10 @@ namespace ZalraTro
               // the subpath at this point.
               drawInstruction = parseParams(DRAW_ABS_CLOSEPATH, ref place, parseMe, 0);
               break;
+          }
+          if (place == startPlace)
+          {
+            break;
           }
         }
       }
@@ -585,6 +600,7 @@ namespace ZalraTro
       double prevx = 0;
       double prevy = 0;
       double tempX, tempY;
+      double startx = 0, starty = 0;
       IMatrix transform = CreateTransform(context);
       bool visible = context.visible;
       PerformanceProfile.pathStopWatch.Start();
@@ -704,6 +720,8 @@ namespace ZalraTro
           case DRAW_ABS_MOVEPEN:
             curx = drawInstruction.param[0];
             cury = drawInstruction.param[1];
+            startx = curx;
+            starty = cury;
             prevx = transform.computeX(curx, cury);
             prevy = transform.computeY(curx, cury);
             break;
@@ -711,6 +729,8 @@ namespace ZalraTro
           case DRAW_REL_MOVEPEN:
             curx = curx + drawInstruction.param[0];
             cury = cury + drawInstruction.param[1];
+            startx = curx;
+            starty = cury;
             prevx = transform.computeX(curx, cury);
             prevy = transform.computeY(curx, cury);
             break;
@@ -718,6 +738,10 @@ namespace ZalraTro
           case DRAW_ABS_CLOSEPATH:
             // gpath is replaced by a new empty path, so later commands start a new subpath.
             gpath = ClosePath(context, gpath, ref gpathGlobal, ref clipping);
+            curx = startx;
+            cury = starty;
+            prevx = transform.computeX(curx, cury);
+            prevy = transform.computeY(curx, cury);
             break;
 
           case DRAW_ABS_LINE:
