@@ -298,7 +298,7 @@ namespace ZalraTro
 			myX = x;
 			myY = y;
 			myPinResourceId = pinImageId;
-			myDrawImage = false;
+			myDrawImage = !string.IsNullOrEmpty(pinImageId);
 		}
 		
 		public int XCoordAbs
