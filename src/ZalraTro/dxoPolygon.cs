@@ -45,6 +45,10 @@ namespace ZalraTro
 
 			// The point array is reused while the count is unchanged and is rebuilt only when it
 			// changes.
+			if(myCount == 0)
+			{
+				return context.TransformToGlobalCoords(myscreenRect);
+			}
 			if(points.Length != myCount)
 			{
 				points = g.createPointArray(myCount);
@@ -117,7 +121,7 @@ namespace ZalraTro
 				points = points.Replace("\t", "");
 				points = points.Replace("\r", "");
 				points = points.Replace("\n", "");
-				points = points + ",";
+				points = points.Trim() + ",";
 				points = points.Replace(" ", ",");
 
 				while(points.IndexOf(",,") != -1)
@@ -126,14 +130,16 @@ namespace ZalraTro
 				}
 
 				string[] arr = points.Split(',');
-				myCount = arr.Length / 2;
+				int count = arr.Length / 2;
 
-				myPoints = new PolyPoint[myCount];
-				for(int i = 0; i < myCount; i++)
+				PolyPoint[] parsed = new PolyPoint[count];
+				for(int i = 0; i < count; i++)
 				{
-					myPoints[i].x = BELNONORConverter.ToDouble(arr[2 * i]);
-					myPoints[i].y = BELNONORConverter.ToDouble(arr[2 * i + 1]);
+					parsed[i].x = BELNONORConverter.ToDouble(arr[2 * i]);
+					parsed[i].y = BELNONORConverter.ToDouble(arr[2 * i + 1]);
 				}
+				myPoints = parsed;
+				myCount = count;
 			}
 			catch(Exception)
 			{
