@@ -43,7 +43,7 @@ namespace ZalraTro
 			{
 				x0 = m.computeX(myPoints[i].X, myPoints[i].Y);
 				y0 = m.computeY(myPoints[i].X, myPoints[i].Y);
-				if(context.visible)
+				if(context.visible && myPen != null)
 					g.DrawLine(myPen, Convert.ToInt32(x0), Convert.ToInt32(y0), Convert.ToInt32(x), Convert.ToInt32(y));
 				
 				// Both ends of each segment widen the boundary.
