@@ -1,3 +1,4 @@
+using System;
 using ZalraTro;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
@@ -44,9 +45,9 @@ namespace ZalraTro
 			
 			IMatrix globalCTM = context.GlobalTransform;
 
-			// The boundary uses only opposite corners, so under rotation it can miss the other
-			// two.
-			myscreenRect.setBoundary(ax, ay, cx, cy);
+			// The boundary spans all four corners, so rotation or skew keeps the whole shape inside it.
+			myscreenRect.setBoundary(Math.Min(Math.Min(ax, bx), Math.Min(cx, dx)), Math.Min(Math.Min(ay, by), Math.Min(cy, dy)),
+				Math.Max(Math.Max(ax, bx), Math.Max(cx, dx)), Math.Max(Math.Max(ay, by), Math.Max(cy, dy)));
 
 			if(context.visible)
 			{
