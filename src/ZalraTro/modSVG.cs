@@ -69,8 +69,8 @@ namespace ZalraTro
             IMatrix matrix = null;
             IMatrix matrixTransform = null;
             IMatrix matrixScale = null;
-            double scalorTmpX = 0;
-            double scalorTmpY = 0;
+            double scalorTmpX = myScalorX;
+            double scalorTmpY = myScalorY;
 
             // Rotation is reset on every call; a string with no rotate gives 0 degrees.
             myRotation = 0;
@@ -88,7 +88,7 @@ namespace ZalraTro
                     case "matrix":
                         {
                             i = matrixString.IndexOf(')', prePTR);
-                            string[] array_val = matrixString.Substring(prePTR, i - prePTR).Split(' ');
+                            string[] array_val = matrixString.Substring(prePTR, i - prePTR).Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
                             // Values may be separated by spaces or by commas, and at least six are
                             // needed.
                             if (array_val.Length != 6)
@@ -108,14 +108,13 @@ namespace ZalraTro
 
                     case "translate":
                         {
-                            i = matrixString.IndexOf(',', prePTR);
-                            string str_tmp = matrixString.Substring(prePTR, i - prePTR);
-                            myX = BELNONORConverter.ToDouble(str_tmp);
-                            prePTR = i + 1;
-
                             i = matrixString.IndexOf(')', prePTR);
-                            string pre_tmp = matrixString.Substring(prePTR, i - prePTR);
-                            myY = BELNONORConverter.ToDouble(pre_tmp);
+                            string[] tr_val = matrixString.Substring(prePTR, i - prePTR).Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            string str_tmp = tr_val[0];
+                            myX = BELNONORConverter.ToDouble(str_tmp);
+
+                            // A single value means the Y translation is 0.
+                            myY = tr_val.Length > 1 ? BELNONORConverter.ToDouble(tr_val[1]) : 0;
                             break;
 
                         }
@@ -131,7 +130,7 @@ namespace ZalraTro
                         {
                             i = matrixString.IndexOf(',', prePTR);
                             // scale(s) with a single value scales both axes by s.
-                            if (i == -1)
+                            if (i == -1 || i > matrixString.IndexOf(')', prePTR))
                             {
                                 //cause by Adobe Illustrator
 
@@ -171,7 +170,7 @@ namespace ZalraTro
             while (i > 0);
 
             // Tests the ref scale, which may come from the caller even when the string held no
-            // scale; in that case the local values are still 0 and give a zero scale.
+            // scale; in that case the caller's scale values are used.
             if (myScalorX != 1)
             {
                 matrixScale = new ZalraTro.matrix();
