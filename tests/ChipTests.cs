@@ -192,6 +192,106 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void Cmos4018LoadsTheFifthStageOntoO4()
+        {
+            // D=1, P0=2, P1=3, P2=7, P3=9, PL=10, P4=12, CP=14, MR=15; O0=5, O1=4, O2=6, O3=11, O4=13.
+            var bench = new Bench(new CMOS4000.CMOS4018(null), new[] { 1, 2, 3, 7, 9, 10, 12, 14, 15 }, new[] { 5, 4, 6, 11, 13 });
+            bench.Set(12, true);
+            bench.Set(10, true);
+            bench.Settle();
+
+            Assert.True(bench.Get(13));
+            Assert.False(bench.Get(5));
+        }
+
+        [Fact]
+        public void Cmos40195LoadsAndShiftsWhileResetIsHighAndClearsWhenItIsLow()
+        {
+            // MR=1, J=2, K=3, P0..P3=4..7, PE=9, CP=10; O0=15, O1=14, O2=13, O3=12.
+            var bench = new Bench(new CMOS4000.CMOS40195(null), new[] { 1, 2, 3, 4, 5, 6, 7, 9, 10 }, new[] { 15, 14, 13, 12 });
+            Func<int> value = () => (bench.Get(12) ? 8 : 0) | (bench.Get(13) ? 4 : 0) | (bench.Get(14) ? 2 : 0) | (bench.Get(15) ? 1 : 0);
+            bench.Set(1, true);
+            bench.Set(4, true);
+            bench.Set(6, true);
+            bench.Set(9, true);
+            bench.Pulse(10);
+            Assert.Equal(5, value());
+
+            // J=K=1 shifts a 1 in.
+            bench.Set(9, false);
+            bench.Set(2, true);
+            bench.Set(3, true);
+            bench.Pulse(10);
+            Assert.Equal(11, value());
+
+            bench.Set(1, false);
+            bench.Settle();
+            Assert.Equal(0, value());
+        }
+
+        [Fact]
+        public void AnUnwiredClearOrOutputLeavesTheOtherFlipFlopsAndGatesWorking()
+        {
+            // 4027: half 1 lacks CD1=12 and O1N=14; half 2 is SD2=7, J2=6, CP2=3, K2=5, CD2=4 -> O2=1, O2N=2.
+            var flipFlops = new Bench(new CMOS4000.CMOS4027(null), new[] { 9, 10, 11, 13, 7, 6, 3, 5, 4 }, new[] { 15, 1, 2 });
+            flipFlops.Set(6, true);
+            flipFlops.Pulse(3);
+            Assert.True(flipFlops.Get(1));
+
+            // 4071: gate 1 (1,2 -> 3) has no output wired; gate 2 is 5,6 -> 4.
+            var gates = new Bench(new CMOS4000.CMOS4071(null), new[] { 1, 2, 5, 6 }, new[] { 4 });
+            gates.Set(5, true);
+            gates.Settle();
+            Assert.True(gates.Get(4));
+        }
+
+        [Fact]
+        public void Cmos4094OutputEnableFloatsAndRestoresTheLatchedOutputs()
+        {
+            // STR=1, D=2, CP=3, OE=15; Q1=4, Q2=5.
+            var bench = new Bench(new CMOS4000.CMOS4094(null), new[] { 1, 2, 3, 15 }, new[] { 4, 5 });
+            bench.Set(15, true);
+            bench.Set(1, true);
+            bench.Set(2, true);
+            bench.Pulse(3);
+            Assert.True(bench.Get(4));
+
+            // Strobe drops with 1 latched; OE low floats the outputs while a 0 is shifted in.
+            bench.Set(1, false);
+            bench.Set(2, false);
+            bench.Settle();
+            bench.Set(15, false);
+            bench.Settle();
+            Assert.False(bench.Get(4));
+            bench.Pulse(3);
+
+            bench.Set(15, true);
+            bench.Settle();
+            Assert.True(bench.Get(4));
+            Assert.False(bench.Get(5));
+        }
+
+        [Fact]
+        public void Ttl74595SerialOutFollowsTheLastStageOnEveryShiftAndReset()
+        {
+            // MR=10, SH_CP=11, ST_CP=12, OE=13, DS=14; Q7R=9.
+            var bench = new Bench(new TTL74XX.TTL74595(), new[] { 10, 11, 12, 13, 14 }, new[] { 9 });
+            bench.Set(10, true);
+            bench.Set(14, true);
+            bench.Pulse(11);
+            bench.Set(14, false);
+            for (int n = 2; n <= 7; n++)
+                bench.Pulse(11);
+            Assert.False(bench.Get(9));
+            bench.Pulse(11);
+            Assert.True(bench.Get(9));
+
+            bench.Set(10, false);
+            bench.Settle();
+            Assert.False(bench.Get(9));
+        }
+
+        [Fact]
         public void EveryChipFindsItsPinDefinitionWithItsOwnPinCount()
         {
             IPlatformToolkit toolkit = new Toolkit();
