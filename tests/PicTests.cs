@@ -244,6 +244,42 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void Timer0StartsWithAFullPeriodAndKeepsAWrittenCountThroughThePrescaler()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(MOVF_W(1), MOVWF(0x0C),                                                // read TMR0 at reset
+                BSF(STATUS, 5), MOVLW(0x07), MOVWF(OPTION_REG & 0x7F), BCF(STATUS, 5),   // prescaler 1:256
+                MOVLW(0x80), MOVWF(1), NOP, NOP, MOVF_W(1), MOVWF(0x0D), GOTO(12));
+
+            pic.Step(2);
+            Assert.Equal(0, pic.Cpu.getRAM(INTCON) & 4);
+            pic.Step(10);
+            Assert.Equal(0x80, pic.Cpu.getRAM(0x0D));
+        }
+
+        [Fact]
+        public void Timer1KeepsItsHighByteAndCountsOnlyWhileOnThroughThePrescaler()
+        {
+            const int TMR1L = 0x0E, TMR1H = 0x0F, T1CON = 0x10;
+            var pic = new Rig("PIC16F877A", 40);
+            pic.Load(MOVLW(0x12), MOVWF(TMR1H), MOVLW(0x34), MOVWF(TMR1L), MOVF_W(TMR1H), MOVWF(0x20),
+                CLRF(TMR1H), CLRF(TMR1L),
+                MOVLW(100), MOVWF(0x21), DECFSZ_F(0x21), GOTO(10),      // 8: 300 cycles with Timer1 off
+                MOVLW(0x31), MOVWF(T1CON),                              // 12: on, internal clock, 1:8
+                MOVLW(100), MOVWF(0x21), DECFSZ_F(0x21), GOTO(16),      // 14: 300 cycles
+                MOVF_W(TMR1L), MOVWF(0x22), GOTO(20));
+
+            pic.Step(6);
+            Assert.Equal(0x12, pic.Cpu.getRAM(0x20));
+            pic.Cpu.go();
+            for (int i = 0; i < 50; i++)
+                pic.Run(20);
+            Assert.Equal(20, pic.Cpu.PC);
+            // 300 cycles at 1:8 make 37 or 38 counts.
+            Assert.InRange(pic.Cpu.getRAM(0x22), 37, 38);
+        }
+
+        [Fact]
         public void ABreakpointHaltsTheRunAndStepAdvancesOneInstruction()
         {
             var pic = new Rig("PIC16F84A", 18);
