@@ -370,5 +370,51 @@ namespace BELNONOR.Tests
                 Environment.SetEnvironmentVariable("PATH", path);
             }
         }
+
+        [Fact]
+        public void MemoDataGoesToTheEntriesReadFromTheMemo()
+        {
+            // A list already holding "A" reads "B" with data 5 and 7, from a memo with a count
+            // header and from the bare layout MemoListTo continues: the data is B's, not A's.
+            foreach (bool header in new[] { true, false })
+            {
+                List list = new List();
+                object a = "A", insert = null;
+                list.AddItem(ref a, ref insert);
+                if (header)
+                {
+                    object memo = "1\rB\r5\r7\r";
+                    list.MemoTo(ref memo);
+                }
+                else
+                {
+                    string memo = "B\r5\r7\r";
+                    object start = 1, count = 1;
+                    list.MemoListTo(ref memo, ref start, ref count);
+                }
+                Assert.Equal(new object[] { "A", null, "B", 5.0 }, new[] { list[1], list.get_ItemData(1), list[2], list.get_ItemData(2) });
+            }
+        }
+
+        [Fact]
+        public void MicroTimeShowsEachUnitBelowAThousand()
+        {
+            MethodInfo format = typeof(List).Assembly.GetType("BELNONOR.modBELNONOR").GetMethod("formatMicroTime");
+            Func<double, object> show = t => format.Invoke(null, new object[] { t });
+            Assert.Equal("0m:1s:999ms:600us:0ns", show(1.9996));
+            Assert.Equal("1m:1s:1ms:234us:500ns", show(61.0012345));
+            Assert.Equal("0m:0s:700ms:0us:0ns", show(0.7));
+        }
+
+        [Fact]
+        public void ALoneQuoteIsStrippedToNothing()
+        {
+            Assembly app = typeof(List).Assembly;
+            foreach (MethodInfo strip in new[] { app.GetType("BELNONOR.Utilities").GetMethod("trimQuotes"), app.GetType("BELNONOR.Utilities").GetMethod("removequotes"), app.GetType("BELNONOR.XMLUtils").GetMethod("RemoveStringQuotes") })
+            {
+                Assert.Equal("", strip.Invoke(null, new object[] { "\"" }));
+                Assert.Equal("ab", strip.Invoke(null, new object[] { "\"\"ab\"\"" }));
+            }
+        }
     }
 }

@@ -151,5 +151,13 @@ namespace BELNONOR.Tests
             Assert.Equal(new[] { "OpenBELNONORLibVB.Drawing.PinCircle" }, Shell.Parts(sheet).Select(c => c.Name));
             app.CloseSolution();
         }
+
+        [Fact]
+        public void AToolboxNoLibraryWentIntoIsDisposed()
+        {
+            Panel panel = new Panel();
+            new Toolbox(panel, null).DisposeMe();
+            Assert.Empty(panel.Controls);
+        }
     }
 }
