@@ -158,6 +158,21 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void PbasicErrorListShowsMessagesWithoutMarkersOrFile()
+        {
+            var list = new ErrorListView(new Sheet(), "PBASIC");
+            var g = GridOf(list.createTab());
+            var errors = new System.CodeDom.Compiler.CompilerErrorCollection();
+            errors.Add(new System.CodeDom.Compiler.CompilerError("Blink.bs2", 3, 1, "1", "Expected a label"));
+            errors.Add(new System.CodeDom.Compiler.CompilerError(null, 0, 0, "2", "No target found"));
+
+            list.ShowErrors(errors, null);
+            Assert.Equal(4, g.RowsCount);
+            Assert.Contains("Expected a label", (string)g[2, 1].Value);
+            Assert.Contains("No target found", (string)g[3, 1].Value);
+        }
+
+        [Fact]
         public void ConsoleSendsTheTypedLineToTheProgramsInput()
         {
             var program = new Program();

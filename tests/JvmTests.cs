@@ -53,6 +53,25 @@ namespace BELNONOR.Tests
             public string Text { get { lock (Out) return Out.ToString(); } }
         }
 
+        // The script runtime's range, list and iterator, as compiled sketches use them.
+        [Fact]
+        public void ScriptRangeListAndIteratorGiveTheirElements()
+        {
+            Assert.False(new AlriTor.Boojay.Lang.ForNextEnumerator(3, 3).GetEnumerator().MoveNext());
+
+            var list = new AlriTor.Boojay.Lang.List();
+            list.add("a");
+            list.add("b");
+            list[0] = "c";
+            Assert.Equal("[c, b]", list.ToString());
+
+            var walked = new List<object>();
+            AlriTor.Boojay.Lang.Enumerator e = AlriTor.Boojay.Lang.RuntimeServices.GetEnumerable(list.iterator()).GetEnumerator();
+            while (e.MoveNext())
+                walked.Add(e.Current);
+            Assert.Equal(new object[] { "c", "b" }, walked);
+        }
+
         static JVMRunner Load(string name, string source, Console console)
         {
             string file;

@@ -40,6 +40,15 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void IntelHexRecordsStartAtTheirWordsAndEndAtABlank()
+        {
+            string hex = HEXGenerator.GetIntelHEX(new[] { 1, 2, -1, 3 }, 0x100, 4);
+
+            Assert.Equal(new[] { ":020000040000FA", ":0400000001000200F9", ":020006000300F5", ":00000001FF" },
+                hex.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        [Fact]
         public void HexFileWithExtendedAddressPlacesWordsThere()
         {
             // Extended segment address 0x0001 -> base 0x10.
