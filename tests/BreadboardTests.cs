@@ -42,6 +42,26 @@ namespace BELNONOR.Tests
             app.CloseSolution();
         }
 
+        /// <summary>
+        /// The sheet gives its one selected part, and a query for the parts of a class whose BOM
+        /// ID is unset lists each such part once.
+        /// </summary>
+        [Fact]
+        public void TheSheetGivesItsSelectedPartAndAQueryListsAMatchingPartOnce()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            Component buffer = sheet.Breadboard.Components.ComponentList.Single(c => c != null && c.Name.EndsWith(".Buffer"));
+            sheet.UI.setSelectedComponent(buffer);
+            Assert.Same(buffer, ((DesignSheet)sheet).SelectedComponent);
+
+            var found = new System.Collections.Generic.List<IDXComponentCallback>();
+            sheet.FindPropertyByComponent(buffer.Name, "ID", null, found);
+            Assert.Equal(new IDXComponentCallback[] { buffer }, found);
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
         // A sheet holding one CDK code component, as the toolbox places it.
         const string CodeSheet = @"<breadboard type=""Breadboard"">
 	<properties>

@@ -93,6 +93,22 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// A property added under a name already present takes the old one's place; the name does
+        /// not go away.
+        /// </summary>
+        [Fact]
+        public void APropertyAddedUnderAPresentNameReplacesIt()
+        {
+            IopenNorroTo props = new Properties(new Solution(null));
+            props.add(props.createProperty("ID"));
+            IopenBELNONORProperty id = props.createProperty("ID");
+            id.Value = "U2";
+            props.add(id);
+
+            Assert.Same(id, props.getNamedProperty("ID"));
+        }
+
+        /// <summary>
         /// The sheet's parts in list order: class (last part of its name), position and BOM ID.
         /// </summary>
         static string[] Parts(BreadboardSheetX sheet) =>
