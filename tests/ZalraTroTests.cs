@@ -55,6 +55,60 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void ShapesAreDrawnWhereTheirMarkupPutsThem()
+        {
+            // A path whose pairs after M are lines to absolute points (the square 10..40), a rect
+            // moved by a space-separated translate (to x 60..80) and a polygon whose point list
+            // starts with a space (the square 100..130).
+            var sheet = new Sheet();
+            var part = new Placed(1, sheet,
+                "<g id='S'>" +
+                "<path d='M 10 10 40 10 40 40 10 40 z' fill='black'/>" +
+                "<rect x='0' y='50' width='20' height='20' fill='black' transform='translate(60 0)'/>" +
+                "<polygon points=' 100,10 130,10 130,40 100,40' fill='black'/>" +
+                "</g>", 0, 0);
+            sheet.g.appendComponent(part);
+
+            var bmp = sheet.Picture();
+
+            Assert.Equal(0, bmp.GetPixel(25, 35).R);
+            Assert.Equal(0, bmp.GetPixel(70, 60).R);
+            Assert.Equal(255, bmp.GetPixel(10, 60).R);
+            Assert.Equal(0, bmp.GetPixel(115, 25).R);
+        }
+
+        class Heard : ZalraTro.IDrawParameterChanged
+        {
+            public readonly System.Collections.Generic.List<string> Seen;
+            readonly string who;
+            public Heard(System.Collections.Generic.List<string> seen, string who) { Seen = seen; this.who = who; }
+            public void parameterChanged(ZalraTro.DrawParameter param) { Seen.Add(who); }
+        }
+
+        [Fact]
+        public void AParameterChangeReachesTheDependentsOfItsOwnSheetOnly()
+        {
+            // Two sheets each hold "base" and "dep", which inherits from "base". Changing the
+            // first sheet's base tells the first sheet's dep, and only it.
+            var seen = new System.Collections.Generic.List<string>();
+            ZalraTro.DrawParameter baseOne = null;
+            foreach (string sheet in new[] { "one", "two" })
+            {
+                var repository = new System.Collections.Generic.Dictionary<string, ZalraTro.DrawParameter>();
+                var b = new ZalraTro.DrawParameter("base", "");
+                var d = new ZalraTro.DrawParameter("dep", "base");
+                b.InsertLookups(repository);
+                d.InsertLookups(repository);
+                d.addListener(new Heard(seen, sheet));
+                if (baseOne == null) baseOne = b;
+            }
+
+            baseOne.Intensity = 50;
+
+            Assert.Equal(new[] { "one" }, seen);
+        }
+
+        [Fact]
         public void APartLoadedTurnedIsHitAtItsDrawnMiddle()
         {
             // Placed as a sheet loads it: turned 90 degrees in its use transform. The 40x20 body
