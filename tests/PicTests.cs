@@ -153,8 +153,9 @@ namespace BELNONOR.Tests
         static int CALL(int k) { return 0x2000 | k; }
         static int GOTO(int k) { return 0x2800 | k; }
         static int RETLW(int k) { return 0x3400 | k; }
-        const int RETURN = 0x0008, RETFIE = 0x0009, NOP = 0;
-        const int STATUS = 3, PORTB = 6, TRISB = 0x86, INTCON = 0x0B, OPTION_REG = 0x81;
+        static int SUBWF_F(int f) { return 0x0280 | f; }
+        const int RETURN = 0x0008, RETFIE = 0x0009, SLEEP = 0x0063, NOP = 0;
+        const int PCL = 2, STATUS = 3, PORTB = 6, PCLATH = 0x0A, TRISB = 0x86, INTCON = 0x0B, OPTION_REG = 0x81;
         const int C = 1, DC = 2, Z = 4;
 
         [Fact]
@@ -171,6 +172,62 @@ namespace BELNONOR.Tests
             // 3 - 5 borrows: C clear, result 0xFE
             Assert.Equal(0, pic.Status & (C | Z));
             Assert.Equal(0xFE, pic.Cpu.getRAM(0x0D));
+        }
+
+        [Fact]
+        public void SubtractionsTakeDigitCarryFromTheLowNibbles()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(MOVLW(0x03), SUBLW(0x15), MOVLW(0x13), MOVWF(0x0C), MOVLW(0x05), SUBWF_F(0x0C), GOTO(6));
+
+            // 0x15 - 0x03: 5 - 3 needs no borrow, DC set
+            pic.Step(2);
+            Assert.Equal(C | DC, pic.Status & (C | DC));
+
+            // 0x13 - 0x05: 3 - 5 borrows from the high nibble, DC clear
+            pic.Step(4);
+            Assert.Equal(0x0E, pic.Cpu.getRAM(0x0C));
+            Assert.Equal(C, pic.Status & (C | DC));
+        }
+
+        [Fact]
+        public void AWriteToPclJumpsIntoThePageThatPclathNames()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            var rom = new int[0x106];
+            new[] { MOVLW(1), MOVWF(PCLATH), MOVLW(0x05), MOVWF(PCL) }.CopyTo(rom, 0);
+            rom[0x105] = GOTO(0x105);
+            pic.Load(rom);
+
+            pic.Step(4);
+            Assert.Equal(0x105, pic.Cpu.PC);
+        }
+
+        [Fact]
+        public void SleepWithNoWakeEventStillEndsTheStep()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(SLEEP, GOTO(0));
+            pic.Cpu.go();
+
+            var run = new Thread(() => pic.Run(50)) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(5000), "the step never returned");
+            Assert.Equal(1, pic.Cpu.PC);
+        }
+
+        [Fact]
+        public void APcSetBeforeTheFirstGoIsWhereTheRunStarts()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            pic.Load(INCF_F(0x0C), GOTO(1), INCF_F(0x0D), GOTO(3));
+            pic.Cpu.PC = 2;
+            pic.Cpu.go();
+
+            pic.Run(20);
+            Assert.Equal(0, pic.Cpu.getRAM(0x0C));
+            Assert.Equal(1, pic.Cpu.getRAM(0x0D));
+            Assert.Equal(3, pic.Cpu.PC);
         }
 
         [Fact]
@@ -334,6 +391,64 @@ namespace BELNONOR.Tests
                     s.WriteByte((byte)'Q');
                     Assert.Equal((int)'Y', s.ReadByte());
                 }
+            }
+            finally
+            {
+                pic.Device.Dipose();
+            }
+        }
+
+        [Fact]
+        public void TheMplabXBridgeServesTheNextSessionAfterTheDebuggerLeaves()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var pic = new Rig("PIC16F84A", 18, "MPLABX PLUGIN", port.ToString());
+            Func<TcpClient> connect = () =>
+            {
+                var c = new TcpClient();
+                for (int tries = 0; !c.Connected; tries++)
+                {
+                    try { c.Connect(System.Net.IPAddress.Loopback, port); }
+                    catch (SocketException) { if (tries > 40) throw; Thread.Sleep(50); }
+                }
+                return c;
+            };
+            Func<byte[]> askPc = () =>
+            {
+                using (TcpClient client = connect())
+                {
+                    NetworkStream s = client.GetStream();
+                    s.ReadTimeout = 5000;
+                    // idle past the bridge's 250 ms receive timeout
+                    Thread.Sleep(600);
+                    s.WriteByte((byte)'I');
+                    var pc = new byte[3];
+                    int n = 0, r;
+                    while (n < 3 && (r = s.Read(pc, n, 3 - n)) > 0) n += r;
+                    Assert.Equal(3, n);
+                    return pc;
+                }
+            };
+            try
+            {
+                pic.Load(NOP, NOP, GOTO(2));
+                // The first debugger closes its connection without a word.
+                connect().Close();
+
+                // A connection queued on the old socket while the bridge restarts is reset: retried.
+                byte[] answer = null;
+                for (int tries = 0; answer == null; tries++)
+                {
+                    try { answer = askPc(); }
+                    catch (IOException e) when (tries < 5 && (e.InnerException as SocketException)?.SocketErrorCode == SocketError.ConnectionReset)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+                Assert.Equal(new byte[] { 0, 0, 0 }, answer);
             }
             finally
             {
