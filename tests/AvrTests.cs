@@ -146,6 +146,33 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void BranchesReachSixtyFourWordsBack()
+        {
+            var program = new ushort[65];
+            program[0] = RJMP(63);
+            program[64] = (ushort)(0xF401 | ((-64 & 0x7F) << 3));  // BRNE 1: Z clear after reset
+            var avr = new Avr(program);
+            avr.RunTo(2);
+
+            program = new ushort[66];
+            program[0] = 0x9418;                // SEZ
+            program[1] = RJMP(63);
+            program[65] = (ushort)(0xF001 | ((-64 & 0x7F) << 3));  // BREQ 2
+            avr = new Avr(program);
+            avr.RunTo(3);
+        }
+
+        [Fact]
+        public void DisassemblingBetweenTicksLeavesTheRunningInstructionAlone()
+        {
+            var avr = new Avr(RJMP(1), 0, RJMP(-1));
+            avr.Tick(1);                        // first of the two RJMP cycles
+            avr.Cpu.disAssemble(0);
+            avr.Tick(1);
+            Assert.Equal(2, avr.Cpu.getPC());
+        }
+
+        [Fact]
         public void StackCarriesPushPopAndCallReturn()
         {
             var avr = new Avr(
@@ -218,6 +245,28 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void Timer2CompareBInterruptRunsItsOwnVector()
+        {
+            var program = new ushort[32];
+            program[0] = LDI(16, 0x04);
+            program[1] = 0x9300; program[2] = 0x0070;   // STS TIMSK2, R16: OCIE2B
+            program[3] = LDI(17, 0x10);
+            program[4] = 0x9310; program[5] = 0x00B4;   // STS OCR2B, R17
+            program[6] = LDI(17, 0x01);
+            program[7] = 0x9310; program[8] = 0x00B1;   // STS TCCR2B, R17: clock without prescaler
+            program[9] = 0x9478;                // SEI
+            program[10] = RJMP(-1);
+            program[16] = 0x9543;               // TIMER2_COMPB: INC R20
+            program[17] = 0x9518;               // RETI
+            program[30] = 0x9553;               // TIMER0_COMPB: INC R21
+            program[31] = 0x9518;               // RETI
+            var avr = new Avr(program);
+            avr.Tick(200);
+            Assert.Equal(1, avr.Mem[20]);
+            Assert.Equal(0, avr.Mem[21]);
+        }
+
+        [Fact]
         public void AnalogInputsReachTheAdcAndComparatorByPackagePin()
         {
             var avr = new Avr(RJMP(-1));
@@ -236,6 +285,57 @@ namespace BELNONOR.Tests
             avr.Pins.SetVoltage(13, 4.0);
             avr.Tick(2);
             Assert.Equal(0, avr.Mem[0x50] & 0x20);
+        }
+
+        [Fact]
+        public void AdcConvertsAfterThePrescalerIsLoweredAndOnAChannelWithoutAPin()
+        {
+            var avr = new Avr(RJMP(-1));
+            avr.Mem[0x7C] = 0x46;                   // ADMUX: AVcc reference, channel 6: no pin here
+            avr.Mem[0x7A] = 0xC7;                   // ADCSRA: ADEN, ADSC, clock / 128
+            avr.Tick(100);
+            avr.Mem[0x7A] = 0xC1;                   // clock / 2 while the count is at 100
+            avr.Tick(30 * 2);
+            Assert.Equal(0, avr.Mem[0x7A] & 0x40);  // conversion done
+            Assert.Equal(0, avr.Mem[0x78] | avr.Mem[0x79] << 8);
+        }
+
+        [Fact]
+        public void EepromWriteStoresTheByteAndClosesTheMasterWriteEnable()
+        {
+            var avr = new Avr(
+                LDI(16, 0x5A),
+                OUT(0x20, 16),                  // EEDR
+                0x9AFA,                         // SBI EECR, EEMPE
+                0x9AF9,                         // SBI EECR, EEPE
+                RJMP(-1));
+            avr.RunTo(4);
+            avr.Tick(20);
+            Assert.Equal(0x5A, ((EEPROM)avr.Devices[DeviceManager.Devices.EEPROM])[0]);
+            Assert.Equal(0, avr.Mem[0x3F] & 0x06);  // EEMPE and EEPE cleared
+        }
+
+        [Fact]
+        public void WritingAOneClearsTheInterruptFlag()
+        {
+            var avr = new Avr(RJMP(-1));
+            avr.Pins.SetVoltage(14, 5.0);           // PB0 (PCINT0, pin 14) changes
+            Assert.Equal(0x01, avr.Mem[0x3B]);      // PCIFR: PCIF0
+            avr.Mem[0x3B] = 0x01;
+            Assert.Equal(0, avr.Mem[0x3B]);
+
+            avr.Mem[0xC1] = 0x08;                   // UCSR0B: TXEN0
+            avr.Mem[0xC6] = 0x41;                   // UDR0: sent at once, TXC0 set
+            Assert.Equal(0x40, avr.Mem[0xC0] & 0x40);
+            avr.Mem[0xC0] = 0x40;
+            Assert.Equal(0, avr.Mem[0xC0] & 0x40);
+
+            avr.Mem[0x60] = 0x50;                   // WDTCSR: WDCE, WDIE
+            avr.Mem[0x60] = 0x50;                   // WDP 0 loaded while WDCE is open: 2048 cycles
+            avr.Tick(2050 * 125);
+            Assert.Equal(0x80, avr.Mem[0x60] & 0x80);   // WDIF
+            avr.Mem[0x60] = 0x80;
+            Assert.Equal(0, avr.Mem[0x60] & 0x80);
         }
 
         [Fact]
