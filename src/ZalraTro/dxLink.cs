@@ -304,7 +304,7 @@ namespace ZalraTro
                 // The colour is resolved from its SVG name and made half transparent. The alpha is
                 // applied only when the lookup gives a colour.
                 _Color = GraphicEngine.GX.getSVGColor(value);
-                if (_Color != null) { _Color = _Color.Clone(); _Color.A = LINK_ALPHA; } 
+                if (_Color != null) { _Color.A = LINK_ALPHA; } 
             }
 
         }

@@ -24,7 +24,6 @@ namespace USB.LornedexIO
         protected byte[] msg = new byte[64];
 
         protected byte[] request = new byte[65];
-        protected byte[] response = new byte[65];
         protected byte[] receivedBuffer = new byte[2000];
         byte[] receivePacketBuffer = new byte[2000];
         byte[] lastPacketSent = new byte[100];

@@ -593,9 +593,6 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       BELNONORDefs.scaleFactor = Math.Pow(2.0, (double) ((T1CONValue & 48) / 16));
       this.myPreScalor = 0;
       this.myInternalOSCEnabled = picNumeric.testBit(T1CONValue, 3);
-            // Records whether the timer was already running on the external clock before this
-            // write.
-            bool flag = this.myEnabled & !this.myTimerMode;
             this.myTimerMode = !picNumeric.testBit(T1CONValue, 1);
       this.myEnabled = picNumeric.testBit(T1CONValue, 0);
             // External edges are counted whenever the timer is on and uses the external clock.
