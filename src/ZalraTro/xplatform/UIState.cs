@@ -1166,8 +1166,7 @@ namespace ZalraTro.xplatform
         }
 
         /// <summary>
-        /// Any parse or load failure is swallowed, leaving the engine as it was and giving no
-        /// signal to the caller.
+        /// Any parse or load failure is passed on to the caller.
         /// </summary>
         public void loadSVGXML(String xml)
         {
@@ -1186,6 +1185,7 @@ namespace ZalraTro.xplatform
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
