@@ -64,9 +64,9 @@ namespace com.lornedex.apt
 		{
 			myX = ser.readInt();
 			myY = ser.readInt();
-			// The button state travels as a two-byte int but is written with writeByte, so both
+			// The button state travels as a single byte, written with writeByte, so both
 			// sides must agree on the layout.
-			myButtonState = (sbyte) ser.readInt();
+			myButtonState = (sbyte) ser.readByte();
 		}
 
 		public override void serialise(Serializer ser)
