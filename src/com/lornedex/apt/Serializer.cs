@@ -60,6 +60,7 @@ namespace com.lornedex.apt
 			}
 			catch (System.Exception)
 			{
+				throw;
 			}
 		}
 	}
