@@ -371,7 +371,7 @@ namespace com.lornedex.aptLornedex
 			{
 				get
 				{
-					return false;
+					return true;
 				}
 				
 			}
@@ -555,7 +555,7 @@ namespace com.lornedex.aptLornedex
 			{
 				get
 				{
-					return false;
+					return true;
 				}
 				
 			}
