@@ -130,9 +130,9 @@ namespace com.lornedex.aptLornedex
 							{
 								deltaTime -= bitPeriod;
 								// LSB first: each elapsed period shifts in the level from before
-								// this sample, stored inverted as 0x80 when it is low.
+								// this sample, stored as 0x80 when it is high.
 								b = b >> 1;
-								if (!bit)
+								if (lastBit)
 								b += 0x80;
 								--recieveBitState;
 								if (recieveBitState == 0)
