@@ -304,8 +304,9 @@ namespace com.lornedex.driver.display.lcd
 				{
 					writeCommand((sbyte) (COMMAND_FUNCTION_SET | INTERFACE_8_BIT | DISPLAY_LINES_2));
 				}
-				// This 4-bit function-set is sent in both modes, after the mode-specific command.
-				writeCommand((sbyte) (COMMAND_FUNCTION_SET | INTERFACE_4_BIT | DISPLAY_LINES_2));
+				// This 4-bit function-set is sent in 4-bit mode only, after the mode-specific command.
+				if (interface4bit)
+					writeCommand((sbyte) (COMMAND_FUNCTION_SET | INTERFACE_4_BIT | DISPLAY_LINES_2));
 				writeCommand((sbyte) (COMMAND_DISPLAY | DISPLAY_ON | DISPLAY_CURSOR_OFF | DISPLAY_BLINK_OFF));
 				writeCommand((sbyte) COMMAND_CLEAR_DISPLAY);
 				writeCommand((sbyte) (COMMAND_ENTRY_MODE | ENTRY_MODE_SHIFT_DISPLAY_OFF | ENTRY_MODE_INCREMENT));
@@ -434,9 +435,8 @@ namespace com.lornedex.driver.display.lcd
 		/// </param>
 		public virtual void  println(System.String print)
 		{
-			// This forwards to the static printer, which, if it is this same instance, recurses
-			// without end.
-			if (printer != null)
+			// This forwards to the static printer, unless it is this same instance.
+			if (printer != null && printer != this)
 			{
 				printer.println(lastString);
 				printer.println(print);
