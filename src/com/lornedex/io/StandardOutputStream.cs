@@ -81,7 +81,7 @@ namespace com.lornedex.io
 		{
 			get
 			{
-				return false;
+				return true;
 			}
 		}
 		public override long Length
