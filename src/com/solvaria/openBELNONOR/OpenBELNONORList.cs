@@ -178,8 +178,8 @@ namespace com.solvaria.openBELNONOR
 			return theVal;
 		}
 		/// <summary>
-		/// Names and data are written as they are, so text containing markup characters goes into
-		/// the output unescaped.
+		/// Names and data are escaped, so text containing markup characters is written as
+		/// character entities.
 		/// </summary>
 		public String xml(int tabDepth)
 		{
@@ -190,8 +190,8 @@ namespace com.solvaria.openBELNONOR
 			foreach (ListContents setting in myList)
 			{
 				myXML += (new String('\t', tabDepth + 1)) + "<elt>\r\n";
-				myXML += (new String('\t', tabDepth + 2)) + "<name>" + setting.name + "</name>\r\n";
-				myXML += (new String('\t', tabDepth + 2)) + "<value>" + setting.ItemData + "</value>\r\n";
+				myXML += (new String('\t', tabDepth + 2)) + "<name>" + System.Security.SecurityElement.Escape(setting.name) + "</name>\r\n";
+				myXML += (new String('\t', tabDepth + 2)) + "<value>" + System.Security.SecurityElement.Escape(setting.ItemData) + "</value>\r\n";
 				myXML += (new String('\t', tabDepth + 1)) + "</elt>\r\n";
 			}
 
