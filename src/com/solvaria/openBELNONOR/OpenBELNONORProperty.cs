@@ -99,9 +99,9 @@ public class OpenBELNONORProperty: IopenBELNONORProperty {
 	public string xml(int tabDepth) {
 		string res = null;
 		string valueString = "";
-		// Breadboard-tagged properties are written with an empty value; myDescription must be
-		// non-null here or Contains throws.
-		if (!myDescription.Contains("(breadboard)")) {
+		// Breadboard-tagged properties are written with an empty value; a null myDescription
+		// counts as untagged.
+		if (myDescription == null || !myDescription.Contains("(breadboard)")) {
 			valueString = myValue;
 		}
 		res = "";
@@ -165,6 +165,9 @@ public class OpenBELNONORProperty: IopenBELNONORProperty {
 	private string formatXML(string value) {
 		// "&" is replaced first so the entities added afterwards are not escaped twice, e.g. "<"
 		// becomes "&lt;" and not "&amp;lt;".
+		if (value == null) {
+			return "";
+		}
 		return value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
 	}
 	
