@@ -129,6 +129,10 @@ namespace com.solvaria.openBELNONOR
                 foreach (OpenBELNONORPin pin in ps.Values)
                   if (!myVoltageNodesByPins.ContainsKey(pin.Key))
                         myVoltageNodesByPins.Add(pin.Key, node);
+                if (voltages[count] != node)
+                { myVoltageNodes.Remove(voltages[count].Key);
+                  nodes.Remove(voltages[count]);
+                }
               }
             }
             // Runs in every branch so the given pins join the chosen node even when only some of
@@ -153,15 +157,22 @@ namespace com.solvaria.openBELNONOR
                 | (myVoltageNodesByPins.ContainsKey(dst.Key)))
             { if (myVoltageNodesByPins.ContainsKey(src.Key))
               { node = myVoltageNodesByPins[src.Key];
-                // When both pins are already mapped, possibly to different nodes, dst keeps its
-                // own mapping and only the pin objects are pointed at src's node.
+                // When both pins are already mapped to different nodes, the two nets are merged
+                // through addNodes.
                 if (!myVoltageNodesByPins.ContainsKey(dst.Key))
-                    myVoltageNodesByPins.Add(dst.Key, node);
+                { myVoltageNodesByPins.Add(dst.Key, node);
+                  node.addPin(dst);
+                }
+                else if (myVoltageNodesByPins[dst.Key] != node)
+                { addNodes(new OpenBELNONORPin[] { src, dst });
+                  return;
+                }
               }
               else
                { node = myVoltageNodesByPins[dst.Key];
                 // Here src is unmapped, so the Add cannot throw on a duplicate key.
                 myVoltageNodesByPins.Add(src.Key, node);
+                node.addPin(src);
               }
             }
             else
@@ -170,6 +181,7 @@ namespace com.solvaria.openBELNONOR
               node.addPin(src);
               node.addPin(dst);
               myVoltageNodes.Add(voltageNode.Key, node);
+              nodes.Add(node);
               myVoltageNodesByPins.Add(src.Key, node);
               myVoltageNodesByPins.Add(dst.Key, node);
             }
