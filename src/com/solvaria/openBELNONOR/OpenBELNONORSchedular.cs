@@ -75,11 +75,10 @@ public class OpenBELNONORSchedular {
 							result = true;
 							return result;
 						} else {
-							if (testADependentOnB(A, source.ComponentId, @checked)) {
+							@checked[source.ComponentId] = true;
+							if (testADependentOnB(source.ComponentId, b, @checked)) {
 								result = true;
 								return result;
-							} else {
-								@checked[source.ComponentId] = true;
 							}
 						}
 					}
@@ -200,7 +199,8 @@ public class OpenBELNONORSchedular {
 				// other activity has settled.
 				if (sc.component.sweepFinal())
 				{
-					stable.Add(sc);
+					if (!stable.Contains(sc))
+						stable.Add(sc);
 				}
 				else
 				{
