@@ -61,9 +61,9 @@ namespace com.solvaria.openBELNONOR
             id_ = globalUniqueKeyId;
             globalUniqueKeyId = globalUniqueKeyId + 1;
             myKey = "v." + BELNONORConverter.ToString(globalUniqueKeyId);
-	        // static_New_id is an instance field that is never changed here, so every node is
-	        // named with the same number.
-	        myName = "V" + BELNONORConverter.ToString(static_New_id);
+	        // The name uses the same number as the key, so each node is
+	        // named with its own number.
+	        myName = "V" + BELNONORConverter.ToString(globalUniqueKeyId);
             // -100 is the "undriven" marker; EventId, the edge detectors and Voltage all test for
             // this exact value, so it must not be changed in one place only.
             myVoltage = -100;
