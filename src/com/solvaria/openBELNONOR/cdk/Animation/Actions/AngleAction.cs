@@ -58,6 +58,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool sweepPins(double elapsedTime)
         {
+            if (evaluator == null)
+                return false;
             Double v = evaluator.evaluate(elapsedTime);
 
             int newAngle = Convert2Angle(v);

@@ -39,6 +39,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool sweepPins(double elapsedTime)
         {
+            if (evaluator == null)
+                return false;
             Double v1 = evaluator.evaluate(elapsedTime);
             // Mapped between LOW and HIGH and then scaled to 0..255. For example, LOW 0, HIGH 1
             // and a result of 0.5 give 127.

@@ -67,7 +67,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool changed()
         {
-            if (v1 != null)
+            if (v1 != null && evaluator != null)
             {
                 // Evaluates at the time accumulated by step, not at the time passed to sweepPins.
                 double s = evaluator.evaluate(totalElapsedTime);

@@ -76,6 +76,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool sweepPins(double elapsedTime)
         {
+            if (evaluator == null)
+                return false;
             double s = evaluator.evaluate(elapsedTime);
             // The sweep only sets the speed and never reports a change. For example, s 0.5 and max
             // 20 give 60 per unit of elapsed time.

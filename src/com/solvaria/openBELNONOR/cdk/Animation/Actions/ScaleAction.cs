@@ -92,6 +92,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool sweepPins(double elapsedTime)
         {
+            if (evaluator == null)
+                return false;
             Double v1 = evaluator.evaluate(elapsedTime);
             // For example, LOW 1, HIGH 3 and a result of 0.25 give a scale of 1.5.
             double newScale = (min + (max - min) * v1);

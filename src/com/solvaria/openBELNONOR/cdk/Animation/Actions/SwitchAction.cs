@@ -51,6 +51,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool changed()
         {
+            if (evaluator == null)
+                return false;
 
             // Contact counts as made only when the expression evaluates to exactly 1. Any other
             // value breaks it.

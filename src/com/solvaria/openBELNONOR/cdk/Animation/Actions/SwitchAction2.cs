@@ -104,6 +104,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
         /** The changed method is linked to the change in binding within the BreadboardInterface. */
         public override bool changed()
         {
+            if (evaluator == null)
+                return false;
 
             // Only an exact 1 selects pin 2. Every other result selects pin 1.
             Boolean newContact = (evaluator.evaluate(lastElapsed) == 1);

@@ -61,7 +61,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
         /// </summary>
         public override bool changed()
         {
-            if (pin != null)
+            if (pin != null && evaluator != null)
             {
                 double v = evaluator.evaluate(lastElapsed);
                 if (v != _previousValue)

@@ -31,6 +31,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool sweepPins(double elapsedTime)
         {
+            if (evaluator == null)
+                return false;
             double val = this.evaluator.evaluate(elapsedTime);
 
             // previous starts at 0, so an initial value of 0 never updates the widget; redraws

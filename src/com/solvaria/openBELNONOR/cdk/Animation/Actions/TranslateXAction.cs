@@ -58,6 +58,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
         /// </summary>
         public override bool sweepPins(double elapsedTime)
         {
+            if (evaluator == null)
+                return false;
             double newDistance = maxdistance * evaluator.evaluate(elapsedTime);
             if (IsFirstSweep || newDistance != distance)
             {

@@ -66,6 +66,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
         /// </summary>
         public override bool sweepPins(double elapsedTime)
         {
+            if (evaluator == null)
+                return false;
             double value = evaluator.evaluate(elapsedTime);
 
             int integral = (int)value;
