@@ -47,6 +47,8 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
         {
             // The expression result is mapped linearly between LOW and HIGH. For example, LOW 0.2,
             // HIGH 1 and a result of 0.5 give 0.6.
+            if (evaluator == null)
+                return false;
             Double v = min + (max - min) * evaluator.evaluate(elapsedTime);
             if (IsFirstSweep || (v != brightness))
             {
