@@ -26,7 +26,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
         public override void ripup()
         {
             base.ripup();
-            opacity = min;
+            opacity = (int)(255 * min);
             changed();
         }
 
