@@ -83,6 +83,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
                                 }
                             }
                             break;
+                        case "False.AnalogWrite":
                         case "False.AnalogRead":
                             {
                                 int integral = (int)v;
