@@ -76,7 +76,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
 
         public override bool changed()
         {
-            return _VZCanvas.draw();
+            return (_VZCanvas != null) && _VZCanvas.draw();
         }
 
     }
