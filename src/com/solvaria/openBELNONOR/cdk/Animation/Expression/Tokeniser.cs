@@ -104,7 +104,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Expression
                             // token in the middle makes the loop go on to the next delimiter.
                             return "TERMINATOR";
                         }
-                        break;
+                        continue;
                 }
                 pos++;
             }
