@@ -99,7 +99,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Widget
             }
             else
             {
-                return stepSize * Math.Round((angle - start) / stepSize) / range;
+                return stepSize * Math.Round(positiveAngle(angle - start) / stepSize) / range;
             }
         }
 
@@ -111,14 +111,14 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Widget
         {
             if (range < 0)
             {
-                if (angle <= start && angle >= finish)
+                if (positiveAngle(start - angle) <= -range)
                 {
                     return angle;
                 }
             }
             else
             {
-                if (angle >= start && angle <= finish)
+                if (positiveAngle(angle - start) <= range)
                 {
                     return angle;
                 }
