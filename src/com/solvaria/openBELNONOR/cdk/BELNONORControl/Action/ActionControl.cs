@@ -13,10 +13,9 @@ namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Action {
     {
         protected IopenBELNONORXmlNode myPinout;
         /// <summary>
-        /// A static field in a generic-free base class is shared by all subclasses, so the first
-        /// subclass rendered fixes the icon for all of them.
+        /// Icon loaded for this instance's action name, so each subclass shows its own icon.
         /// </summary>
-        static string _imgIcon;
+        string _imgIcon;
         private string name;
   
         public ActionControl(string name)
