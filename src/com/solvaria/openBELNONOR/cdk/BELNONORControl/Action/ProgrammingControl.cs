@@ -10,10 +10,10 @@ namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Action
     public abstract class ProgrammingControl : OpenBELNONORComponent
     {
         /// <summary>
-        /// This static field is shared by every subclass. Whichever subclass renders first fixes
-        /// the icon for all the others.
+        /// This field caches the icon of this control, so each subclass
+        /// shows its own icon.
         /// </summary>
-        private static string _imgIcon;
+        private string _imgIcon;
         protected IopenBELNONORXmlNode myPinout;
 
         private string name;
