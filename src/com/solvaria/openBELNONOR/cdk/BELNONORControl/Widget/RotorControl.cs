@@ -34,8 +34,8 @@ namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Widget {
 
             this.myPinout=graphics.createGroup();
 
-            // Throws if Radius is empty or not an integer; propertyChanged does no empty check
-            // before calling this.
+            // Throws if Radius is empty or not an integer; propertyChanged does not call this
+            // while Radius is empty.
             r = Convert.ToInt32(ptyRadius.Value);
             // The centre sits at (r, r), so the circle fits in the box from 0 to 2r; with the
             // default 56 that is 112 square.
@@ -50,7 +50,7 @@ namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Widget {
             if (!initialised) { return; }
             // Start, Range and StepSize changes do not trigger a redraw; only the radius affects
             // the drawing.
-            if (r_ != ptyRadius.Value )
+            if (!String.IsNullOrEmpty(ptyRadius.Value) && r_ != ptyRadius.Value )
             {
                 r_ = ptyRadius.Value ;
                 this.initSVGRenderer();
