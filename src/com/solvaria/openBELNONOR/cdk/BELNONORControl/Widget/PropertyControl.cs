@@ -64,6 +64,8 @@ namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Widget {
             // initialise sets initialised before any property exists, so a redraw fired while
             // initialise is still running would read null property fields.
             if(!initialised){return;}
+            int size;
+            if(ptyFontSize.Value != null && !int.TryParse(ptyFontSize.Value, out size)){return;}
             // Redraws on every property change, with no check on which value changed.
             this.initSVGRenderer();
 

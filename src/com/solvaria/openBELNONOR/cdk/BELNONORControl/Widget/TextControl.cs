@@ -63,8 +63,11 @@ namespace com.solvaria.openBELNONOR.cdk.BELNONORControl.Widget {
 		public override void propertyChanged()
 		{
 
-            // Ignores calls made before initialise; after that it redraws on any property change.
+            // Ignores calls made before initialise; after that it redraws on any property change
+            // while FontSize can be read as an integer.
             if(!initialised){return;}
+            int size;
+            if(ptyFontSize.Value != null && !int.TryParse(ptyFontSize.Value, out size)){return;}
             this.initSVGRenderer();
 
         }
