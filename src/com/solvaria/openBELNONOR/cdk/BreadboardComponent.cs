@@ -1044,6 +1044,8 @@ namespace com.solvaria.openBELNONOR.cdk
                 // creatingComponent suppresses propertyChanged while properties are added and
                 // their values assigned during the build.
                 creatingComponent = true;
+                try
+                {
                 origin = pinDiag.getOrigin();
                 scale = getScale(pinDiag);
                 // Drawing is scaled by 1/scale relative to the grid origin. Every widget and frame
@@ -1067,9 +1069,13 @@ namespace com.solvaria.openBELNONOR.cdk
                 createAllWidgets(pinDiag, properties);
                 createFrames(renderer, pinDiag, null, origin, scale, null);
                 createAllActions(pinDiag, properties);
-
-                creatingComponent = false;
-                pinDiag.Close();
+                }
+                finally
+                {
+                    creatingComponent = false;
+                    isSVGLoading = false;
+                    pinDiag.Close();
+                }
             }
 
             isSVGLoaded = true;
@@ -1397,7 +1403,8 @@ namespace com.solvaria.openBELNONOR.cdk
             // Bag layout: WIDGET.<name> holds widget values, ACTION.<index> holds action values,
             // and every other visible property is stored by its own name. Action keys are
             // positional, so the restore in createActions only matches when actions are created in
-            // the same order. Values are written into the XML attributes unescaped.
+            // the same order. Property values are XML-escaped before they are written into the
+            // attributes.
             string s = "<propBag>\r\n";
             if (animationWidgets != null)
             {
@@ -1427,12 +1434,21 @@ namespace com.solvaria.openBELNONOR.cdk
                 {
                     continue;
                 }
-                string val = cp.Value;
+                string val = escapeXmlAttribute(cp.Value);
                 s += "<PROPERTY name=\"" + nm + "\" value=\"" + val + "\" />";
             }
 
             s += "</propBag>";
             return s;
+        }
+
+        private static string escapeXmlAttribute(string v)
+        {
+            if (v == null)
+            {
+                return v;
+            }
+            return v.Replace("&", "&amp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;");
         }
 
         public override void initialise()
