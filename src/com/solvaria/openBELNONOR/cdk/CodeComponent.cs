@@ -219,14 +219,16 @@ namespace com.solvaria.openBELNONOR.cdk {
                              }
                          }
                          // With no footprint selected, the component draws the 48x48 background
-                         // image. The table is then reset to empty, which also clears any entries
-                         // loaded earlier.
+                         // image. The table is created empty if it does not exist yet, and entries
+                         // loaded earlier are kept.
                          if (String.IsNullOrEmpty(svg)) {
                              myPinGroup = SVG.createGroup(); ;
                              myPinGroup.AppendChild(SVG.createImage(BACKGROUND_IMAGE, 0, 0, 48, 48));
                              SVG.SetActiveGraphic(myPinGroup);
 
-                             footprints = new Dictionary<String, String>();
+                             if (footprints == null) {
+                                 footprints = new Dictionary<String, String>();
+                             }
                              return;
                          }
                          // The DIP descriptor is "DIP,h,w,bot,top,dest" and dest uses '|' as its
@@ -302,9 +304,9 @@ namespace com.solvaria.openBELNONOR.cdk {
                          String bot = pinout[0];
                          String top = pinout[1];
                          String height = pinout[2];
-                         // Fields go in as number,top,bot,height. initSVGRenderer reads fields 1
-                         // to 4 as h,w,bot,top, so the fields are not read back in the order they
-                         // were written.
+                         // The editor writes part 0 as name,spacing,logo, so bot, top and height
+                         // hold those. Fields go in as number,spacing,name,logo, which
+                         // initSVGRenderer reads as h,w,bot,top.
                          destinations = "DIP," + BELNONORConverter.ToString(number) + "," + top + "," + bot + "," + height + "," + destinations;
                          addFootpringSVG("DIP", destinations);
                      }
