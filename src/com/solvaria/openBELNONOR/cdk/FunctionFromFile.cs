@@ -97,6 +97,11 @@ namespace com.solvaria.openBELNONOR.cdk {
                                index = 1;
                                nextVoltage = getVoltages(voltageLines[index]);
                                timeNextChange = nextVoltage[0];
+                               // As in step, reaching the last line restarts playback at line 0.
+                               if (index == (voltageLines.Length-1)) {
+                                   index = 0;
+                                   nextVoltage = getVoltages(voltageLines[index]);
+                               }
                    }
 
                        }
