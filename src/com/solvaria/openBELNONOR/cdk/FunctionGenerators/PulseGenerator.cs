@@ -55,7 +55,7 @@ namespace com.solvaria.openBELNONOR.cdk.FunctionGenerators
             duration.wirePins(portInterface, errors, parent, widgets, properties);
 
             // With no trigger the generator runs free: each pulse starts the next delay.
-            if (trigger.IsEmpty)
+            if (trigger.IsEmpty && outputPin != null)
                 generatePulse();
         }
 
