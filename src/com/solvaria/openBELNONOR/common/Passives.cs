@@ -25,6 +25,10 @@ namespace com.solvaria.openBELNONOR.common
 				{
 					prop = props.getNamedProperty("Value");
 				}
+				else
+				{
+					prop = null;
+				}
 			}
 			if (prop == null)
 			{
