@@ -129,8 +129,8 @@ namespace com.solvaria.openBELNONOR.svg
 			foreach (ListContents l in myList)
 			{
 				xml += new string('\t', tabDepth+1) + "<elt>\r\n";
-				xml += new string('\t', tabDepth + 2) + "<name>" + l.name + "</name>\r\n";
-				xml += new string('\t', tabDepth + 2) + "<value>" + l.ItemData + "</value>\r\n";
+				xml += new string('\t', tabDepth + 2) + "<name>" + System.Security.SecurityElement.Escape(l.name) + "</name>\r\n";
+				xml += new string('\t', tabDepth + 2) + "<value>" + System.Security.SecurityElement.Escape(l.ItemData) + "</value>\r\n";
 				xml += new string('\t', tabDepth + 1) + "</elt>\r\n";
 			}
 			xml += new string('\t', tabDepth) + "</list>\r\n";
