@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using com.solvaria.interfaces;
@@ -841,16 +842,16 @@ namespace com.solvaria.openBELNONOR.svg {
 					IopenBELNONORXmlNode disk = node.SelectSingleNode("circle");					
 					if(disk != null) {
 						component.AppendChild(createSVGPin(component.OwnerDocument,
-									Convert.ToDouble(disk.Attributes.GetNamedItem("cx").Value),
-									Convert.ToDouble(disk.Attributes.GetNamedItem("cy").Value),
+									Convert.ToDouble(disk.Attributes.GetNamedItem("cx").Value, CultureInfo.InvariantCulture),
+									Convert.ToDouble(disk.Attributes.GetNamedItem("cy").Value, CultureInfo.InvariantCulture),
 									getPinNumber(node),
 									getPinIndex(node)));
 					} else {
 						disk = node.SelectSingleNode("line");
 						if(disk != null) {
 							component.AppendChild(createSVGPin(component.OwnerDocument,
-							                                   Convert.ToDouble(disk.Attributes.GetNamedItem("x1").Value),
-							                                   Convert.ToDouble(disk.Attributes.GetNamedItem("y1").Value),
+							                                   Convert.ToDouble(disk.Attributes.GetNamedItem("x1").Value, CultureInfo.InvariantCulture),
+							                                   Convert.ToDouble(disk.Attributes.GetNamedItem("y1").Value, CultureInfo.InvariantCulture),
 							                                   getPinNumber(node)));
 						}						
 					}
