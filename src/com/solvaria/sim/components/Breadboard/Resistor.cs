@@ -328,6 +328,8 @@ namespace com.solvaria.sim.components.Breadboard
 
             if (errors.IsStaticAnalysis || this._isSchematic)
             {
+                _wiredFuse = false;
+                _joined = false;
                 if (v1 != null)
                 {
                     v1.RegisterAsVoltageSink(this);
