@@ -334,7 +334,7 @@ namespace com.solvaria.sim.components.Breadboard
 
         /// <summary>
         /// Parses a value such as "2.2k" or "1M" into whole ohms using the invariant culture, so
-        /// "2.2k" gives 2200. Plain values go through Convert.ToInt32, so "1.5" would throw.
+        /// "2.2k" gives 2200. Plain values such as "1.5" are parsed as decimals and rounded.
         /// </summary>
         private int getResistance()
         {
@@ -352,7 +352,7 @@ namespace com.solvaria.sim.components.Breadboard
             }
             else
             {
-                return Convert.ToInt32(val);
+                return Convert.ToInt32(decimal.Parse(val, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 
