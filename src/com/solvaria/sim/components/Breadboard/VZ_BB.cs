@@ -124,7 +124,8 @@ namespace com.solvaria.sim.components.Breadboard
 
             // The preview value is recorded after the comparison, so the next call compares
             // against this one.
-            previewValue = ptyPreview.Value;
+            if (ptyPreview != null)
+                previewValue = ptyPreview.Value;
         }
 
         private void createRail(IopenVBBSVG svg, int startCol, int row, int pinNo, int cols, int pinIndex)

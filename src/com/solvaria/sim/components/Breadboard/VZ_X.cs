@@ -172,7 +172,8 @@ namespace com.solvaria.sim.components.Breadboard
             }
             // Stored even before initialisation so the first later change is compared against a
             // known value.
-            previewValue = ptyPreview.Value;
+            if (ptyPreview != null)
+                previewValue = ptyPreview.Value;
         }
 
         /// <summary>
