@@ -119,6 +119,7 @@ namespace com.solvaria.sim.components.Breadboard
             ptyVirtualise.Options.AddItem("VZ-PIC24");
             ptyVirtualise.Options.AddItem("VZ-PIC32");
             ptyVirtualise.Options.AddItem("VZ-PROP");
+            ptyVirtualise.Options.AddItem("VZ-PI");
             ptyVirtualise.Options.AddItem("VZ-BS2");
             ptyVirtualise.Value = defaultSideKick;
             Properties.add(ptyVirtualise);
