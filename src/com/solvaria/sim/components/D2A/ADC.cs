@@ -57,8 +57,10 @@ namespace com.solvaria.sim.components.D2A
 		{
 			double input = myInput.Voltage;
 			// Input is taken as a 0..1 fraction of full scale; e.g. 0.5 at 8 bits gives 128. The
-			// cast truncates toward zero, and 1.0 gives 256, whose low 8 bits are all zero.
+			// cast truncates toward zero, and inputs at or above full scale give the maximum code.
 			int stepcount = (int) (input * (1 << bits));
+			if (input >= 1.0 || stepcount > (1 << bits) - 1)
+				stepcount = (1 << bits) - 1;
 			
 			// D1 receives the least significant bit, D(bits) the most significant.
 			for (int n = 1; n <= bits; n++)
