@@ -308,12 +308,11 @@ namespace com.solvaria.sim.components.Drawing
 			myPinout = drw.createGroup(); //<g>
 
 			// The end points are put in order so the line is drawn from the smaller to the larger
-			// coordinate. Because of this, a line sloping up to the right draws as one sloping
-			// down.
+			// x coordinate, and each y stays with its own x so the slope is kept.
 			int x1 = System.Math.Min(0, myx2);
 			int x2 = System.Math.Max(0, myx2);
-			int y1 = System.Math.Min(0, myy2);
-			int y2 = System.Math.Max(0, myy2);
+			int y1 = (myx2 < 0) ? myy2 : 0;
+			int y2 = (myx2 < 0) ? 0 : myy2;
 
 			myPinout.AppendChild(drw.createLine(x1, y1, x2, y2, myStrokewidth, myStroke)); //<line x1="0" y1="0" x2="200" y2="200" stroke="black" stroke-width="10"/>
 
@@ -403,16 +402,16 @@ namespace com.solvaria.sim.components.Drawing
 			drw = this.SVG;
 
 			// Integer division, if myHeight is an int, drops the half: a height of 101 gives r 50.
-			// With the defaults 200 by 100, r is 50 and d is 50, giving a straight run of d
+			// With the defaults 200 by 100, r is 50 and d is 50, giving a straight run of 2d
 			// between two rounded ends made of curve pairs.
 			double r = myHeight / 2;
 			double d = (myWidth / 2 - r);
 			string path = "M" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-d) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r) + " c" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r * 0.5) + ",0 " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r * 0.5) + " " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r) + " c0," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r * 0.5) + " " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r * 0.5) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r) + " " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r);
-			// Only d is drawn straight on each side, although the ends are offset by -d and +r.
+			// A run of 2d is drawn straight on each side, from -d to +d.
 			// This closes the path back at its start.
-			path = path + " h" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(d);
+			path = path + " h" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(2 * d);
 			path = path + " c" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r * 0.5) + ",0 " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r * 0.5) + " " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(r) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r) + " c0," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r * 0.5) + " " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r * 0.5) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r) + " " + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r) + "," + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-r);
-			path = path + " h" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-d);
+			path = path + " h" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(-2 * d);
 
 			string g = "<g  id=\"" + SVGDrawing.ElementId() + "\" ><path d=\"" + path + "\" fill-opacity=\"" + Opacity + "\"  stroke=\"" + Stroke + "\" stroke-width = \"" + com.solvaria.openBELNONOR.common.BELNONORConverter.FormatDouble(StrokeWidth) + "\" fill=\"" + Fill + "\"   />" + "</g>";
 
