@@ -126,6 +126,7 @@ namespace com.solvaria.sim.components.Drawing
 			string svgstr = getPropertyValueString( "SVG", DEFAULT_INIT);
 			bool changed = ( svgstr != mySVGStr ) || ( myScaleFactor != ptyScaleFactor.Value );
 			mySVGStr = svgstr;
+			myScaleFactor = ptyScaleFactor.Value;
 
 			// Before the first initSVGRenderer call there is no frame to rebuild, so only the
 			// cached string is updated.
