@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
+using System.Globalization;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR.common;
 using com.solvaria.sim.components.Drawing;
@@ -97,8 +98,8 @@ namespace com.solvaria.sim.components.Pipes
             IopenVBBSVG s = SVG;
             // The width and height are read as whole numbers and written back in that form, so the
             // property always shows the value that was drawn.
-            int w = Convert.ToInt32(ptyWidth.Value.Replace(",", "."));
-            int h = Convert.ToInt32(ptyHeight.Value.Replace(",", "."));
+            int w = Convert.ToInt32(double.Parse(ptyWidth.Value.Replace(",", "."), CultureInfo.InvariantCulture));
+            int h = Convert.ToInt32(double.Parse(ptyHeight.Value.Replace(",", "."), CultureInfo.InvariantCulture));
             ptyWidth.Value = Convert.ToString(w);
             ptyHeight.Value = Convert.ToString(h);
             string shape = ptyShape.Value;
@@ -133,9 +134,9 @@ namespace com.solvaria.sim.components.Pipes
                     break;
                 case "RightUp":
                     s3 += createHorizontal(0, -7, w14 - 7);
-                    // The height is negative here because the vertical run goes upward from the
+                    // The vertical run starts at -h14 because it goes upward from the
                     // row of the horizontal run.
-                    s3 += createVertical(w14 - 7, -7, -(h14 - 7));
+                    s3 += createVertical(w14 - 7, -h14, h14 - 7);
                     s3 += createElbow(w14 - 8, -8, true, true);
                     break;
                 case "UpRight":
@@ -308,8 +309,14 @@ namespace com.solvaria.sim.components.Pipes
                 return;
             }
             changing = true;
-            initSVGRenderer();
-            changing = false;
+            try
+            {
+                initSVGRenderer();
+            }
+            finally
+            {
+                changing = false;
+            }
         }
         override public int PinCount
         {
