@@ -164,8 +164,10 @@ namespace com.solvaria.sim.components.userio
 			
 			if (initialised)
 			{
-				// Throws on a non-numeric entry, since the pin count is editable free text.
-				int count = System.Int32.Parse(ptyPinCount.Value);
+				// A non-numeric entry keeps the current count, since the pin count is editable free text.
+				int count;
+				if (!System.Int32.TryParse(ptyPinCount.Value, out count))
+					count = this.myPinCount;
 				bool bottom = ptyPin.Value == "bottom";
 				// The input pin array is not resized here, so a larger count indexes past it in
 				// sweepPins until the pins are wired again.

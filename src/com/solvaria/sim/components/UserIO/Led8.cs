@@ -116,7 +116,9 @@ namespace com.solvaria.sim.components.userio
 		{
 			string tmpColor = ptyColor.Value;
 			bool tmpCathode = ptyCathode.Value.Equals("Pin");
-			int tmpPinCount = System.Int32.Parse(ptyPinCount.Value);
+			int tmpPinCount;
+			if (!System.Int32.TryParse(ptyPinCount.Value, out tmpPinCount))
+				tmpPinCount = this.myPinCount;
 			
 			bool reinit = false;
 			if (tmpPinCount != this.myPinCount)
