@@ -65,11 +65,11 @@ namespace com.solvaria.sim.components.userio
 				}
 				return result;
 			}			
-			// Unpacks from the least significant bit up, so switch 0 gets bit 0, the reverse of
-			// the getter; with 8 pins, 128 sets switch 7, not switch 0.
+			// Unpacks from the least significant bit up into the last switch first, matching
+			// the getter; with 8 pins, 128 sets switch 0.
 			set
 			{
-				for (int i = 0; i < myPinCount; i++)
+				for (int i = myPinCount - 1; i >= 0; i--)
 				{
 					mySwitch[i] = ((value & 1) == 1);
 					postionDIP(i);
@@ -231,7 +231,7 @@ namespace com.solvaria.sim.components.userio
 				{
 					if (pinBottom)
 					{
-						pinout.AppendChild(svg.createPinLine(myX + 14 * i, myY + 14, 14 * i, 0, i + 1));
+						pinout.AppendChild(svg.createPinLine(myX + 14 * i, myY + 14, myX + 14 * i, myY, i + 1));
 					}
 					else
 					{
