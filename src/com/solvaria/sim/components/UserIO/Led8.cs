@@ -356,7 +356,7 @@ namespace com.solvaria.sim.components.userio
 			if (pin > 0 && pin < myPinCount * 14)
 			{
 				int iPin = pin / 14;
-				if (myInputPin[iPin] != null)
+				if (myInputPin != null && myInputPin[iPin] != null)
 				{
 					// Asks the pin to be driven to the opposite of its current level, addressed as
 					// ID.pin.level.DigitalWrite with a 1-based pin number.
