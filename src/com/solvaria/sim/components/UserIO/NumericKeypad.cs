@@ -95,6 +95,11 @@ namespace com.solvaria.sim.components.userio
 			{
 				return ;
 			}
+			// A held key is released against the old pins before the layout changes.
+			if (myCurrentKey != - 1)
+			{
+				doSwitch(myCurrentKey, false);
+			}
 			myRows = rows;
 			myCols = cols;
 			myMask = mask;
@@ -187,7 +192,7 @@ namespace com.solvaria.sim.components.userio
 				ki = (myCols * ky) + kx;
 				
 				// Clicks past the last key are ignored, but the event is still consumed.
-				if (ki < myKeys.Length)
+				if (ki < myKeys.Length && myKeys[ki] != null)
 				{
 					if (myCurrentKey == - 1)
 					{
