@@ -167,7 +167,7 @@ namespace com.solvaria.sim.components.userio
 				double period = currentHighPeriod + currentLowPeriod;
 				// The needle follows the duty ratio only when two successive high and low periods
 				// match, i.e. the waveform is stable.
-				if (period != 0 && previousHighPeriod == currentHighPeriod && previousLowPeriod == currentLowPeriod)
+				if ((myAnalogInput.RisingEdge || myAnalogInput.FallingEdge) && period != 0 && previousHighPeriod == currentHighPeriod && previousLowPeriod == currentLowPeriod)
 				{
 					// e.g. 3 ms low and 1 ms high gives a reading of 0.75.
 					v = currentLowPeriod / period; // v/1 = currentLowPeriod/period
@@ -190,7 +190,7 @@ namespace com.solvaria.sim.components.userio
 		{
 			totalElapsed += stepTime;
 			// Only true when the first step has a zero time step.
-			if (totalElapsed == 0)
+			if (totalElapsed == 0 && myAnalogInput != null)
 			{
 				sweepPins(0); // no useful time for the first call, as the clock isn't running yet
 			}
