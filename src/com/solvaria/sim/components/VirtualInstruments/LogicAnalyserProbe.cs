@@ -86,9 +86,9 @@ namespace com.solvaria.sim.components.VirtualInstruments
                     double m = value*5;
                     if (m > 50) m = 100;
                     else if (m > 24) m = 50;
-                    else if (m > 15) m = 18;
+                    else if (m > 15) m = 24;
                     else if (m > 12) m = 15;
-                    else if (m > 9) m = 9;
+                    else if (m > 9) m = 12;
                     else if (m > 6) m = 9;
                     else if (m > 5) m = 6;
                     max_ = m/5;
@@ -108,9 +108,9 @@ namespace com.solvaria.sim.components.VirtualInstruments
                     double m = value*5;
                     if (m < -50) m = -100;
                     else if (m < -24) m = -50;
-                    else if (m < -15) m = -18;
+                    else if (m < -15) m = -24;
                     else if (m < -12) m = -15;
-                    else if (m < -9) m = -9;
+                    else if (m < -9) m = -12;
                     else if (m < -6) m = -9;
                     else if (m < -5) m = -6;
                     min_ = m/5;
