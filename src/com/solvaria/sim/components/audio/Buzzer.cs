@@ -176,10 +176,10 @@ namespace com.solvaria.sim.components.audio
 			}
 			if (myGndPin.isLow() && myInputPin.RisingEdge)
 			{
-				// Period is rise to rise and tone length is the high time since the last fall,
-				// which gives the duty cycle.
+				// Period is rise to rise and tone length is the high time from the last rise to the
+				// last fall, which gives the duty cycle.
 				double period = elapsedTime - lastRiseTime;
-				double toneLength = elapsedTime - markFalling;
+				double toneLength = markFalling - lastRiseTime;
 				double toneLow = period - toneLength;
 				int freq = (int) (1 / period);
 				// Until the mixer exists, rising edges only feed the auto-detection sums.
