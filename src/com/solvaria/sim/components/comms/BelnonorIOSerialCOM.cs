@@ -28,6 +28,7 @@ namespace com.solvaria.sim.components.comms
         IopenBELNONORProperty ptyPort;
         private SerialPort comPort = null;
         private volatile bool _running;
+        private volatile Thread _ioThread;
         // graphic frames
         private IopenVBBSVGFrame _frameTX;
         private IopenVBBSVGFrame _frameRX;
@@ -182,7 +183,6 @@ namespace com.solvaria.sim.components.comms
             // Only the first 50 slots are ever filled, since each pass moves at most 50 queued
             // bytes.
             byte[] writeBuf = new byte[201];
-            _running = true;
 
             Stopwatch sw1 = Stopwatch.StartNew();
             Stopwatch sw2 = Stopwatch.StartNew();
@@ -191,7 +191,7 @@ namespace com.solvaria.sim.components.comms
             bool visibilityT = false;
             bool visibilityR = false;
 
-            while (hid.IsConnected && _running)
+            while (hid.IsConnected && _running && _ioThread == Thread.CurrentThread)
             {
                 bool busy = false;
 
@@ -307,8 +307,19 @@ namespace com.solvaria.sim.components.comms
                 myUart.setListener(this);
                 myUart.TXPin = myTX;
 
-                // A new IO thread is started on every successful wiring.
-                Thread thread = new Thread(IORunner);
+                // A new IO thread is started on every successful wiring; it waits for the previous
+                // one to close the device first.
+                Thread previous = _ioThread;
+                Thread thread = new Thread(() =>
+                {
+                    if (previous != null)
+                    {
+                        previous.Join();
+                    }
+                    IORunner();
+                });
+                _running = true;
+                _ioThread = thread;
                 thread.Start();
             }
         }
@@ -374,6 +385,7 @@ namespace com.solvaria.sim.components.comms
             // Stops the IO loop after its current pass, which then releases reset and closes the
             // device.
             _running = false;
+            _ioThread = null;
         }
     }
 }
