@@ -136,7 +136,7 @@ namespace com.solvaria.sim.components.comms  {
             string[] labels = { "GO", "MR", "RX", "TX" };
             for (int i = 0; i < 4; i++)
             {
-              pinout.AppendChild(svg.createText(i, 0, "Droid Sans", 8, "black", "GO"));
+              pinout.AppendChild(svg.createText(i, 0, "Droid Sans", 8, "black", labels[i]));
               pinout.AppendChild(svg.createPinCircle(i, 28, 2, 1));
             }            
     }
