@@ -63,7 +63,13 @@ namespace com.solvaria.sim.components.comms
             {
                 if (out_ != null)
                 {
-                    out_.WriteByte(b);
+                    try
+                    {
+                        out_.WriteByte(b);
+                    }
+                    catch (IOException)
+                    {
+                    }
                 }
             }
 
@@ -78,8 +84,8 @@ namespace com.solvaria.sim.components.comms
             }
 
             /// <summary>
-            /// Connects, then reads one byte at a time, pausing 100 ms after each read, until Stop
-            /// clears running. That caps input at about ten bytes per second.
+            /// Connects, then reads one byte at a time, pausing 100 ms only when the stream has ended,
+            /// until Stop clears running.
             /// </summary>
             public override void Run()
             {
@@ -104,11 +110,14 @@ namespace com.solvaria.sim.components.comms
                                 myUart.WriteByte(a);
                                 parent.traffic();
                             }
+                            else
+                            {
+                                Thread.Sleep(100);
+                            }
                         }
                         catch (IOException e)
                         {
                         }
-                        Thread.Sleep(100);
                     }
                     sock.Close();
                     Console.Out.WriteLine("Socket Closed");
