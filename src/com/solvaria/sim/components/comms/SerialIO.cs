@@ -33,7 +33,7 @@ namespace com.solvaria.sim.components.comms
 
 		bool com.solvaria.interfaces.ISerialConnection.IsOpen
 		{
-			get { return serialPort_.IsOpen; }
+			get { return serialPort_ != null && serialPort_.IsOpen; }
 		}
 
 		bool com.solvaria.interfaces.ISerialConnection.Open()
