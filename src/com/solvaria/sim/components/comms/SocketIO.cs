@@ -62,7 +62,8 @@ namespace com.solvaria.sim.components.comms
 		{
 			get
 			{
-				int ret = fifo.Count;
+				Queue<byte> q = fifo;
+				int ret = q == null ? 0 : q.Count;
 				return ret;
 			}
 		}
@@ -174,14 +175,14 @@ namespace com.solvaria.sim.components.comms
 						sock = svr.AcceptTcpClient();
 						Console.WriteLine("PORT: Socket ");
 					}
-					// ConnectionEstablished is raised before connected is set and before the
-					// streams exist. A handler that writes immediately has its write ignored.
-					if (ConnectionEstablished != null)
-						ConnectionEstablished();
+					// ConnectionEstablished is raised after connected is set and the
+					// streams exist, so a handler may write immediately.
 					connected = true;
 					sock.ReceiveTimeout = 100;
 					out_ = sock.GetStream();
 					in_ = sock.GetStream();
+					if (ConnectionEstablished != null)
+						ConnectionEstablished();
 					while (SocketConnected(sock.Client) && running)
 					{
 						bool dataRx = false;
