@@ -441,6 +441,7 @@ namespace com.solvaria.sim.components.display.lcd
 					}
 					value = value << 1;
 				}
+				return;
 			}
 			// Each pin is driven from the top bit of value, shifting left each time, so BUS[7]
 			// receives bit 7.
@@ -531,6 +532,7 @@ namespace com.solvaria.sim.components.display.lcd
 					break;
 				case INSTRUCTION_RETURN_HOME:
 					myAddress = 0;
+					myCursorPos = 0;
 					myDisplayLeft = 0;
 					break;
 				case INSTRUCTION_ENTRY_MODE_SET:
