@@ -435,6 +435,7 @@ namespace com.solvaria.sim.components.display.lcd
 				case INSTRUCTION_RETURN_HOME:
 					myAddress=0;
 					myDisplayLeft=0;
+					myCursorPos=0;
 					break;
 				case INSTRUCTION_ENTRY_MODE_SET:
 					// The increment flag is read with C_MASK (0x02). That has the same value as
