@@ -315,7 +315,7 @@ namespace com.solvaria.sim.components.display.lcd
             property.Options.AddItem("19200");
             // The list offers these rates, but getPropertyValueInteger reads whatever number is
             // stored.
-            property.Options.AddItem("33400");
+            property.Options.AddItem("38400");
             property.Options.AddItem("57600");
             property.Options.AddItem("115200");
             property.Value = "9600";
