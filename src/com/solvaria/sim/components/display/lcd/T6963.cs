@@ -269,10 +269,9 @@ namespace com.solvaria.sim.components.display.lcd
         {
             try
             {
-                // Throws while no bitmap exists yet, because lock on null fails; the catch then
-                // drops the byte, so nothing reaches video memory before the first draw creates
-                // the bitmap.
-                lock (screenBitmap)
+                // Locks on the bitmap when one exists, otherwise on video memory itself, so writes
+                // made before the first draw still reach video memory.
+                lock ((object)screenBitmap ?? videoRAM)
                 {
                     // Writes outside 0..1023 are ignored, so a pointer that ran past the buffer
                     // silently drops data rather than wrapping.
@@ -348,6 +347,7 @@ namespace com.solvaria.sim.components.display.lcd
                 }
             }
             // Starts with the data port as input so the first cycle expects a write from the host.
+            portIsInput = false;
             setupAsInput();
             totalElapsedTime = 0;
             minWriteTime = double.MaxValue;
