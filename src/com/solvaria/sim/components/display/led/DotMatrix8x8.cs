@@ -378,6 +378,7 @@ namespace com.solvaria.sim.components.display.led
         }
 
         double tNext;
+        bool wasLit = false;
 
         /// <summary>
         /// Sweeps the pins once every 0.1 of simulated time and returns the time left until the
@@ -392,14 +393,17 @@ namespace com.solvaria.sim.components.display.led
             {
                 sweepPins(theCurrentTime);
 
+                bool lit = false;
                 for (int i = 1; i <= 8; i++)
                 {
                     for (int j = 1; j <= 8; j++)
                     {
-                        // dirty is only raised while at least one LED is lit.
-                        if (myDrivenTimeStamp[i, j] > theCurrentTime) dirty = true;
+                        // dirty is raised while at least one LED is lit, and once more after all go dark.
+                        if (myDrivenTimeStamp[i, j] > theCurrentTime) lit = true;
                     }
                 }
+                if (lit || wasLit) dirty = true;
+                wasLit = lit;
 
                 tNext = 0.1;
             }
