@@ -65,6 +65,7 @@ namespace com.solvaria.sim.components.display.led
         
         
         private int shiftRegister = 0;
+        private bool dataAddressPending = false;
         
         const int REG_NOP  = 0;
         const int REG_DIG0 = 1;
@@ -154,6 +155,7 @@ namespace com.solvaria.sim.components.display.led
                 if (t.EndsWith("MS")) r = Double.Parse(t.Substring(0,t.Length-2), CultureInfo.InvariantCulture)/1000;
                 else if (t.EndsWith("US")) r = Double.Parse(t.Substring(0,t.Length-2), CultureInfo.InvariantCulture)/1000000;
                 else if (t.EndsWith("NS")) r = Double.Parse(t.Substring(0,t.Length-2), CultureInfo.InvariantCulture)/1000000000;
+                else if (t.EndsWith("S")) r = Double.Parse(t.Substring(0,t.Length-1), CultureInfo.InvariantCulture);
                 else r = Double.Parse(t, CultureInfo.InvariantCulture);
             } catch (Exception ) { r = 0.1; }
             return r;
@@ -191,6 +193,7 @@ namespace com.solvaria.sim.components.display.led
             DOUT = portInterface.getPin(PIN_DOUT);
             
             running = false;
+            dataAddressPending = false;
             
 	        if (CS    != null) CS.RegisterAsVoltageSink(this);
             if (CLK   != null) CLK.RegisterAsVoltageSink(this);
@@ -228,9 +231,9 @@ namespace com.solvaria.sim.components.display.led
 	                
 	                //Rotate the digits and get the active digit
 	                ++currentDigit;
-	                // scanLimit is used as given, so it must stay below 8 to index digits and
-	                // registers_. A value of 0 scans only digit 0.
-	                if (currentDigit > scanLimit) currentDigit = 0;
+	                // Only the low 3 bits of scanLimit are used, so the index stays below 8 for
+	                // digits and registers_. A value of 0 scans only digit 0.
+	                if (currentDigit > (scanLimit & 7)) currentDigit = 0;
 	                activeDigit = digits[currentDigit];
 	                if (activeDigit != null) activeDigit.setLow();
 	                
@@ -241,11 +244,11 @@ namespace com.solvaria.sim.components.display.led
 	                bool useDecoding = (decodeMode & (1 << currentDigit)) != 0;
 	                if (useDecoding) {
 	                    // Only the low nibble picks a pattern. For example, 0x83 gives DECODER[3]
-	                    // = 79 plus 1 for the DP bit, which is 80.
+	                    // = 79 plus 128 for the DP bit, which is 207.
 	                    int decodedBits = DECODER[digitBits & 15];
-	                    // Decoded patterns never set bit 0, so adding 1 turns on the decimal point
-	                    // without a carry.
-	                    if ((digitBits & 128) == 128) ++decodedBits; //128 gives the decimal point.
+	                    // Decoded patterns never set bit 7, so setting it turns on the decimal point
+	                    // without touching the other segments.
+	                    if ((digitBits & 128) == 128) decodedBits |= 128; //128 gives the decimal point.
 	                    if (parentArray != null) parentArray.driveSegments(currentDigit , decodedBits);
 	                    else
 	                    {
@@ -396,10 +399,11 @@ namespace com.solvaria.sim.components.display.led
         	// A byte from a data source shifts in as a whole. After two bytes, the first is the
         	// address and the second is the data.
         	shiftRegister = (shiftRegister << 8) | (port);
-        	// The register write happens on every byte with a source, so the first byte of a pair
-        	// writes a value using the stale high bits.
+        	// The register write happens on every second byte with a source, once both the
+        	// address and the data have arrived.
         	if (source != null) {
-        		writeRegister((shiftRegister >> 8) & 15, (shiftRegister & 255));
+        		dataAddressPending = !dataAddressPending;
+        		if (!dataAddressPending) writeRegister((shiftRegister >> 8) & 15, (shiftRegister & 255));
         		return 1;
         	} else {
 	        	return 0;
