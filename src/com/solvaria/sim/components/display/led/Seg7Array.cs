@@ -143,6 +143,7 @@ namespace com.solvaria.sim.components.display.led
         /// </summary>
         public override void wirePins(pinType.IopenBELNONORPortInterface portInterface, pinType.IopenBELNONORWiringErrors errors){
             if (isDIPController) {
+                controller = null;
                 wireDIP(portInterface, errors);
             } else {
                 wireMAX7219(portInterface, errors);
