@@ -214,6 +214,7 @@ namespace com.solvaria.sim.components.display.led
 		{
 			base.ripUp();
 			wired = false;
+			child = null;
             // We can simply free them up, and rebuild when required
             glow = null;
             // Resetting both colours to -1 makes the next draw show the unlit square. It also
