@@ -335,6 +335,7 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 				{
 					myAddress = 0;
 					myDisplayLeft = 0;
+					myCursorPos = 0;
 					break;
 				}
 				case INSTRUCTION_ENTRY_MODE_SET:
@@ -375,7 +376,7 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 						}
 						else
 						{
-							myCursorPos = (myCursorPos + 1) % 80;
+							myCursorPos = (myCursorPos + 79) % 80;
 						}
 					}
 					break;
@@ -460,7 +461,8 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 
 		public override void sweepPins(Double elapsedTime)
 		{
-			// EN is assumed wired here. If wirePins found no E pin, this dereference throws.
+			// E and RS are wired here: wirePins registers no sink without both, so the scheduler
+			// never sweeps this part otherwise.
 			if (EN.FallingEdge)
 			{
 				int busValue = readBus();
