@@ -156,7 +156,9 @@ public class I2C_24LCXX : OpenBELNONORComponent
             mA0.RegisterAsVoltageSink(this);
             mA1.RegisterAsVoltageSink(this);
             mA2.RegisterAsVoltageSink(this);
-            mWP.RegisterAsVoltageSink(this);
+            if (mWP != null) {
+                mWP.RegisterAsVoltageSink(this);
+            }
             mSDA.RegisterAsVoltageSink(this);
             isWired = true;
         } else {
