@@ -321,7 +321,7 @@ namespace com.solvaria.sim.components.eeproms.microchip.spi
 				{
 					if (myCS.RisingEdge)
 					{
-						if (myState != STATE_BUSY)
+						if (myState != STATE_BUSY || myBusyFor > 0)
 						{
 							// Raising CS during a write cycle drives DO low as the busy flag.
 							// Otherwise the word width is taken from ORG at this moment.
