@@ -79,6 +79,7 @@ namespace com.solvaria.sim.components.peripherals
 			{
 				thePWM.Frequency = frequency;
 				thePWM.Duty = thePWM.DutyRange / 2;
+				pwmDuty = -1;
 				pwmFrequency = frequency;
 			}
 		}
