@@ -298,7 +298,7 @@ namespace com.solvaria.sim.components.peripherals
                 }
                 else
                 {
-                    if (myTXBufferSize > 0)
+                    if (TXEnabled && myTXBufferSize > 0)
                         return 0;
                     return 0.1;
                 }
@@ -388,7 +388,7 @@ namespace com.solvaria.sim.components.peripherals
                 else
                 {
                     // Start transmit?
-                    if (myTXBufferSize > 0)
+                    if (TXEnabled && myTXBufferSize > 0)
                     {
                         lock (myTXBuffer)
                         {
