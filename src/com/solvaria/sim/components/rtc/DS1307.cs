@@ -81,10 +81,15 @@ namespace com.solvaria.sim.components.rtc
 
         /// <summary>
         /// Refreshes registers 0..6 from host time plus diff just before a read, so the master sees
-        /// a running clock.
+        /// a running clock. While the clock-halt bit of the seconds register is set they are left
+        /// as they are, so the time stands still.
         /// </summary>
         public void synchRegisters()
         {
+            if ((myEEPROM[ADDRESS_SECONDS] & 0x80) != 0)
+            {
+                return;
+            }
             // Get the current time
             DateTime now = DateTime.Now;
             // Adjust for the diff between Core time and the DS1307 clock itself
@@ -102,12 +107,16 @@ namespace com.solvaria.sim.components.rtc
             {
                 int AMPM = 0;
                 int myHour = then.Hour;
-                // Maps hour 12..23 to PM with hour 0..11. Noon becomes 0 with the PM bit set, and
-                // midnight becomes 0 with no PM bit.
+                // Maps hour 12..23 to PM and hour 0 to 12. Noon becomes 12 with the PM bit set, and
+                // midnight becomes 12 with no PM bit.
                 if (myHour >= 12)
                 {
                     AMPM = 0x20;
                     myHour -= 12;
+                }
+                if (myHour == 0)
+                {
+                    myHour = 12;
                 }
 
                 // 0x40 = 12 hour mode bit
@@ -131,7 +140,7 @@ namespace com.solvaria.sim.components.rtc
         private DateTime GetTime()
         {
             // Rebuilds a DateTime from the registers so that diff can be recomputed after a write.
-            int second = bcd2bin(myEEPROM[ADDRESS_SECONDS]);
+            int second = bcd2bin(myEEPROM[ADDRESS_SECONDS] & 0x7F);
             int minute = bcd2bin(myEEPROM[ADDRESS_MINUTES]);
             int hour = bcd2bin(myEEPROM[ADDRESS_HOURS]);
 
@@ -141,6 +150,10 @@ namespace com.solvaria.sim.components.rtc
                 // and mode flags.
                 hour = 10 * ((myEEPROM[ADDRESS_HOURS] >> 4) & 0x01) + (myEEPROM[ADDRESS_HOURS] & 0x0F);
                 bool PM = (myEEPROM[ADDRESS_HOURS] & 0x20) != 0;
+                if (hour == 12)
+                {
+                    hour = 0;
+                }
                 if (PM)
                 {
                     hour += 12;
@@ -269,13 +282,21 @@ namespace com.solvaria.sim.components.rtc
                                             // advanced.
                                             if (mAddress + writeBytes < myEEPROM.Length)
                                             {
+                                                bool timeWrite = mAddress < ADDRESS_SFR;
+                                                if (timeWrite)
+                                                {
+                                                    // Unwritten time registers hold the current time
+                                                    synchRegisters();
+                                                }
                                                 Array.Copy(myData, 1, myEEPROM, mAddress, writeBytes);
                                                 mAddress += writeBytes;
+                                                // Recalculated after a write to the time registers,
+                                                // so the clock continues from whatever they now hold.
+                                                if (timeWrite)
+                                                {
+                                                    diff = GetTime().Subtract(DateTime.Now);
+                                                }
                                             }
-                                            // Recalculated after every data write, even one to RAM
-                                            // only, so the clock continues from whatever the time
-                                            // registers now hold.
-                                            diff = GetTime().Subtract(DateTime.Now);
                                         }
                                     }
                                 }
