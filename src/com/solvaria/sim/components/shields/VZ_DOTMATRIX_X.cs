@@ -84,6 +84,7 @@ namespace com.solvaria.sim.components.shields
                 if(int.Parse(ptyDigits.Value) != mDigits)
                 {
                     initSVGRenderer();
+                    controllers = null;
                 }
             }           
         }
@@ -154,7 +155,8 @@ namespace com.solvaria.sim.components.shields
         {
             // Sweeping the head of the chain is enough, since the other controllers are reached
             // through the Child links.
-            controllers[0].sweepPins(elapsedTime);
+            if (controllers != null)
+                controllers[0].sweepPins(elapsedTime);
         }
 
         public override bool draw()
@@ -217,6 +219,8 @@ namespace com.solvaria.sim.components.shields
         {
             // Bytes are collected until a full frame of one register and value pair per controller
             // has arrived; with 4 digits that is 8 bytes.
+            if (controllers == null)
+                return 0;
             buffer.Enqueue(port);
 
             if (buffer.Count >= (mDigits * 2))

@@ -70,8 +70,8 @@ namespace com.solvaria.sim.components.shields
         {
             buffer = new Queue<byte>();
             controller = new MAX7219();
-            // The segment array is sized from the digit count at wiring time, so a later change to
-            // Digits does not resize it until wiring runs again.
+            // The segment array is sized from the digit count at wiring time; propertyChanged
+            // resizes it when Digits changes later.
             digitSegements = new int[numberDigits];
             controller.wirePinsDirect(portInterface.getPin(14), portInterface.getPin(12), portInterface.getPin(8), this, 0.01, true);
         }
@@ -124,6 +124,8 @@ namespace com.solvaria.sim.components.shields
             if (initialised)
             {
                     initSVGRenderer();
+                    if (digitSegements != null)
+                        digitSegements = new int[numberDigits];
             }
         }
 
