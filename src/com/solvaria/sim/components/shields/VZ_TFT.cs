@@ -140,7 +140,7 @@ namespace com.solvaria.sim.components.shields
             currentBrush = g.BrushesBlack;
 
             f = g.createFont("Arial", 8);
-            fontBrush = g.BrushesBlack;
+            fontBrush = g.createSolidBrush(g.FromArgb(255, 255, 255));
             
             backgroundColor = g.ColorBlack;
 
@@ -283,7 +283,7 @@ namespace com.solvaria.sim.components.shields
             dirty = true;
         }
         /// <summary>
-        /// rect and circle test for null and skip the fill or outline; line does not test for null.
+        /// rect, circle and line test for null and skip the fill or outline.
         /// </summary>
         public void noFill()
         {
@@ -301,7 +301,8 @@ namespace com.solvaria.sim.components.shields
             currentX = x2;
             currentY = y2;
 
-            gCanvas.DrawLine(currentPen, x1, y1, x2, y2);
+            if (currentPen != null)
+                gCanvas.DrawLine(currentPen, x1, y1, x2, y2);
             dirty = true;
         }
         public int width()
