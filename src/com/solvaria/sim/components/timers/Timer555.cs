@@ -167,7 +167,7 @@ namespace com.solvaria.sim.components.timers
             if (inRange)
             {
                 // A duty of 0 makes the high half zero length and a duty of 1 makes the low half
-                // zero length, so the output flips straight back on the next step.
+                // zero length, so step skips that half and the output holds its level.
                 myHighPeriod = period * myDuty;
                 myLowPeriod = (1.0 - myDuty) * period;
             }
@@ -218,6 +218,9 @@ namespace com.solvaria.sim.components.timers
                 if (blockChange)
                 {
                     myOutputState = !myOutputState;
+                    // A zero-length half is skipped so the output holds its level.
+                    if (myOutputState ? myHighPeriod <= 0.0 : myLowPeriod <= 0.0)
+                        myOutputState = !myOutputState;
                     if (myOutputState)
                     {
                         // Reloads the countdown with the length of the half that has just begun.
