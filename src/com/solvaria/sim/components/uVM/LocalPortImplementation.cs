@@ -259,6 +259,11 @@ namespace com.solvaria.sim.components.uVM{
 				case INSTRUCTION_GETPINTRIS:
                     booleanReturn = doGetPinTris(ArgPinId);
                     break;
+				case INSTRUCTION_SETPINS:
+					for(int i=0;i<ArgPinIds.Length;i++){
+						doSetPin(ArgPinIds[i], ArgValueBool, ArgForceTris);
+					}
+					break;
             }		
 		}
 
@@ -445,14 +450,14 @@ namespace com.solvaria.sim.components.uVM{
 		}
 
 		/// <summary>
-		/// The value is built most significant bit first, starting from pin 7. For example, with
+		/// The value is built most significant bit first, starting from the highest pin. For example, with
 		/// only pins 0 and 2 high the result is binary 101 = 5.
 		/// </summary>
 		private int doPeekPortValue(){
 			int retVal = 0;
 			for(int i=0;i<myPortPins.Length;i++){
                 retVal *= 2;
-                if (doPeekPinValue(7 - i))
+                if (doPeekPinValue(myPortPins.Length - 1 - i))
                 {
 					retVal++;
 				}
@@ -464,7 +469,7 @@ namespace com.solvaria.sim.components.uVM{
 			int retVal = 0;
 			for(int i=0;i<myPortPins.Length;i++){
                 retVal *= 2;
-                if (doPeekPinTris(7 - i))
+                if (doPeekPinTris(myPortPins.Length - 1 - i))
                 {
 					retVal++;
 				}
