@@ -28,6 +28,7 @@ namespace com.solvaria.sim.components.uVM
         {
             set
             {
+                myPeriodms = value;
                 Delay = value;
             }
             get
@@ -46,7 +47,7 @@ namespace com.solvaria.sim.components.uVM
             addTimerListener(listener);
             myEventPriority = priority;
             myScheduler = scheduler;
-            Delay=periodms;
+            Period=periodms;
             myActivated = false;
 
             myPeripherals = peripherals;
