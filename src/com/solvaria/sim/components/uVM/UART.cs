@@ -79,8 +79,8 @@ namespace com.solvaria.sim.components.uVM
         
 
         /// <summary>
-        /// Blocks on this object's monitor until transmission ends; it returns only if another
-        /// thread pulses this object, and exceptions from the wait are swallowed.
+        /// Blocks on this object's monitor until transmission ends; Step pulses this object once
+        /// the transmission is over, and an interrupt ends the wait early.
         /// </summary>
         public virtual void waitUntilNotBusy()
         {
@@ -92,9 +92,11 @@ namespace com.solvaria.sim.components.uVM
                     {
                         System.Threading.Monitor.Wait(this);
                     }
-                    catch (Exception)
+                    catch (ThreadInterruptedException)
                     {
-                        //ignore interrupts
+                        //keep the interrupt for the caller and stop waiting
+                        Thread.CurrentThread.Interrupt();
+                        return;
                     }
                 }
             }
@@ -118,9 +120,18 @@ namespace com.solvaria.sim.components.uVM
         public virtual double Step(double elapsedTime)
         {
             // Before start or after stop it asks for a one-second step, matching an idle timer.
-            if (uart == null)
+            sim.components.peripherals.UART current = uart;
+            if (current == null)
                 return 1.0;
-            return uart.Step(elapsedTime);
+            double next = current.Step(elapsedTime);
+            if (!current.Transmitting)
+            {
+                lock (this)
+                {
+                    System.Threading.Monitor.PulseAll(this);
+                }
+            }
+            return next;
         }
     }
 }
