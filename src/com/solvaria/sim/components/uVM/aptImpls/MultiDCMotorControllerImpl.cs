@@ -151,7 +151,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
 		public override void  applyNeutral(sbyte id)
 		{
 			// Stop driving the motor and let it coast...
-			if (myServoDriver[id].isARegisteredVoltageSource(myParent))
+			if (myServoDriver[id] != null && myServoDriver[id].isARegisteredVoltageSource(myParent))
 			{
 				myServoDriver[id].UnRegisterAsVoltageSource(myParent);
 			}
