@@ -231,7 +231,8 @@ namespace com.solvaria.sim.components.uVM.aptImpls
             // Write To Queue Defied By Cog ID
             try
             {
-                int space = System.Math.Min(_outgoingFIFO.availableSpace(), len);
+                // The length field above the cog id holds 5 bits, so at most 31 bytes per header.
+                int space = System.Math.Min(System.Math.Min(_outgoingFIFO.availableSpace(), len), 31);
                 // Header byte: cog id in the low 3 bits, length above. Cog 2 writing 5 bytes gives
                 // 2 + 40 = 42.
                 _outgoingFIFO.write((cogId + (space << 3)) & 0xFF);
@@ -268,10 +269,14 @@ namespace com.solvaria.sim.components.uVM.aptImpls
             double waitTime = 1.0;
             for (int i = 0; i < 8; i++)
             {
-                WaitCondition waitCondition = _cog[i];
+                WaitCondition waitCondition;
                 // The slot is cleared first. A condition that has completed is dropped, and the
                 // cog's next posted condition replaces it.
-                _cog[i] = null;
+                lock (this)
+                {
+                    waitCondition = _cog[i];
+                    _cog[i] = null;
+                }
 
                 if (waitCondition != null)
                 {
