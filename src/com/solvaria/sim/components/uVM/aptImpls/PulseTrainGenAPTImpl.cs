@@ -87,7 +87,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
             {
 
                 waitForBuffers = false;
-                while (currentBuffer != null || bufInPos != 0 || isPulsed)
+                while (myActivated && (currentBuffer != null || bufInPos != 0 || isPulsed))
                     try
                     {
                         System.Threading.Monitor.Wait(this, TimeSpan.FromMilliseconds(100));
@@ -274,7 +274,8 @@ namespace com.solvaria.sim.components.uVM.aptImpls
                         myTimeRemaining = myPeriod - PULSE_DURATION;
                         for (int i = 0; i < myPulsePins.Length; i++)
                         {
-                            myPulsePins[i].BooleanVoltage = (myNormalPinState);
+                            if (myPulsePins[i] != null)
+                                myPulsePins[i].BooleanVoltage = (myNormalPinState);
                         }
                         isPulsed = false;
                     }
@@ -309,7 +310,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
                             // pins pulses pins 0 and 2.
                             for (int i = 0; i < myPulsePins.Length; i++)
                             {
-                                if ((toSend & 0x1) == 1)
+                                if ((toSend & 0x1) == 1 && myPulsePins[i] != null)
                                 {
                                     myPulsePins[i].BooleanVoltage = !(myNormalPinState);
                                 }
