@@ -149,7 +149,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
                      * change edge of clock
                      */
                     case 1:
-                        mySCLK.BooleanVoltage = !myEdge;
+                        mySCLK.BooleanVoltage = !myIdle;
                         break;
 
                     /**
@@ -190,7 +190,8 @@ namespace com.solvaria.sim.components.uVM.aptImpls
                 }
 
                 // Each phase is a quarter bit, e.g. 0.0001 s per bit gives 0.000025 s per phase.
-                return myBaud / 4.0;
+                myRemainingTime = myBaud / 4.0;
+                return myRemainingTime;
             }
         }
         public virtual void sweepPins(double elapsedTime)
@@ -255,6 +256,8 @@ namespace com.solvaria.sim.components.uVM.aptImpls
         public override byte read()
         {
 
+            lock (this)
+            {
             myBit = 0;
             myClock = 0;
             myTXValue = 0;
@@ -269,6 +272,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
 
                 }
             }
+            }
             waitForSynch();
             return (byte)myReceived;
 
@@ -279,6 +283,8 @@ namespace com.solvaria.sim.components.uVM.aptImpls
         /// </summary>
         public override void write(byte b)
         {
+            lock (this)
+            {
             myBit = 0;
             myClock = 0;
             myTXValue = b;
@@ -290,6 +296,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
                 {
                     mySDO.RegisterAsVoltageSource(myParent, 0.0);
                 }
+            }
             }
             waitForSynch();
        
