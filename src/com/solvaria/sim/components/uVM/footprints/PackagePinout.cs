@@ -300,7 +300,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                     return PORTB7;
 
                 case 16:
-                    return 0;
+                    return PORTC0;
                 case 17:
                     return PORTC1;
                 case 18:
@@ -317,7 +317,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                     return PORTC7;
 
                 case 24:
-                    return 0;
+                    return PORTD0;
                 case 25:
                     return PORTD1;
                 case 26:
@@ -334,7 +334,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                     return PORTD7;
 
                 case 32:
-                    return 0;
+                    return PORTE0;
                 case 33:
                     return PORTE1;
                 case 34:
@@ -351,7 +351,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                     return PORTE7;
 
                 case 40:
-                    return 0;
+                    return PORTF0;
                 case 41:
                     return PORTF1;
                 case 42:
@@ -368,7 +368,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                     return PORTF7;
 
                 case 48:
-                    return 0;
+                    return PORTG0;
                 case 49:
                     return PORTG1;
                 case 50:
@@ -385,7 +385,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                     return PORTG7;
 
                 case 56:
-                    return 0;
+                    return PORTH0;
                 case 57:
                     return PORTH1;
                 case 58:
@@ -402,7 +402,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                     return PORTH7;
 
                 case 64:
-                    return 0;
+                    return PORTJ0;
                 case 65:
                     return PORTJ1;
                 case 66:
