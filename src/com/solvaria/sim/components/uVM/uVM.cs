@@ -466,12 +466,12 @@ namespace com.solvaria.sim.components.uVM{
 
 			createLocalPortCache();
 
-			// In visij mode PinCount already counts both halves. Each wired pin i + PinCount gets
+			// In visij mode PinCount already counts both halves. Each wired pin i + Footprint.PinCount gets
 			// a type naming its port, plus "/AN" and the index in AnalogPins when the pin is
 			// analog. An analog pin at index 2 gets "/AN2".
 			if (myDevModeIsVisij) {
-				for (int i = 1; i <= PinCount; i++) {
-					if (portInterface.isAWiredPin(i + PinCount)) {
+				for (int i = 1; i <= Footprint.PinCount; i++) {
+					if (portInterface.isAWiredPin(i + Footprint.PinCount)) {
 						string output = "voltage." + Footprint.getPinPort(i);
 						for (int j = 0; j < adcPinIds.Length; j++) {
 							if (adcPinIds[j] == i) {
@@ -479,7 +479,7 @@ namespace com.solvaria.sim.components.uVM{
 									Convert.ToString(j);
 							}
 						}
-						portInterface.getPin(i + PinCount).Type = output;
+						portInterface.getPin(i + Footprint.PinCount).Type = output;
 					}
 				}
 			}
