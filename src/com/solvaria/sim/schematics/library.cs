@@ -81,9 +81,8 @@ namespace com.solvaria.sim.schematics
         {
             IopenVBBSVG svg = SVG;
 
-            // The group name is always "microchip.svg", whatever library file was passed to the
-            // constructor.
-            myGroup = svg.createGroup("microchip.svg", myPartNo);
+            // The group is built from the library file that was passed to the constructor.
+            myGroup = svg.createGroup(mySVGLibrary, myPartNo);
 
             // Keeping the same id node means one text node is moved into each new group rather
             // than a new one made on each redraw.
