@@ -130,11 +130,10 @@ namespace com.solvaria.svg
 			createRailVertical(pinout, svg, 1, 22, pinGND, colCount, colCount*3, xOffset, yOffset);
 			int pinIndex = colCount*4+1;
 
-			colCount = 1;
 			for (int col = 1; col <= colCount; col++)
 			{
-				pinIndex = createColVertical(pinout, svg, col, 6, col+pinOffset, pinIndex, xOffset, -colCount*14, 3);
-				pinIndex = createColVertical(pinout, svg, col, 13, colCount+col+pinOffset, pinIndex, xOffset, -colCount*14, 20);
+				pinIndex = createColVertical(pinout, svg, col, 6, col+pinOffset, pinIndex, xOffset, -14, 3);
+				pinIndex = createColVertical(pinout, svg, col, 13, colCount+col+pinOffset, pinIndex, xOffset, -14, 20);
 			}
 		}
 
