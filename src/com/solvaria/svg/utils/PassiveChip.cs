@@ -502,17 +502,17 @@ namespace com.solvaria.svg.utils
 					    break;
 				    case ORIENTATION_BOTTOM_LEFT_ID :
 					    // pin components 
-					    x1 = (int)((w + 28));
-					    x2 = (int)((w));
-					    y1 = (int)((14*(myOrder - 1)));
+					    x1 = -28;
+					    x2 = 0;
+					    y1 = (int)((h - (14*(myOrder - 1))));
 					    y2 = y1;
-					    pane = " writing-mode=|rl| ";
 					    // pin name components
-					    nx = x2+(-pex);
+					    nx = x2+pex;
 					    ny = y1;
 					    
 					    // pin number components
-					    xx = x2+(pex);
+					    pbne=" writing-mode=|rl| ";
+					    xx = x2+(-pex);
 					    xy = y1;
 					    break;
 				    case ORIENTATION_BOTTOM_RIGHT_ID :
