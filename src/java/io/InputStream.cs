@@ -9,13 +9,17 @@ public abstract class InputStream {
             return read(b, 0, b.Length);
 		}
 		/// <summary>
-		/// Always reports len as read, even when read() returns -1; in that case 0xFF is stored as
-		/// the byte.
+		/// Reads up to len bytes and reports the number read, or -1 if read() returns -1 before
+		/// any byte is stored.
 		/// </summary>
 		public virtual int read(byte[] b, int off, int len) {
             int i = 0;
             while (i < len) {
-                b[off++] = (byte)this.read();
+                int c = this.read();
+                if (c == -1) {
+                    return i == 0 ? -1 : i;
+                }
+                b[off++] = (byte)c;
                 i++;
             }
 			return len;
