@@ -17,7 +17,7 @@ namespace java.util
 	  /// </summary>
 	  public long random()
 	   {
-			 long hi = 16807 * (seed & 0xfff);
+			 long hi = 16807 * (seed & 0xffff);
 	         long lo = 16807 * (seed >> 16);
 	
 	         hi += (lo & 0x7fff) << 16;
