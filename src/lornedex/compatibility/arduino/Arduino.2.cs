@@ -260,7 +260,7 @@ namespace lornedex.compatibility.arduino
         {
             for (int i = 0; i < len; i++)
 			{
-				lcd.write((sbyte) buf[i]);
+				lcd.write((sbyte) buf[offset + i]);
 			}
 		}
 		
@@ -717,15 +717,15 @@ namespace lornedex.compatibility.arduino
 			if (this.listener != null)
 			{
 				// This echoes to the listener's console view before sending to the port. The text
-				// is decoded as UTF-8 from index 0, so offset is not applied here.
-				string out_Renamed = new string(System.Text.UTF8Encoding.UTF8.GetChars(data, 0, len));
+				// is decoded as UTF-8 starting at offset.
+				string out_Renamed = new string(System.Text.UTF8Encoding.UTF8.GetChars(data, offset, len));
 				listener.writeSystemOut(out_Renamed);
 			}
 			try
 			{
 				if (outStream != null)
 				{
-					outStream.Write(data, 0, len);
+					outStream.Write(data, offset, len);
 					outStream.Flush();
 				}
 			}
@@ -802,7 +802,7 @@ namespace lornedex.compatibility.arduino
 				EthernetClient c = queue[i];
 				if (c != null)
 				{
-					c.write(buf, 0, len);
+					c.write(buf, offset, len);
 				}
 			}
 		}

@@ -292,12 +292,11 @@ namespace lornedex.compatibility.arduino
 
 		public override void write(byte[] buf, int offset, int len)
 		{
-			// The copy starts at index 0, so the offset argument does not shift what is stored.
-			if (buf.Length != len)
+			if (offset != 0 || buf.Length != len)
 			{
-				len = System.Math.Min(len, buf.Length);
+				len = System.Math.Min(len, buf.Length - offset);
 				byte[] r2 = new byte[len];
-				System.Array.Copy(buf, 0, r2, 0, len);
+				System.Array.Copy(buf, offset, r2, 0, len);
 				buf = r2;
 			}
 			result = buf;

@@ -127,8 +127,9 @@ namespace lornedex.compatibility.arduino
 
         public override void write(byte[] buf, int offset, int len)
         {
-            // offset is not forwarded, so the bytes are always taken from the start of buf.
-            tft.write(buf, len);
+            byte[] slice = new byte[len];
+            System.Array.Copy(buf, offset, slice, 0, len);
+            tft.write(slice, len);
         }
     }
 }
