@@ -550,8 +550,8 @@ namespace lornedex.compatibility.arduino {
       int out_ = 0;
       for (int i = 0; i < 8; i++) {
          int mappedPin = pins[i];
+         out_ >>= 1;
          if (mappedPin != -1) {
-            out_ >>= 1;
             if (port.isInputPinHigh(mappedPin, 0)) {
                out_ += 128;
             }
@@ -847,9 +847,8 @@ public override void Run() {
          Loops();
          loops();
          watchdog_ = true;
-         // serialEvent runs only when more than one byte is waiting, not when there is exactly
-         // one.
-         if(Serial.available() > 1) {
+         // serialEvent runs whenever at least one byte is waiting.
+         if(Serial.available() > 0) {
           serialEvent();    
          }
          CheckTimeouts();
@@ -924,11 +923,11 @@ public override void Run() {
        return c >=0 && c <= 127;
    }
    /// <summary>
-   /// Anything that is neither a letter nor whitespace counts here, digits included.
+   /// Any visible ASCII character that is not a letter counts here, digits included.
    /// </summary>
    public virtual bool isPunct(int c)
    {
-       return !isAlpha(c) && !isSpace(c);
+       return c > ' ' && c < 127 && !isAlpha(c) && !isSpace(c);
    }
    public virtual bool isPrintable(int c)
    {

@@ -1142,8 +1142,8 @@ namespace solvaria.alriTor.boards
         }
         public virtual bool isPunct(int c)
         {
-            // Anything not a letter and not a space counts, including digits and control codes.
-            return !isAlpha(c) && !isSpace(c);
+            // Any visible ASCII character that is not a letter counts, digits included.
+            return c > 32 && c < 127 && !isAlpha(c) && !isSpace(c);
         }
         public virtual bool isPrintable(int c)
         {
@@ -1151,8 +1151,6 @@ namespace solvaria.alriTor.boards
         }
         public virtual bool isControl(int c)
         {
-            // Because isPunct accepts control codes, this returns false for most of them; only
-            // line feed, form feed and carriage return give true.
             return !isPrintable(c);
         }
         public virtual bool isGraph(int c)
