@@ -196,8 +196,8 @@ namespace lornedex.compatibility.arduino
         {
             try
             {
-                // offset is ignored; bytes are always sent from buf[0].
-                out_Renamed.Write(buf, 0, len);
+                // Bytes are sent starting at buf[offset].
+                out_Renamed.Write(buf, offset, len);
             }
             catch (System.Exception)
             {
@@ -277,6 +277,7 @@ namespace lornedex.compatibility.arduino
 
         public virtual void stop()
         {
+            isConnected = false;
             try
             {
                 if (server != null)
