@@ -36,7 +36,7 @@ namespace lornedex.compatibility.arduino
 
             private UdpClient listener;
 
-            private bool running;
+            private volatile bool running;
 
             public ServerService(EthernetUDP enclosingInstance, int port)
             {
@@ -64,7 +64,7 @@ namespace lornedex.compatibility.arduino
                         // throw, which ends the loop.
                         Byte[] received = listener.Receive(ref endPoint);
                         // Enqueued from the listener thread while parsePacket dequeues on the
-                        // sketch thread; the Queue has no lock.
+                        // sketch thread; both lock the Queue.
                         enclosingInstance.messageReceieved(new UDPMessage(new IPAddress(endPoint.Address), endPoint.Port, received));
                     }
                 }
@@ -72,22 +72,25 @@ namespace lornedex.compatibility.arduino
                 {
                     System.Console.WriteLine(e.ToString());
                 }
-                System.Console.WriteLine("\nPress ENTER to continue...");
-                System.Console.Read();
+                if (running)
+                {
+                    System.Console.WriteLine("\nPress ENTER to continue...");
+                    System.Console.Read();
+                }
             }
 
             public virtual void  quit()
             {
+                running = false;
                 try
                 {
-                    // Close comes before clearing running because the blocked Receive would never
+                    // Close is still needed after clearing running because the blocked Receive would never
                     // recheck the flag on its own.
                     listener.Close();
                 }
                 catch (System.Exception)
                 {
                 }
-                running = false;
              }
         }
 
@@ -230,7 +233,10 @@ namespace lornedex.compatibility.arduino
 
         private void messageReceieved(UDPMessage msg)
         {
-            receieveQueue.Enqueue(msg);
+            lock (receieveQueue)
+            {
+                receieveQueue.Enqueue(msg);
+            }
         }
 
         public virtual void  begin(int localPort)
@@ -249,12 +255,15 @@ namespace lornedex.compatibility.arduino
 
             // Returns 0 when no datagram is pending; otherwise it drops the previous message and
             // returns the new one's full length.
-            if (receieveQueue.Count == 0)
+            lock (receieveQueue)
             {
-                return 0;
-            }
+                if (receieveQueue.Count == 0)
+                {
+                    return 0;
+                }
 
-            currentMessage = receieveQueue.Dequeue();
+                currentMessage = receieveQueue.Dequeue();
+            }
             return currentMessage.Length;
         }
 
@@ -292,16 +301,18 @@ namespace lornedex.compatibility.arduino
         public void endPacket()
         {
             // Sent on a fresh thread, so endPacket returns at once and reports no send result.
-            System.Threading.Thread sendThread = new Thread(send_Message);
+            string host = sendToHost;
+            int port = sendToPort;
+            byte[] data = new byte[sendToMessageLen];
+            Array.Copy(sendToMessage, data, sendToMessageLen);
+            System.Threading.Thread sendThread = new Thread(() => send_Message(host, port, data, data.Length));
             sendThread.Start();
         }
 
-        void send_Message()
+        private void send_Message(string host, int port, byte[] data, int len)
         {
-            // The send reads the shared send fields on the new thread, so a beginPacket right
-            // after endPacket can change them before they are read.
-            UdpClient listener = new UdpClient(sendToHost, sendToPort);
-            int bytesSent = listener.Send(sendToMessage, sendToMessageLen);
+            UdpClient listener = new UdpClient(host, port);
+            int bytesSent = listener.Send(data, len);
         }
 
         public bool beginPacket(IPAddress ip, int port)
@@ -357,9 +368,9 @@ namespace lornedex.compatibility.arduino
         {
             try
             {
-                // Copies from index 0, ignoring offset. Overflow past 1000 bytes throws, and the
+                // Copies from offset. Overflow past 1000 bytes throws, and the
                 // exception is swallowed, dropping that write.
-                Array.Copy(buf, 0, sendToMessage, this.sendToMessageLen, len);
+                Array.Copy(buf, offset, sendToMessage, this.sendToMessageLen, len);
                 this.sendToMessageLen += len;
             }
             catch (System.Exception)
