@@ -144,8 +144,8 @@ namespace lornedex.compatibility.arduino
             {
                 if (outStream != null)
                 {
-                    // offset is ignored; data is always written from buf[0].
-                    outStream.Write(buf, 0, len);
+                    // Data is written from buf[offset].
+                    outStream.Write(buf, offset, len);
                     pos += len;
                 }
             }
@@ -172,9 +172,8 @@ namespace lornedex.compatibility.arduino
             {
                 if (inStream != null)
                 {
-                    // Seeks relative to the current position while pos takes seekPos as absolute,
-                    // so they agree only when seeking from position 0.
-                    long delta = inStream.Seek(seekPos, SeekOrigin.Current);
+                    // Seeks to seekPos from the start of the stream, matching pos taken as absolute.
+                    long delta = inStream.Seek(seekPos, SeekOrigin.Begin);
                     this.pos = seekPos;
                 }
             }
