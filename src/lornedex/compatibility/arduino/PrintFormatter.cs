@@ -104,30 +104,30 @@ namespace lornedex.compatibility.arduino
 
 		private string getOctal(int val)
 		{
-			// Zero leaves the loop untouched and returns an empty string rather than "0".
+			// The loop runs at least once, so zero yields "0".
 			string result = "";
-			while (val != 0)
+			do
 			{
 				result = System.Convert.ToString(val & 0x7) + result;
-				val = val >> 3;
-			}
+				val = (int) ((uint) val >> 3);
+			} while (val != 0);
 			return result;
 		}
 
 		private string getHex(int val)
 		{
 			sbyte[] buf;
-			// The buffer holds at most two digits, so values above 0xFF would overrun it.
-			if (val > 0xf)
+			// The buffer is sized to the number of hex digits the value needs.
+			if ((uint) val > 0xf)
 			{
-				buf = new sbyte[2];
+				buf = new sbyte[hexDigits(val)];
 			}
 			else
 			{
 				buf = new sbyte[1];
 			}
 			int pos = buf.Length - 1;
-			while (val != 0)
+			do
 			{
 				int digit = val & 0xf;
 				if (digit < 10)
@@ -138,10 +138,21 @@ namespace lornedex.compatibility.arduino
 				{
 					buf[pos--] = (sbyte) ('a' + digit - 10);
 				}
-				val = val >> 4;
-			}
+				val = (int) ((uint) val >> 4);
+			} while (val != 0);
 
 			return new string(SupportClass.ToCharArray(SupportClass.ToByteArray(buf)));
+		}
+
+		private static int hexDigits(int val)
+		{
+			int n = 1;
+			uint u = (uint) val;
+			while ((u >>= 4) != 0)
+			{
+				n++;
+			}
+			return n;
 		}
 
 		public virtual void print(int val, int format)
