@@ -93,9 +93,8 @@ namespace lornedex.compatibility.arduino
             {
                 try
                 {
-                    // Masking keeps any byte at 0..255. ReadByte's end-of-stream -1 also becomes
-                    // 255 here, and only an exception yields -1.
-                    rv = in_.ReadByte() & 0xff;
+                    // ReadByte yields 0..255, or -1 at end of stream; an exception also yields -1.
+                    rv = in_.ReadByte();
                 }
                 catch (System.Exception)
                 {
@@ -132,10 +131,10 @@ namespace lornedex.compatibility.arduino
 
             int k = 0;
             // Returns the count including eol when eol or len bytes are seen. On timeout it
-            // returns 0 even if bytes were already copied into buffer and consumed.
+            // returns the count of bytes already copied into buffer and consumed.
             while(sw.ElapsedMilliseconds - markTime < timeOut){
-                if(in_.Length > 0){
-                    byte c = (byte)in_.ReadByte();
+                if(peeked != -1 || in_.Length > 0){
+                    byte c = (byte)read();
                     buffer[k++] = c;
                     len--;
                     if(c == eol || len == 0){
@@ -147,7 +146,7 @@ namespace lornedex.compatibility.arduino
                 }
             }
 
-            return 0;
+            return k;
       }
 
     	public int peek()
@@ -296,9 +295,9 @@ namespace lornedex.compatibility.arduino
     		while(sw.ElapsedMilliseconds - markTime < timeOut)
     		{
     			int num = this.peek();
-    			// Takes digits, a '-' only while s is 0, and '.'. s never changes, so a '-' is
+    			// Takes digits, a '-' only while s is 0, and '.' only while decimalValue is set. s never changes, so a '-' is
     			// accepted anywhere. Leading non-numeric bytes are skipped one at a time.
-    			if ((num >= '0') && (num <= '9') || ( (s == 0 ) && (num == '-')) || (num == '.'))
+    			if ((num >= '0') && (num <= '9') || ( (s == 0 ) && (num == '-')) || (decimalValue && (num == '.')))
     			{
     				retVal += (char)this.read();
     				if (num == '.')
