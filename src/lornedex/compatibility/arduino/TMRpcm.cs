@@ -89,6 +89,7 @@ namespace lornedex.compatibility.arduino
                 else if(waveOut.PlaybackState == PlaybackState.Paused)
                 {
                     waveOut.Resume();
+                    manualStop = false;
                     wavIsPlaying = true;
                 }
 			}
