@@ -80,6 +80,7 @@ namespace lornedex.compatibility.arduino
 			//write the request, we will receive an answer in the downcall function
 			
 			pin.write("I2C_MASTER_READ", address, writeBuffer, 0, writePos);
+			writePos = 0;
 			
 			// Loops until a slave write arrives or the simulation halts; other protocols are left
 			// on the pin.
