@@ -141,17 +141,20 @@ namespace org.openBELNONOR.sim.components.userio
 
         /// <summary>
         /// Idle state: a Make button leaves the pins apart and a Break button keeps them joined.
-        /// Needs both pins and both frames to exist.
+        /// Needs both frames to exist; the join is only changed when both pins are wired.
         /// </summary>
         private void resetButton()
         {
-            if (myMakeNotBreak)
+            if (myA != null && myB != null)
             {
-                myA.breakJoin(myB, this);
-            }
-            else
-            {
-                myA.makeJoin(myB, this);
+                if (myMakeNotBreak)
+                {
+                    myA.breakJoin(myB, this);
+                }
+                else
+                {
+                    myA.makeJoin(myB, this);
+                }
             }
             myOn = false;
             myState = STATE_IDLE;
