@@ -212,7 +212,7 @@ namespace lornedex.compatibility.arduino
 		private int ptyIncDec = 2;
 		private int ptyCursor;
 		private int ptyBlink;
-		private int ptyDisplayOn;
+		private int ptyDisplayOn = LCDPrinter.DISPLAY_ON;
 		private int ptyShiftDisplay;
 		
 		public static int[] configPins = null;

@@ -28,7 +28,7 @@ namespace solvaria.alriTor.display
 
         private int ptyBlink = 0;
 
-        private int ptyDisplayOn = 0;
+        private int ptyDisplayOn = 0x04;
 
         private int ptyIncDec = 0x02;
 
