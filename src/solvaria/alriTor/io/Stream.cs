@@ -67,9 +67,9 @@ namespace solvaria.alriTor.io
 
             int result;
             try {
-                // Masking with 0xff keeps a byte in 0..255, but a -1 end-of-stream result also
-                // becomes 255 here; only a thrown exception yields -1.
-                result = in_.ReadByte() & 0xff;
+                // ReadByte gives a byte in 0..255, or -1 at end of stream; a thrown exception also
+                // yields -1.
+                result = in_.ReadByte();
             } catch (Exception e) {
                 result = -1;
             }
@@ -81,7 +81,7 @@ namespace solvaria.alriTor.io
             // Polls until the stream holds at least len bytes or the timeout passes, then reads
             // whatever is there, so fewer than len bytes may come back.
             while(in_.Length<len && (sw.ElapsedMilliseconds-markTime<timeOut)){
-                _sleeper.Sleep(10);
+                Sleep(10);
             }
             return in_.Read(buffer, offset, len);
         }
@@ -93,8 +93,7 @@ namespace solvaria.alriTor.io
         
         /// <summary>
         /// Returns the count including the eol byte, or len bytes if the buffer fills first.
-        /// Returns 0 on timeout even when some bytes were already copied into buffer, and those
-        /// bytes are consumed.
+        /// On timeout returns the count of bytes already copied into buffer and consumed.
         /// </summary>
         public int readBytesUntil(byte eol, byte[] buffer, int len) {
             if(sw==null){ //uninitialized
@@ -103,8 +102,8 @@ namespace solvaria.alriTor.io
             markTime = sw.ElapsedMilliseconds;
             int index = 0;
             while (sw.ElapsedMilliseconds - markTime < timeOut) {
-                while(in_.Length>0) {
-                    byte current = (byte) in_.ReadByte();
+                while(peeked!=-1 || in_.Length>0) {
+                    byte current = (byte) read();
                     buffer[index++]=current;
                     len--;
                     if (current == eol || len == 0) {
@@ -113,7 +112,7 @@ namespace solvaria.alriTor.io
                 }
                 Sleep(10);
             }
-            return 0;
+            return index;
         }
 
         public int peek() {
@@ -227,9 +226,9 @@ namespace solvaria.alriTor.io
             while (sw.ElapsedMilliseconds - markTime < timeOut) {
                 while(in_.Length>0){
                     int c = peek();
-                    // decimalCount never changes, so '-' and '.' are accepted anywhere inside the
-                    // run.
-                    if ((c >= '0' && c <= '9') || (decimalCount == 0 && (c == '-' || c == '.'))) {
+                    // decimalCount never changes, so '-' is accepted anywhere inside the run; '.'
+                    // only while decimalValue is set.
+                    if ((c >= '0' && c <= '9') || (decimalCount == 0 && (c == '-' || (decimalValue && c == '.')))) {
                         builder += (char)read();
                         if (c == '.') {
                             decimalValue = false;
