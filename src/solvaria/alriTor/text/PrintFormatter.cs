@@ -112,23 +112,28 @@ namespace solvaria.alriTor.text
 		private System.String getOctal(int val)
 		{
 			System.String res = "";
-			while (val != 0)
+			do
 			{
 				res = System.Convert.ToString(val & 0x7) + res;
-				val = val >> 3;
-			}
+				val = (int) ((uint) val >> 3);
+			} while (val != 0);
 			return res;
 		}
 		
 		/// <summary>
-		/// Two digits above 0xf, otherwise one, in lower case; 0xab gives "ab" and 0x7 gives "7".
+		/// One digit up to 0xf, otherwise as many as needed, in lower case; 0xab gives "ab" and 0x7 gives "7".
 		/// </summary>
 		private System.String getHex(int val)
 		{
 			sbyte[] chars;
-			if (val > 0xf)
+			if (val > 0xf || val < 0)
 			{
-				chars = new sbyte[2];
+				int digits = 2;
+				for (uint rest = (uint) val >> 8; rest != 0; rest >>= 4)
+				{
+					digits++;
+				}
+				chars = new sbyte[digits];
 			}
 			else
 			{
@@ -136,7 +141,7 @@ namespace solvaria.alriTor.text
 			}
 			
 			int pos = chars.Length - 1;
-			while (val != 0)
+			do
 			{
 				int no = (val & 0xF);
 				if (no < 10)
@@ -148,8 +153,8 @@ namespace solvaria.alriTor.text
 					chars[pos--] = (sbyte) ('a' + no - 10);
 				}
 				
-				val = val >> 4;
-			}
+				val = (int) ((uint) val >> 4);
+			} while (val != 0);
 			
 			return new System.String(SupportClass.ToCharArray(SupportClass.ToByteArray(chars)));
 		}
