@@ -105,7 +105,7 @@ using System.IO;
 						types.Add("int");
 						break;
 					case 'Z':
-						types.Add("bool");
+						types.Add("boolean");
 						break;
 					case 'L':
 						int start = index + 1;
@@ -162,19 +162,43 @@ using System.IO;
 							case 'J':
 								types.Add("long[]");
 								break;
-							// Starts at 'L', so the name keeps that letter and its slashes:
-							// "[Ljava/lang/String;" gives "Ljava/lang/String[]".
+							case 'Z':
+								types.Add("boolean[]");
+								break;
+							case 'S':
+								types.Add("int[]");
+								break;
+							// Skips the 'L' and turns slashes into dots:
+							// "[Ljava/lang/String;" gives "java.lang.String[]".
 							case 'L':
-								int s = index;
+								int s = index + 1;
 								while (signature[index] != ';')
 								{
 									index++;
 								}
 								string arrayType = signature.Substring(s, index - s);
-								types.Add(arrayType + "[]");
+								types.Add(arrayType.Replace('/', '.') + "[]");
 								break;
 							case '[':
-								index += 1;
+								int dimStart = index - 1;
+								while (signature[index] == '[')
+								{
+									index++;
+								}
+								int elemStart = index;
+								if (signature[index] == 'L')
+								{
+									while (signature[index] != ';')
+									{
+										index++;
+									}
+								}
+								string elem = getParamTypes("(" + signature.Substring(elemStart, index + 1 - elemStart) + ")")[0];
+								for (; dimStart < elemStart; dimStart++)
+								{
+									elem += "[]";
+								}
+								types.Add(elem);
 								break;
 						}
 						break;
@@ -232,10 +256,13 @@ using System.IO;
 				{
 					return "Object[]";
 				}
-				return null;
+				return signature.Substring(1, signature.Length - 2).Replace('/', '.') + "[]";
 
 			  case 'Z':
 				return "boolean[]";
+
+			  case 'S':
+				return "int[]";
 
 			  default:
 				return null;
@@ -265,6 +292,9 @@ using System.IO;
 
 			  case 'Z':
 				return "boolean";
+
+			  case 'S':
+				return "int";
 
 			  case 'V':
 				return "void";
@@ -378,6 +408,7 @@ using System.IO;
 				switch (ret)
 				{
 				  case 'L':
+				  case '[':
 					 // Return (Object) null
 					psOut.WriteLine("return null; }");
 					break;

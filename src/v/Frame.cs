@@ -239,6 +239,10 @@ namespace v {
                                         sig[size++] = AlriTorTypeSystem.TypeLongArray;
                                         break;
                                     }
+                                case 'Z': {
+                                        sig[size++] = AlriTorTypeSystem.TypeBoolArray;
+                                        break;
+                                    }
                                 case 'L': {
                                         // Arrays of objects skip the class name and add no type
                                         // for that parameter.
