@@ -130,14 +130,11 @@ using System.Runtime.InteropServices;
 			}
 		}
 
-		/// <summary>
-		/// TypeSingle and TypeSingleArray return the double types, not float.
-		/// </summary>
 		public static Type TypeSingle
 		{
 			get
 			{
-				return _typeDouble;
+				return _typeFloat;
 			}
 		}
 
@@ -145,7 +142,7 @@ using System.Runtime.InteropServices;
 		{
 			get
 			{
-				return _typeDoubleArray;
+				return _typeFloatArray;
 			}
 		}
 
