@@ -199,7 +199,7 @@ namespace v
                 // Only the values are replaced, and the key set stays the same, so changing
                 // entries while this loop runs keeps the same keys. The comparison with == is by
                 // reference.
-                System.Collections.IEnumerator en = (System.Collections.IEnumerator)fields.Keys.GetEnumerator();
+                System.Collections.IEnumerator en = (System.Collections.IEnumerator)new List<String>(fields.Keys).GetEnumerator();
                 while (en.MoveNext())
                 {
                     System.String key = (System.String)en.Current;
@@ -302,9 +302,10 @@ namespace v
         private void scanClass(c.JavaClass theJavaClass, List<String> subClasses)
         {
             String jClassName = theJavaClass.ClassName;
-            // The methods field is overwritten on every recursion step, so after construction it
-            // holds the methods of the last class scanned, not those of jClass.
-            methods = theJavaClass.Methods;
+            // The methods field is set only for jClass, so after construction it holds the
+            // methods of jClass, not those of an ancestor.
+            c.Method[] methods = theJavaClass.Methods;
+            if (theJavaClass == jClass) this.methods = methods;
             for (int i = 0; i < methods.Length; i++)
             {
                 c.Method mthd = methods[i];
@@ -348,10 +349,10 @@ namespace v
                             String toClass = createKey(jClassName, mthd.Name, mthd.Signature);
 
                             // An interface key is added only when the class itself defines the
-                            // method under its own name. Dictionary.Add throws if the same
-                            // interface key was already added, for example when two classes in the
-                            // chain implement the same interface.
-                            if (lookupMethod.ContainsKey(toClass))
+                            // method under its own name. An interface key already added, for
+                            // example when two classes in the chain implement the same interface,
+                            // keeps its first entry.
+                            if (lookupMethod.ContainsKey(toClass) && !lookupMethod.ContainsKey(fromIntf))
                             {
                                 c.Method mthdX = lookupMethod[toClass];
                                 lookupMethod.Add(fromIntf, mthdX);
@@ -810,10 +811,13 @@ namespace v
                                                                                 {
                                                                                     return 0;
                                                                                 }
-                                                                                // An empty or null string gives 0. Any other text is
-                                                                                // parsed with int.Parse, which throws on non-numeric
-                                                                                // input instead of returning 0.
-                                                                                return int.Parse((String)base_Renamed);
+                                                                                // An empty or null string gives 0. Any other text gives
+                                                                                // its leading number, or 0 when it has none.
+                                                                                String s = ((String)base_Renamed).TrimStart();
+                                                                                int end = (s.Length > 0 && (s[0] == '-' || s[0] == '+')) ? 1 : 0;
+                                                                                while (end < s.Length && s[end] >= '0' && s[end] <= '9') end++;
+                                                                                int num;
+                                                                                return int.TryParse(s.Substring(0, end), out num) ? num : 0;
                                                                             }
                                                                             else
                                                                                 if (methodName.Equals("trim"))
