@@ -39,13 +39,13 @@ namespace v {
             return new Frame(runner, apt, debugger, stdOut, this);
         }
         /// <summary>
-        /// A root frame is its own caller, topmost frame and thread frame, and registers itself as
-        /// a thread with a new debugger.
+        /// A root frame has no caller, is its own topmost frame and thread frame, and registers
+        /// itself as a thread with a new debugger.
         /// </summary>
         public Frame(JVMRunner runner) {
             this.runner = runner;
             debugger = new MicroJVMDebugger();
-            this.caller = this;
+            this.caller = null;
             this.topMostFrame = this;
             this.threadFrame = this;
             debugger.AddThread(this, null);
@@ -520,7 +520,7 @@ namespace v {
                 return createDynamicType(name, "BoogieLib");
             } else if (name.StartsWith("lornedex.target.") || name.StartsWith("com.lornedex.") || name.StartsWith("lornedex.LornedexRunnable")) {
                 return createDynamicType(name, "LornedexLib");
-            } else if (name.StartsWith("Boojay.Lang") || name.StartsWith("lornedex.")) {
+            } else if (name.StartsWith("Boojay.Lang") || (name.StartsWith("lornedex.") && !name.StartsWith("lornedex.android"))) {
                 // lornedex.boogie.Array maps to the .NET ArrayImpl type rather than a BELNONOR library
                 // type.
                 if (name.Equals("lornedex.boogie.Array")) {
@@ -796,7 +796,8 @@ namespace v {
                 } catch (v.exceptions.LornedexException) {
                     // A Java exception thrown by the called method goes on to this frame's handlers.
                     throw;
-                } catch (Exception) {
+                } catch (TargetInvocationException tie) when (tie.InnerException is v.exceptions.LornedexException) {
+                    throw tie.InnerException;
                 }
             }
         }
@@ -2243,7 +2244,7 @@ namespace v {
         /// </summary>
         private void op_multiNewArray(g.MULTIANEWARRAY multi) {
             g.Type type = multi.getType(cgen);
-            String typeName = type.ToString();
+            String typeName = type.Signature;
             int dims = multi.Dimensions;
             if (dims == 2) {
                 int val1 = popInteger();
@@ -2403,15 +2404,13 @@ namespace v {
                         if (signature.Equals("([B)V")) {
                             byte[] bytes = (byte[])stack[--stackPointer];
                             string value = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
-                            stackPointer--;
-                            stack[stackPointer++] = value;
+                            replaceOnStack(value);
                         } else if (signature.Equals("([BII)V")) {
                             int count = (int)stack[--stackPointer];
                             int offset = (int)stack[--stackPointer];
                             byte[] arr = (byte[])stack[--stackPointer];
                             string s = System.Text.Encoding.UTF8.GetString(arr, offset, count);
-                            stackPointer--;
-                            stack[stackPointer++] = s;
+                            replaceOnStack(s);
                         }
                         return true;
                     }
