@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 	{
 		public override string getJavaException()
 		{
-			string returnValue = "java/lang/IndexOutOfRangeException";
+			string returnValue = "java/lang/IndexOutOfBoundsException";
 			return returnValue;
 		}
 
