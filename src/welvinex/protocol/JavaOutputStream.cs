@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace welvinex.protocol
@@ -7,19 +8,22 @@ namespace welvinex.protocol
 	{
 		private byte[] buf;
 		private int pos;
+		private readonly object sync = new object();
 		
 		public JavaOutputStream() {
 			this.buf = new byte[1000];	
 		}
 		
 		public void write(int b) {
-			lock (buf) {
+			lock (sync) {
+				ensure(1);
 				buf[pos++] = (byte)(b & 0xFF);
 			}
 		}
 		
 		public void write(byte[] ba) {
-			lock (buf) {
+			lock (sync) {
+				ensure(ba.Length);
 				foreach (byte b in ba) {
 					buf[pos++] = (byte)(b & 0xFF);
 				}
@@ -27,7 +31,8 @@ namespace welvinex.protocol
 		}
 		
 		public void write(string c) {
-			lock (buf) {
+			lock (sync) {
+				ensure(c.Length);
 				for (int i = 0; i < c.Length; i++) {
 					// Each char is cut to its low byte, so only single-byte characters survive.
 					buf[pos++] = (byte)c[i];
@@ -37,13 +42,19 @@ namespace welvinex.protocol
 
 		public void flush() {
 		}
+
+		private void ensure(int extra) {
+			if (pos + extra > buf.Length) {
+				Array.Resize(ref buf, Math.Max(buf.Length * 2, pos + extra));
+			}
+		}
 		
 		/// <summary>
 		/// Sends everything buffered and resets the position, under the same lock as the writers.
 		/// </summary>
 		public void write(Stream s) {
 			if (pos != 0) {
-				lock (buf) {
+				lock (sync) {
 					s.Write(buf, 0, pos);
 					pos = 0;
 				}
