@@ -25,7 +25,7 @@ namespace welvinex.protocol
 		
 		public byte[] readByteArray() {
 			// Length is a single byte, so arrays hold at most 255 bytes.
-			int len = inStream.ReadByte();
+			int len = readByte(true);
 			int offset = 0;
 			byte[] array = new byte[len];
 			// Spins while the queue is shorter than the length, since Read returns only what is
