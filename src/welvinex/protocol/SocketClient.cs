@@ -70,6 +70,10 @@ namespace welvinex.protocol
 						int nb = stream.Read(b, 0, 1000);
 						if (nb != 0) {
 							inputStream.write(b, nb);
+						} else {
+							running = false;
+							clientSocket.Close();
+							break;
 						}
 					} catch (Exception e) {
 					}
