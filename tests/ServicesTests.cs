@@ -200,5 +200,61 @@ namespace BELNONOR.Tests
             Assert.Empty(BelnonorIODevice.EnumerateBELNONORDevices(true));
             Assert.Empty(BelnonorIODevice.EnumerateBELNONORLicenseProviders(true));
         }
+
+        // The WelviNex phone link as WelviNexActivity joins it: SocketClient fills a JavaInputStream
+        // and sends the JavaOutputStream each cycle; RemoteConnection reads and writes over them.
+        [Fact]
+        public void AByteArrayFromThePhoneWaitsForItsLengthToArrive()
+        {
+            var fromPhone = new welvinex.protocol.JavaInputStream();
+            var connection = new welvinex.protocol.RemoteConnection(fromPhone, new welvinex.protocol.JavaOutputStream());
+            var phone = new System.Threading.Thread(() => { System.Threading.Thread.Sleep(200); fromPhone.write(new byte[] { 3, 7, 8, 9 }, 4); });
+            phone.Start();
+
+            byte[] array = connection.readByteArray();
+
+            phone.Join();
+            Assert.Equal(new byte[] { 7, 8, 9 }, array);
+        }
+
+        [Fact]
+        public void AStringLongerThanTheSendBufferGoesOutWhole()
+        {
+            var toPhone = new welvinex.protocol.JavaOutputStream();
+            var connection = new welvinex.protocol.RemoteConnection(new welvinex.protocol.JavaInputStream(), toPhone);
+            string text = new string('x', 1500);
+
+            connection.writeString(text);
+            var wire = new MemoryStream();
+            toPhone.write(wire);
+
+            byte[] sent = wire.ToArray();
+            Assert.Equal(new byte[] { 1500 & 0xFF, 1500 >> 8 }, new[] { sent[0], sent[1] });
+            Assert.Equal(text, Encoding.ASCII.GetString(sent, 2, sent.Length - 2));
+        }
+
+        [Fact]
+        public void APhoneThatHangsUpIsNoLongerConnected()
+        {
+            var client = new welvinex.protocol.SocketClient();
+            client.startConnection();
+            try
+            {
+                for (int i = 0; i < 100 && !client.listening; i++) System.Threading.Thread.Sleep(20);
+                var phone = new System.Net.Sockets.TcpClient();
+                phone.Connect(System.Net.IPAddress.Loopback, 4444);
+                for (int i = 0; i < 100 && !client.isConnected(); i++) System.Threading.Thread.Sleep(20);
+                Assert.True(client.isConnected());
+
+                phone.Close();
+                for (int i = 0; i < 100 && client.isConnected(); i++) System.Threading.Thread.Sleep(20);
+
+                Assert.False(client.isConnected());
+            }
+            finally
+            {
+                client.quit();
+            }
+        }
     }
 }
