@@ -39,5 +39,54 @@ namespace BELNONOR.Tests
             Assert.NotEqual(model.getVoltageNode(1, 0), model.getVoltageNode(1, 1));
             Assert.Equal("?", model.getVoltageNode(3, 5));
         }
+
+        /// <summary>
+        /// A group that joins a pin of one net to a pin of another merges the two: the model keeps
+        /// one net, and its netlist lists each pin once.
+        /// </summary>
+        [Fact]
+        public void AGroupJoiningTwoNetsLeavesOneNet()
+        {
+            var map = new MemoryStream();
+            Group(map, 1, 0, "A", 2, 0, "A");
+            Group(map, 3, 0, "B", 4, 0, "B");
+            Group(map, 2, 0, "C", 3, 0, "C");
+            var model = new OpenBELNONORModel(null, 5);
+
+            model.Resolve(map.ToArray());
+
+            Assert.Single(model.Voltages);
+            Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(model.generateNetlist(), "<PIN ").Count);
+        }
+
+        /// <summary>
+        /// Where the decimal separator is a comma, a part's pin at a fractional place in its
+        /// drawing (SVG numbers use a point) still sits there: a link to it ends at that place.
+        /// </summary>
+        [Fact]
+        public void APinAtAFractionalPlaceIsReadAlikeInACommaLocale()
+        {
+            const string part = "<g id='LAMP'><rect x='0' y='0' width='40' height='20'/>" +
+                "<g id='Pin-1'><circle cx='0.25' cy='10.25' r='2'/></g></g>";
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var sheet = new Sheet();
+                var a = new Placed(1, sheet, part, 100, 50);
+                var b = new Placed(2, sheet, part, 200, 150);
+                sheet.g.appendComponent(a);
+                sheet.g.appendComponent(b);
+                sheet.Picture();
+
+                sheet.appendLink(a, 1, b, 1, true);
+
+                Assert.Contains("<line x1=\"100\" y1=\"60\" x2=\"200\" y2=\"160\"", sheet.getLinksSVG(0, false));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }

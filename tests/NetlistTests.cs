@@ -109,5 +109,21 @@ namespace BELNONOR.Tests
             Assert.Equal(text.Text, File.ReadAllText(file.LocalPath));
             app.CloseSolution();
         }
+
+        /// <summary>
+        /// Each net of the fab map has an id of its own.
+        /// </summary>
+        [Fact]
+        public void EachNetOfTheFabMapHasItsOwnId()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, Sheet);
+            string[] ids = sheet.generateFabMap().SelectNodes("//NET")
+                .Select(net => net.Attributes.GetNamedItem("id").Value).ToArray();
+            Assert.Equal(2, ids.Length);
+            Assert.NotEqual(ids[0], ids[1]);
+            app.SaveAll();
+            app.CloseSolution();
+        }
     }
 }
