@@ -126,5 +126,92 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
+
+        /// <summary>
+        /// The code component's DIP footprint, unselected in the Footprint row and then selected
+        /// again, is still there: the row keeps DIP.
+        /// </summary>
+        [Fact]
+        public void TheCodeComponentKeepsItsFootprintWhileNoneIsSelected()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, CodeSheet);
+            Component part = sheet.Breadboard.Components.ComponentList.Single(c => c != null);
+            PinOutEditorOk(part.Properties.getNamedProperty("PinOut"), "CHIP");
+            IopenBELNONORProperty footprint = part.Properties.getNamedProperty("Footprint");
+
+            footprint.Value = "";
+            footprint.Value = "DIP";
+
+            Assert.Equal("DIP", part.getPropertyValue("Footprint"));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
+        /// A function-from-file part playing a two-line file (the least it takes) drives its pin
+        /// with line 0 and loops there: the last line only marks the end of the loop.
+        /// </summary>
+        [Fact]
+        public void AFunctionFromFilePlaysATwoLineFileInALoop()
+        {
+            string csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(csv, "0,5\n0.05,0\n");
+            string sheetXml = @"<breadboard type=""Breadboard"">
+	<properties>
+	</properties>
+	<components>
+		<component>
+			<X>224</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.sim.components.Logic.Inverter</class>
+				<properties>
+				</properties>
+		</component>
+		<component>
+			<X>56</X>
+			<Y>56</Y>
+			<rotation>0</rotation>
+			<locked>False</locked>
+			<class>com.solvaria.openBELNONOR.cdk.FunctionFromFile</class>
+				<properties>
+					<property>
+						<name>Channels</name>
+						<value>1</value>
+					</property>
+					<property>
+						<name>File</name>
+						<value>" + System.Security.SecurityElement.Escape(csv) + @"</value>
+					</property>
+				</properties>
+		</component>
+	</components>
+	<links>
+	</links>
+</breadboard>
+";
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app, sheetXml);
+            Component[] parts = Shell.Parts(sheet);
+            Component player = parts.Single(c => c.Name.EndsWith(".FunctionFromFile"));
+            Shell.Wire(sheet, player, 1, parts.Single(c => c.Name.EndsWith(".Inverter")), 1);
+
+            Shell.BuildAndLaunch(app.CurrentSolution, sheet);
+            var model = (com.solvaria.openBELNONOR.OpenBELNONORModel)sheet.UI.OpenBELNONORModel;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (model.ElapsedTime < 0.3 && clock.ElapsedMilliseconds < 10000)
+                Application.DoEvents();
+            double level = player.Nets.getPin(1).Voltage;
+            double reached = model.ElapsedTime;
+            app.CurrentSolution.StopSim();
+            app.CurrentSolution.DisposeRuntime();
+            app.SaveAll();
+            app.CloseSolution();
+
+            Assert.True(reached >= 0.3, "the simulation reached " + reached + " s");
+            Assert.Equal(5.0, level);
+        }
     }
 }
