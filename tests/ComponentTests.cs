@@ -385,5 +385,95 @@ namespace BELNONOR.Tests
             }
             Assert.Equal(new[] { 0.0, 1.0, 0.0 }, probe.samples.ConvertAll(s => s.voltage));
         }
+
+        [Fact]
+        public void APullUpResistorOfOneAndAHalfOhmsWiresAndPullsItsNetHigh()
+        {
+            var sheet = new Sheet();
+            var pullup = new Placed(sheet, new com.solvaria.sim.components.Breadboard.Resistor1(), 0, 100, 100,
+                "Function", "pullup", "Resistance", "1.5");
+            var model = new OpenBELNONORModel(new Board(), 2);
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "N", "N" });
+            Wire(model, pullup);
+            var schedule = model.getScheduler;
+            schedule.initStep(); schedule.Sweep(0.001);
+            Assert.True(model.GetNet(1, 1).BooleanVoltage);
+        }
+
+        [Fact]
+        public void AnAdcAtFullScaleGivesTheHighestCode()
+        {
+            var sheet = new Sheet();
+            var adc = new Placed(sheet, new com.solvaria.sim.components.D2A.ADC(), 0, 100, 100);   // 8 bits
+            var model = new OpenBELNONORModel(new Board(), 10);
+            for (int n = 1; n <= 8; n++)
+                model.addLinks(new[] { 0, n + 1 }, new[] { n, 1 }, new[] { "D" + n, "D" + n });
+            model.addLinks(new[] { 0, 1 }, new[] { 9, 1 }, new[] { "A", "A" });
+            var input = new Source();
+            var errors = new OpenBELNONORWiringErrors();
+            adc.Part.wirePins(model.getComponentPins(0, adc.Part, adc.Part.PinCount), errors);
+            input.wirePins(model.getComponentPins(1, input, 1), errors);
+            var schedule = model.getScheduler;
+
+            input.Pin.Voltage = 1.0;
+            schedule.initStep(); schedule.Sweep(0.001);
+            for (int n = 1; n <= 8; n++)
+                Assert.True(model.GetNet(n + 1, 1).BooleanVoltage, "D" + n);
+        }
+
+        [Fact]
+        public void A555TimerAtDutyZeroStaysLow()
+        {
+            var sheet = new Sheet();
+            var timer = new Placed(sheet, new Timer555(), 1, 100, 100, "Period", "1", "Unit", "ms", "Duty", "0");
+            var model = new OpenBELNONORModel(new Board(), 2);
+            var scope = new Recorder();
+            model.addLinks(new[] { 1, 0 }, new[] { 1, 1 }, new[] { "OUT", "OUT" });
+            var errors = new OpenBELNONORWiringErrors();
+            scope.wirePins(model.getComponentPins(0, scope, 1), errors);
+            timer.Part.wirePins(model.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
+
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => model.ElapsedTime > 0.01));   // ten periods
+            }
+            finally
+            {
+                model.stopSim();
+            }
+            lock (scope.Levels)
+                Assert.DoesNotContain(scope.Levels, l => l.Value);
+        }
+
+        [Fact]
+        public void ADipSwitchSavedAtStopReopensWithTheSameSwitchesOn()
+        {
+            var dip = new Placed(new Sheet(), new Dip8(), 0, 100, 150);
+            dip.Part.mouseDown(1, 12, 30);   // a click on the first switch, measured as the sheet does from the drawing's left edge
+            dip.Part.halt();                 // Stop keeps the switches in the DIP property
+            string saved = dip.Properties.getNamedProperty("DIP").Value;
+
+            // The sheet reopened: the part is made again with the saved setting.
+            var again = new Placed(new Sheet(), new Dip8(), 0, 100, 150, "DIP", saved);
+            var model = new OpenBELNONORModel(new Board(), 3);
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "S1", "S1" });
+            model.addLinks(new[] { 0, 2 }, new[] { 8, 1 }, new[] { "S8", "S8" });
+            Wire(model, again);
+            var schedule = model.getScheduler;
+            schedule.initStep(); schedule.Sweep(0.001);
+            Assert.True(model.GetNet(1, 1).BooleanVoltage);
+            Assert.False(model.GetNet(2, 1).BooleanVoltage);
+        }
+
+        [Fact]
+        public void AMomentaryButtonWithOneLegUnwiredStops()
+        {
+            var button = new Placed(new Sheet(), new org.openBELNONOR.sim.components.userio.Momentary(), 0, 100, 100);
+            var model = new OpenBELNONORModel(new Board(), 2);
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "A", "A" });
+            Wire(model, button);
+            button.Part.halt();   // Stop halts every part on the sheet
+        }
 }
 }
