@@ -189,5 +189,249 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
+
+        // A test's own source on one net, to drive a part's inputs as another part would.
+        class Driver : com.solvaria.sim.OpenBELNONORComponent
+        {
+            public com.solvaria.interfaces.IOpenBELNONORVoltage Pin;
+            public override int PinCount => 1;
+            public override void wirePins(com.solvaria.interfaces.IopenBELNONORPortInterface portInterface, com.solvaria.interfaces.IopenBELNONORWiringErrors errors)
+            {
+                Pin = portInterface.getPin(1);
+                Pin.RegisterAsVoltageSource(this, 0.0);
+            }
+        }
+
+        /// <summary>
+        /// A model whose part 0 is the given part and whose parts 1.. are drivers, driver i + 1 on
+        /// the part's pin pins[i].
+        /// </summary>
+        static Driver[] Drive(com.solvaria.openBELNONOR.OpenBELNONORModel model, Placed part, params int[] pins)
+        {
+            for (int i = 0; i < pins.Length; i++)
+                model.addLinks(new[] { 0, i + 1 }, new[] { pins[i], 1 }, new[] { "N" + i, "N" + i });
+            var errors = new com.solvaria.openBELNONOR.OpenBELNONORWiringErrors();
+            part.Part.wirePins(model.getComponentPins(0, part.Part, part.Part.PinCount), errors);
+            var drivers = new Driver[pins.Length];
+            for (int i = 0; i < pins.Length; i++)
+            {
+                drivers[i] = new Driver();
+                drivers[i].wirePins(model.getComponentPins(i + 1, drivers[i], 1), errors);
+            }
+            return drivers;
+        }
+
+        static bool SamePicture(System.Drawing.Bitmap a, System.Drawing.Bitmap b)
+        {
+            for (int x = 0; x < a.Width; x++)
+                for (int y = 0; y < a.Height; y++)
+                    if (a.GetPixel(x, y) != b.GetPixel(x, y))
+                        return false;
+            return true;
+        }
+
+        /// <summary>
+        /// The Arduino TFT (an HD44780 text display) with increment entry mode: a space written
+        /// after return home lands on the first cell, and one written after a cursor shift left
+        /// lands on the cell just written, each blanking the A there.
+        /// </summary>
+        [Fact]
+        public void TheArduinoTftWritesAtHomeAfterReturnHomeAndOneCellBackAfterACursorShiftLeft()
+        {
+            var sheet = new Sheet();
+            var lcd = new Placed(sheet, new com.solvaria.sim.components.dsiplay.lcd.ArduinoTFT(), 0, 10, 10);
+            var model = new com.solvaria.openBELNONOR.OpenBELNONORModel(new Board(), 11);
+            // E, RS and D0..D7 (pins 1, 2, 4..11); R/W is left unwired, so every transfer writes.
+            Driver[] d = Drive(model, lcd, 1, 2, 4, 5, 6, 7, 8, 9, 10, 11);
+            var schedule = model.getScheduler;
+            double t = 0;
+            Action settle = () => { t += 0.001; schedule.initStep(); schedule.Sweep(t); };
+            Action<bool, int> send = (rs, value) =>
+            {
+                for (int bit = 0; bit < 8; bit++)
+                    d[2 + bit].Pin.BooleanVoltage = ((value >> bit) & 1) == 1;
+                d[1].Pin.BooleanVoltage = rs;
+                d[0].Pin.BooleanVoltage = true;
+                settle();
+                d[0].Pin.BooleanVoltage = false;
+                settle();
+            };
+            // A frame as the run loop makes it: the part updates its drawing, then the sheet paints.
+            Func<System.Drawing.Bitmap> frame = () => { lcd.Part.draw(); return sheet.Picture(); };
+
+            send(false, 0x06);                  // entry mode: increment
+            System.Drawing.Bitmap blank = frame();
+            send(true, 'A');
+            Assert.False(SamePicture(blank, frame()));
+            send(false, 0x02);                  // return home
+            send(true, ' ');
+            Assert.True(SamePicture(blank, frame()), "return home");
+            send(true, 'A');                    // on the second cell
+            send(false, 0x10);                  // cursor shift left
+            send(true, ' ');
+            Assert.True(SamePicture(blank, frame()), "cursor shift left");
+        }
+
+        /// <summary>
+        /// The MAX7219 bit-banged as LedControl does (16 bits, MSB first, latched by LOAD): with
+        /// decoding on, digit 0 written as 3 with its decimal point drives segments a and DP and
+        /// leaves e dark.
+        /// </summary>
+        [Fact]
+        public void TheMax7219ShowsADecodedDigitWithItsDecimalPoint()
+        {
+            var sheet = new Sheet();
+            var max = new Placed(sheet, new com.solvaria.sim.components.display.led.MAX7219(), 0, 100, 100);
+            var model = new com.solvaria.openBELNONOR.OpenBELNONORModel(new Board(), 7);
+            // Segments a (pin 14), e (21) and DP (22) each on a net of their own.
+            model.addLinks(new[] { 0, 4 }, new[] { 14, 1 }, new[] { "A", "A" });
+            model.addLinks(new[] { 0, 5 }, new[] { 21, 1 }, new[] { "E", "E" });
+            model.addLinks(new[] { 0, 6 }, new[] { 22, 1 }, new[] { "DP", "DP" });
+            // DIN (pin 1), LOAD (12) and CLK (13).
+            Driver[] d = Drive(model, max, 1, 12, 13);
+            com.solvaria.interfaces.IOpenBELNONORVoltage a = model.GetNet(4, 1), e = model.GetNet(5, 1), dp = model.GetNet(6, 1);
+            var schedule = model.getScheduler;
+            double t = 0;
+            Action settle = () => { t += 0.001; schedule.initStep(); schedule.Sweep(t); };
+            Action<int> write = word =>
+            {
+                d[1].Pin.BooleanVoltage = false;
+                settle();
+                for (int bit = 15; bit >= 0; bit--)
+                {
+                    d[0].Pin.BooleanVoltage = ((word >> bit) & 1) == 1;
+                    d[2].Pin.BooleanVoltage = true;
+                    settle();
+                    d[2].Pin.BooleanVoltage = false;
+                    settle();
+                }
+                d[1].Pin.BooleanVoltage = true;
+                settle();
+            };
+            write(0x0C01);      // shutdown register: normal operation
+            write(0x0901);      // decode mode: digit 0
+            write(0x0B00);      // scan limit: digit 0 only
+            write(0x0183);      // digit 0: 3 with the decimal point
+
+            model.startSim();
+            try
+            {
+                // The segments are driven a first, DP last.
+                Assert.True(WaitFor(() => dp.BooleanVoltage || e.BooleanVoltage), "no segment driven");
+                Assert.True(a.BooleanVoltage && dp.BooleanVoltage && !e.BooleanVoltage, "a " + a.BooleanVoltage + ", DP " + dp.BooleanVoltage + ", e " + e.BooleanVoltage);
+            }
+            finally
+            {
+                model.stopSim();
+            }
+        }
+
+        static bool WaitFor(Func<bool> condition)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.ElapsedMilliseconds > 10000) return false;
+                System.Threading.Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The sheet's screen as the model sees it when nothing on it has changed: it repaints,
+        /// running OnFrame on the model's thread, only when a part reports a change.
+        /// </summary>
+        class QuietBoard : com.solvaria.interfaces.IDirty
+        {
+            public Action OnFrame;
+            public bool Dirty() { OnFrame?.Invoke(); return false; }
+            public bool CheckDirty() => false;
+            public void RuntimeNotifications() { }
+            public void Render() { }
+        }
+
+        /// <summary>
+        /// An 8x8 LED matrix whose LED at column 1, row 1 is driven, then released: the sheet is
+        /// repainted once the LED has gone dark, and shows it dark.
+        /// </summary>
+        [Fact]
+        public void ADotMatrixLedGoesDarkOnTheSheetOnceItIsNoLongerDriven()
+        {
+            var sheet = new Sheet();
+            var matrix = new Placed(sheet, new com.solvaria.sim.components.display.led.DotMatrix8x8(), 0, 100, 50);
+            var board = new QuietBoard();
+            var model = new com.solvaria.openBELNONOR.OpenBELNONORModel(board, 3);
+            // Column 1 (pin 1) held low, row 1 (pin 9) driven high.
+            Driver[] d = Drive(model, matrix, 1, 9);
+            d[1].Pin.BooleanVoltage = true;
+
+            // The LED's hot spot as each repaint shows it (lit rgb(255,180,180), dark rgb(52,0,0));
+            // the first lit repaint releases the row.
+            int lamp = -1;
+            bool released = false;
+            board.OnFrame = () =>
+            {
+                using (var bmp = sheet.Picture())
+                    lamp = bmp.GetPixel(107, 56).R;
+                if (lamp == 255 && !released)
+                {
+                    released = true;
+                    d[1].Pin.BooleanVoltage = false;
+                }
+            };
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => released), "lit: lamp " + lamp);
+                Assert.True(WaitFor(() => lamp == 52), "released: lamp " + lamp);
+            }
+            finally
+            {
+                model.stopSim();
+            }
+        }
+
+        /// <summary>
+        /// A T6963 graphic LCD whose host fills its first four rows (auto write from address 0)
+        /// before the display is first painted, then sets the address pointer home, which
+        /// redraws the screen: the rows show black.
+        /// </summary>
+        [Fact]
+        public void AGraphicLcdKeepsWhatTheHostWritesBeforeItIsFirstPainted()
+        {
+            var sheet = new Sheet();
+            var lcd = new Placed(sheet, new com.solvaria.sim.components.display.lcd.T6963(), 0, 100, 100);
+            var model = new com.solvaria.openBELNONOR.OpenBELNONORModel(new Board(), 14);
+            // C/D (pin 4), /RD (5), /WR (6), /CE (15), /RST (16) and D0..D7 (7..14); /CE stays low.
+            Driver[] d = Drive(model, lcd, 4, 5, 6, 15, 16, 7, 8, 9, 10, 11, 12, 13, 14);
+            var schedule = model.getScheduler;
+            double t = 0;
+            Action settle = () => { t += 0.001; schedule.initStep(); schedule.Sweep(t); };
+            // A byte latched on the rising edge of /WR: a command with C/D high, else data.
+            Action<bool, int> send = (command, value) =>
+            {
+                d[0].Pin.BooleanVoltage = command;
+                for (int bit = 0; bit < 8; bit++)
+                    d[5 + bit].Pin.BooleanVoltage = ((value >> bit) & 1) == 1;
+                d[2].Pin.BooleanVoltage = true;
+                settle();
+                d[2].Pin.BooleanVoltage = false;
+                settle();
+            };
+            Action home = () => { send(false, 0); send(false, 0); send(true, 0x24); };   // address pointer 0
+            d[1].Pin.BooleanVoltage = true;     // /RD high
+            settle();
+
+            home();
+            send(true, 0xB0);                   // data auto write
+            for (int i = 0; i < 64; i++)
+                send(false, 0xFF);
+            send(true, 0xB2);                   // auto reset
+            sheet.Picture().Dispose();          // the first paint
+            home();
+            // The screen's top rows (rgb(120,154,13) where blank).
+            using (var bmp = sheet.Picture())
+                Assert.Equal(System.Drawing.Color.FromArgb(0, 0, 0).ToArgb(), bmp.GetPixel(200, 145).ToArgb());
+        }
     }
 }
