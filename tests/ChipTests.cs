@@ -61,6 +61,12 @@ namespace BELNONOR.Tests
                 Set(pin, false);
                 Settle();
             }
+
+            // The bench's own node on a net, as a bus master (Wire) writes packets onto it.
+            public IOpenBELNONORVoltage Pin(int pin)
+            {
+                return pins.getPin(pin);
+            }
         }
 
         [Fact]
@@ -322,6 +328,99 @@ namespace BELNONOR.Tests
                 Assert.True(def.PinCount == chip.PinCount, t.Name);
                 Assert.True(def.PinOut.Split(',').Length == chip.PinCount, t.Name);
             }
+        }
+
+        // A DS1307 (SDA=5, SCL=6) on the bench, which is the I2C master as Wire is: a write sends
+        // the register pointer and the data, a read asks for a count from the pointer.
+        static Bench Ds1307()
+        {
+            return new Bench(new com.solvaria.sim.components.rtc.DS1307(), new int[0], new[] { 5, 6 });
+        }
+
+        static void I2cWrite(Bench bench, params byte[] data)
+        {
+            bench.Pin(5).write("I2C_MASTER_WRITE", 0x68, data, 0, data.Length);
+            bench.Settle();
+        }
+
+        static byte[] I2cRead(Bench bench, byte pointer, int count)
+        {
+            I2cWrite(bench, pointer);
+            bench.Pin(5).write("I2C_MASTER_READ", 0x68, new byte[] { 0, (byte)count }, 0, 2);
+            bench.Settle();
+            Assert.Equal("I2C_SLAVE_WRITE", bench.Pin(5).getProtocol());
+            return bench.Pin(5).getData();
+        }
+
+        [Fact]
+        public void Ds1307HaltedByTheClockHaltBitReadsBackTheTimeItWasSetTo()
+        {
+            var bench = Ds1307();
+            // 10:45:45 with CH (bit 7 of the seconds), 24-hour mode, day 3, 15 June 2024.
+            byte[] time = { 0xC5, 0x45, 0x10, 0x03, 0x15, 0x06, 0x24 };
+            I2cWrite(bench, new byte[] { 0x00 }.Concat(time).ToArray());
+
+            Assert.Equal(time, I2cRead(bench, 0, 7));
+        }
+
+        [Fact]
+        public void Ds1307KeepsTwelveOClockInTwelveHourMode()
+        {
+            var bench = Ds1307();
+            // 12:30 PM: hour 12 with the 12-hour bit (0x40) and the PM bit (0x20).
+            I2cWrite(bench, 0x00, 0x00, 0x30, 0x72, 0x03, 0x15, 0x06, 0x24);
+            Assert.Equal(0x72, I2cRead(bench, 2, 1)[0]);
+
+            // 12:30 AM is half past midnight, not noon.
+            I2cWrite(bench, 0x00, 0x00, 0x30, 0x52, 0x03, 0x15, 0x06, 0x24);
+            Assert.Equal(0x52, I2cRead(bench, 2, 1)[0]);
+        }
+
+        [Fact]
+        public void Ds1307RamWrittenBeforeTheTimeLeavesTheClockRunning()
+        {
+            var bench = Ds1307();
+            I2cWrite(bench, 0x08, 0x55);
+
+            byte[] read = I2cRead(bench, 0, 9);
+            int year = DateTime.Now.Year % 100;
+            Assert.Equal((year / 10) << 4 | year % 10, read[6]);
+            Assert.Equal(0x55, read[8]);
+        }
+
+        // A port command of the uVM board (a sketch's PortIO call) waits on its own thread for the
+        // board's step, which the run loop makes a millisecond at a time.
+        static void OnBoard(com.solvaria.sim.components.uVM.uVM board, System.Action command)
+        {
+            var sketch = new System.Threading.Thread(() => command()) { IsBackground = true };
+            sketch.Start();
+            for (int ms = 0; ms < 2000 && sketch.IsAlive; ms++)
+            {
+                board.step(0.001, new OpenBELNONORStepInfoImpl());
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.False(sketch.IsAlive);
+        }
+
+        [Fact]
+        public void AnUnoBoardsPortSetsSeveralPinsAtOnceAndReadsItsWholePort()
+        {
+            // The Uno's port spans all 80 Arduino pins; D12 and D13 are header pins 13 and 14.
+            var board = new com.solvaria.sim.components.uVM.containers.ArduinoStandard(
+                System.IO.Path.GetTempPath(), new JvmTests.Console(), new Solution(null), null);
+            board.DevicePackage.Load();
+            board.propertyChanged();
+            var bench = new Bench(board, new int[0], new[] { 13, 14 });
+            var port = ((com.solvaria.sim.components.uVM.PortIOImplementation)board.createPortIO()).Ports[0];
+            port.setTime(board.createTime());
+
+            OnBoard(board, () => port.setPort(true, new[] { 12, 13 }));
+            Assert.True(bench.Get(13));
+            Assert.True(bench.Get(14));
+
+            int value = 0;
+            OnBoard(board, () => value = port.getPort());
+            Assert.Equal(0x3000, value & 0x3000);
         }
     }
 }
