@@ -231,6 +231,74 @@ namespace BELNONOR.Tests
             Assert.Equal((int)'Q', jvm.getStaticField("Api.upper"));
         }
 
+        // A sketch run on the Uno board until it sets "done", the board stepped as the run loop
+        // steps it; before that, once it sets "ready", typed is what the console sends it.
+        static void RunOnUno(JVMRunner jvm, UnoBench bench, string name, Keyboard keyboard = null, string typed = null)
+        {
+            jvm.getDebuggerInstance(bench.Board, null, null);
+            jvm.Start();
+            try
+            {
+                for (int ms = 0; ms < 3000 && !Equals(jvm.getStaticField(name + ".done"), 1); ms++)
+                {
+                    if (typed != null && Equals(jvm.getStaticField(name + ".ready"), 1))
+                    {
+                        keyboard.Listener.writeStdIn(typed);
+                        typed = null;
+                    }
+                    bench.Step();
+                    Thread.Sleep(1);
+                }
+            }
+            finally
+            {
+                jvm.stopSim();
+            }
+        }
+
+        // The console with its input side: what is typed goes to the listener the sketch's
+        // Serial registered, as the program's console passes it on.
+        internal class Keyboard : Console, IopenBELNONORExec
+        {
+            public IopenBELNONORExec Listener;
+            public new void addStdInListener(IopenBELNONORExec listener) { Listener = listener; }
+        }
+
+        [Fact]
+        public void HexAndOctalPrintsGiveTheirDigits()
+        {
+            // Serial.print formats with the sketch API's formatter, String(value, base) with the
+            // Arduino library's.
+            var console = new Console();
+            JVMRunner jvm = Load("Digits", "import solvaria.alriTor.boards.*;\n" +
+                "public class Digits extends BelnonorDUO {\n  static int done; static String text;\n" +
+                "  public void setup() {\n" +
+                "    Serial.begin(9600);\n" +
+                "    Serial.print(0, HEX); Serial.print(\",\"); Serial.print(0x1234, HEX); Serial.print(\",\"); Serial.print(0, OCT); Serial.println();\n" +
+                "    text = String(0, HEX) + \",\" + String(0x1234, HEX) + \",\" + String(0, OCT);\n" +
+                "    done = 1;\n  }\n}\n", console);
+            RunOnUno(jvm, new UnoBench(console), "Digits");
+            Assert.Contains("0,1234,0\r\n", console.Text);
+            Assert.Equal("0,1234,0", jvm.getStaticField("Digits.text"));
+        }
+
+        [Fact]
+        public void TypedNumberParsesUpToItsDecimalPointAndTheRestOfTheLineStaysReadable()
+        {
+            var keyboard = new Keyboard();
+            JVMRunner jvm = Load("Typed", "import solvaria.alriTor.boards.*;\n" +
+                "public class Typed extends BelnonorDUO {\n  static int ready; static int done; static int number; static String rest;\n" +
+                "  public void setup() { Serial.begin(9600); ready = 1; }\n" +
+                "  public void loop() {\n" +
+                "    if (done == 0 && Serial.available() > 0) { number = Serial.parseInt(); rest = Serial.readln(); done = 1; }\n" +
+                "    delay(1);\n  }\n}\n", keyboard);
+            RunOnUno(jvm, new UnoBench(keyboard), "Typed", keyboard, "12.5\n");
+            Assert.True(Equals(jvm.getStaticField("Typed.done"), 1), keyboard.Text);
+            Assert.Equal(12, jvm.getStaticField("Typed.number"));
+            // The point parseInt stopped at is the first character of the rest of the line.
+            Assert.Equal(".5", jvm.getStaticField("Typed.rest"));
+        }
+
         // The application as far as the board uses it: its platform toolkit, which makes XML
         // documents from the program's own embedded resources by the name asked for.
         class App : RealProxy
