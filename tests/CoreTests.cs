@@ -192,5 +192,27 @@ namespace BELNONOR.Tests
             app.SaveAll();
             app.CloseSolution();
         }
+
+        /// <summary>
+        /// A pipe's width as the properties panel hands it on: one with a decimal part is drawn
+        /// (and shown) as the whole number; after one the redraw cannot read, the next still redraws.
+        /// </summary>
+        [Fact]
+        public void APipeRedrawsForADecimalWidthAndAfterAnUnreadableOne()
+        {
+            var pipe = new com.solvaria.sim.components.Pipes.HorizontalPipe();
+            new Placed(new Sheet(), pipe, 1, 100, 100);
+            IopenBELNONORProperty width = pipe.Properties.getNamedProperty("Width");
+
+            width.Value = "3.0";
+            pipe.propertyChanged();
+            Assert.Equal("3", width.Value);
+
+            width.Value = "wide";
+            Assert.ThrowsAny<FormatException>(() => pipe.propertyChanged());
+            width.Value = "4.0";
+            pipe.propertyChanged();
+            Assert.Equal("4", width.Value);
+        }
     }
 }

@@ -670,6 +670,73 @@ namespace BELNONOR.Tests
                 jvm.stopSim();
             }
         }
+
+        [Fact]
+        public void StringsMadeFromBytesInALoopLeaveNothingBehindOnTheStack()
+        {
+            // Each new String(bytes) takes the place of its NEW: 200 of them overflow the
+            // operand stack (100 entries) where one is left behind each time.
+            JVMRunner jvm = Run("Words",
+                "static String word; static String part;\n" +
+                "public void setup() {\n" +
+                "  byte[] raw = { 112, 105, 110, 115 };\n" +
+                "  for (int i = 0; i < 200; i++) { word = new String(raw); part = new String(raw, 1, 2); }\n" +
+                "  done = 1;\n" +
+                "}");
+            Assert.Equal("pins", jvm.getStaticField("Words.word"));
+            Assert.Equal("in", jvm.getStaticField("Words.part"));
+        }
+
+        [Fact]
+        public void AClassAndItsSuperclassMayImplementTheSameInterface()
+        {
+            JVMRunner jvm = Run("Both",
+                "static int area;\n" +
+                "public void setup() { Shape s = new Square(3); area = s.area(); done = 1; }",
+                "interface Shape { int area(); }\n" +
+                "class Rect implements Shape { int w; Rect(int w) { this.w = w; } public int area() { return 2 * w; } }\n" +
+                "class Square extends Rect implements Shape { Square(int w) { super(w); } public int area() { return w * w; } }\n");
+            Assert.Equal(9, jvm.getStaticField("Both.area"));
+        }
+
+        [Fact]
+        public void ABooleanArrayArgumentReachesTheMethodWithTheArgumentAfterIt()
+        {
+            JVMRunner jvm = Run("Flags",
+                "static int total;\n" +
+                "static int count(boolean[] flags, int extra) { int n = extra; for (int i = 0; i < flags.length; i++) if (flags[i]) n++; return n; }\n" +
+                "public void setup() {\n" +
+                "  boolean[] f = new boolean[3]; f[1] = true;\n" +
+                "  total = count(f, 10);\n" +
+                "  done = 1;\n" +
+                "}");
+            Assert.Equal(11, jvm.getStaticField("Flags.total"));
+        }
+
+        [Fact]
+        public void TheCompletionStubOfACompiledSketchDeclaresEachParameterWithItsJavaType()
+        {
+            // The sketch's class files as ExportRPC writes them, which is the form the Boogie
+            // editor hands to the converter for code completion.
+            string dir = Path.Combine(Path.GetTempPath(), "belnonor-jvm-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Typed.java");
+            File.WriteAllText(file, "import solvaria.alriTor.boards.*;\n" +
+                "public class Typed extends BelnonorDUO {\n" +
+                "  public void show(boolean on, int[][] grid, String[] names, short[] few, int last) { int x = last; }\n" +
+                "  public String[] names() { String[] n = new String[1]; return n; }\n" +
+                "}\n");
+            var compiler = new JavaCompilerService();
+            Assert.Equal(JavaCompilerService.RESPONSE_JAVACLASS_OK, compiler.CompileJavaClassFile(new List<string> { file }, new Licences(), false, null));
+            string rpc = JVMRunner.ExportRPC(null, compiler, new[] { file }, dir, "9600");
+
+            JavaSourceDef stub = AlriTorConverter.CreateJavaSourceStub(File.ReadAllBytes(rpc), "Completion", "show", "x.");
+            Assert.NotNull(stub);
+            string source = stub.Source();
+            Assert.Contains("public void show(boolean on,int[][] grid,java.lang.String[] names,int[] few,int last){", source);
+            Assert.Contains("public java.lang.String[] names(){", source);
+            Assert.Contains("return null; }", source);
+        }
     }
 
     [Collection("Application")]
