@@ -44,7 +44,6 @@ namespace com.solvaria.openBELNONOR
         public int netIndex_;
 
         private int myRuntimeFlags;
-        private int static_New_id;
         private int id_;
 
         private IopenBELNONORInterface _changeMaker;

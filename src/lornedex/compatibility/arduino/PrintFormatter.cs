@@ -120,7 +120,7 @@ namespace lornedex.compatibility.arduino
 			// The buffer is sized to the number of hex digits the value needs.
 			if ((uint) val > 0xf)
 			{
-				buf = new sbyte[hexDigits(val)];
+				buf = new sbyte[System.Convert.ToString(val, 16).Length];
 			}
 			else
 			{
@@ -142,17 +142,6 @@ namespace lornedex.compatibility.arduino
 			} while (val != 0);
 
 			return new string(SupportClass.ToCharArray(SupportClass.ToByteArray(buf)));
-		}
-
-		private static int hexDigits(int val)
-		{
-			int n = 1;
-			uint u = (uint) val;
-			while ((u >>= 4) != 0)
-			{
-				n++;
-			}
-			return n;
 		}
 
 		public virtual void print(int val, int format)

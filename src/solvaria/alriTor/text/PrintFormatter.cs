@@ -128,12 +128,7 @@ namespace solvaria.alriTor.text
 			sbyte[] chars;
 			if (val > 0xf || val < 0)
 			{
-				int digits = 2;
-				for (uint rest = (uint) val >> 8; rest != 0; rest >>= 4)
-				{
-					digits++;
-				}
-				chars = new sbyte[digits];
+				chars = new sbyte[System.Convert.ToString(val, 16).Length];
 			}
 			else
 			{

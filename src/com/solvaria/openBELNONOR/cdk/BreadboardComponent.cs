@@ -1434,21 +1434,12 @@ namespace com.solvaria.openBELNONOR.cdk
                 {
                     continue;
                 }
-                string val = escapeXmlAttribute(cp.Value);
+                string val = System.Security.SecurityElement.Escape(cp.Value);
                 s += "<PROPERTY name=\"" + nm + "\" value=\"" + val + "\" />";
             }
 
             s += "</propBag>";
             return s;
-        }
-
-        private static string escapeXmlAttribute(string v)
-        {
-            if (v == null)
-            {
-                return v;
-            }
-            return v.Replace("&", "&amp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;");
         }
 
         public override void initialise()
