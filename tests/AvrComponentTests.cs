@@ -16,7 +16,7 @@ using static BELNONOR.Tests.TestBench;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// The AVR component (issue 11). Each part is made as the core makes a placed part (Component
+    /// The AVR component. Each part is made as the core makes a placed part (Component
     /// with its ReferenceClass: the part built on its properties and an SVG on the sheet, then
     /// propertyChanged and initSVGRenderer), the nets resolved into an OpenBELNONORModel, each part
     /// wired with the pins the model hands it, and the model's run loop started as LaunchRuntime

@@ -12,7 +12,7 @@ using Xunit;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// The application core (issue 5): the undo and redo stacks of a design sheet, on the sheet a
+    /// The application core: the undo and redo stacks of a design sheet, on the sheet a
     /// breadboard query makes (a DesignSheet without a window); a breadboard sheet's file loaded,
     /// saved and reloaded, run, and edited through the clipboard, in the running application.
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// Files dropped on a breadboard (issue 19), through the drop handler the sheet hangs on its
+    /// Files dropped on a breadboard, through the drop handler the sheet hangs on its
     /// drawing; and the code-snippet toolbox of an Arduino source sheet, in the running
     /// application.
     /// </summary>

@@ -15,8 +15,8 @@ using Xunit;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// The logic analyser (.VLI) and the pin trace logger (.VLG) on a running breadboard (issue
-    /// 22): a 555 (C 1u, R1 = R2 = 10k: high ln2 C (R1 + R2), low ln2 C R2) and a switch from VDD
+    /// The logic analyser (.VLI) and the pin trace logger (.VLG) on a running breadboard: a
+    /// 555 (C 1u, R1 = R2 = 10k: high ln2 C (R1 + R2), low ln2 C R2) and a switch from VDD
     /// to a pull-down, each watched by a probe T and S of both instruments. The sheets join the
     /// solution as the program adds them, the instruments are dropped into the panes of the
     /// three-pane layout, and the runtime is built and launched as RunSim does after its checks

@@ -15,7 +15,7 @@ using static BELNONOR.Tests.TestBench;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// The PIC part (issue 13). The PIC classes are internal: like ReferenceClass, the tests create
+    /// The PIC part. The PIC classes are internal: like ReferenceClass, the tests create
     /// them by class name and then talk to them through the public interfaces the program uses
     /// (IopenBELNONORInterface for the breadboard, IDebugee for the debugger).
     /// </summary>
@@ -45,7 +45,7 @@ namespace BELNONOR.Tests
         }
 
         // ---- The PIC core: compiled once the core is in the build (it needs UART from the
-        // component base, issue 4, and AppEngine.HEXReaderService, issue 15). ----
+        // component base, and AppEngine.HEXReaderService). ----
 
         static IopenBELNONORInterface NewVoltageOwner()
         {

@@ -10,7 +10,7 @@ using Xunit;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// The sheets around a running sketch (issue 26): the serial monitor, the Arduino editor's
+    /// The sheets around a running sketch: the serial monitor, the Arduino editor's
     /// prompts filled from the wired nets, and the layout of the view panes.
     /// </summary>
     [Collection("Application")]

@@ -9,7 +9,7 @@ using Xunit;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// The shell (issue 6): the application with its main window, driven as the user drives it
+    /// The shell: the application with its main window, driven as the user drives it
     /// through the menus; dialogs that block are filled in as their OK would leave them.
     /// </summary>
     [Collection("Application")]

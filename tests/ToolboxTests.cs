@@ -10,7 +10,7 @@ using Xunit.Abstractions;
 namespace BELNONOR.Tests
 {
     /// <summary>
-    /// The breadboard toolbox (issue 18): each part TOOLBOX.XML lists is placed on a new sheet as
+    /// The breadboard toolbox: each part TOOLBOX.XML lists is placed on a new sheet as
     /// its button places it, and a sheet holding a PIC is saved and reopened.
     /// </summary>
     [Collection("Application")]
