@@ -512,9 +512,9 @@ namespace BELNONOR
 					theStartupProject = AddProject(new Uri(this.SolutionDirectory, Strings.Replace(projXml.FirstChild.Value, "%20", " ", 1, -1, Microsoft.VisualBasic.CompareMethod.Binary)));
 				}
 			}
-			foreach (BELNONORProject thetty in Projects)
+			foreach (BELNONORProject project in Projects)
 			{
-				thetty.PostLoad();
+				project.PostLoad();
 			}
 			
 			
@@ -1185,10 +1185,10 @@ namespace BELNONOR
 		{
 			bool isChanged = false;
 			
-			foreach (BELNONORProject thevbb in Projects)
+			foreach (BELNONORProject project in Projects)
 			{
 				// Non-short-circuit | so IsChanged is called on every project.
-				isChanged = isChanged | thevbb.IsChanged();
+				isChanged = isChanged | project.IsChanged();
 			}
 			
 			if (BELNONORCore.BELNONORApp.CurrentPerspective.SupportsSave & isChanged)

@@ -274,9 +274,9 @@ namespace BELNONOR
                         // the last character is left out.
                         int endPosition = errorLine.Length - 1;
                         int l1 = startPosition;
-                        int afg = errorLine.Length - 1;
+                        int lastIndex = errorLine.Length - 1;
                         int x = l1;
-                        for (x = l1; x <= afg; x++)
+                        for (x = l1; x <= lastIndex; x++)
                         {
                             if (errorLine[x] == ' ')
                             {

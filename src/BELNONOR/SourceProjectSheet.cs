@@ -1772,9 +1772,9 @@ namespace BELNONOR
 		{
 			var errors = new System.CodeDom.Compiler.CompilerErrorCollection();
 
-			foreach (ICompilerError bitt in errorMap)
+			foreach (ICompilerError compilerError in errorMap)
 			{
-				var error = new System.CodeDom.Compiler.CompilerError(bitt.File, bitt.Line, bitt.Column, System.Convert.ToString(1), bitt.Description);
+				var error = new System.CodeDom.Compiler.CompilerError(compilerError.File, compilerError.Line, compilerError.Column, System.Convert.ToString(1), compilerError.Description);
 				errors.Add(error);
 			}
 
