@@ -180,13 +180,12 @@ namespace BELNONOR
                 // and the wait returns at once.
                 WaitForSingleObject(lProcInfo.hProcess, 5000); 
 
-                int memmm = hPipeRead;
                 string readBuffer = Conversions.ToString(0);
             int a = 0, bufferAvail =0;
-                int memmm2 = default;
+                int bytesLeftThisMessage = default;
                 // Called with a buffer size of 0, so nothing is copied; the call only reports in
                 // bufferAvail how many bytes are waiting.
-                PeekNamedPipe(memmm, ref readBuffer, a, ref a, ref bufferAvail, ref memmm2);
+                PeekNamedPipe(hPipeRead, ref readBuffer, a, ref a, ref bufferAvail, ref bytesLeftThisMessage);
                 if (bufferAvail > 0)
                 {
                     // The buffer is pre-filled to bufferAvail characters because ReadFile writes
