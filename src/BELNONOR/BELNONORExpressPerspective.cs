@@ -23,7 +23,7 @@ namespace BELNONOR
 		/// The bitmap, watermark and icon strings have a namespace prefix form; the robot argument
 		/// is passed as null, not "False".
 		/// </summary>
-		public BELNONORExpressPerspective() : base(PERSPECTIVE_NAME, "BELNONOR.FileBrowser_BELNONOR_NET.bmp", "BELNONOR.BELNONOR.WATERMARK.GIF", "BELNONOR.BELNONOR24x24.bmp", (string)null, DEFAULT_WORKING_DIRECTORY, "BELNONORExpress.xml", 1)
+		public BELNONORExpressPerspective() : base(PERSPECTIVE_NAME, "BELNONOR.FileBrowser_BELNONOR_NET.bmp", "BELNONOR.BELNONOR.WATERMARK.GIF", "BELNONOR.BELNONOR24x24.bmp", null, DEFAULT_WORKING_DIRECTORY, "BELNONORExpress.xml", 1)
 		{
 		}
 

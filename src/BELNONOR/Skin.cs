@@ -856,7 +856,7 @@ private void selectionHandler(object sender, TreeViewEventArgs e)
 	{
 		myIconImageList = new ImageList();
 		// Magenta pixels are drawn as transparent in these lists.
-		myIconImageList.TransparentColor = Color.FromArgb(((int) 255), ((int) 0), ((int) 255));
+		myIconImageList.TransparentColor = Color.FromArgb(255, 0, 255);
 		myIconImageList.ImageSize = new Size( ToolbarIconSize,  ToolbarIconSize);
 
 		XmlNodeList nodes = myIconDoc.SelectNodes("//PROJECT-ICONS/ICON");
@@ -877,7 +877,7 @@ private void selectionHandler(object sender, TreeViewEventArgs e)
 		
 		// LARGE ICONS
         myLargeIconImageList = new ImageList();
-		myLargeIconImageList.TransparentColor = Color.FromArgb(((int) 255), ((int) 0), ((int) 255));
+		myLargeIconImageList.TransparentColor = Color.FromArgb(255, 0, 255);
 		// Large icons are shown at 64 wide by 25 high, whatever the source size.
 		myLargeIconImageList.ImageSize = new Size( 64,  25);
 		

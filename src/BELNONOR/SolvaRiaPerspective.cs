@@ -11,7 +11,7 @@ namespace BELNONOR
 		private const string PERSPECTIVE_NAME = "SolvaRia";
 		private const string DEFAULT_WORKING_DIRECTORY = "My BELNONOR Projects";
 
-		public SolvaRiaPerspective(IPlatformToolkit toolkit) : base(PERSPECTIVE_NAME, "FileBrowser_BELNONOR.bmp", "WATERMARK.GIF", "BELNONOR24x24.bmp", (string)null, DEFAULT_WORKING_DIRECTORY, "SolvaRia.xml", 3)
+		public SolvaRiaPerspective(IPlatformToolkit toolkit) : base(PERSPECTIVE_NAME, "FileBrowser_BELNONOR.bmp", "WATERMARK.GIF", "BELNONOR24x24.bmp", null, DEFAULT_WORKING_DIRECTORY, "SolvaRia.xml", 3)
 		{
 		}
 	}

@@ -134,20 +134,20 @@ namespace BELNONOR
         public void SelectDefaultDesign(DesignSheet design)
         {
 
-            if ((object)design is BreadboardSheetWindowsDesktop)
+            if (design is BreadboardSheetWindowsDesktop)
             {
                 this.views[0].SelectView(design, null);
                 this.views[1].SelectView(design, null);
                 this.views[2].SelectView(design, null);
             }
 
-            if ((object)design is SourceProjectSheet)
+            if (design is SourceProjectSheet)
             {
                 this.views[1].SelectView(design, null);
                 this.views[2].SelectView(design, null);
             }
 
-            if ((object)design is NotesDesignSheet)
+            if (design is NotesDesignSheet)
             {
                 this.views[2].SelectView(design, null);
             }
@@ -288,7 +288,7 @@ namespace BELNONOR
             public DesignSheet GetDefaultDesign()
             {
                 // The perspective's pane, or where that pane is empty the first pane with a sheet.
-                DesignSheet design = this.view[(int)BELNONORCore.BELNONORApp.CurrentPerspective.DefaultViewPanel];
+                DesignSheet design = this.view[BELNONORCore.BELNONORApp.CurrentPerspective.DefaultViewPanel];
                 for (int i = 0; design == null && i < this.view.Length; i++)
                 {
                     design = this.view[i];

@@ -201,14 +201,14 @@ namespace BELNONOR.SheetEditors.Instruments
                             // Red dashed line marks level 1.0 inside the widened range, shown only
                             // once the maximum has grown past 1.0.
                             double maxOffset = (-(dy - 2.0) * (1.0 - probe.MinRange)) / (probe.MaxRange - probe.MinRange);
-                            g.DrawLine(maxPen, (int) Math.Round(left), (int) Math.Round((double)(top + maxOffset)), (int) Math.Round(right), (int) Math.Round((double)(top + maxOffset)));
+                            g.DrawLine(maxPen, (int) Math.Round(left), (int) Math.Round(top + maxOffset), (int) Math.Round(right), (int) Math.Round(top + maxOffset));
                         }
                         if (probe.MinRange != 0.0)
                         {
                             // Green dashed line marks level 0, shown only when the minimum has
                             // moved off 0.
                             double minOffset = (-(dy - 2.0) * (0.0 - probe.MinRange)) / (probe.MaxRange - probe.MinRange);
-                            g.DrawLine(minPen, (int) Math.Round(left), (int) Math.Round((double)(top + minOffset)), (int) Math.Round(right), (int) Math.Round((double)(top + minOffset)));
+                            g.DrawLine(minPen, (int) Math.Round(left), (int) Math.Round(top + minOffset), (int) Math.Round(right), (int) Math.Round(top + minOffset));
                         }
                     }
                 }

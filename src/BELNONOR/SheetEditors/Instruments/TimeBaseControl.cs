@@ -122,7 +122,7 @@ namespace BELNONOR.SheetEditors.Instruments
                 {
                     value *= 0.001;
                 }
-                return (double) value;
+                return value;
             }
         }
 
