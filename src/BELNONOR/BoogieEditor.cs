@@ -515,8 +515,7 @@ namespace BELNONOR
         }
         public string Build(string lornedex, string[] files, bool targetEmbedded)
         {
-            string retval = default;
-            return retval;
+            return default;
         }
         /// <summary>
         /// Inserts a snippet through the clipboard and Paste. The user's clipboard contents are

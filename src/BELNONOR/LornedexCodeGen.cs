@@ -222,8 +222,7 @@ namespace BELNONOR
                 String aFile = files[0];
                 String filenameonly = BELNONORCore.removePath(ref aFile);
                 files[0] = aFile;
-                var result = Utilities.removeExtension(ref filenameonly);
-                return result;
+                return Utilities.removeExtension(ref filenameonly);
             }
             foreach (string fname in files)
             {

@@ -18,16 +18,14 @@ namespace BELNONOR
         {
             // The caller passes a 0-based index, and the 1 added here maps it onto the 1-based
             // list.
-            string name = myMRUList[checked(index + 1)];
-            return name;
+            return myMRUList[checked(index + 1)];
         }
 
         public List RecentlyUsed
         {
             get
             {
-                List l = myMRUList;
-                return l;
+                return myMRUList;
             }
         }
 

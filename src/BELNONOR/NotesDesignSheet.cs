@@ -119,8 +119,7 @@ namespace BELNONOR {
         public override string ToXml(bool snapShot) {
             // Both name and text are escaped so markup characters survive the round trip through
             // Load.
-            var xml = "<DESIGN type=\"Text Notes\" name=\"" + SecurityElement.Escape(name) + "\"><TEXT>" + SecurityElement.Escape(text.Text) + "</TEXT></DESIGN>";
-            return xml;
+            return "<DESIGN type=\"Text Notes\" name=\"" + SecurityElement.Escape(name) + "\"><TEXT>" + SecurityElement.Escape(text.Text) + "</TEXT></DESIGN>";
         }
     }
 }

@@ -282,8 +282,7 @@ namespace BELNONOR
 		private XmlNode getSheetTypeNode(string sheetType)	
 		{
 			
-			XmlNode sheetTypeNode = myDoc.SelectSingleNode("//SHEET-TYPES//SHEET[@name =\"" + sheetType + "\"]");
-						return sheetTypeNode; }
+			return myDoc.SelectSingleNode("//SHEET-TYPES//SHEET[@name =\"" + sheetType + "\"]"); }
 			   
 		    
 		
@@ -297,7 +296,7 @@ namespace BELNONOR
 	    public int getSheetViewPort (string sheetType)
 	    {
 		
-		var viewPort = getSheetTypeNode(sheetType).Attributes.GetNamedItem("viewPanel").Value; int result = (int) Math.Round(Conversion.Val(viewPort)); return result; 
+		var viewPort = getSheetTypeNode(sheetType).Attributes.GetNamedItem("viewPanel").Value; return (int) Math.Round(Conversion.Val(viewPort)); 
 		
 	    }
 		

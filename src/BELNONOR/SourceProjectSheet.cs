@@ -418,8 +418,7 @@ namespace BELNONOR
 
 		private string getAttribute(System.Xml.XmlDocument xml, string attribute)
 		{
-			string function = null;
-			return function;
+			return null;
 		}
 
 		public string ClassPath
@@ -1952,8 +1951,7 @@ namespace BELNONOR
         private string[] getLibraries(string[] srcFiles, ref string constants)
         {
 
-            string[] includes = null;
-            return includes;
+            return null;
         }
 
 		private void saveChangesBeforeBuild()

@@ -115,8 +115,7 @@ namespace BELNONOR
 		{
 			// The bit must be in the range 0 to 32 or the lookup throws. Bits 31 and 32 read as
 			// zero in the cache, so testing them always returns false.
-			var output = (testByte & cache[bit]) != 0;
-			return output;
+			return (testByte & cache[bit]) != 0;
 		}
 		public static object boolean2RailVoltage(ref bool v)
 		{
@@ -147,27 +146,23 @@ namespace BELNONOR
 		}
 		public static bool PinIsOpenCircuit(ref double pinval)
 		{
-			var output = pinval == -99998d;
-			return output;
+			return pinval == -99998d;
 		}
 		public static bool PinIsUndetermined(ref double pinval)
 		{
-			var output = pinval == -99999d;
-			return output;
+			return pinval == -99999d;
 		}
 		public static bool PinIsSet(ref double pinval)
 		{
 			// Only the undetermined sentinel counts as unset, so an open-circuit pin reports as
 			// set.
-			var output = !(pinval == -99999d);
-			return output;
+			return !(pinval == -99999d);
 		}
 		public static bool risingEdge(ref bool A, ref bool b)
 		{
 			// A is the previous level and b is the current one. The result is true only for a
 			// low-to-high change.
-			var output = !A & b;
-			return output;
+			return !A & b;
 		}
 		public static bool testBool(ref object nval)
 		{
@@ -325,16 +320,14 @@ namespace BELNONOR
 
 		public static object distance(ref object X1, ref object X2, ref object Y1, ref object Y2)
 		{
-			object output = Math.Sqrt(Conversions.ToDouble(Operators.AddObject(Operators.ExponentObject(Operators.SubtractObject(X1, X2), 2), Operators.ExponentObject(Operators.SubtractObject(Y1, Y2), 2))));
-			return output;
+			return Math.Sqrt(Conversions.ToDouble(Operators.AddObject(Operators.ExponentObject(Operators.SubtractObject(X1, X2), 2), Operators.ExponentObject(Operators.SubtractObject(Y1, Y2), 2))));
 		}
 		public static string getFilenameFromFormattedFilename(string formattedFilename)
 		{
 			//format is Circuits\[Album]Filename
 			int sqend = Strings.InStr(formattedFilename, "]", CompareMethod.Binary);
 			// With no ']', InStr returns 0 and the whole string is returned.
-			string output = Strings.Right(formattedFilename, Strings.Len(formattedFilename) - sqend);
-			return output;
+			return Strings.Right(formattedFilename, Strings.Len(formattedFilename) - sqend);
 		}
 		public static string getProjectFromFormattedFilename(string formattedFilename)
 		{
@@ -344,8 +337,7 @@ namespace BELNONOR
 		}
 		public static string getNameFromFormattedFilename(string formattedFilename)
 		{
-			string output = default(string);
-			return output;
+			return default(string);
 		}
 		public static string extractFilename(object formattedFilename)
 		{
@@ -463,15 +455,13 @@ namespace BELNONOR
 			while (Operators.CompareString(Strings.Left(removeFromMe, 1), "\"", false) == 0 & Operators.CompareString(Strings.Right(removeFromMe, 1), "\"", false) == 0) {
 				removeFromMe = Strings.Mid(removeFromMe, 2, Math.Max(Strings.Len(removeFromMe) - 2, 0));
 			}
-			var output = removeFromMe;
-			return output;
+			return removeFromMe;
 		}
 		public static bool isAJarFile(ref string filename)
 		{
 			// The match is case-insensitive and can occur anywhere in the name, not only at the
 			// end.
-			bool output = Strings.InStr(1, filename, ".jar", CompareMethod.Text) > 0;
-			return output;
+			return Strings.InStr(1, filename, ".jar", CompareMethod.Text) > 0;
 		}
 		public static string getFileExtension(ref string path)
 		{

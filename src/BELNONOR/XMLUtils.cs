@@ -43,8 +43,7 @@ namespace BELNONOR
         public static XmlNode createElementNode(ref XmlDocument xmlDom, ref string name)
         {
 
-            XmlNode xmlElement = xmlDom.CreateNode(System.Xml.XmlNodeType.Element, name, "");
-            return xmlElement;
+            return xmlDom.CreateNode(System.Xml.XmlNodeType.Element, name, "");
         }
 
         public static XmlNode appendChild(ref XmlNode parent, ref XmlNode child)

@@ -19,8 +19,7 @@ namespace BELNONOR
             get
             {
                 // Clock is always present because the constructor adds it.
-                object clock = RuntimeHelpers.GetObjectValue(myPreferences.get_ItemData(myPreferences.get_IsInList(PREF_CLOCK)));
-                return clock;
+                return RuntimeHelpers.GetObjectValue(myPreferences.get_ItemData(myPreferences.get_IsInList(PREF_CLOCK)));
             }
 
             set

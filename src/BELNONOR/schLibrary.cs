@@ -64,8 +64,7 @@ namespace BELNONOR
         {
             // Reads the text of the first "identifier" child. A library without that element or
             // without text throws a NullReferenceException.
-            string functionReturnValue = Lib.SelectSingleNode("identifier").FirstChild.Value;
-            return functionReturnValue;
+            return Lib.SelectSingleNode("identifier").FirstChild.Value;
         }
 
         private string getCellName(ref XmlNode cell)
@@ -76,8 +75,7 @@ namespace BELNONOR
             // afterwards. Loading this cell's name therefore changes the document itself.
             string name = Utilities.removequotes(ref nodeValue);
             textNode.Value = nodeValue;
-            string functionReturnValue = name;
-            return functionReturnValue;
+            return name;
         }
 
         public List getSchematicList(string libName)
@@ -101,23 +99,20 @@ namespace BELNONOR
 
         public XmlNode getSchematicSVG(string libraryName, string schematicName)
         {
-            XmlNode functionReturnValue = getCell(libraryName, schematicName).SelectSingleNode("svg");
-            return functionReturnValue;
+            return getCell(libraryName, schematicName).SelectSingleNode("svg");
         }
 
         private XmlNode getLibrary(string libName)
         {
             // Stored names keep their surrounding double quotes, so the name is wrapped in quotes
             // to match. A name that contains a single quote breaks the XPath expression.
-            XmlNode functionReturnValue = this.myDOM.DocumentElement.SelectSingleNode("library[libraryheader/nameinformation/primaryname/stringtoken = '\"" + libName + "\"']");
-            return functionReturnValue;
+            return this.myDOM.DocumentElement.SelectSingleNode("library[libraryheader/nameinformation/primaryname/stringtoken = '\"" + libName + "\"']");
         }
 
         public XmlNode getCell(string libName, string cellName)
         {
             // Returns null when the cell is missing, but throws when the library is missing.
-            XmlNode functionReturnValue = this.getLibrary(libName).SelectSingleNode("cell[cellheader/nameinformation/primaryname/stringtoken = '\"" + cellName + "\"']");
-            return functionReturnValue;
+            return this.getLibrary(libName).SelectSingleNode("cell[cellheader/nameinformation/primaryname/stringtoken = '\"" + cellName + "\"']");
         }
 
         /// <summary>
@@ -132,16 +127,14 @@ namespace BELNONOR
             {
                 node.ParentNode.RemoveChild(node);
             }
-            XmlNode functionReturnValue = clone;
-            return functionReturnValue;
+            return clone;
         }
 
         public bool CellExists(string libraryName, string ComponentName)
         {
             // True only when both the library and the cell exist. A missing library throws instead
             // of returning false.
-            bool functionReturnValue = !((this.getCell(libraryName, ComponentName)) == null);
-            return functionReturnValue;
+            return !((this.getCell(libraryName, ComponentName)) == null);
         }
     }
 
