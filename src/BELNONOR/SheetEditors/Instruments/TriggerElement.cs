@@ -85,23 +85,23 @@ namespace BELNONOR.SheetEditors.Instruments
             // Values outside 0 to 4, possible through the setter, draw no mode icon.
             switch (this.theTrigger)
             {
-                case 0:
+                case TRIGGER_NONE:
                     e.Graphics.DrawImage(VirtualInstrument.bmpDONTCARE, 0x11, 0, 0x11, 0x11);
                     break;
 
-                case 1:
+                case TRIGGER_RISING:
                     e.Graphics.DrawImage(VirtualInstrument.bmpRISING, 0x11, 0, 0x11, 0x11);
                     break;
 
-                case 2:
+                case TRIGGER_FALLING:
                     e.Graphics.DrawImage(VirtualInstrument.bmpFALLING, 0x11, 0, 0x11, 0x11);
                     break;
 
-                case 3:
+                case TRIGGER_HIGH:
                     e.Graphics.DrawImage(VirtualInstrument.bmpHIGH, 0x11, 0, 0x11, 0x11);
                     break;
 
-                case 4:
+                case TRIGGER_LOW:
                     e.Graphics.DrawImage(VirtualInstrument.bmpLOW, 0x11, 0, 0x11, 0x11);
                     break;
             }
