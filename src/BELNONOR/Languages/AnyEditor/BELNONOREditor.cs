@@ -347,17 +347,17 @@ namespace BELNONOR.Languages.AnyEditor
 					{
 						if (currentCallerLine != -1)
 						{
-							SyntaxEdit1.Source.BookMarks.ClearBookMark(currentCallerLine, 11);
+							SyntaxEdit1.Source.BookMarks.ClearBookMark(currentCallerLine, CALLER_LINE);
 							SyntaxEdit1.Source.LineStyles.RemoveLineStyle(currentCallerLine);
 						}
 					}
 					else
 					{
-						SyntaxEdit1.Source.BookMarks.SetBookMark(value, 11);
+						SyntaxEdit1.Source.BookMarks.SetBookMark(value, CALLER_LINE);
 						SyntaxEdit1.Source.LineStyles.SetLineStyle(value, callerLineStyle);
 					}
 					currentCallerLine = value;
-					moveToBookmark = 11;
+					moveToBookmark = CALLER_LINE;
 					doRefresh();
 				}
 				catch (Exception ex)
@@ -392,7 +392,7 @@ namespace BELNONOR.Languages.AnyEditor
 					{
 						SyntaxEdit1.Source.BookMarks.ToggleBookMark(theCurrentLine, previousMarker);
 						SyntaxEdit1.Source.LineStyles.ToggleLineStyle(theCurrentLine, currentLineStyle);
-						if (previousMarker == 8)
+						if (previousMarker == PREVIOUS_CURRENT_LINE_WITH_BREAKPOINT)
 						{
 							SyntaxEdit1.Source.BookMarks.ToggleBookMark(theCurrentLine, 2147483647);
 							SyntaxEdit1.Source.LineStyles.ToggleLineStyle(theCurrentLine, bookmarkLineStyle);
@@ -406,13 +406,13 @@ namespace BELNONOR.Languages.AnyEditor
 						// combined image 8 instead, so one gutter image shows both states.
 						if (SyntaxEdit1.Source.BookMarks.GetBookMark(theCurrentLine) != -1)
 						{
-							previousMarker = 8;
+							previousMarker = PREVIOUS_CURRENT_LINE_WITH_BREAKPOINT;
 							SyntaxEdit1.Source.BookMarks.ToggleBookMark(theCurrentLine, 2147483647);
 							SyntaxEdit1.Source.LineStyles.ToggleLineStyle(theCurrentLine, bookmarkLineStyle);
 						}
 						else
 						{
-							previousMarker = 9;
+							previousMarker = PREVIOUS_CURRENT_LINE;
 						}
 						SyntaxEdit1.Source.BookMarks.ToggleBookMark(theCurrentLine, previousMarker);
 						SyntaxEdit1.Source.LineStyles.ToggleLineStyle(theCurrentLine, currentLineStyle);
