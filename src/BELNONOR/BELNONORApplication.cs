@@ -682,7 +682,7 @@ namespace BELNONOR
             }
             // The state is set first, then the simulation stops and its runtime is disposed, and
             // only then is the right-hand panel restored.
-            State = 1;
+            State = BELNONORAppState.BELNONORAppOPEN;
             CurrentSolution.StopSim();
             CurrentSolution.DisposeRuntime();
             theMainForm.SuspendLayout();
