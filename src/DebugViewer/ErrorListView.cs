@@ -196,7 +196,7 @@ namespace DebugViewer
 							conversionTip.AddTip(suggestNode.FirstChild.Value);
 						}
 						
-						ErrorListView.KB.Add((object) conversionTip, null, null, null);
+						ErrorListView.KB.Add(conversionTip, null, null, null);
 						
 					}
 					

@@ -650,7 +650,7 @@ namespace DebugViewer
 
 			lblTotalObjects.Text = maxObjects.ToString();
 			int used = 0;
-			for (int i = 0; i <= (int)maxObjects; i += 1)
+			for (int i = 0; i <= maxObjects; i += 1)
 			{
 				if ((ramBuffer[2 * i] & 0xf) != 0)
 					used += 1;

@@ -108,7 +108,7 @@ namespace DebugViewer
 		    {
 			    // Digits are built from least significant upward and prepended, e.g. v=255,
 			    // places=2 gives "FF"; higher digits beyond places are dropped.
-			    result = getHexDigit((int)(v % 16)) + result;
+			    result = getHexDigit(v % 16) + result;
 			    v /= 16;
 		    }
 

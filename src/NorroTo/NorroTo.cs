@@ -1117,7 +1117,7 @@ namespace NorroTo
             form.Info = mySolutionInfo;
             if ((form.ShowDialog() == DialogResult.OK) && (form.selectedPart != null))
             {
-                prop.Value = (string)form.selectedPart;
+                prop.Value = form.selectedPart;
             }
         }
         private void showComponentSelect(IopenBELNONORProperty prop)

@@ -67,7 +67,7 @@ namespace DebugViewer.AssertModels
 
 			n = n - 1;
 
-			for (int i = 0; i <= (int)n; i++)
+			for (int i = 0; i <= n; i++)
 			{
 				frame = frame + Convert.ToString(debugee.getRAM(_base)) + ",";
 				_base = _base + 1;
@@ -147,7 +147,7 @@ namespace DebugViewer.AssertModels
 
 				n = n - 1;
 
-				for (int i = 0; i <= (int)n; i++)
+				for (int i = 0; i <= n; i++)
 				{
 					// Each index is masked to 0..127 so reading past the end wraps to the start of
 					// the ring.

@@ -43,7 +43,7 @@ namespace BELNONOR.Core.CDK
             // to the T6963 LCD widget.
             for (int i = 0; i < len; i++)
             {
-                byte packet = (byte)buffer.Pop();
+                byte packet = buffer.Pop();
                 switch (decoderIndex)
                 {
 
