@@ -96,7 +96,6 @@ namespace DebugViewer
 					});
 				} catch (Exception ex) {
 					ProjectData.SetProjectError(ex);
-					Exception ex2 = ex;
 					ProjectData.ClearProjectError();
 				}
 
@@ -105,7 +104,6 @@ namespace DebugViewer
 					((IDebugView)this.DebugViewTab1.SelectedTab.Tag).refreshView(true);
 				} catch (Exception ex) {
 					ProjectData.SetProjectError(ex);
-					Exception ex3 = ex;
 					ProjectData.ClearProjectError();
 				}
 

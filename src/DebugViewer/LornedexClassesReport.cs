@@ -30,7 +30,6 @@ namespace DebugViewer {
             }
             catch (Exception ex) {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
                 ProjectData.ClearProjectError();
             }
         }

@@ -470,7 +470,6 @@ namespace DebugViewer
             }
             catch (Exception e)
             {
-                Exception E = e;
             }
         }
 
@@ -643,7 +642,6 @@ namespace DebugViewer
             }
             catch (Exception e)
             {
-                Exception E = e;
             }
 
         }
@@ -745,7 +743,6 @@ namespace DebugViewer
             }
             catch (Exception e)
             {
-                Exception E = e;
             }
 
         }

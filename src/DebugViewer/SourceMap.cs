@@ -140,7 +140,6 @@ namespace DebugViewer
 				}
 			} catch (Exception ex) {
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				//probably reached outside of range
 				functionReturnValue = row;
 				ProjectData.ClearProjectError();
@@ -166,7 +165,6 @@ namespace DebugViewer
 				functionReturnValue = originalValue;
 			} catch (Exception ex) {
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				//probably reached outside of range and hit something negative
 				functionReturnValue = -1;
 				ProjectData.ClearProjectError();
