@@ -187,8 +187,7 @@ namespace DebugViewer
 				writePos -= 1000;
 			}
 			
-			byte sw_expr = b;
-			switch (sw_expr)
+			switch (b)
 			{
 				// Zero bytes are dropped entirely, so they neither take a slot nor set the dirty
 				// flag.

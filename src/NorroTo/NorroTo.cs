@@ -1375,8 +1375,7 @@ namespace NorroTo
             // Names arrive as "[project]item", so "[Proj]Sheet1" yields "Proj". Callers then strip
             // p.Length + 2 characters to show "Sheet1". A name without "]" makes Substring throw.
             int endOfName = name.IndexOf("]");
-            string project = name.Substring(1, endOfName - 1);
-            return project;
+            return name.Substring(1, endOfName - 1);
         }
 
         /// <summary>

@@ -602,8 +602,7 @@ namespace NorroTo
                 string dataStr = txtName.Text + "," + lstSpacing.Text.Substring(0, 1) + "," + logoB64 + ",";
                 // The footprint fields are joined with commas before encoding. A comma inside the
                 // display name would therefore add an extra field.
-                string dataB64 = Convert.ToBase64String(encoding.GetBytes(dataStr));
-                return dataB64;
+                return Convert.ToBase64String(encoding.GetBytes(dataStr));
             }
             else
             {

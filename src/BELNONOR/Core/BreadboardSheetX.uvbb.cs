@@ -813,8 +813,7 @@ namespace BELNONOR.Core
                 // string is returned.
                 if (component.Name == matchComponent)
                 {
-                    String ret = lMyOpenBELNONOR.getComponentNets(component.componentid, component.pinCount);
-                    return ret;
+                    return lMyOpenBELNONOR.getComponentNets(component.componentid, component.pinCount);
                 }
 
             }

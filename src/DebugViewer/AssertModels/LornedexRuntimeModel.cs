@@ -520,8 +520,7 @@ namespace DebugViewer.AssertModels
 
 		public int[] getFrameBytes()
 		{
-			int[] retval = myFrame;
-			return retval;
+			return myFrame;
 		}
 
 		public void setFrameBytes(int[] frameBytes)

@@ -180,8 +180,7 @@ namespace BELNONOR.Core.References
 			}
 			// Returns null when the class is not registered.
 			try {
-				IReferenceClass skt = myReferences[CastReference(className)];
-				return skt;
+				return myReferences[CastReference(className)];
 			}
 			catch (Exception) {
 			}
