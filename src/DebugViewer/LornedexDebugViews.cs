@@ -535,9 +535,9 @@ namespace DebugViewer
             Grid g = ListGrid;
             if (g != null && g.Rows.Count > 1)
             {
-                g.Columns[0].Width = 20;
+                g.Columns[COL_ICON].Width = 20;
                 // The 22 pixels leave room for the icon column and the vertical scrollbar.
-                g.Columns[1].Width = tab.Width - 22; // needs room for the vertical scrollbar as well.
+                g.Columns[COL_Name].Width = tab.Width - 22; // needs room for the vertical scrollbar as well.
             }
         }
         public override void ViewDebugDocument(XmlDocument doc, Boolean stepped)
@@ -563,14 +563,14 @@ namespace DebugViewer
 
                 grd.Rows.Insert(0);
 
-                grd.Columns[0].Width = 20;
-                grd.Columns[1].Width = tab.Width - 22; // needs room for the vertical scrollbar as well.
+                grd.Columns[COL_ICON].Width = 20;
+                grd.Columns[COL_Name].Width = tab.Width - 22; // needs room for the vertical scrollbar as well.
 
                 // Row 0 is the header, so frame rows start at 1 and row index n is frame n.
                 grd.FixedRows = 1;
 
-                grd[0, 0] = new SourceGrid.Cells.ColumnHeader("");
-                grd[0, 1] = new SourceGrid.Cells.ColumnHeader("Call");
+                grd[0, COL_ICON] = new SourceGrid.Cells.ColumnHeader("");
+                grd[0, COL_Name] = new SourceGrid.Cells.ColumnHeader("Call");
 
                 if (dom != null)
                 {
@@ -605,14 +605,14 @@ namespace DebugViewer
 
                             grd.Rows.Insert(frameCount);
 
-                            grd[frameCount, 0] = new SourceGrid.Cells.Cell("");
-                            grd[frameCount, 1] = new SourceGrid.Cells.Cell(sourceFile);
+                            grd[frameCount, COL_ICON] = new SourceGrid.Cells.Cell("");
+                            grd[frameCount, COL_Name] = new SourceGrid.Cells.Cell(sourceFile);
 
                             // The frame's PC is kept on the cell so a click can find its source
                             // line.
-                            grd[frameCount, 1].Tag = sourcePC.ToString();
-                            grd[frameCount, 1].AddController(this.buttonClickEvent);
-                            grd[frameCount, 0].AddController(this.buttonClickEvent);
+                            grd[frameCount, COL_Name].Tag = sourcePC.ToString();
+                            grd[frameCount, COL_Name].AddController(this.buttonClickEvent);
+                            grd[frameCount, COL_ICON].AddController(this.buttonClickEvent);
 
                             frameCount++;
                         }
@@ -620,13 +620,13 @@ namespace DebugViewer
 
                         if (selectedFrameId == 1)
                         {
-                            ListGrid[1, 0] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.CurrentLine.gif"));
+                            ListGrid[1, COL_ICON] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.CurrentLine.gif"));
                         }
                         else
                         {
                             // If the stack got shorter than the selected row, this index is out of
                             // range and the exception is swallowed.
-                            ListGrid[selectedFrameId, 0] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.Caller.png"));
+                            ListGrid[selectedFrameId, COL_ICON] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.Caller.png"));
                         }
 
                     }
@@ -660,7 +660,7 @@ namespace DebugViewer
 
 
             //get the current PC
-            int currentPC = Convert.ToInt32(Convert.ToString(ListGrid[n, 1].Tag));
+            int currentPC = Convert.ToInt32(Convert.ToString(ListGrid[n, COL_Name].Tag));
             // A zero PC falls back to the debugee's live PC.
             if (currentPC == 0)
             {
@@ -670,24 +670,24 @@ namespace DebugViewer
             // update the image next to the list item
             for (int i = 1; i <= ListGrid.Rows.Count - 1; i++)
             {
-                if (ListGrid[i, 0] is SourceGrid.Cells.Image)
+                if (ListGrid[i, COL_ICON] is SourceGrid.Cells.Image)
                 {
-                    ListGrid[i, 0] = new SourceGrid.Cells.Cell("");
-                    ListGrid[i, 0].AddController(this.buttonClickEvent);
+                    ListGrid[i, COL_ICON] = new SourceGrid.Cells.Cell("");
+                    ListGrid[i, COL_ICON].AddController(this.buttonClickEvent);
                 }
             }
 
             // display in the assembler
             if (n == 1)
             {
-                ListGrid[n, 0] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.CurrentLine.gif"));
-                ListGrid[n, 0].AddController(this.buttonClickEvent);
+                ListGrid[n, COL_ICON] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.CurrentLine.gif"));
+                ListGrid[n, COL_ICON].AddController(this.buttonClickEvent);
                 sourceViewer.showCurrentLine(sourceInfo.SourceFileFromPC(currentPC), sourceInfo.SourceLineFromPC(currentPC));
             }
             else
             {
-                ListGrid[n, 0] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.Caller.png"));
-                ListGrid[n, 0].AddController(this.buttonClickEvent);
+                ListGrid[n, COL_ICON] = new SourceGrid.Cells.Image(utils.getEmbeddedBitmap("DebugViewer.Caller.png"));
+                ListGrid[n, COL_ICON].AddController(this.buttonClickEvent);
                 sourceViewer.showCallingLine(sourceInfo.SourceFileFromPC(currentPC), sourceInfo.SourceLineFromPC(currentPC));
 
             }

@@ -137,16 +137,16 @@ namespace DebugViewer
         private int createTreeVector(int index)
         {
             int result=0;
-            XmlNode node=(XmlNode)ListGrid[index,1].Tag;
-            int depth=Convert.ToInt32(ListGrid[index,0].Value);
+            XmlNode node=(XmlNode)ListGrid[index,COL_ICON].Tag;
+            int depth=Convert.ToInt32(ListGrid[index,COL_DEPTH].Value);
             // Row 0 is the column header, so the scan stops at row 1.
             while(index>1)
             {
                 index--;
-                int newDepth=Convert.ToInt32(ListGrid[index,0].Value);
+                int newDepth=Convert.ToInt32(ListGrid[index,COL_DEPTH].Value);
                 if (newDepth<depth)
                 {
-                    XmlNode candidateParent=(XmlNode)ListGrid[index,1].Tag;
+                    XmlNode candidateParent=(XmlNode)ListGrid[index,COL_ICON].Tag;
                     // lookupCrossLink maps a reference row node to the referenced OBJECT or ARRAY
                     // element, so the parent must already have been opened through insertObject or
                     // insertArray.
@@ -425,7 +425,7 @@ namespace DebugViewer
             SourceGrid.Cells.Cell cell=(Cell)((CellContext)sender).Cell;
             XmlNode node=(XmlNode)cell.Tag;
             int index=cell.Row.Index;
-            int depth=Convert.ToInt32(ListGrid[index,0].Value);
+            int depth=Convert.ToInt32(ListGrid[index,COL_DEPTH].Value);
             deleteDepth(index+1,depth);
             bool last=true;
             if (index+1<ListGrid.Rows.Count)
@@ -449,7 +449,7 @@ namespace DebugViewer
             bool result=true;
             if (index+1<ListGrid.Rows.Count)
             {
-                int depth=Convert.ToInt32(ListGrid[index,0].Value);
+                int depth=Convert.ToInt32(ListGrid[index,COL_DEPTH].Value);
                 if (index+1<ListGrid.Rows.Count)
                 {
                     result=Convert.ToInt32(ListGrid[index+1,COL_DEPTH].Value)<depth;
@@ -464,7 +464,7 @@ namespace DebugViewer
         /// </summary>
         private void openObject(int index)
         {
-            XmlNode node=(XmlNode)ListGrid[index,1].Tag;
+            XmlNode node=(XmlNode)ListGrid[index,COL_ICON].Tag;
             int depth=Convert.ToInt32(ListGrid[index,COL_DEPTH].Value);
             // Must be read before the children are inserted, since the next row then becomes the
             // first child.
@@ -553,7 +553,7 @@ namespace DebugViewer
             }
             SourceGrid.Grid grid=this.ListGrid;
             int j=0;
-            while (Convert.ToInt32(grid[index,0].Value)>depth)
+            while (Convert.ToInt32(grid[index,COL_DEPTH].Value)>depth)
             {
                 string num=(index+j).ToString();
                 j++;

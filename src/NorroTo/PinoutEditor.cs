@@ -658,11 +658,11 @@ namespace NorroTo
                     g.FixedRows = 1;
                     g.Rows.Insert(0);
                     g[0, COL_PIN] = new SourceGrid.Cells.ColumnHeader("Pin");
-                    g.Columns[0].Width = 40;
+                    g.Columns[COL_PIN].Width = 40;
                     g[0, COL_NAME] = new SourceGrid.Cells.ColumnHeader("Name");
-                    g.Columns[1].Width = 50;
+                    g.Columns[COL_NAME].Width = 50;
                     g[0, COL_IO] = new SourceGrid.Cells.ColumnHeader("IO");
-                    g.Columns[2].Width = 50;
+                    g.Columns[COL_IO].Width = 50;
                 }
 
                 // Pin type drop-down editor.
