@@ -390,7 +390,7 @@ namespace BELNONOR.Core
 		}
 		public List<object> pasteXML(string xml)
 		{
-			List<object> mya = new List<object>();
+			List<object> pastedItems = new List<object>();
 			// Pasting into a sheet that was never loaded first creates empty components and
 			// properties to paste into.
 			if (myComponents == null)
@@ -412,17 +412,17 @@ namespace BELNONOR.Core
 				// ones.
 				foreach (IDXComponentCallback newComponent in myComponents.parseXML(this, xmlDom.DocumentElement, BELNONORApp.References, 28, null))
 				{
-					mya.Add(newComponent);
+					pastedItems.Add(newComponent);
 				}
 				// Wires get the same 28 shift as the parts so their ends still meet the pasted
 				// pins. For example x1="100" becomes "128".
-				mya.AddRange(dx.AppendLinks(shiftLinks(xmlDom.DocumentElement.SelectSingleNode("//links"),28)));
+				pastedItems.AddRange(dx.AppendLinks(shiftLinks(xmlDom.DocumentElement.SelectSingleNode("//links"),28)));
 			}
 			catch (System.Exception te)
 			{
 				BELNONORApp.SendToast(new ConsoleMessage("Error Pasting " + te.ToString(), "/Assets/Toasts/Error.png"));
 			}
-			return mya;
+			return pastedItems;
 		}
 		public IopenNorroTo getProperties()
 		{

@@ -224,7 +224,7 @@ namespace BELNONOR.Core.CDK
         public override void propertyChanged()
         {
             this.useRealConnection = true;
-            bool yy = false;
+            bool layoutChanged = false;
             // The non-short-circuit & evaluates both null checks, which is harmless here because
             // neither side dereferences.
             if ((this.ptyCols != null) & (this.ptyLinkRails != null))
@@ -233,14 +233,14 @@ namespace BELNONOR.Core.CDK
                 {
                     this.cols = this.ptyCols.Value;
                     this.tie = this.ptyLinkRails.Value;
-                    yy = true;
+                    layoutChanged = true;
                 }
             }
 
             // The renderer is rebuilt only after the first initSVGRenderer, and only when the
             // columns, tie rails or footprint choice have changed. ptyVirtualise must exist here
             // because it is read even when svgintialised is false.
-            if (((this.svgintialised) & ((yy) || (!(this.previusVirtualise == this.ptyVirtualise.Value))))) 
+            if (((this.svgintialised) & ((layoutChanged) || (!(this.previusVirtualise == this.ptyVirtualise.Value))))) 
             { 
                 this.initSVGRenderer(); 
             }
