@@ -81,15 +81,15 @@ namespace BELNONOR.Core
         private IopenBELNONORProperty cloneProperty(IopenBELNONORProperty p) {
             return ((BELNONORProperty)p).clone();
         }
-        private void IopenNorroTo_add(IopenBELNONORProperty property_Renamed) {
+        private void IopenNorroTo_add(IopenBELNONORProperty property) {
             // A name already present is replaced by the new property.
-            removeIfAdded(property_Renamed);
-            myProperties.Add(property_Renamed.Name, property_Renamed);
+            removeIfAdded(property);
+            myProperties.Add(property.Name, property);
 
         }
 
-        void IopenNorroTo.add(IopenBELNONORProperty property_Renamed) {
-            IopenNorroTo_add(property_Renamed);
+        void IopenNorroTo.add(IopenBELNONORProperty property) {
+            IopenNorroTo_add(property);
         }
 
         private void IopenNorroTo_remove(IopenBELNONORProperty prop) {
