@@ -73,8 +73,7 @@ namespace DebugViewer
             symbolNames = debugee.specialFunctionRegisters();
             redView = new SourceGrid.Cells.Views.Cell();
             blackView = new SourceGrid.Cells.Views.Cell();
-            var red = redView;
-            red.ForeColor = Color.Red;
+            redView.ForeColor = Color.Red;
             blackView.ForeColor = Color.Black;
             this.g.BorderStyle = BorderStyle.FixedSingle;
             this.g.ColumnsCount = 4;

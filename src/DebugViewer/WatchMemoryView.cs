@@ -383,8 +383,7 @@ namespace DebugViewer
 
             this.redView = new SourceGrid.Cells.Views.Cell();
             this.blackView = new SourceGrid.Cells.Views.Cell();
-            var red = this.redView;
-            red.ForeColor = Color.Red;
+            this.redView.ForeColor = Color.Red;
             this.blackView.ForeColor = Color.Black;
 
             this.g.BorderStyle = BorderStyle.FixedSingle;

@@ -213,8 +213,7 @@ namespace DebugViewer
             }
             catch (Exception e)
             {
-                Exception f = e;
-                System.Diagnostics.Debug.WriteLine(f);
+                System.Diagnostics.Debug.WriteLine(e);
             }
 
 	    }
