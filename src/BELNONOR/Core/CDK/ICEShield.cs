@@ -780,7 +780,7 @@ namespace BELNONOR.Core.CDK
            
             // Any first byte from 0 to 16 is taken as a process id. MAX_PROCESSES is 16, so the
             // peripheral ids never collide with the 'H' (72) and 'B' (66) command bytes.
-            if (command <= 16) { process = this.PeripheralsHandled(command); continue; }
+            if (command <= MAX_PROCESSES) { process = this.PeripheralsHandled(command); continue; }
             
             if (command == COMMAND_HANDSHAKE) { process = this.HandshakeHandled(); continue; }
 
