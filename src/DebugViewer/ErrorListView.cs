@@ -392,8 +392,8 @@ namespace DebugViewer
 				}
 				
 				
-				var v2 = new SourceGrid.Cells.Controllers.Button();
-				v2.Executed += this.CellClick;
+				var clickController = new SourceGrid.Cells.Controllers.Button();
+				clickController.Executed += this.CellClick;
 				
 				System.Drawing.Bitmap bmp = null;
 				
@@ -424,7 +424,7 @@ namespace DebugViewer
 					c.ToolTipText = err.ToString();
 					
 					this.g[rowNo, 1] = c;
-					this.g[rowNo, 1].AddController(v2);
+					this.g[rowNo, 1].AddController(clickController);
 					this.g[rowNo, 0] = new SourceGrid.Cells.Image(bmp);
 					
 					this.initialiseKB();
@@ -455,7 +455,7 @@ namespace DebugViewer
 							c2.Tag = err;
 							
 							this.g[rowNo, 1] = c2;
-							this.g[rowNo, 1].AddController(v2);
+							this.g[rowNo, 1].AddController(clickController);
 							
 							this.g[rowNo, 0] = new SourceGrid.Cells.Image(imgSuggestion);
 							rowNo++;
