@@ -740,7 +740,7 @@ namespace belnonor.componentImpl.PICMICROS
                         return false;
                     }
             }
-            int register = calcRegister((int)decodeTable[nInstruction].operand2);
+            int register = calcRegister(decodeTable[nInstruction].operand2);
             // Reports whether the instruction's file operand addresses PCL or PCLATH in any bank.
             // Literal, control and branch instructions are handled above and never count.
             if ((register != 2) && (register != 10) && (register != 130) && (register != 0x8a) && (register != 0x102) && (register != 0x10a) && (register != 0x182) && (register != 0x18a))
@@ -762,11 +762,11 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 if (IRP_)
                 {
-                    result = (int)fsr_reg + 256;
+                    result = fsr_reg + 256;
                 }
                 else
                 {
-                    result = (int)fsr_reg;
+                    result = fsr_reg;
                 }
             }
             else
@@ -787,12 +787,12 @@ namespace belnonor.componentImpl.PICMICROS
             // and return numberofCmd;
 
             pc_reg = pc_reg + 1;
-            nextPC = calcRegister((int)decode.operand2);
+            nextPC = calcRegister(decode.operand2);
 
             int num1 = readRAM(nextPC);
             // DC comes from the low nibbles alone: any sum above 15 sets a bit in 0xF0. Example:
             // W=0x0F, f=0x01 gives 0x10, so DC is set.
-            DC_ = ((w_reg & (int)15) + (num1 & (int)15) & 240) != 0;
+            DC_ = ((w_reg & 15) + (num1 & 15) & 240) != 0;
             num1 = num1 + w_reg;
             // Carry is bit 8 of the unmasked sum, so it must be read before masking to 8 bits.
             // Example: 0xFF + 0x02 = 0x101, so C is set and the result is 0x01.
@@ -884,7 +884,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
             // If == 0 then w used
 
             object tempInstruction = picNumeric.Dec2BinByte(readRAM(nextPC));
@@ -942,7 +942,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             int value = readRAM(nextPC);
             // The file register minus W, with the same borrow rule as SUBLW. Z is tested before
@@ -977,7 +977,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             int value = readRAM(nextPC);
             value = value ^ w_reg;
@@ -999,7 +999,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             int value = readRAM(nextPC);
             value = value | w_reg;
@@ -1021,7 +1021,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             int res = readRAM(nextPC) & w_reg;
             Z_ = res == 0;
@@ -1054,7 +1054,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             // complement f, destination w/f
             int num1 = (255 ^ readRAM(nextPC));
@@ -1077,7 +1077,7 @@ namespace belnonor.componentImpl.PICMICROS
         private int opCLRF(ref picConsts.decodeInstruction decode)
         {
             pc_reg = pc_reg + 1;
-            writeRAM(calcRegister((int)decode.operand2), 0);
+            writeRAM(calcRegister(decode.operand2), 0);
             Z_ = true;
             
 
@@ -1087,7 +1087,7 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBCF(ref picConsts.decodeInstruction decode)
         {
             pc_reg = pc_reg + 1;
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             // Setting the bit and then subtracting its weight clears it whatever its previous
             // state. Example: 0x0F with bit 2 gives 0x0F - 4 = 0x0B.
@@ -1100,7 +1100,7 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBSF(ref picConsts.decodeInstruction decode)
         {
             pc_reg = pc_reg + 1;
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
 
             // operand1 is the bit number 0-7, so 2^operand1 is the bit mask.
@@ -1161,7 +1161,7 @@ namespace belnonor.componentImpl.PICMICROS
         private int opMOVF(ref picConsts.decodeInstruction decode)
         {
             pc_reg = pc_reg + 1;
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
             int result = readRAM(nextPC);
             Z_ = result == 0;
             if (decode.operand1 == 0)
@@ -1180,7 +1180,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
             // If == 0 then w used
 
             int result = readRAM(nextPC) + 1 & 0xFF;
@@ -1207,7 +1207,7 @@ namespace belnonor.componentImpl.PICMICROS
 
 
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             // Decrementing 0 wraps to 255 instead of going negative. Z is set only when the result
             // is exactly 0.
@@ -1233,7 +1233,7 @@ namespace belnonor.componentImpl.PICMICROS
         private int opINCFSZ(ref picConsts.decodeInstruction decode)
         {
             
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
             // If == 0 then w used
 
             int result = readRAM(nextPC) + 1 & 0xFF;
@@ -1265,7 +1265,7 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBTFSC(ref picConsts.decodeInstruction decode)
         {
             
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
             int result = (int)(readRAM(nextPC) & (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
             // If the tested bit is clear, the next word is skipped. The skip costs a second cycle
             // so that timing against the time-base stays right.
@@ -1288,7 +1288,7 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBTFSS(ref picConsts.decodeInstruction decode)
         {
             
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             int result = (int)(readRAM(nextPC) & (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
 
@@ -1315,7 +1315,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             int value = readRAM(nextPC);
             // The shift moves bit 7 into bit 8, where it becomes the new carry. The old carry
@@ -1345,7 +1345,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister((int)decode.operand2);
+            int nextPC = calcRegister(decode.operand2);
 
             int value = readRAM(nextPC);
             if (C_)
@@ -1534,7 +1534,7 @@ namespace belnonor.componentImpl.PICMICROS
                         }
                       case picDECFSZ:
                       { // 1,2 cycle instruction
-                        int addr = calcRegister((int)decode.operand2);
+                        int addr = calcRegister(decode.operand2);
                         int val = readRAM(addr) - 1;
                         if (val < 0) { val = 0xff; }
                         if (decode.operand1 == 0) {
@@ -1577,7 +1577,7 @@ namespace belnonor.componentImpl.PICMICROS
                       { // 1 cycle instruction
                         ++pc_reg;
                         // MOVWF writes W to the resolved register without changing any flags.
-                        writeRAM(calcRegister((int)decode.operand2), w_reg);
+                        writeRAM(calcRegister(decode.operand2), w_reg);
                         myCPUClocks = 1;
                         break;
                       }

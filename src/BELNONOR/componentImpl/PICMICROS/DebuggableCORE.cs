@@ -138,7 +138,7 @@ namespace belnonor.componentImpl.PICMICROS
         public void capture()
         {
             // UBound is the last index, so the final RAM cell is not copied to the shadow.
-            Array.Copy(this.ram, this.shadowRam, (int) Information.UBound(this.ram, 1));
+            Array.Copy(this.ram, this.shadowRam, Information.UBound(this.ram, 1));
         }
 
         public bool close()
@@ -250,7 +250,7 @@ namespace belnonor.componentImpl.PICMICROS
                 }
                 this.changedOutputPin = false;
                 double num6 = num5 * this.myTimeStep;
-                int singleStep = (int) Math.Round((double) (num6 / this.myTimeStep));
+                int singleStep = (int) Math.Round(num6 / this.myTimeStep);
                 long mySteps = this.mySteps;
                 try
                 {

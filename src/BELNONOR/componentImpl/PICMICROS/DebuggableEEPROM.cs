@@ -166,7 +166,7 @@ namespace belnonor.componentImpl.PICMICROS
                 // UBound is Length - 1, so the loop covers every byte. Output is comma-terminated
                 // hex with no zero padding. For example, {0x0A,
                 // 0xFF, 0x00} gives "A,FF,0,".
-                for (; (x <= checked((int)(Microsoft.VisualBasic.Information.UBound(this.eeprom, 1)))); x = checked((x + 1)))
+                for (; (x <= Microsoft.VisualBasic.Information.UBound(this.eeprom, 1)); x = checked((x + 1)))
                 {
                     getPersist = (getPersist + (Conversion.Hex(this.eeprom[x]) + ","));
                 }

@@ -395,7 +395,7 @@ namespace belnonor.componentImpl.PICMICROS
 
             public byte ReadByte()
             {
-                byte returnValue = (byte)buffer[readPos];
+                byte returnValue = buffer[readPos];
                 readPos += 1;
                 if (readPos == writePos)
                 {
@@ -439,7 +439,7 @@ namespace belnonor.componentImpl.PICMICROS
 
             public int Read(byte[] b)
             {
-                var num = (int)Math.Min(b.Length, Available);
+                var num = Math.Min(b.Length, Available);
                 Array.Copy(buffer, readPos, b, 0, num);
                 readPos += num;
                 if (readPos == writePos)

@@ -152,13 +152,13 @@ namespace belnonor.componentImpl.PICMICROS {
 					myTRMT_TSRAvailable = false;
 					myUART.WriteByte(value);
 					setTXIF(true);
-					changelistener.notifyVoltageChanged((IOpenBELNONORVoltage) (object) this);
+					changelistener.notifyVoltageChanged((IOpenBELNONORVoltage) this);
 				} else {
 					if (getTXIF()) {
 						TXBufferFull = true;
 						myTXREG = value;
 						setTXIF(false);
-						changelistener.notifyVoltageChanged((IOpenBELNONORVoltage) (object) this);
+						changelistener.notifyVoltageChanged((IOpenBELNONORVoltage) this);
 					} else {
 						bool assertCondition = false;
 						object assertMessage = "Transmitting on a non empty buffer";

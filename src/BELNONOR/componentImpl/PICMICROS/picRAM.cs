@@ -116,7 +116,7 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 // For mySize = 511, 255.5 rounds to 256 by banker's rounding, so entry 2 * aa
                 // holds address aa and entry 2 * aa + 1 holds address aa + 256.
-                xx = ((int)(Math.Round((double)((double)mySize / (double)2))));
+                xx = ((int)(Math.Round((double)mySize / (double)2)));
                 ex = (xx - 1);
                 for (aa = 0; (aa <= ex); aa++)
                 {

@@ -129,7 +129,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
           return;
         // Voltage is scaled by 1023 with no reference applied. Example: 0.5 gives 512. Values
         // outside 0..1 go outside 10 bits.
-        this.sample = this.mySamplingPin == null ? 0 : (int) Math.Round((double) this.mySamplingPin.Voltage * 1023.0);
+        this.sample = this.mySamplingPin == null ? 0 : (int) Math.Round(this.mySamplingPin.Voltage * 1023.0);
         this.myInterrupt.InterruptFlag = true;
       }
     }

@@ -447,7 +447,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
         this.myPreScalor = this.myPreScalor + 1;
         // The counter advances once per scaleFactor ticks. Example: scaleFactor 8 means eight
         // ticks per count.
-        bool flag6 = Operators.ConditionalCompareObjectEqual(Operators.ModObject((object) this.myPreScalor, (object) BELNONORDefs.scaleFactor), (object) 0, false);
+        bool flag6 = Operators.ConditionalCompareObjectEqual(Operators.ModObject(this.myPreScalor, BELNONORDefs.scaleFactor), 0, false);
         if (flag6)
         {
           this.myCounter = this.myCounter + 1;
