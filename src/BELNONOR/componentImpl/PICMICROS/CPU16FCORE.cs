@@ -126,8 +126,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                picWDt result = _WDT;
-                return result;
+                return _WDT;
             }
         }
  
@@ -137,8 +136,7 @@ namespace belnonor.componentImpl.PICMICROS
         /// <returns>Number of bytes in the PC</returns>
         public override int addressBytes()
         {
-      int result = 1;
-      return result;
+      return 1;
         }
         /// <summary>
         /// build a string with information about the CPU's state
@@ -172,8 +170,7 @@ namespace belnonor.componentImpl.PICMICROS
                 result += "C ";
             }
       result = result + " clocks " + Convert.ToString(mySteps);
-      string debugMessage = result;
-      return debugMessage;
+      return result;
         }
         /// <summary>
         /// This part of the PIC has those RAM locations which are stored in all 4 banks
@@ -182,8 +179,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
       // PCL, PCLATH, STATUS and FSR are mirrored in all four banks, so each one is listed at 0x00,
       // 0x80, 0x100 and 0x180 offsets.
-      int[] result = new int[] { 4, 0x84, 0x104, 0x184, 2, 0x82, 0x102, 0x182, 0xa, 0x8a, 0x10a, 0x18a, 3, 0x83, 0x103, 0x183 };
-      return result;
+      return new int[] { 4, 0x84, 0x104, 0x184, 2, 0x82, 0x102, 0x182, 0xa, 0x8a, 0x10a, 0x18a, 3, 0x83, 0x103, 0x183 };
         }
 
 
@@ -228,9 +224,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public override int getPCL()
         {
-            int result = pc_reg;
-
-            return result;
+            return pc_reg;
         }
 
         public override void setPCL(int pc)
@@ -394,23 +388,18 @@ namespace belnonor.componentImpl.PICMICROS
         {
             // The EEPROM data and address pairs combine a high byte times 256 with a low byte.
             // Example: high byte 0x12 with low byte 0x34 gives 0x1234.
-            int result = eedata_reg + eedath_reg * 256;
-
-            return result;
+            return eedata_reg + eedath_reg * 256;
         }
 
         private int getProgramAddress(ref picRAM ram)
         {
-            int result = eeadr_reg + eeadrh_reg * 256;
-
-            return result;
+            return eeadr_reg + eeadrh_reg * 256;
 
         }
 
         public int getDecodeTableSize()
         {
-            int result = decodeTable.Length - 1;
-            return result;
+            return decodeTable.Length - 1;
         }
         /// <summary>
         /// Build the decodeTable by decoding every possible opcode, so this routine should only be called once
@@ -681,8 +670,7 @@ namespace belnonor.componentImpl.PICMICROS
         }
         public string InstructionName(int instruction)
         {
-            string result = decode(ref instruction).name;
-            return result;
+            return decode(ref instruction).name;
         }
 
         private picConsts.decodeInstruction decode(ref int instruction)
@@ -1380,9 +1368,7 @@ namespace belnonor.componentImpl.PICMICROS
             // NOP instruction types      
             
 
-            object result = default(object);
-
-            return result;
+            return default(object);
         }
 
         /// <summary>
@@ -1392,8 +1378,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int result = myStackPointer;
-                return result;
+                return myStackPointer;
             }
         }
 

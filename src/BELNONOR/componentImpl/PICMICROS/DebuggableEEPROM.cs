@@ -36,8 +36,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int _getSize = this.eeprom.Length;
-                return _getSize;
+                return this.eeprom.Length;
             }
         }
         
@@ -46,8 +45,7 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         public byte Read(int address)
         {
-            byte _Read = this.eeprom[address];
-            return _Read;
+            return this.eeprom[address];
         }
         
         /// <summary>

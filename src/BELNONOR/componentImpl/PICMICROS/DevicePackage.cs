@@ -126,8 +126,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         virtual public bool createSVG(IopenVBBSVG svg, IopenNorroTo p, string svgPath)
         {
-            bool ret = false;
-            return ret;
+            return false;
         }
 
         virtual public void propertiesChanged(IopenNorroTo p)
@@ -144,8 +143,7 @@ namespace belnonor.componentImpl.PICMICROS
                 return generateSVG(fn);
             else
             {
-                String mySVG = System.IO.File.ReadAllText(svgPath + "\\" + fn);
-                return mySVG;
+                return System.IO.File.ReadAllText(svgPath + "\\" + fn);
             }
         }
 

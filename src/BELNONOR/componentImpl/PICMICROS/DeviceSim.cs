@@ -175,9 +175,7 @@ namespace belnonor.componentImpl.PICMICROS
         }
         public bool sweepFinal()
         {
-            bool functionReturnValue = false;
-
-            return functionReturnValue;
+            return false;
         }
         private string theDescription;
         public virtual string Description
@@ -513,14 +511,12 @@ namespace belnonor.componentImpl.PICMICROS
                     }
                 }
             }
-            var returnValue = (IOpenBELNONORVoltage[])mapped.Clone();
-            return returnValue;
+            return (IOpenBELNONORVoltage[])mapped.Clone();
         }
 
         public virtual string getStandardDefinition()
         {
-            string std = "";
-            return std;
+            return "";
         }
 
         public virtual void initialise(IopenNorroTo p)
@@ -705,13 +701,11 @@ namespace belnonor.componentImpl.PICMICROS
         }
         public int click(ref object x, ref object y)
         {
-            int functionReturnValue = default;
-            return functionReturnValue;
+            return default;
         }
         public int stepOver()
         {
-            int functionReturnValue = default;
-            return functionReturnValue;
+            return default;
         }
         public object getEEPROMWatcher()
         {
@@ -907,14 +901,12 @@ namespace belnonor.componentImpl.PICMICROS
 
         public bool animate()
         {
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
 
         public bool draw()
         {
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
 
         public void ripUp()
@@ -929,8 +921,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public object invokeMethod(string methodName, object[] args)
         {
-            object functionReturnValue = null;
-            return functionReturnValue;
+            return null;
         }
 
         public void initialise()
@@ -942,8 +933,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                double functionReturnValue = default;
-                return functionReturnValue;
+                return default;
             }
         }
 
@@ -1033,8 +1023,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         bool IopenBELNONORInterface.mouseDown(int Button, float x, float y)
         {
-            bool functionReturnValue = default;
-            return functionReturnValue;
+            return default;
         }
 
         void IopenBELNONORInterface.mouseMoved(int Button, float x, float y)
@@ -1109,8 +1098,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         private int IOPENVBBInterface_stepSpecial(ref object jDevice, bool doubleStep)
         {
-            int functionReturnValue = default;
-            return functionReturnValue;
+            return default;
         }
         public void changeBreakPoints(ref string filename, ref int[] breaks)
         {
@@ -1135,8 +1123,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                string functionReturnValue = Conversions.ToString(0);
-                return functionReturnValue;
+                return Conversions.ToString(0);
             }
         }
 
@@ -1144,8 +1131,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                string functionReturnValue = "PORTB";
-                return functionReturnValue;
+                return "PORTB";
             }
         }
 
@@ -1153,8 +1139,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                string functionReturnValue = "TRISB";
-                return functionReturnValue;
+                return "TRISB";
             }
         }
 
@@ -1165,24 +1150,21 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int functionReturnValue = 4;
-                return functionReturnValue;
+                return 4;
             }
         }
         public virtual string TOCKI_PORT
         {
             get
             {
-                string functionReturnValue = "PORTA";
-                return functionReturnValue;
+                return "PORTA";
             }
         }
         public virtual string TOCKI_TRIS
         {
             get
             {
-                string functionReturnValue = "TRISA";
-                return functionReturnValue;
+                return "TRISA";
             }
         }
 
@@ -1196,8 +1178,7 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 // Takes the second character of the package pin name as the bit number, so "C6"
                 // gives "6".
-                string functionReturnValue = DevicePackage.TX1.Substring(1, 1);
-                return functionReturnValue;
+                return DevicePackage.TX1.Substring(1, 1);
             }
         }
 
@@ -1205,8 +1186,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                string functionReturnValue = DevicePackage.RX1.Substring(1, 1);
-                return functionReturnValue;
+                return DevicePackage.RX1.Substring(1, 1);
             }
         }
 
@@ -1219,8 +1199,7 @@ namespace belnonor.componentImpl.PICMICROS
                 string rx = DevicePackage.RX1;
                 // The first character of the RX pin name is the port letter, so "C7" gives
                 // "TRISC"; TX is taken to share that port.
-                string functionReturnValue = "TRIS" + rx.Substring(0, 1);
-                return functionReturnValue;
+                return "TRIS" + rx.Substring(0, 1);
 
             }
         }
@@ -1230,8 +1209,7 @@ namespace belnonor.componentImpl.PICMICROS
             get
             {
                 string rx = DevicePackage.RX1;
-                string functionReturnValue = "PORT" + rx.Substring(0, 1);
-                return functionReturnValue;
+                return "PORT" + rx.Substring(0, 1);
 
             }
         }
@@ -1315,18 +1293,15 @@ namespace belnonor.componentImpl.PICMICROS
         }
         public bool keyPressed(int keyCode, int ASCII)
         {
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
         public bool keyDown(int keyCode, int ASCII)
         {
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
         public bool keyUp(int keyCode, int ASCII)
         {
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         IRectangle _Bounds;
@@ -1410,8 +1385,7 @@ namespace belnonor.componentImpl.PICMICROS
         private object myBELNONORComponent;
         public bool drawDirect(IGraphics g, double zoom, int orientation, int x, int y, int width, int height)
         {
-            bool functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
 
         public void finalise()

@@ -87,8 +87,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int addr = -1;
-                return addr;
+                return -1;
             }
         }
 

@@ -32,8 +32,7 @@ namespace belnonor.componentImpl.PICMICROS
 		{
 			get
 			{
-				int functionReturnValue = 256;
-				return functionReturnValue;
+				return 256;
 			}
 		}
 
@@ -56,8 +55,7 @@ namespace belnonor.componentImpl.PICMICROS
 				i = checked(i + 1);
 			} while (i <= 79);
 
-			int[] functionReturnValue = null;
-			return functionReturnValue;
+			return null;
 
 		}
 
@@ -69,16 +67,14 @@ namespace belnonor.componentImpl.PICMICROS
 
 		public override string getStandardDefinition()
 		{
-			string functionReturnValue = "DIP40F.xml";
-			return functionReturnValue;
+			return "DIP40F.xml";
 		}
 		public override DevicePackage CreateDevicePackage
 		{
 			get
 			{
 				// Forty pins, matching the DIP40 package offered in populatePackage.
-				DevicePackage functionReturnValue = new BreadboardDIP(DeviceName, 40, 5, getStandardDefinition());
-				return functionReturnValue;
+				return new BreadboardDIP(DeviceName, 40, 5, getStandardDefinition());
 			}
 		}
 
@@ -86,8 +82,7 @@ namespace belnonor.componentImpl.PICMICROS
 		{
 			get
 			{
-				string functionReturnValue = "16F877A";
-				return functionReturnValue;
+				return "16F877A";
 			}
 		}
 
@@ -192,8 +187,7 @@ namespace belnonor.componentImpl.PICMICROS
 		{
 			get
 			{
-				bool functionReturnValue = true;
-				return functionReturnValue;
+				return true;
 			}
 		}
 
@@ -202,8 +196,7 @@ namespace belnonor.componentImpl.PICMICROS
 		/// </summary>
 		protected override string EEIE_SFR()
 		{
-			string functionReturnValue = "PIE2";
-			return functionReturnValue;
+			return "PIE2";
 		}
 
 		/// <summary>
@@ -211,16 +204,14 @@ namespace belnonor.componentImpl.PICMICROS
 		/// </summary>
 		protected override string EEIF_SFR()
 		{
-			string functionReturnValue = "PIR2";
-			return functionReturnValue;
+			return "PIR2";
 		}
 
 		public override bool supportsADC
 		{
 			get
 			{
-				bool functionReturnValue = true;
-				return functionReturnValue;
+				return true;
 			}
 		}
 	}

@@ -15,8 +15,7 @@ namespace  belnonor.componentImpl.PICMICROS
         {
             Type value = Type.GetType(micro);
             Object n = Activator.CreateInstance(value, p, svg, solutioninfo);
-            IopenBELNONORInterface i = (IopenBELNONORInterface)n;
-            return i;
+            return (IopenBELNONORInterface)n;
         }
 
     }

@@ -45,8 +45,7 @@ namespace belnonor.componentImpl.PICMICROS
 		{
 			get
 			{
-				bool result = interruptOn;
-				return result;
+				return interruptOn;
 			}
 			set
 			{

@@ -51,8 +51,7 @@ namespace belnonor.componentImpl.PICMICROS
             myRegions[myCount].protected_Renamed = true;
             myCount = myCount + 1;
             // The return value is always 0 and does not give the new region's index.
-            int createRegion = 0;
-            return createRegion;
+            return 0;
         }
 
         public bool protectFrame

@@ -232,8 +232,7 @@ namespace belnonor.componentImpl.PICMICROS {
 		}
 
 		private bool isHighSpeedMode(ref picRAM ram) {
-			bool result = picNumeric.testBit(ram.readRAM(TXSTA), 2);
-			return result;
+			return picNumeric.testBit(ram.readRAM(TXSTA), 2);
 		}
 
 		// baud generator

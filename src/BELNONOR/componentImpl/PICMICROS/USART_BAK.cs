@@ -145,8 +145,7 @@ namespace belnonor.componentImpl.PICMICROS
 			}
 			get
 			{
-				int result = mySPBRG;
-				return result;
+				return mySPBRG;
 			}
 		}
 
@@ -189,8 +188,7 @@ namespace belnonor.componentImpl.PICMICROS
 			}
 			get
 			{
-				int result = buildRegister(mySPEN_SerialPortEnabled, myRX9_9BitReceiveEnable, mySREN_SingleReceiveEnable, myCREN_ContinuousReceiveEnable, myADDEN_AddressDetectEnable, myFERR_FramingError, myOERR_OverrunError, myRX9_9thBitofReceivedData);
-				return result;
+				return buildRegister(mySPEN_SerialPortEnabled, myRX9_9BitReceiveEnable, mySREN_SingleReceiveEnable, myCREN_ContinuousReceiveEnable, myADDEN_AddressDetectEnable, myFERR_FramingError, myOERR_OverrunError, myRX9_9thBitofReceivedData);
 			}
 		}
 
@@ -201,8 +199,7 @@ namespace belnonor.componentImpl.PICMICROS
 		{
 			get
 			{
-				bool result = myTXEN_TransmitterEnabled;
-				return result;
+				return myTXEN_TransmitterEnabled;
 			}
 		}
 
@@ -249,8 +246,7 @@ namespace belnonor.componentImpl.PICMICROS
 			}
 			get
 			{
-				int result = buildRegister(myCSRC, myTX9, myTXEN_TransmitterEnabled, mySYNC_SynchronousMode, false, myBRGH_HighBaudRateMode, myTRMT_TSRAvailable, myTXD);
-				return result;
+				return buildRegister(myCSRC, myTX9, myTXEN_TransmitterEnabled, mySYNC_SynchronousMode, false, myBRGH_HighBaudRateMode, myTRMT_TSRAvailable, myTXD);
 			}
 		}
 
@@ -286,8 +282,7 @@ namespace belnonor.componentImpl.PICMICROS
 			}
 			get
 			{
-				int result = myTXREG;
-				return result;
+				return myTXREG;
 			}
 		}
 
@@ -394,8 +389,7 @@ namespace belnonor.componentImpl.PICMICROS
 
 		public bool isEnabled()
 		{
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		/// <summary>
@@ -412,8 +406,7 @@ namespace belnonor.componentImpl.PICMICROS
 
 		private bool isHighSpeedMode(ref picRAM ram)
 		{
-			bool result = picNumeric.testBit(ram.readRAM(this.TXSTA), BRGH);
-			return result;
+			return picNumeric.testBit(ram.readRAM(this.TXSTA), BRGH);
 		}
 
 		/// <summary>

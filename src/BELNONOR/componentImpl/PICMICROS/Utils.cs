@@ -27,9 +27,7 @@ namespace belnonor.componentImpl.PICMICROS
 
             Stream strm = asm.GetManifestResourceStream(name);
 
-            StreamReader rdr = new StreamReader(strm);
-
-            return rdr;
+            return new StreamReader(strm);
 
         }
     }

@@ -41,14 +41,12 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         public int portAOverride(int portA)
         {
-            int _ = portA & myPortAInputMask;
-            return _;
+            return portA & myPortAInputMask;
         }
 
         public int portEOverride(int portE)
         {
-            int _ = portE & myPortEInputMask;
-            return _;
+            return portE & myPortEInputMask;
         }
 
         public void constructor(ref InterruptLogic interrupt)
@@ -59,8 +57,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int _ = myADRESH;
-                return _;
+                return myADRESH;
             }
             set
             {
@@ -74,8 +71,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int _ = myADRESL;
-                return _;
+                return myADRESL;
             }
             set
             {
@@ -99,8 +95,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int _ = myADCON1;
-                return _;
+                return myADCON1;
             }
             set
             {
@@ -311,14 +306,12 @@ namespace belnonor.componentImpl.PICMICROS
         private double getVPOS(IOpenBELNONORVoltage vrefpos)
         {
             // Without an external reference the full scale is 1 volt, not the supply.
-            double _ = (myUseVREFPos == true) ? vrefpos.Voltage : 1;
-            return _;
+            return (myUseVREFPos == true) ? vrefpos.Voltage : 1;
         }
 
         private double getVNEG(IOpenBELNONORVoltage vrefneg)
         {
-            double _ = (myUseVREFNeg == true) ? vrefneg.Voltage : 0;
-            return _;
+            return (myUseVREFNeg == true) ? vrefneg.Voltage : 0;
         }
 
         public void setADCON0(

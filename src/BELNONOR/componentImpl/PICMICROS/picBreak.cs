@@ -61,8 +61,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public bool hasBreakpoint(int programCounter)
         {
-            bool _ = breakOnPC(programCounter);
-            return _;
+            return breakOnPC(programCounter);
         }
 
         /// <summary>

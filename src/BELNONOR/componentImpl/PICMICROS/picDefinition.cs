@@ -21,23 +21,20 @@ namespace belnonor.componentImpl.PICMICROS
         public int getLine()
         {
             currentLine = currentLine + 1;
-            int _ = Conversions.ToInteger(belnonor.componentImpl.PICMICROS.My.Resources.Resources.ResourceManager.GetString("str" + currentLine.ToString()));
-            return _;
+            return Conversions.ToInteger(belnonor.componentImpl.PICMICROS.My.Resources.Resources.ResourceManager.GetString("str" + currentLine.ToString()));
         }
 
         public bool eof_Renamed()
         {
             // True once the last line read reaches myMax.
-            bool _ = currentLine >= myMax;
-            return _;
+            return currentLine >= myMax;
         }
 
         public string name
         {
             get
             {
-                string _ = myName;
-                return _;
+                return myName;
             }
             set
             {

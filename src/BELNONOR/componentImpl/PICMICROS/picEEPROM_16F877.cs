@@ -113,8 +113,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public int read(ref int address)
         {
-            int _ = myEEPROM[address];
-            return _;
+            return myEEPROM[address];
         }
 
         // 2.1 chagned from read
@@ -241,8 +240,7 @@ namespace belnonor.componentImpl.PICMICROS
         private bool correctWriteSequence()
         {
             // the write must be preceded by 0x55 and 0xaa written to EECON2
-            bool _ = (previousEECON2 == 0x55) & (currentEECON2 == 0xaa);
-            return _;
+            return (previousEECON2 == 0x55) & (currentEECON2 == 0xaa);
         }
 
         public int CON2 { set

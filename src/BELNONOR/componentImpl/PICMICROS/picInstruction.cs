@@ -31,8 +31,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int _ = mySpecialInstruction;
-                return _;
+                return mySpecialInstruction;
             }
             set
             {
@@ -49,8 +48,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                object _ = myInstruction == equalsMe.instruction;
-                return _;
+                return myInstruction == equalsMe.instruction;
             }
         }
 
@@ -58,8 +56,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int _ = myInstruction;
-                return _;
+                return myInstruction;
             }
             set
             {
@@ -71,8 +68,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                object _ = mySourceLine;
-                return _;
+                return mySourceLine;
             }
             set
             {

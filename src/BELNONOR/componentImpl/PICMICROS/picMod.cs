@@ -217,14 +217,12 @@ namespace belnonor.componentImpl.PICMICROS
 
         public static int peekRAM(ref object pic, ref picRAM ram, int address)
         {
-            int returnValue = 0;
-            return returnValue;
+            return 0;
         }
 
         public static int readRAM(ref object pic, ref picRAM ram, int address)
         {
-            int returnValue = 0;
-            return returnValue;
+            return 0;
         }
 
         // *** PORT READ & WRITE ***********************************

@@ -30,14 +30,12 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         public static bool testBit(int testByte, int bit)
         {
-            bool returnValue = (testByte & (1 << bit)) != 0;
-            return returnValue;
+            return (testByte & (1 << bit)) != 0;
         }
 
         public static int setBit(int testByte, int bit)
         {
-            int returnValue = testByte | (1 << bit);
-            return returnValue;
+            return testByte | (1 << bit);
         }
 
         public static int clrBit(int testByte, int bit)
@@ -45,8 +43,7 @@ namespace belnonor.componentImpl.PICMICROS
             // Setting the bit first makes the subtraction always remove exactly that bit. The
             // ushort cast limits the result to the 16-bit unsigned range. Example: clrBit(0x0F, 2)
             // gives 0x0B.
-            var returnValue = (ushort)((testByte | (1 << bit)) - (1 << bit));
-            return returnValue;
+            return (ushort)((testByte | (1 << bit)) - (1 << bit));
         }
 
         /// <summary>
@@ -69,8 +66,7 @@ namespace belnonor.componentImpl.PICMICROS
                     workByte = workByte + "0";
                 }
             }
-            string returnValue = symbol + workByte;
-            return returnValue;
+            return symbol + workByte;
         }
 
         public static object Dec2HexPlaces(ref object dec, ref object places)
@@ -78,8 +74,7 @@ namespace belnonor.componentImpl.PICMICROS
             // Left-pads with zeros to the given width, and also cuts to it, keeping the low
             // digits. Example: 255 with 4 places gives "00FF", and 0x1234 with 2 places gives
             // "34".
-            object returnValue = Strings.Right(new string('0', Conversions.ToInteger(places)) + Conversion.Hex(RuntimeHelpers.GetObjectValue(dec)), Conversions.ToInteger(places));
-            return returnValue;
+            return Strings.Right(new string('0', Conversions.ToInteger(places)) + Conversion.Hex(RuntimeHelpers.GetObjectValue(dec)), Conversions.ToInteger(places));
         }
 
         /// <summary>

@@ -41,9 +41,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public string getState(ref picSymbolTable mySym, ref bool useBackup)
         {
-            string functionReturnValue = default(string);
-
-            return functionReturnValue;
+            return default(string);
         }
 
         /// <summary>
@@ -81,9 +79,7 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         public int readRamDirect(int address)
         {
-            int functionReturnValue = myRAM[address].Value;
-
-            return functionReturnValue;
+            return myRAM[address].Value;
         }
 
         /// <summary>

@@ -29,8 +29,7 @@ namespace belnonor.componentImpl.PICMICROS
             // The remaining time keeps going negative until clear is called, so TimedOut stays
             // true.
             myTimeOutAt -= elapsedTime;
-            bool wDtBiteme = myTimeOutAt < 0.0;
-            return wDtBiteme;
+            return myTimeOutAt < 0.0;
         }
 
         public void setOptions(int optionRegister)

@@ -23,8 +23,7 @@ namespace belnonor.componentImpl.PICMICROS {
 		}
 
 		public int readData() {
-			int result = this.ram[this.addressHigh + this.addressLow];
-			return result;
+			return this.ram[this.addressHigh + this.addressLow];
 		}
 	}
 }

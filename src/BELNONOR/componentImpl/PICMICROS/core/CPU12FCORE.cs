@@ -19,14 +19,12 @@ namespace belnonor.componentImpl.PICMICROS.core
         /// </summary>
         int[] ISFR.getRegisterAddresses()
         {
-            int[] _ISFR_getRegisterAddresses = new int[] {4, 132, 2, 130, 10, 138, 3, 131};
-            return _ISFR_getRegisterAddresses;
+            return new int[] {4, 132, 2, 130, 10, 138, 3, 131};
         }
         
         public override int family()
         {
-            int _family = 12;
-            return _family;
+            return 12;
         }
         
         public int read(int address)

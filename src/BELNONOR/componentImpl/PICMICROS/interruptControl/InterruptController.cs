@@ -231,9 +231,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
 
         public bool wakeFromSleep()
         {
-            bool wake = false;
-           
-            return wake;
+            return false;
         }
 
         /// <summary>

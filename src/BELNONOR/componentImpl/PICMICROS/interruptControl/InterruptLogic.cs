@@ -60,8 +60,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iPEIE;
-                return returnValue;
+                return this.iPEIE;
             }
         }
 
@@ -69,8 +68,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iSSPIF;
-                return returnValue;
+                return this.iSSPIF;
             }
         }
 
@@ -78,8 +76,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iEEIE;
-                return returnValue;
+                return this.iEEIE;
             }
         }
 
@@ -87,8 +84,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iEEIF;
-                return returnValue;
+                return this.iEEIF;
             }
         }
 
@@ -96,8 +92,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iRCIE;
-                return returnValue;
+                return this.iRCIE;
             }
         }
 
@@ -105,8 +100,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iTXIE;
-                return returnValue;
+                return this.iTXIE;
             }
         }
 
@@ -114,8 +108,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iRCIF;
-                return returnValue;
+                return this.iRCIF;
             }
 
             set
@@ -129,8 +122,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iTXIF;
-                return returnValue;
+                return this.iTXIF;
             }
 
             set
@@ -144,8 +136,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iRC2IE;
-                return returnValue;
+                return this.iRC2IE;
             }
         }
 
@@ -153,8 +144,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iTX2IE;
-                return returnValue;
+                return this.iTX2IE;
             }
         }
 
@@ -162,8 +152,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iRC2IF;
-                return returnValue;
+                return this.iRC2IF;
             }
 
             set
@@ -177,8 +166,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iTX2IF;
-                return returnValue;
+                return this.iTX2IF;
             }
 
             set
@@ -192,8 +180,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iINTE;
-                return returnValue;
+                return this.iINTE;
             }
         }
 
@@ -201,8 +188,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iINTF;
-                return returnValue;
+                return this.iINTF;
             }
         }
 
@@ -210,8 +196,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                var returnValue = this.iGIE;
-                return returnValue;
+                return this.iGIE;
             }
 
             set
@@ -225,8 +210,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                int returnValue = this.buildRegister(this.iGIE, this.iPEIE, this.iT0IE, this.iINTE, this.iRBIE, this.iT0IF, this.iINTF, this.iRBIF);
-                return returnValue;
+                return this.buildRegister(this.iGIE, this.iPEIE, this.iT0IE, this.iINTE, this.iRBIE, this.iT0IF, this.iINTF, this.iRBIF);
             }
 
             set
@@ -247,8 +231,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                int returnValue = this.buildRegister(this.iPSPIF, this.iADIF, this.iRCIF, this.iTXIF, this.iSSPIF, this.iCCP1IF, this.iTMR2IF, this.iTMR1IF);
-                return returnValue;
+                return this.buildRegister(this.iPSPIF, this.iADIF, this.iRCIF, this.iTXIF, this.iSSPIF, this.iCCP1IF, this.iTMR2IF, this.iTMR1IF);
             }
 
             set
@@ -268,8 +251,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                int returnValue = this.buildRegister(this.iPSPIE, this.iADIE, this.iRCIE, this.iTXIE, this.iSSPIE, this.iCCP1IE, this.iTMR2IE, this.iTMR1IE);
-                return returnValue;
+                return this.buildRegister(this.iPSPIE, this.iADIE, this.iRCIE, this.iTXIE, this.iSSPIE, this.iCCP1IE, this.iTMR2IE, this.iTMR1IE);
             }
 
             set
@@ -290,8 +272,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                int returnValue = this.buildRegister(false, false, false, this.iEEIF, this.iBCLIF, false, false, this.iCCP2IF);
-                return returnValue;
+                return this.buildRegister(false, false, false, this.iEEIF, this.iBCLIF, false, false, this.iCCP2IF);
             }
 
             set
@@ -307,8 +288,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                int returnValue = this.buildRegister(false, false, false, this.iEEIE, this.iBCLIE, false, false, this.iCCP2IE);
-                return returnValue;
+                return this.buildRegister(false, false, false, this.iEEIE, this.iBCLIE, false, false, this.iCCP2IE);
             }
 
             set
@@ -324,8 +304,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                int returnValue = this.buildRegister(false, false, this.iRC2IF, this.iTX2IF, false, false, false, false);
-                return returnValue;
+                return this.buildRegister(false, false, this.iRC2IF, this.iTX2IF, false, false, false, false);
             }
 
             set
@@ -340,8 +319,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
         {
             get
             {
-                int returnValue = this.buildRegister(false, false, this.iRC2IE, this.iTX2IE, false, false, false, false);
-                return returnValue;
+                return this.buildRegister(false, false, this.iRC2IE, this.iTX2IE, false, false, false, false);
             }
 
             set
@@ -366,8 +344,7 @@ namespace belnonor.componentImpl.PICMICROS.interruptControl
 
         public bool wakeFromSleep()
         {
-            var returnValue = this.myChanged;
-            return returnValue;
+            return this.myChanged;
         }
 
         public void doADCInterrupt()

@@ -36,8 +36,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
 
     public override double getNextChange(double elapsedTime)
     {
-        double wait = 0.1;
-        return wait;
+        return 0.1;
     }
 
     public int[] getRegisterAddresses()

@@ -84,8 +84,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
                 value += (int)Math.Round((System.Math.Log10(prescalor) / Math.Log10(2))) - 1;
                 msg += " Prescalor = " + prescalor.ToString();
             }
-            var text = "." + value.ToString() +"\t;" +msg;
-            return text;
+            return "." + value.ToString() +"\t;" +msg;
         }
     /// <summary>
     /// Edge counting only happens in counter mode. In timer mode the count comes from clock cycles
@@ -143,14 +142,12 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
             else
             {
                 doCount();
-                var wait = (myOverflowValue - myCounter) * clockPeriod;
-                return wait;
+                return (myOverflowValue - myCounter) * clockPeriod;
             }
         }
         public override double getNextChange(double elapsedTime)
         {
-            var wait = 0.1;
-            return wait;
+            return 0.1;
         }
 
     public int[] getRegisterAddresses()

@@ -84,8 +84,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
 
     public override double getNextChange(double elapsedTime)
     {
-      double num1 = 0.1;
-      return num1;
+      return 0.1;
     }
 
     public int[] getRegisterAddresses()
@@ -540,8 +539,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       // The pin levels are saved after use, so the next step detects edges against this step.
       this.myCCP1Previous = flag1;
       this.myCCP2Previous = flag2;
-      var wait = (this.myOverflowValue - this.myCounter) * this.clockPeriod;
-      return wait;
+      return (this.myOverflowValue - this.myCounter) * this.clockPeriod;
 
     }
 

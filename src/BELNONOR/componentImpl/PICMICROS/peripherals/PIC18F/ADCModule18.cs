@@ -27,20 +27,17 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
 
         public override double stepPeripheral(double stepTime, OpenBELNONORStepInfoImpl stepInfo)
         {
-            double returnValue = default;
-            return returnValue;
+            return default;
         }
 
         public override double getNextChange(double elapsedTime)
         {
-            double returnValue = 0.1;
-            return returnValue;
+            return 0.1;
         }
 
         public int[] getRegisterAddresses()
         {
-            int[] returnValue = new[] { 0xFCA, 0xFC9, 0xFC8, 0xFCC, 0xFCB };
-            return returnValue;
+            return new[] { 0xFCA, 0xFC9, 0xFC8, 0xFCC, 0xFCB };
         }
 
         public int read(int address)

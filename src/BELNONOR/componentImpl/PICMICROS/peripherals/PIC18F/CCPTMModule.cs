@@ -31,14 +31,12 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
 
         public int[] getRegisterAddresses()
         {
-            int[] returnValue = new int[] { regAddress };
-            return returnValue;
+            return new int[] { regAddress };
         }
 
         public int read(int address)
         {
-            int returnValue = this.regValue;
-            return returnValue;
+            return this.regValue;
         }
 
         public void write(int address, int value)
@@ -83,8 +81,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
 
         public int[] getRegisterAddresses()
         {
-            int[] returnValue = new int[] { 0xFD3, 0xFD2, 0xF9B };
-            return returnValue;
+            return new int[] { 0xFD3, 0xFD2, 0xF9B };
         }
 
         public int read(int address)

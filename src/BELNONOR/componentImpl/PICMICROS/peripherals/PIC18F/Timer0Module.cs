@@ -175,8 +175,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F {
                 // time until the next interrupt. This lets the simulator step exactly to the
                 // overflow.
                 long val = myOverflowValue - myCounter;
-                double time = val * clockPeriod;
-                return time;
+                return val * clockPeriod;
             }
         }
 

@@ -142,8 +142,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
                 s = s + " Prescalor = " + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(prescalor);
 
             }
-            string Announcement = "." + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(IntCon) +"\t"+ s;
-            return Announcement;
+            return "." + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(IntCon) +"\t"+ s;
         }
 
         #endregion
@@ -203,9 +202,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
             doCount();
             long remainingTime = myOverflowValue - myCounter;
 
-            double remainingMS = remainingTime * clockPeriod;
-
-            return remainingMS;
+            return remainingTime * clockPeriod;
             }
         }
 
