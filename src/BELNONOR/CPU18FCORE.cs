@@ -2963,19 +2963,19 @@ namespace belnonor
 
                     myInterruptDepth = 0;
                     myPC = popStack();
-                    var preremoveINTIF = (belnonor.componentImpl.PICMICROS.interruptControl.PIC18InterruptController)interrupt;
-                    if (preremoveINTIF.prioritiesEnabled)
+                    var pic18Interrupt = (belnonor.componentImpl.PICMICROS.interruptControl.PIC18InterruptController)interrupt;
+                    if (pic18Interrupt.prioritiesEnabled)
                     {
                         bool gie;
-                        gie = preremoveINTIF.GIE;
+                        gie = pic18Interrupt.GIE;
                         if (gie)
                         {
-                            preremoveINTIF.GIEL = true;
+                            pic18Interrupt.GIEL = true;
                         }
 
                         else
                         {
-                            preremoveINTIF.setGIE(true, myPC);
+                            pic18Interrupt.setGIE(true, myPC);
                         }
                     }
 

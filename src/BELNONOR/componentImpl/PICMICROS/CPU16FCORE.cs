@@ -1715,8 +1715,8 @@ namespace belnonor.componentImpl.PICMICROS
 
                 while (enumerator.MoveNext())
                 {
-                    Peripheral igp = (Peripheral)enumerator.Current;
-                    igp.sweep(elapsedTime);
+                    Peripheral peripheral = (Peripheral)enumerator.Current;
+                    peripheral.sweep(elapsedTime);
                 }
             }
             finally

@@ -237,10 +237,10 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         public void RegMapFillUnimplemented(int[] map, int fromReg, int toReg)
         {
-            var far = fromReg;
-            var tor = toReg;
+            var first = fromReg;
+            var last = toReg;
 
-            for (int I = far; I <= tor; I++)
+            for (int I = first; I <= last; I++)
                 map[I] = -1;
         }
 
@@ -250,10 +250,10 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         public void RegMapFillMapped(int[] map, int fromReg, int toReg, int mapTo)
         {
-            var far = fromReg;
-            var tor = toReg;
+            var first = fromReg;
+            var last = toReg;
 
-            for (int I = far; I <= tor; I++)
+            for (int I = first; I <= last; I++)
             {
                 map[I] = mapTo;
                 mapTo += 1;

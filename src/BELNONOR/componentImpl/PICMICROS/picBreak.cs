@@ -101,13 +101,13 @@ namespace belnonor.componentImpl.PICMICROS
         public int[] getSourceBreakPoints()
         {
             // Index 0 stays 0, as VB collections are 1-based; the array length is Count + 1.
-            int[] _ = new int[myBreakSRC.Count + 1];
-            int ikx_ = myBreakSRC.Count;
+            int[] sourceLines = new int[myBreakSRC.Count + 1];
+            int count = myBreakSRC.Count;
             int i = 1;
-            for (; i <= ikx_; i++)
-                _[i] = Conversions.ToInteger(NewLateBinding.LateGet(myBreakSRC[i], null, "SourceLine", new object[0], null, null, null));
+            for (; i <= count; i++)
+                sourceLines[i] = Conversions.ToInteger(NewLateBinding.LateGet(myBreakSRC[i], null, "SourceLine", new object[0], null, null, null));
 
-            return _;
+            return sourceLines;
         }
 
         /// <summary>

@@ -415,14 +415,14 @@ namespace belnonor.componentImpl.PICMICROS
                 {
                     place = 0;
                     int equals = Strings.InStr(place + 1, Conversions.ToString(test), " ", VB.CompareMethod.Binary);
-                    object nem = Strings.Mid(Conversions.ToString(test), place + 1, equals - place - 1);
+                    object lowHex = Strings.Mid(Conversions.ToString(test), place + 1, equals - place - 1);
                     place = equals;
                     equals = Strings.InStr(place + 1, Conversions.ToString(test), " ", VB.CompareMethod.Binary);
-                    object rom = Strings.Mid(Conversions.ToString(test), place + 1, equals - place - 1);
+                    object highHex = Strings.Mid(Conversions.ToString(test), place + 1, equals - place - 1);
                     // The name is everything after the second space, so it may contain spaces.
                     string namer = Strings.Mid(Conversions.ToString(test), equals + 1, Strings.Len(RuntimeHelpers.GetObjectValue(test)) - equals);
-                    int low = picNumeric.Hex2Dec(Conversions.ToString(nem));
-                    int high = picNumeric.Hex2Dec(Conversions.ToString(rom));
+                    int low = picNumeric.Hex2Dec(Conversions.ToString(lowHex));
+                    int high = picNumeric.Hex2Dec(Conversions.ToString(highHex));
                     addRAM(ref low, ref high, ref i, ref namer);
                 }
             }
