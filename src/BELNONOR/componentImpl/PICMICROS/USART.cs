@@ -48,14 +48,14 @@ namespace belnonor.componentImpl.PICMICROS {
 			set {
 				// Any RCSTA write rearms start-bit detection.
 				this.myWaitingForStartBitFallingEdge = true;
-				this.mySPEN_SerialPortEnabled = picNumeric.testBit(value, 7);
-				this.myRX9_9BitReceiveEnable = picNumeric.testBit(value, 6);
-				this.mySREN_SingleReceiveEnable = picNumeric.testBit(value, 5);
-				this.myCREN_ContinuousReceiveEnable = picNumeric.testBit(value, 4);
-				this.myADDEN_AddressDetectEnable = picNumeric.testBit(value, 3);
-				this.myFERR_FramingError = picNumeric.testBit(value, 2);
-				this.myOERR_OverrunError = picNumeric.testBit(value, 1);
-				this.myRX9_9thBitofReceivedData = picNumeric.testBit(value, 0);
+				this.mySPEN_SerialPortEnabled = picNumeric.testBit(value, SPEN);
+				this.myRX9_9BitReceiveEnable = picNumeric.testBit(value, RX9);
+				this.mySREN_SingleReceiveEnable = picNumeric.testBit(value, SREN);
+				this.myCREN_ContinuousReceiveEnable = picNumeric.testBit(value, CREN);
+				this.myADDEN_AddressDetectEnable = picNumeric.testBit(value, ADDEN);
+				this.myFERR_FramingError = picNumeric.testBit(value, FERR);
+				this.myOERR_OverrunError = picNumeric.testBit(value, OERR);
+				this.myRX9_9thBitofReceivedData = picNumeric.testBit(value, RX9D);
 				if (myWiredRCPin != null) {
 					// The RX pin is a voltage sink, and the peripheral is stepped, only while the
 					// port is enabled and a receive mode is on.
@@ -89,19 +89,19 @@ namespace belnonor.componentImpl.PICMICROS {
 				return buildRegister(myCSRC, myTX9, myTXEN_TransmitterEnabled, mySYNC_SynchronousMode, false, myBRGH_HighBaudRateMode, myTRMT_TSRAvailable, myTXD);
 			}
 			set {
-				this.myCSRC = picNumeric.testBit(value, 7);
-				this.myTX9 = picNumeric.testBit(value, 6);
+				this.myCSRC = picNumeric.testBit(value, CSRC);
+				this.myTX9 = picNumeric.testBit(value, TX9);
 				bool lastTXEN_TransmitterEnabled = myTXEN_TransmitterEnabled;
-				this.myTXEN_TransmitterEnabled = picNumeric.testBit(value, 5);
+				this.myTXEN_TransmitterEnabled = picNumeric.testBit(value, TXEN);
 				if (myTXEN_TransmitterEnabled) {
 					// TXIF is raised only on the TXEN rising edge, not on every write.
 					if (!lastTXEN_TransmitterEnabled) {
 						setTXIF(true);
 					}
 				}
-				this.mySYNC_SynchronousMode = picNumeric.testBit(value, 4);
-				this.myBRGH_HighBaudRateMode = picNumeric.testBit(value, 2);
-				this.myTXD = picNumeric.testBit(value, 0);
+				this.mySYNC_SynchronousMode = picNumeric.testBit(value, SYNC);
+				this.myBRGH_HighBaudRateMode = picNumeric.testBit(value, BRGH);
+				this.myTXD = picNumeric.testBit(value, TX9D);
 				// modify the baud rate generator - this might lead to problems where the code sets TXSTA = x and then SPBRG = y Because we have updated the baud at the time we set TXSTA
 				if (baudGeneratorSteps != this.computeBaudSteps(ref myBaudX)) { resetBaudGenerator(myBaudX);}
 
@@ -232,7 +232,7 @@ namespace belnonor.componentImpl.PICMICROS {
 		}
 
 		private bool isHighSpeedMode(ref picRAM ram) {
-			return picNumeric.testBit(ram.readRAM(TXSTA), 2);
+			return picNumeric.testBit(ram.readRAM(TXSTA), BRGH);
 		}
 
 		// baud generator
