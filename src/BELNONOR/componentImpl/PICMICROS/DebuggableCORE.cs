@@ -87,7 +87,7 @@ namespace belnonor.componentImpl.PICMICROS
         public DebuggableCORE(DeviceSim device, int romSize, int ramSize, picROM rom, int eepromSize, int[] memoryMap)
         {
             // 0x10 is DEBUG_NOT_PROGRAMMED, so doStep idles until go or a step clears it.
-            this.debug_flag = 0x10;
+            this.debug_flag = DEBUG_NOT_PROGRAMMED;
             this.debug_pc = -1;
             this.program = null;
             this.stepPCTrace = new int[10];
@@ -176,7 +176,7 @@ namespace belnonor.componentImpl.PICMICROS
                     // single step, and halted.
                     if (this.debug_flag != 0)
                     {
-                        if ((this.debug_flag & 0x10) == 0x10)
+                        if ((this.debug_flag & DEBUG_NOT_PROGRAMMED) == DEBUG_NOT_PROGRAMMED)
                         {
                             // Not programmed or halted: sleep to avoid a busy loop and report zero
                             // elapsed time.
@@ -185,13 +185,13 @@ namespace belnonor.componentImpl.PICMICROS
                             stepinfo.NextChangeForecast = stepinfo.ForecastTimeStep;
                             return;
                         }
-                        if ((this.debug_flag & 2) == 2)
+                        if ((this.debug_flag & DEBUG_RESET) == DEBUG_RESET)
                         {
                             this.resetCPU();
                             // Subtraction clears the bit only because it was just tested as set.
-                            this.debug_flag -= 2;
+                            this.debug_flag -= DEBUG_RESET;
                         }
-                        if ((this.debug_flag & 4) == 4)
+                        if ((this.debug_flag & DEBUG_SETPC) == DEBUG_SETPC)
                         {
                             if (this.debug_pc != -1)
                             {
@@ -201,9 +201,9 @@ namespace belnonor.componentImpl.PICMICROS
                                 Monitor.Pulse(RuntimeHelpers.GetObjectValue(this.stepMonitor));
                             }
                             this.debug_pc = -1;
-                            this.debug_flag -= 4;
+                            this.debug_flag -= DEBUG_SETPC;
                         }
-                        if ((this.debug_flag & 8) == 8)
+                        if ((this.debug_flag & DEBUG_STEP) == DEBUG_STEP)
                         {
                             // In step mode exactly one instruction's clocks run, myCPUClocks or at
                             // least 1.
@@ -223,7 +223,7 @@ namespace belnonor.componentImpl.PICMICROS
                                 this.stepPCTrace[this.singleStepCount] = this.myPC * this.addressBytes();
                                 if (this.singleStepCount == 0)
                                 {
-                                    this.debug_flag -= 8;
+                                    this.debug_flag -= DEBUG_STEP;
                                     // The last requested step clears step mode and releases
                                     // doSteps waiting on the monitor.
                                     Monitor.Pulse(RuntimeHelpers.GetObjectValue(this.stepMonitor));
@@ -231,11 +231,11 @@ namespace belnonor.componentImpl.PICMICROS
                             }
                             else
                             {
-                                this.debug_flag -= 8;
+                                this.debug_flag -= DEBUG_STEP;
                             }
                             flag = true;
                         }
-                        else if ((this.debug_flag & 1) == 1)
+                        else if ((this.debug_flag & DEBUG_NOT_RUNNING) == DEBUG_NOT_RUNNING)
                         {
                             Thread.Sleep(50);
                             stepinfo.ActualElapsedTime = 0.0;
@@ -487,7 +487,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public void clearProgram()
         {
-            this.debug_flag = 0x10;
+            this.debug_flag = DEBUG_NOT_PROGRAMMED;
             this.myRealTime = new Stopwatch();
         }
 
@@ -502,7 +502,7 @@ namespace belnonor.componentImpl.PICMICROS
         public void reset()
         {
             this.mySteps = 0L;
-            this.debug_flag |= 2;
+            this.debug_flag |= DEBUG_RESET;
         }
 
         public void resetCPU()
@@ -674,7 +674,7 @@ namespace belnonor.componentImpl.PICMICROS
             this.runTo = -1;
             // Sets the halted bit without clearing others, so pending reset or PC requests still
             // run.
-            this.debug_flag |= 1;
+            this.debug_flag |= DEBUG_NOT_RUNNING;
             this.debug_wasHalted = true;
             this.myRealTime.Stop();
             if (this.theDebugger != null)
@@ -1080,7 +1080,7 @@ namespace belnonor.componentImpl.PICMICROS
                 {
                     this.resetTrace();
                     this.debug_pc = value;
-                    this.debug_flag |= 4;
+                    this.debug_flag |= DEBUG_SETPC;
                     // Blocks up to one second until doStep applies the new PC and pulses the
                     // monitor.
                     Monitor.Wait(RuntimeHelpers.GetObjectValue(this.stepMonitor), 0x3e8);
