@@ -66,7 +66,7 @@ namespace com.solvaria.sim.components.Connectors
 			myPinout = svg.createGroup();
 			float radius = 10;
 
-			myPinout.AppendChild(svg.createRectangle((int)(-7), (int)(-radius), _pins * 14, (int)(2 * radius), _color, _color));
+			myPinout.AppendChild(svg.createRectangle(-7, (int)(-radius), _pins * 14, (int)(2 * radius), _color, _color));
 			for (int i = 0; i <= _pins - 1; i++)
 			{
 				myPinout.AppendChild(svg.createPinCircle((float)(14 * i * xSeperation), 0, 2, i + 1));
@@ -74,7 +74,7 @@ namespace com.solvaria.sim.components.Connectors
 			svg.SetActiveGraphic(myPinout);
 
 			IopenVBBSVGFrame f = svg.createFrame();
-			f.append(svg.createRectangle((int)(-7), (int)(-radius), _pins * 14, (int)(2 * radius), _color, _color));
+			f.append(svg.createRectangle(-7, (int)(-radius), _pins * 14, (int)(2 * radius), _color, _color));
 			for (int i = 0; i <= _pins - 1; i++)
 			{
 				f.append(svg.createRectangle(14 * i - 5, 0, 10, 20, _color, _color));

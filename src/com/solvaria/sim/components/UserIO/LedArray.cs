@@ -128,8 +128,8 @@ namespace com.solvaria.sim.components.userio
                 for (int i = 0; i < myPinCount; i++)
                 {
                     pinout.AppendChild(svg.createPinLine(
-                    myX + (int)(14 * i), myY + 14,
-                    (int)(14 * i), 0, i + 1));
+                    myX + 14 * i, myY + 14,
+                    14 * i, 0, i + 1));
                 }
             }
         }

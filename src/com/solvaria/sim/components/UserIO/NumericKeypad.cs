@@ -118,12 +118,12 @@ namespace com.solvaria.sim.components.userio
 				myPinout.AppendChild(svg.createPinCircle(14 * i, 14, 2, i + 1));
 				if (i < myCols)
 				{
-					myPinout.AppendChild(svg.createText((int) (i * 14) - 7, 14, "courier new", 8, "black", "C" + Convert.ToString(i + 1)));
+					myPinout.AppendChild(svg.createText(i * 14 - 7, 14, "courier new", 8, "black", "C" + Convert.ToString(i + 1)));
 				}
 				else
 				{
 					// Row labels count down, so pin count 8 at i=4 gives R4 and i=7 gives R1.
-					myPinout.AppendChild(svg.createText((int) (i * 14) - 7, 14, "courier new", 8, "black", "R" + Convert.ToString(myPinCount - i)));
+					myPinout.AppendChild(svg.createText(i * 14 - 7, 14, "courier new", 8, "black", "R" + Convert.ToString(myPinCount - i)));
 				}
 			}
 			

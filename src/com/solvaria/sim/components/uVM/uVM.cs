@@ -928,7 +928,7 @@ namespace com.solvaria.sim.components.uVM{
 		/// </summary>
 		public virtual com.lornedex.apt.SerialPort createSerialPort(SerialPortListener listener,
 			int priority, int implementation) {
-			return ((implementation & (int)MASK_BIT_12) != 0
+			return ((implementation & MASK_BIT_12) != 0
 				? new HardwareUARTImpl((ISleepController)Runnable, this, listener,SerialPortImpl.getComPort(implementation),
 				SerialPortImpl.getBaudRate(implementation), priority)
 				: null);

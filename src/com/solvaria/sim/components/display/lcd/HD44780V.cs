@@ -192,8 +192,8 @@ namespace com.solvaria.sim.components.display.lcd
 			// w is the short side (rows) and h is the long side (columns). For 16 columns, h=170
 			// and w=56.
 			float w=(ptyDisplayLinesValue+2)*GRIDSIZE,h=(10*ptyDisplayColsValue+10);
-			pinout.AppendChild(svg.createRectangle(0,0,(float)h,(float)w,"black","black"));
-			pinout.AppendChild(svg.createRectangle(GRIDSIZE/2,GRIDSIZE/2,(float)h-GRIDSIZE,(float)w-GRIDSIZE,"limegreen","limegreen"));
+			pinout.AppendChild(svg.createRectangle(0,0,h,w,"black","black"));
+			pinout.AppendChild(svg.createRectangle(GRIDSIZE/2,GRIDSIZE/2,h-GRIDSIZE,w-GRIDSIZE,"limegreen","limegreen"));
 			
 			int pinoutpos=0;
 			string[] pinoutText={"E","RS","R/W","D0","D1","D2","D3","D4","D5","D6","D7"};

@@ -427,8 +427,8 @@ namespace com.solvaria.sim.components.display.led
             int dX = 3;
             int dY = 27;
 
-            int wide = (int)(pinPitch * 8);
-            int tall = (int)(pinPitch * 8);
+            int wide = pinPitch * 8;
+            int tall = pinPitch * 8;
 
             // With the fixed offsets, ref_x = 115 and ref_y = 139.
             int ref_x = wide + dX;

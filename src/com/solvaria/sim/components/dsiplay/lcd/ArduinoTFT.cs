@@ -89,7 +89,7 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 			// width of 170.
 			float width = 10 * ptyDisplayColsValue + 10;
 			pinout.AppendChild(svg.createRectangle(0, 0, width, height, "black", "black"));
-			pinout.AppendChild(svg.createRectangle((int)(GRIDSIZE / 2), (int)(GRIDSIZE / 2), width - GRIDSIZE, height - GRIDSIZE, "limegreen", "limegreen"));
+			pinout.AppendChild(svg.createRectangle(GRIDSIZE / 2, GRIDSIZE / 2, width - GRIDSIZE, height - GRIDSIZE, "limegreen", "limegreen"));
 
 			int xPos = 0;
 			string[] labs = { "E", "RS", "R/W", "D0", "D1", "D2", "D3", "D4", "D5", "D6", "D7" };
