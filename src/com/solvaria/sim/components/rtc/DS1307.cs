@@ -303,13 +303,11 @@ namespace com.solvaria.sim.components.rtc
                             }
                             else
                             {
-                                bool tmpFlag3 = protocol == "I2C_MASTER_READ";
-                                if (tmpFlag3)
+                                if (protocol == "I2C_MASTER_READ")
                                 {
                                     byte[] mydata = mSDA.getData();
                                     {
-                                        bool tmpFlag4 = mydata != null;
-                                        bool flag3x = tmpFlag4 ? mydata.Length == 2 : false;
+                                        bool flag3x = mydata != null ? mydata.Length == 2 : false;
                                         if (flag3x)
                                         {
                                             // A read request carries a big-endian 16-bit byte
@@ -360,8 +358,7 @@ namespace com.solvaria.sim.components.rtc
 
             get
             {
-                int tmpInt = 8;
-                return tmpInt;
+                return 8;
             }
 
         }

@@ -74,8 +74,7 @@ namespace com.solvaria.sim.components.timers
         {
             get
             {
-                int tmpInt = 1;
-                return tmpInt;
+                return 1;
             }
         }
 
@@ -89,8 +88,7 @@ namespace com.solvaria.sim.components.timers
             // Pin 1 is the only pin. It is registered as a source starting at 0 V, which matches
             // myOutputState = false.
             myOutputPin = portInterface.getPin(1);
-            bool tmpBoolean = myOutputPin != null;
-            if (tmpBoolean)
+            if (myOutputPin != null)
             {
                 myOutputPin.RegisterAsVoltageSource(this, 0.0);
                 myIsWired = true;
@@ -156,14 +154,13 @@ namespace com.solvaria.sim.components.timers
             myDuty = getPropertyValueDouble(PROPERTY_DUTY, DEFAULT_DUTY);
             double period = getPropertyValueDouble(PROPERTY_PERIOD, DEFAULT_PERIOD) * PeriodUnit;
 
-            bool tmpBoolean;
+            bool inRange;
             // A duty outside 0..1 falls back to 50/50 halves of the raw DEFAULT_PERIOD, and no
             // unit is applied to that fallback.
             if (myDuty >= 0.0)
-                tmpBoolean = myDuty <= 1.0;
+                inRange = myDuty <= 1.0;
             else
-                tmpBoolean = false;
-            bool inRange = tmpBoolean;
+                inRange = false;
             if (inRange)
             {
                 // A duty of 0 makes the high half zero length and a duty of 1 makes the low half

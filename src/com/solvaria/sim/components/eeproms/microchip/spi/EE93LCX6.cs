@@ -161,8 +161,7 @@ namespace com.solvaria.sim.components.eeproms.microchip.spi
 
 			get
 			{
-				int tmpInt1 = 8;
-				return tmpInt1;
+				return 8;
 			}
 
 		}
@@ -215,8 +214,7 @@ namespace com.solvaria.sim.components.eeproms.microchip.spi
 		{
 			bool returnValue;
 			// The ORG pin is required only when the organisation is selectable.
-			bool tmpFlag = isAFamily || isBFamily || myORG != null;
-			bool orgPresent = tmpFlag;
+			bool orgPresent = isAFamily || isBFamily || myORG != null;
 
 			if (myCS == null)
 			{
@@ -239,8 +237,7 @@ namespace com.solvaria.sim.components.eeproms.microchip.spi
 				errors.addCriticalError("ORG Pin not wired");
 			}
 
-			bool tmpFlag1 = myCS != null && myCLK != null && myDI != null && myDO != null && orgPresent;
-			if (tmpFlag1)
+			if (myCS != null && myCLK != null && myDI != null && myDO != null && orgPresent)
 			{
 				returnValue = true;
 			}
