@@ -105,40 +105,40 @@ namespace com.solvaria.sim.components.timers
         /// </summary>
         public override void initialise()
         {
-            IopenBELNONORProperty tmpLocalASPOOInterface1 = Properties.createProperty(PROPERTY_PERIOD);
-            tmpLocalASPOOInterface1.Description = "Period";
-            tmpLocalASPOOInterface1.Options.AddItem("1");
-            tmpLocalASPOOInterface1.Options.AddItem("2");
-            tmpLocalASPOOInterface1.Options.AddItem("5");
-            tmpLocalASPOOInterface1.Options.AddItem("10");
-            tmpLocalASPOOInterface1.Options.AddItem("20");
-            tmpLocalASPOOInterface1.Options.AddItem("50");
-            tmpLocalASPOOInterface1.Options.AddItem("100");
-            tmpLocalASPOOInterface1.Options.AddItem("200");
-            tmpLocalASPOOInterface1.Options.AddItem("500");
+            IopenBELNONORProperty property = Properties.createProperty(PROPERTY_PERIOD);
+            property.Description = "Period";
+            property.Options.AddItem("1");
+            property.Options.AddItem("2");
+            property.Options.AddItem("5");
+            property.Options.AddItem("10");
+            property.Options.AddItem("20");
+            property.Options.AddItem("50");
+            property.Options.AddItem("100");
+            property.Options.AddItem("200");
+            property.Options.AddItem("500");
 
-            tmpLocalASPOOInterface1.Value = "100";
-            Properties.add(tmpLocalASPOOInterface1);
+            property.Value = "100";
+            Properties.add(property);
 
-            tmpLocalASPOOInterface1 = Properties.createProperty(PROPERTY_UNIT);
-            tmpLocalASPOOInterface1.Description = "The multiplier for period";
-            tmpLocalASPOOInterface1.Options.AddItem("ns");
-            tmpLocalASPOOInterface1.Options.AddItem("us");
-            tmpLocalASPOOInterface1.Options.AddItem("ms");
-            tmpLocalASPOOInterface1.Options.AddItem("s");
-            tmpLocalASPOOInterface1.Value = "ms";
-            Properties.add(tmpLocalASPOOInterface1);
+            property = Properties.createProperty(PROPERTY_UNIT);
+            property.Description = "The multiplier for period";
+            property.Options.AddItem("ns");
+            property.Options.AddItem("us");
+            property.Options.AddItem("ms");
+            property.Options.AddItem("s");
+            property.Value = "ms";
+            Properties.add(property);
 
-            tmpLocalASPOOInterface1 = Properties.createProperty(PROPERTY_DUTY);
-            tmpLocalASPOOInterface1.Description = "The duty ratio, 0 is always LOW, 1 is always HIGH";
-            tmpLocalASPOOInterface1.Options.AddItem("0");
-            tmpLocalASPOOInterface1.Options.AddItem(".25");
-            tmpLocalASPOOInterface1.Options.AddItem(".5");
-            tmpLocalASPOOInterface1.Options.AddItem(".75");
-            tmpLocalASPOOInterface1.Options.AddItem("1");
+            property = Properties.createProperty(PROPERTY_DUTY);
+            property.Description = "The duty ratio, 0 is always LOW, 1 is always HIGH";
+            property.Options.AddItem("0");
+            property.Options.AddItem(".25");
+            property.Options.AddItem(".5");
+            property.Options.AddItem(".75");
+            property.Options.AddItem("1");
 
-            tmpLocalASPOOInterface1.Value = ".5";
-            Properties.add(tmpLocalASPOOInterface1);
+            property.Value = ".5";
+            Properties.add(property);
 
 
 
