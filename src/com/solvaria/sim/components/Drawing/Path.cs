@@ -60,12 +60,12 @@ namespace com.solvaria.sim.components.Drawing
 
             // Rebuild only when the markup actually differs, so a change to rotation alone does
             // not recreate the frame.
-            bool z = t != _svg;
+            bool changed = t != _svg;
             _svg = t;
 
             // Before initSVGRenderer has run there is nothing to rebuild; the cached markup is
             // used when it first runs.
-            if (initialised && z) initSVGRenderer();
+            if (initialised && changed) initSVGRenderer();
 
             // Rotation is reapplied on every change, because a rebuild creates a fresh frame that
             // starts unrotated. Convert.ToInt32 throws on a non-integer Rotate value such as

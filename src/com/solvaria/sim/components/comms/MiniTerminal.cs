@@ -225,8 +225,8 @@ namespace com.solvaria.sim.components.comms
 							string s = System.Text.Encoding.ASCII.GetString(txLineData, 0, txCursorPos);
 							if (s.Length % 2 == 0)
 							{
-								byte[] bbb = StringToByteArrayFastest(s);
-								myUart.Write(bbb, 0, bbb.Length);
+								byte[] bytes = StringToByteArrayFastest(s);
+								myUart.Write(bytes, 0, bytes.Length);
 							}
 						}
 						for (int k = 0; k < eol.Length; k++)

@@ -814,12 +814,12 @@ namespace com.solvaria.sim.components.uVM{
 			try	{
 				object[] o = getBELNONORDevices();
 				for (int i = 0; i < o.Length; i++) {
-					object onakey = o[i];
-					if (onakey != null) {
-						if (onakey is TonePlayer) {
-							TonePlayer naputz = (TonePlayer)onakey;
-							if (naputz.Channel == channel) {
-								return naputz;
+					object device = o[i];
+					if (device != null) {
+						if (device is TonePlayer) {
+							TonePlayer tonePlayer = (TonePlayer)device;
+							if (tonePlayer.Channel == channel) {
+								return tonePlayer;
 							}
 						}
 					}

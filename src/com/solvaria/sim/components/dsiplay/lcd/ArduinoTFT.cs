@@ -232,7 +232,7 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 
 		public override Boolean draw()
 		{
-			bool bupda;
+			bool updated;
 			if (dirty)
 			{
 				char[] lineOne = new char[ptyDisplayColsValue + 1];
@@ -267,13 +267,13 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 					ptyText[0].Value = new string(lineOne);
 				}
 				dirty = false;
-				bupda = true;
+				updated = true;
 			}
 			else
 			{
-				bupda = false;
+				updated = false;
 			}
-			return bupda;
+			return updated;
 		}
 
 		void writeData(int value)
