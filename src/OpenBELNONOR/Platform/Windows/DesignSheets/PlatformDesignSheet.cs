@@ -204,8 +204,7 @@ namespace OpenBELNONOR.Platform.Windows.DesignSheets
 
                     string thisXml = stripTransientValues(this.ToXml(true));
                     string readXml =stripTransientValues(File.ReadAllText(this.DesignFile.LocalPath));
-                    bool returnvalue = !(thisXml.Equals(readXml));
-                    return returnvalue;
+                    return !(thisXml.Equals(readXml));
                 }
                 catch (Exception)
                 {

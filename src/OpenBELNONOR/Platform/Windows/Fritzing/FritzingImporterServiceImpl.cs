@@ -148,8 +148,7 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
             int quote2 = headerSVG.IndexOf('"', attribLoc + 1);
             if (attribLoc != -1 && quote2 != -1 && quote2 > attribLoc)
             {
-                string attribVal = headerSVG.Substring(attribLoc + 1, quote2 - attribLoc - 1);
-                return attribVal;
+                return headerSVG.Substring(attribLoc + 1, quote2 - attribLoc - 1);
             }
             return null;
         }
@@ -444,8 +443,7 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
             }
             byte[] responseBytes = responseData.ToArray();
             // Removes bare <svg> and </svg> tags so the result can be embedded as a fragment.
-            string returnString = System.Text.Encoding.ASCII.GetString(responseBytes).Replace("<svg>","").Replace("</svg>","");
-            return returnString;
+            return System.Text.Encoding.ASCII.GetString(responseBytes).Replace("<svg>","").Replace("</svg>","");
         }
 
 

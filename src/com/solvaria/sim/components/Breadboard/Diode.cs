@@ -188,8 +188,7 @@ namespace com.solvaria.sim.components.Breadboard
 
             sweepPins(0);
 
-            double nextTime = base.step(timeStep, stepinfo);
-            return nextTime;
+            return base.step(timeStep, stepinfo);
         }
 
         bool isWired;

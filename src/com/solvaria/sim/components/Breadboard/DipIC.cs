@@ -333,8 +333,7 @@ namespace com.solvaria.sim.components.Breadboard
         {
             get
             {
-                int rtnValue = this.pinCount_;
-                return rtnValue;
+                return this.pinCount_;
             }//get
         }//PinCount
 

@@ -172,8 +172,7 @@ namespace com.solvaria.sim.components.Breadboard
             get
             {
                 //Get the property called "ID", if it exists
-                String val = this.getPropertyValueString("ID", "R?"); 
-                return val;
+                return this.getPropertyValueString("ID", "R?");
             }            
         }
 

@@ -161,8 +161,7 @@ namespace com.solvaria.sim.components.Breadboard
         {
             get 
             {
-                int rt = 100;
-                return rt;
+                return 100;
             }
         }
     }

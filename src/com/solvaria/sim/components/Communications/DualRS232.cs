@@ -14,8 +14,7 @@ namespace com.solvaria.sim.components.Communications
 			{
 				// Fixed 8-pin part; only a graphic is provided, so its pins are neither read nor
 				// driven.
-				int count = 8;
-				return count;
+				return 8;
 			}
 			
 		}

@@ -14,8 +14,7 @@ namespace com.solvaria.sim.components.Communications
 		{
 			get
 			{
-				int count = 8;
-				return count;
+				return 8;
 			}
 			
 		}

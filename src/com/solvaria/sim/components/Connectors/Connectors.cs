@@ -26,8 +26,7 @@ namespace com.solvaria.sim.components.Connectors
         {
             get
             {
-                int rtnValue = 3;
-                return rtnValue;
+                return 3;
             }//get
         }//PinCount
 
@@ -54,8 +53,7 @@ namespace com.solvaria.sim.components.Connectors
         {
             get
             {
-                int rtnValue = 4;
-                return rtnValue;
+                return 4;
             }//get
         }//PinCount
 
@@ -142,8 +140,7 @@ namespace com.solvaria.sim.components.Connectors
         {
             get
             {
-                int rtnValue = 4;
-                return rtnValue;
+                return 4;
             }//get
         }//PinCount
 

@@ -23,8 +23,7 @@ namespace com.solvaria.sim.components.Connectors
 		{
 			get
 			{
-				int pins = 2;
-				return pins;
+				return 2;
 			}
 		}
 	} //End class

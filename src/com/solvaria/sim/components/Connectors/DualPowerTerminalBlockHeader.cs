@@ -32,8 +32,7 @@ namespace com.solvaria.sim.components.Connectors
 		{
 			get
 			{
-				int pins = 4;
-				return pins;
+				return 4;
 			}
 		}
 

@@ -16,8 +16,7 @@ namespace com.solvaria.sim.components.D2A
 			{
 				
 				// One output pin per bit plus the analog input pin, e.g. 8 bits gives 9 pins.
-				int count = (BELNONORConverter.ToInt32(ptyResolution.Value) + 1);
-				return count;
+				return (BELNONORConverter.ToInt32(ptyResolution.Value) + 1);
 			}
 			
 		}

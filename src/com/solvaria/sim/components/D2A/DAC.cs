@@ -14,8 +14,7 @@ namespace com.solvaria.sim.components.D2A
 			get
 			{
 				// One digital input per bit plus the analog output, e.g. 8 bits gives 9 pins.
-				int count = (BELNONORConverter.ToInt32(ptyResolution.Value) + 1);
-				return count;
+				return (BELNONORConverter.ToInt32(ptyResolution.Value) + 1);
 			}
 			
 		}

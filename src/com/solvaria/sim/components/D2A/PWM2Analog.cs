@@ -12,8 +12,7 @@ namespace com.solvaria.sim.components.D2A
 		{
 			get
 			{
-                int count = 3;
-				return count;
+				return 3;
 			}
 			
 		}

@@ -301,8 +301,7 @@ namespace com.solvaria.sim.components.Motors
 		{
 			get
 			{
-				int retval = 3;
-				return retval;
+				return 3;
 			}
 		}
 	}
@@ -632,8 +631,7 @@ namespace com.solvaria.sim.components.Motors
 		{
 			get
 			{
-				int retval = 13;
-				return retval;
+				return 13;
 			}
 		}
 	}

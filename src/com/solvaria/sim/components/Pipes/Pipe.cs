@@ -31,14 +31,12 @@ namespace com.solvaria.sim.components.Pipes
 
         private string createHorizontal(int x, int y, int width)
         {
-            string image = "<image x=\"" + Convert.ToString(x) + "\" y=\"" + Convert.ToString(y) + "\" width=\"" + Convert.ToString(width) + "\" height=\"14\" xlink:href=\"pipeHorizontal.bmp\" />";
-            return image;
+            return "<image x=\"" + Convert.ToString(x) + "\" y=\"" + Convert.ToString(y) + "\" width=\"" + Convert.ToString(width) + "\" height=\"14\" xlink:href=\"pipeHorizontal.bmp\" />";
         }
 
         private string createVertical(int x, int y, int height)
         {
-            string image = "<image x=\"" + Convert.ToString(x) + "\" y=\"" + Convert.ToString(y) + "\" width=\"14\" height=\"" + Convert.ToString(height) + "\" xlink:href=\"pipeVertical.bmp\" />";
-            return image;
+            return "<image x=\"" + Convert.ToString(x) + "\" y=\"" + Convert.ToString(y) + "\" width=\"14\" height=\"" + Convert.ToString(height) + "\" xlink:href=\"pipeVertical.bmp\" />";
         }
 
         private object createElbow(int x, int y, bool left, bool up)

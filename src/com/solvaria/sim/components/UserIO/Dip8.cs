@@ -291,8 +291,7 @@ namespace com.solvaria.sim.components.userio
 			driveAll();
 			// The output changes only from mouse clicks, so stepping asks for no rescheduling.
 			info.notifyNeverChanges();
-			double suggestedTimeStep = 0;
-			return suggestedTimeStep;
+			return 0;
 		}
 		
 		private void  postionDIP(int index)

@@ -18,8 +18,7 @@ namespace com.solvaria.sim.components.userio
             {
                 // This is 8 until initSVGRenderer first runs, and after that it is the colour
                 // string length, 4 for every offered option.
-                int result = myPinCount;
-                return result;
+                return myPinCount;
             }
         }
 

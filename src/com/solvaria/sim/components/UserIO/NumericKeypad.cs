@@ -21,8 +21,7 @@ namespace com.solvaria.sim.components.userio
 		{
 			get
 			{
-				int result = myPinCount;
-				return result;
+				return myPinCount;
 			}
 		}
 		

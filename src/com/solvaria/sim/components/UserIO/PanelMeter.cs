@@ -54,8 +54,7 @@ namespace com.solvaria.sim.components.userio
 		{
 			get
 			{
-				int count = (1);
-				return count;
+				return (1);
 			}
 			
 		}
@@ -194,8 +193,7 @@ namespace com.solvaria.sim.components.userio
 			{
 				sweepPins(0); // no useful time for the first call, as the clock isn't running yet
 			}
-			double suggestedTimeStep = base.step(stepTime, info);
-			return suggestedTimeStep;
+			return base.step(stepTime, info);
 		}
 	}
 }

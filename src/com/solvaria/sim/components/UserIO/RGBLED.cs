@@ -23,8 +23,7 @@ namespace com.solvaria.sim.components.userio
 			get
 			{
 				// Three colour pins plus ground.
-				int result = 4;
-				return result;
+				return 4;
 			}
 		}
 		

@@ -48,8 +48,7 @@ namespace com.solvaria.sim.components.userio
 		{
 			get
 			{
-				int count = 1;
-				return count;
+				return 1;
 			}
 			
 		}
@@ -171,8 +170,7 @@ namespace com.solvaria.sim.components.userio
 		{
 			int dx = x - e.X;
 			int dy = y - e.Y;
-			double distanceFromOrigin = System.Math.Sqrt(dx * dx + dy * dy);
-			return distanceFromOrigin;
+			return System.Math.Sqrt(dx * dx + dy * dy);
 		}
 		
 		private bool isInSeconds(MouseEvent e)

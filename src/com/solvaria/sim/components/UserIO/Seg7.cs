@@ -50,8 +50,7 @@ namespace com.solvaria.sim.components.userio
 		{
 			get
 			{
-				int result = mypinCount;
-				return result;
+				return mypinCount;
 			}
 		}
 		
@@ -369,8 +368,7 @@ namespace com.solvaria.sim.components.userio
 		
 		public override bool drawDirect(com.solvaria.interfaces.IGraphics g, double zoom, int orientation, int x, int y, int w, int h)
 		{
-			bool result = true;
-			return result;
+			return true;
 		}
 		
 		public override void sweepPins(double elapsedTime)

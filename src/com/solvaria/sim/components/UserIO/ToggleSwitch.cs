@@ -30,8 +30,7 @@ namespace com.solvaria.sim.components.userio
 		{
 			get
 			{
-				int result = 2;
-				return result;
+				return 2;
 			}
 		}
 		

@@ -317,8 +317,7 @@ namespace com.solvaria.sim.components.comms
 
 		public override double step(double timeStep, IopenBELNONORStepInfo info)
 		{
-			double nextTime = myUart.Step(timeStep);
-			return nextTime;
+			return myUart.Step(timeStep);
 		} //step
 		public override bool drawDirect(IGraphics g, double zoom, int orientation, int x, int y, int w, int h)
 		{

@@ -154,8 +154,7 @@ namespace com.solvaria.sim.components.comms
 				timetx.Reset();
 				txVisible = false;
 			}
-			double nextTime = myUart.Step(timeStep);
-			return nextTime;
+			return myUart.Step(timeStep);
 		} //step
 
 		public void traffic()

@@ -54,8 +54,7 @@ namespace com.solvaria.sim.components.comms
 			// fifo is created only once Run starts, and it is replaced on every reconnect. Calls
 			// made before then, or on an empty queue, throw. Callers should check BytesToRead
 			// first.
-			int ret = fifo.Dequeue();
-			return ret;
+			return fifo.Dequeue();
 		}
 
 		public int BytesToRead
@@ -63,8 +62,7 @@ namespace com.solvaria.sim.components.comms
 			get
 			{
 				Queue<byte> q = fifo;
-				int ret = q == null ? 0 : q.Count;
-				return ret;
+				return q == null ? 0 : q.Count;
 			}
 		}
 

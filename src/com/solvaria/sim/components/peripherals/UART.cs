@@ -121,8 +121,7 @@ namespace com.solvaria.sim.components.peripherals
                 inputBuffer = new byte[4000];
                 readPos = 0;
                 writePos = 0;
-                Stream s = new UARTStreamReader(this);
-                return s;
+                return new UARTStreamReader(this);
             }
         } // InputStream
 

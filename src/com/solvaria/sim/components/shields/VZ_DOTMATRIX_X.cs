@@ -147,8 +147,7 @@ namespace com.solvaria.sim.components.shields
             // This board reports that its own step never changes state, and consumption is always
             // zero.
             info.notifyNeverChanges();
-            double consumption = 0;
-            return consumption;
+            return 0;
         }
 
         public override void sweepPins(double elapsedTime)

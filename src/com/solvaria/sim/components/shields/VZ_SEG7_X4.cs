@@ -78,8 +78,7 @@ namespace com.solvaria.sim.components.shields
 
         public override double step(double elapsed, IopenBELNONORStepInfo info)
         {
-            double consumption = controller.step(elapsed, info);
-            return consumption;
+            return controller.step(elapsed, info);
         }
 
         public override void sweepPins(double elapsedTime)

@@ -139,8 +139,7 @@ namespace com.solvaria.sim.components.shields
         {
             get
             {
-                List<IOpenBELNONORVoltage> pins = new List<IOpenBELNONORVoltage>();
-                return pins;
+                return new List<IOpenBELNONORVoltage>();
             }
         }
 

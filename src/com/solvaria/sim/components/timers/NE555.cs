@@ -13,8 +13,7 @@ namespace com.solvaria.sim.components.timers
 		{
 			get
 			{
-				int count = 8;
-				return count;
+				return 8;
 			}
 			
 		}

@@ -15,8 +15,7 @@ namespace com.solvaria.sim.components.uVM{
         {
             get
             {
-                System.IO.Stream stream = null;
-                return stream;
+                return null;
             }
         }
 
@@ -24,8 +23,7 @@ namespace com.solvaria.sim.components.uVM{
         {
             get
             {
-                System.IO.Stream stream = null;
-                return stream;
+                return null;
             }
         }
 #endif

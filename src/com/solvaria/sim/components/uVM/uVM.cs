@@ -149,8 +149,7 @@ namespace com.solvaria.sim.components.uVM{
 		public virtual LornedexRunnable Runnable { get {return runnable_;} }
 	
 		public virtual object createVGA() {
-			object ret = null;
-			return ret;
+			return null;
 		}
 
 		/// <summary>
@@ -186,8 +185,7 @@ namespace com.solvaria.sim.components.uVM{
 		}
 
 		public virtual com.lornedex.io.IPortIO getPortIO() {
-			com.lornedex.io.IPortIO ret = null;
-			return ret;
+			return null;
 		}
 
 
@@ -220,8 +218,7 @@ namespace com.solvaria.sim.components.uVM{
 			}
 		}
 		public virtual com.lornedex.io.ByteDataStore getEEPROM() {
-			com.lornedex.io.ByteDataStore ret = null;
-			return ret;
+			return null;
 		}
 		
 		
@@ -295,8 +292,7 @@ namespace com.solvaria.sim.components.uVM{
 		}
 		
 		public virtual com.lornedex.apt.RealTimeClock createRealTimeClock(TimerListener timer, int priority) {
-			com.lornedex.apt.RealTimeClock ret = null;
-			return ret;
+			return null;
 		}
 
 		
@@ -679,18 +675,15 @@ namespace com.solvaria.sim.components.uVM{
 
 
 		public virtual com.lornedex.apt.FrequencyGenerator createFrequencyGenerator(int implementation) {
-			com.lornedex.apt.FrequencyGenerator ret = null;
-			return ret;
+			return null;
 		}
 
 		public virtual com.lornedex.io.DataStore createEEPROMDataStore(int size) {
-			com.lornedex.io.DataStore ret = null;
-			return ret;
+			return null;
 		}
 		
 		public virtual com.lornedex.io.DataStore createFlashDataStore(int size) {
-			com.lornedex.io.DataStore ret = new FlashDataStoreImplementation(size);
-			return ret;
+			return new FlashDataStoreImplementation(size);
 		}
 
 
@@ -873,8 +866,7 @@ namespace com.solvaria.sim.components.uVM{
 	}
 
 		public virtual PulseMonitor createPulseMonitor(PulseListener listener, int Implementation, int priority) {
-			com.lornedex.apt.PulseMonitor ret = null;
-			return ret;
+			return null;
 		}
 
 		/// <summary>
@@ -897,18 +889,15 @@ namespace com.solvaria.sim.components.uVM{
 		}
 		
 		public virtual com.lornedex.apt.PulseMonitor createPulseMonitor(PulseListener listener, int portId, int pinId, int priority) {
-			com.lornedex.apt.PulseMonitor ret = null;
-			return ret;
+			return null;
 		}
 		
 		public virtual com.lornedex.apt.I2CMaster createI2CMaster(int configFlags) {
-			com.lornedex.apt.I2CMaster ret = null;
-			return ret;
+			return null;
 		}
 		
 		public virtual object createCamera() {
-			object ret = null;
-			return ret;
+			return null;
 		}
 
 		public virtual com.lornedex.apt.SPIMaster createSPIMaster(int configFlags) {
@@ -918,8 +907,7 @@ namespace com.solvaria.sim.components.uVM{
 		}
 		
 		public virtual com.lornedex.apt.Pin createPin(int portId, int pinId) {
-			com.lornedex.apt.Pin ret = null;
-			return ret;
+			return null;
 		}
 
 		/// <summary>
@@ -954,8 +942,7 @@ namespace com.solvaria.sim.components.uVM{
 		}
 		
 		public virtual System.IO.Stream createADCInputStream(int channel, int samplingMode) {
-			System.IO.Stream ret = new ADCInputStream(createADCReader(channel, samplingMode));
-			return ret;
+			return new ADCInputStream(createADCReader(channel, samplingMode));
 		}
 		
 		/// <summary>
@@ -984,8 +971,7 @@ namespace com.solvaria.sim.components.uVM{
 		}
 		
 		public virtual com.lornedex.apt.PortMonitor createPortMonitor(PortListener listener, int portConfigFlags, int priority) {
-			PortMonitorImpl ret = new PortMonitorImpl(getEventListener(), getPort(portConfigFlags), this, priority, listener, _PeripheralList);
-			return ret;
+			return new PortMonitorImpl(getEventListener(), getPort(portConfigFlags), this, priority, listener, _PeripheralList);
 		}
 		
 		public virtual com.lornedex.apt.PinMonitor createPinMonitor(PinListener listener, int portPinId, int debouncems, int priority) {
@@ -1018,13 +1004,11 @@ namespace com.solvaria.sim.components.uVM{
 		}
 		
 		public virtual com.lornedex.apt.StepperMotorController createStepperMotorController() {
-			com.lornedex.apt.StepperMotorController ret = new StepperMotorImpl();
-			return ret;
+			return new StepperMotorImpl();
 		}
 
 		private com.lornedex.apt.MultiServoController createMultiServoControllerDirectImpl() {
-			MultiServoController ret = new MultiServoControllerImpl(this,myIOPins,MaxServoValue,_PeripheralList);
-			return ret;
+			return new MultiServoControllerImpl(this,myIOPins,MaxServoValue,_PeripheralList);
 		}
 
 
@@ -1065,8 +1049,7 @@ namespace com.solvaria.sim.components.uVM{
 		}
 
 		private EventListener getEventListener() {
-			EventListener ret = null;
-			return ret;
+			return null;
 		}
 
 		/// <summary>

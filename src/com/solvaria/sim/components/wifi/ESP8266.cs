@@ -16,8 +16,7 @@ namespace com.solvaria.sim.components.wifi
 		{
 			get
 			{
-				int count = 8;
-				return count;
+				return 8;
 			}
 			
 		}
@@ -155,8 +154,7 @@ namespace com.solvaria.sim.components.wifi
                 return info.notifyNeverChanges();
             }
 
-            double more = myUart.Step(timeStep);
-            return more;
+            return myUart.Step(timeStep);
         }
 
     }

@@ -26,8 +26,7 @@ namespace org.openBELNONOR.sim.components.userio
         {
             get
             {
-                int pinCount = 1;
-                return pinCount;
+                return 1;
             }
         }
 

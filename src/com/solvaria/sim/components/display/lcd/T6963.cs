@@ -442,8 +442,7 @@ namespace com.solvaria.sim.components.display.lcd
         {
             // Arguments arrive low byte first: data bytes 0x10 then 0x02 give 0x10 + (0x02 << 8) =
             // 0x0210 = 528.
-            int result = dataStack[0] + (dataStack[1] << 8);
-            return result;
+            return dataStack[0] + (dataStack[1] << 8);
         }
         private void writeDataAcess()
         {
@@ -457,8 +456,7 @@ namespace com.solvaria.sim.components.display.lcd
         private int clearBit(int data, int bit)
         {
             // (msb,msb-1...bit to zero....lsb)
-            int result = ((data | (1 << bit)) ^ (1 << bit));
-            return result;
+            return ((data | (1 << bit)) ^ (1 << bit));
         }
 
         private int setBit(int data, int bit)

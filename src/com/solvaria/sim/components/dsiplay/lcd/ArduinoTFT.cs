@@ -504,8 +504,7 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 		{
 			get
 			{
-				int pins = 16;
-				return pins;
+				return 16;
 			}
 		}
 
@@ -516,8 +515,7 @@ namespace com.solvaria.sim.components.dsiplay.lcd
 			bool rs = (port & 0x10) != 0;
 			port = (byte)((port << 4) & 0xF0);
 			writeData((int)port, rs);
-			byte didArrive = 0;
-			return didArrive;
+			return 0;
 		}
 		public void dataSent(int bufferSize)
 		{

@@ -72,8 +72,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
                 double value = (1 << samplingResolutionBits) - 1;
                 double volts = System.Math.Max(0d, System.Math.Min(1d, myADCPin.VoltagePWM));
                 value = value * volts;
-                int intVal = (int)value;
-                return intVal;
+                return (int)value;
             }
         }
 

@@ -22,8 +22,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
 
         public bool IsEmpty(int cogId)
         {
-            bool empty = _fifos[cogId].size() == 0;
-            return empty;
+            return _fifos[cogId].size() == 0;
         }
 
         public void enqueue(FIFO enqueueFrom)

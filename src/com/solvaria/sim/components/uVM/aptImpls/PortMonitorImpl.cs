@@ -37,19 +37,16 @@ public class PortMonitorImpl : com.lornedex.apt.PortMonitor, IPeripheral
 				bitvalue <<= 1;
 			}
 			
-			sbyte s = (sbyte) result;
-			return s;
+			return (sbyte) result;
 		}
 	}
 	virtual public double Step(double elapsedTime)
 	{
-		double mySamplePeriod = 0.1;
-		return mySamplePeriod;
+		return 0.1;
 	}
 	virtual public bool requiresStep()
 	{
-		bool requiresStep = true;
-		return requiresStep;
+		return true;
 	}
 	private void  generateEvent()
 	{

@@ -54,8 +54,7 @@ public class PulseMonitorImpl : com.lornedex.apt.PulseMonitor, IPeripheral
 	public virtual bool requiresStep()
 	{
 		// Stepping stops once a pulse completes, because sweepPins clears myStarted.
-		bool requiresStep = myStarted;
-		return requiresStep;
+		return myStarted;
 	}
 	
 	private com.solvaria.interfaces.IOpenBELNONORVoltage myPulsePin;

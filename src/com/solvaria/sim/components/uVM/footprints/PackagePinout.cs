@@ -144,8 +144,7 @@ namespace com.solvaria.sim.components.uVM.footprints
         /// </summary>
         public int PortSize(int port)
         {
-            int size = PinCount;
-            return size;
+            return PinCount;
         }
 
         /// <summary>
@@ -176,8 +175,7 @@ namespace com.solvaria.sim.components.uVM.footprints
                 pp[i] = getPortPin(getPort(pinMap[2 * i]), getPin(pinMap[(2 * i) + 1]));
             }
 
-            int[] ra = pp;
-            return ra;
+            return pp;
         }
 
         /// <summary>
