@@ -74,8 +74,7 @@ namespace com.solvaria.sim.components.userio
 		
 		/// <summary>
 		/// These match the leading numbers of the Contact Type options. setOutput and wirePins
-		/// switch on the literal numbers 1 to 6, so the constants and the switch cases have to
-		/// change together.
+		/// switch on them.
 		/// </summary>
 		private const int TYPE_ON_VDD = 1;
 		private const int TYPE_ON_GND = 2;
@@ -126,42 +125,42 @@ namespace com.solvaria.sim.components.userio
 			{
 				switch (contactType)
 				{
-					case 1: 
+					case TYPE_ON_VDD: 
 						if (mySwitch)
 							myOutputPin.setHigh();
 						else
 							myOutputPin.setLow();
 						break;
 					
-					case 2: 
+					case TYPE_ON_GND: 
 						if (mySwitch)
 							myOutputPin.setLow();
 						else
 							myOutputPin.setHigh();
 						break;
 					
-					case 3: 
+					case TYPE_MAKE_VDD: 
 						if (mySwitch)
 							myOutputPin.RegisterAsVoltageSource(this, 1);
 						else
 							myOutputPin.UnRegisterAsVoltageSource(this);
 						break;
 					
-					case 4: 
+					case TYPE_MAKE_GND: 
 						if (mySwitch)
 							myOutputPin.RegisterAsVoltageSource(this, 0);
 						else
 							myOutputPin.UnRegisterAsVoltageSource(this);
 						break;
 					
-					case 5: 
+					case TYPE_BREAK_VDD: 
 						if (mySwitch)
 							myOutputPin.UnRegisterAsVoltageSource(this);
 						else
 							myOutputPin.RegisterAsVoltageSource(this, 1);
 						break;
 					
-					case 6: 
+					case TYPE_BREAK_GND: 
 						if (mySwitch)
 							myOutputPin.UnRegisterAsVoltageSource(this);
 						else
@@ -188,11 +187,11 @@ namespace com.solvaria.sim.components.userio
 				// levels for them and never registers.
 				switch (contactType)
 				{
-					case 1: 
+					case TYPE_ON_VDD: 
 						myOutputPin.RegisterAsVoltageSource(this, 0);
 						break;
 					
-					case 2: 
+					case TYPE_ON_GND: 
 						myOutputPin.RegisterAsVoltageSource(this, 1);
 						break;
 					
