@@ -307,8 +307,8 @@ namespace com.solvaria.sim.components.rtc
                                 {
                                     byte[] mydata = mSDA.getData();
                                     {
-                                        bool flag3x = mydata != null ? mydata.Length == 2 : false;
-                                        if (flag3x)
+                                        bool hasByteCount = mydata != null ? mydata.Length == 2 : false;
+                                        if (hasByteCount)
                                         {
                                             // A read request carries a big-endian 16-bit byte
                                             // count. For example, 0x00 0x07 asks for 7 bytes.
