@@ -292,7 +292,7 @@ namespace com.solvaria.openBELNONOR.cdk {
                          UTF8Encoding d = new UTF8Encoding();
                          String[] pinout = d.GetString(Convert.FromBase64String(dat[1])).Split(new Char[] { ',' });
                          // An odd trailing entry is dropped. For example, 5 values give 2 pins.
-                         int number = (int)pinout.Length / 2;
+                         int number = pinout.Length / 2;
                          String destinations = "";
                          int index = 0;
                          for (int i = 1; i <= number; i++) {

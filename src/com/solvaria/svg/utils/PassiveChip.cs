@@ -111,8 +111,8 @@ namespace com.solvaria.svg.utils
 					// Centres the image in the box. Width 5 and image width 40 give
 					// x=(70-40)/2=15. The -14 in y allows for the box top at y=-14, so height 9
 					// and image height 60 give y=33-14=19.
-					int x = (int)((14*myWidth-imageWidth)/2);
-					int y = (int)((14*myHeight-imageHeight)/2)-14;
+					int x = (14*myWidth-imageWidth)/2;
+					int y = (14*myHeight-imageHeight)/2-14;
 					aBuf.add(0, "<image x=|"+x+"| y=|"+y+"| width=|"+imageWidth+"| height=|"+imageHeight+"| xlink:href=|"+image+"| />");
 				}
 				// The chip name sits 14 units above the box top.
@@ -173,13 +173,13 @@ namespace com.solvaria.svg.utils
 		{
 			// Default box height is 2 plus one row per pin pair, so 16 pins give 10. Default width
 			// is 5, pin font 14 and chip name font 7.
-			beginSVG(name, Style, pinCount, 14, 7, (2+(int)(pinCount/2)), 5);
+			beginSVG(name, Style, pinCount, 14, 7, (2+pinCount/2), 5);
 		}
 
 		//<summary>Will Set the chips name and pincount consumes ram.</summary>
 		public virtual void  beginSVG(string name, int style, int pinCount, int pinFontSize, int deviceFontSize)
 		{
-			beginSVG(name, style, pinCount, pinFontSize, deviceFontSize, (2+(int)(pinCount/2)), 5);
+			beginSVG(name, style, pinCount, pinFontSize, deviceFontSize, (2+pinCount/2), 5);
 		}
 		//<summary>Will Set the chips name and pincount consumes ram.</summary>
 		public virtual void  beginSVG(string name, int Style, int pinCount, int pinFontSize, int deviceFontSize, int height, int width)
@@ -403,13 +403,13 @@ namespace com.solvaria.svg.utils
 					    orderY = h;
 					    break;
 				    case ORIENTATION_TOP_CENTER_ID :
-					    x = (int)(w/2);
+					    x = w/2;
 					    y = -14;
 					    nameY = -3;
 					    orderY = 0;
 					    break;
 				    case ORIENTATION_BOTTOM_CENTER_ID :
-					    x = (int)(w/2);
+					    x = w/2;
 					    y = h + 14;
 					    nameY = h + 10;
 					    orderY = h;
@@ -469,9 +469,9 @@ namespace com.solvaria.svg.utils
 			    {
 				    case ORIENTATION_TOP_RIGHT_ID :
 					    // pin components 
-					    x1 = (int)((w + 28));
-					    x2 = (int)((w));
-					    y1 = (int)((14*(myOrder - 1)));
+					    x1 = w + 28;
+					    x2 = w;
+					    y1 = 14*(myOrder - 1);
 					    y2 = y1;
 					    // Text anchored to the left of the box edge gets writing-mode rl. That is
 					    // the name inside the box for right-side pins and the number outside it
@@ -489,7 +489,7 @@ namespace com.solvaria.svg.utils
 					    // pin components 
 					    x1 = -28;
 					    x2 = 0;
-					    y1 = (int)((14*(myOrder - 1)));
+					    y1 = 14*(myOrder - 1);
 					    y2 = y1;
 					    // pin name components
 					    nx = x2+pex;
@@ -504,7 +504,7 @@ namespace com.solvaria.svg.utils
 					    // pin components 
 					    x1 = -28;
 					    x2 = 0;
-					    y1 = (int)((h - (14*(myOrder - 1))));
+					    y1 = h - (14*(myOrder - 1));
 					    y2 = y1;
 					    // pin name components
 					    nx = x2+pex;
@@ -517,10 +517,10 @@ namespace com.solvaria.svg.utils
 					    break;
 				    case ORIENTATION_BOTTOM_RIGHT_ID :
 					    // pin components 
-					    x1 = (int)((w + 28));
-					    x2 = (int)((w));
+					    x1 = w + 28;
+					    x2 = w;
 					    // Counts upward from h: h=63 and order 2 give y=49.
-					    y1 = (int)((h - (14*(myOrder - 1))));
+					    y1 = h - (14*(myOrder - 1));
 					    y2 = y1;
 					    pane = " writing-mode=|rl| ";
 					    // pin name components
@@ -533,7 +533,7 @@ namespace com.solvaria.svg.utils
 					    break;
 				    case ORIENTATION_TOP_CENTER_ID :
 					    // pin components 
-					    x1 = (int)((w/2));
+					    x1 = w/2;
 					    x2 = x1;
 					    // The line runs from 28 to 14 above y=0 and ends at the box top edge,
 					    // y=-14.
@@ -550,10 +550,10 @@ namespace com.solvaria.svg.utils
 					    break;
 				    case ORIENTATION_BOTTOM_CENTER_ID :
 					    // pin components 
-					    x1 = (int)((w/2));
+					    x1 = w/2;
 					    x2 = x1;
-					    y1 = (int)(h + 28);
-					    y2 = (int)(h + 14);
+					    y1 = h + 28;
+					    y2 = h + 14;
 					    pane =" writing-mode=|rl| ";
 					    // pin name components
 					    nx = x2+pex;

@@ -170,7 +170,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Widget
 
             // The arctangent gives only -90..90. The two branches below place the result in the
             // correct half of the circle.
-            int angle = Convert.ToInt32(180.0 * System.Math.Atan((double)deltax / (double)deltay) / Math.PI);
+            int angle = Convert.ToInt32(180.0 * System.Math.Atan(deltax / deltay) / Math.PI);
           if (deltay > 0)
           {
             angle = 180 - angle;
