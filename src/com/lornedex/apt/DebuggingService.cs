@@ -42,8 +42,7 @@ namespace com.lornedex.apt
 		/// </param>
 		public static bool setBreakpoint(int pc)
 		{
-			bool ret = false;
-			return ret;
+			return false;
 		}
 		
 		
@@ -55,8 +54,7 @@ namespace com.lornedex.apt
 		/// </param>
 		public static bool clearBreakpoint(int pc)
 		{
-			bool ret = false;
-			return ret;
+			return false;
 		}
 		
 		/// <summary> gets the next breakpoint as you stepped through the breakpoints, useful
@@ -72,8 +70,7 @@ namespace com.lornedex.apt
 		public static int getNextBreakpoint(int pc)
 		{
 			// -1 reads as no further breakpoint.
-			int ret = - 1;
-			return ret;
+			return - 1;
 		}
 		
 		/// <summary> gets the array of program bytes from the simulator/hardware
@@ -90,8 +87,7 @@ namespace com.lornedex.apt
 		/// </returns>
 		public static int getImage(int address)
 		{
-			int ret = 0x48;
-			return ret;
+			return 0x48;
 		}
 		
 		/// <summary> steps over a call (not into it).  Only works on simulator

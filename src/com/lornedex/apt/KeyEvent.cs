@@ -115,8 +115,7 @@ namespace com.lornedex.apt
 		
 		public virtual KeyEvent copy()
 		{
-			KeyEvent c = new KeyEvent(character, keyCode, stateMask);
-			return c;
+			return new KeyEvent(character, keyCode, stateMask);
 		}
 		
 		/// <summary>

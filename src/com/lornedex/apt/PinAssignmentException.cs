@@ -9,8 +9,7 @@ namespace com.lornedex.apt
 		public virtual int reason()
 		{
 			
-			int rc = 1;
-			return rc;
+			return 1;
 		}
 	}
 }

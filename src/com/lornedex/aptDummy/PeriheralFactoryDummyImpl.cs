@@ -46,8 +46,7 @@ namespace com.lornedex.aptDummy
         /// creation succeeds.
         /// </summary>
         public IPortIO createPortIO() {
-            IPortIO portIO = new DummyIPortIO();
-            return portIO;
+            return new DummyIPortIO();
         }
 
         public StepperMotorController createStepperMotorController()
@@ -116,8 +115,7 @@ namespace com.lornedex.aptDummy
         /// </summary>
         public Time createTime()
         {
-            Time time = new RealTime();
-            return time;
+            return new RealTime();
         }
 
         public Keyboard createKeyboard(KeyListener listener, int priority, int implementation)
@@ -386,22 +384,19 @@ namespace com.lornedex.aptDummy
 
             public double currentTime()
             {
-                double seconds = _sw.Elapsed.TotalSeconds;
-                return seconds;
+                return _sw.Elapsed.TotalSeconds;
             }
 
             public long currentTimeMicros()
             {
                 // Converts seconds to microseconds and truncates toward zero; 0.0025 s gives 2500.
-                long currentTime = (long) (_sw.Elapsed.TotalSeconds*1000000L);
-                return currentTime;
+                return (long) (_sw.Elapsed.TotalSeconds*1000000L);
             }
 
             public long currentTimeMillis()
             {
                 // Truncates fractional milliseconds; 12.9 ms gives 12.
-                long currentTime = (long) (_sw.Elapsed.TotalMilliseconds);
-                return currentTime;
+                return (long) (_sw.Elapsed.TotalMilliseconds);
             }
 
             /// <summary>

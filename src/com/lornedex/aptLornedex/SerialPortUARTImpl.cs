@@ -36,8 +36,7 @@ namespace com.lornedex.aptLornedex
 			{
 				myDefaultAPTImpl = new SerialPortUARTImpl(PeripheralFactory_Fields.EVENT_PRIORITY_BACKGROUND);
 			}
-			SerialPortUARTPortImpl s = new SerialPortUARTPortImpl(sleeper, listener, commPort, baud, priority);
-			return s;
+			return new SerialPortUARTPortImpl(sleeper, listener, commPort, baud, priority);
 		}
 		
 		/// <summary>

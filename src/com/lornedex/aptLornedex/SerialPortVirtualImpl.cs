@@ -69,14 +69,12 @@ namespace com.lornedex.aptLornedex
 				myChannel = new SerialPortVirtualPortImpl[MAX_CHANNELS];
 				BitStreamBufferSize = DEFAULT_MAX_BITSTREAM_SIZE;
 			}
-			SerialPortVirtualPortImpl s = new SerialPortVirtualPortImpl(sleeper, listener, commPort, baud, priority);
-			return s;
+			return new SerialPortVirtualPortImpl(sleeper, listener, commPort, baud, priority);
 		}
 		
 		private static bool registerAPT()
 		{
-			bool unavailable = true;
-			return unavailable;
+			return true;
 		}
 		
 		private static void  releaseAPT()

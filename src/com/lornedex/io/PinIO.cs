@@ -237,9 +237,7 @@ namespace com.lornedex.io
 		{
 			// Example: port 2, pin 5 gives (2 << 3) + 5 = 21, which is PINC5. A pin outside 0-7
 			// would spill into the port bits.
-			int ret = (port << PORT_SHIFT) + pin;
-			
-			return ret;
+			return (port << PORT_SHIFT) + pin;
 		}
 		
 		/// <summary> Decodes a port from portPin
@@ -254,9 +252,7 @@ namespace com.lornedex.io
 		public static int decodePort(int portPin)
 		{
 			// Example: 21 >> 3 = 2.
-			int ret = portPin >> PORT_SHIFT;
-			
-			return ret;
+			return portPin >> PORT_SHIFT;
 		}
 		
 		/// <summary> Decode the pin from the portPin
@@ -271,9 +267,7 @@ namespace com.lornedex.io
 		public static int decodePin(int portPin)
 		{
 			// Example: 21 & 7 = 5.
-			int ret = portPin & PIN_MASK;
-			
-			return ret;
+			return portPin & PIN_MASK;
 		}
 	}
 }

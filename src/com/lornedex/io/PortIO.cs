@@ -96,9 +96,7 @@ namespace com.lornedex.io
 		public static int getTris(int portId)
 		{
 			// There is no null guard, unlike the setters, so this needs port to be assigned.
-			int trisRet = port.getTris(portId);
-			
-			return trisRet;
+			return port.getTris(portId);
 		}
 		
 		
@@ -137,9 +135,7 @@ namespace com.lornedex.io
 		public static int getPort(int portId)
 		{
 			// There is no null guard; this needs port to be assigned.
-			int ret = port.getPort(portId);
-			
-			return ret;
+			return port.getPort(portId);
 		}
 		
 		/// <summary> Toggles the I/O direction of all the bits on this port.
@@ -214,9 +210,7 @@ namespace com.lornedex.io
 		/// </returns>
 		public static int getPortUpperBCD(int portId)
 		{
-			int ret = port.getPortUpperBCD(portId);
-			
-			return ret;
+			return port.getPortUpperBCD(portId);
 		}
 		
 		/// <summary> Gets the lower 4 bits of the port (as a BCD value).
@@ -230,9 +224,7 @@ namespace com.lornedex.io
 		/// </returns>
 		public static int getPortLowerBCD(int portId)
 		{
-			int ret = port.getPortLowerBCD(portId);
-			
-			return ret;
+			return port.getPortLowerBCD(portId);
 		}
 		
 		
@@ -270,9 +262,7 @@ namespace com.lornedex.io
 		/// </returns>
 		public static bool getPin(int pinId, int portId)
 		{
-			bool ret = port.getPin(pinId, portId);
-			
-			return ret;
+			return port.getPin(pinId, portId);
 		}
 		
 		/// <summary> Sets a digital output pin.
@@ -308,9 +298,7 @@ namespace com.lornedex.io
 		/// </returns>
 		public static bool getInputPin(int pinId, int portId)
 		{
-			bool ret = port.getInputPin(pinId, portId);
-			
-			return ret;
+			return port.getInputPin(pinId, portId);
 		}
 		
 		/// <summary> Drives a pin high.
@@ -422,9 +410,7 @@ namespace com.lornedex.io
 		/// </param>
 		public static bool isPinHigh(int pinId, int portId)
 		{
-			bool ret = port.isPinHigh(pinId, portId);
-			
-			return ret;
+			return port.isPinHigh(pinId, portId);
 		}
 		
 		/// <summary> Returns a true or false state for the pin being low.
@@ -438,9 +424,7 @@ namespace com.lornedex.io
 		/// </param>
 		public static bool isPinLow(int pinId, int portId)
 		{
-			bool ret = port.isPinLow(pinId, portId);
-			
-			return ret;
+			return port.isPinLow(pinId, portId);
 		}
 		
 		/// <summary> Returns a true or false state for whether the input to the pin is high.
@@ -454,9 +438,7 @@ namespace com.lornedex.io
 		/// </param>
 		public static bool isInputPinHigh(int pinId, int portId)
 		{
-			bool ret = port.isInputPinHigh(pinId, portId);
-			
-			return ret;
+			return port.isInputPinHigh(pinId, portId);
 		}
 		
 		/// <summary> Returns a true or false state for whether the input to the pin is low.
@@ -470,9 +452,7 @@ namespace com.lornedex.io
 		/// </param>
 		public static bool isInputPinLow(int pinId, int portId)
 		{
-			bool ret = port.isInputPinLow(pinId, portId);
-			
-			return ret;
+			return port.isInputPinLow(pinId, portId);
 		}
 		
 		/// <summary> Toggles a pin (no matter what state it is in).

@@ -55,27 +55,23 @@ namespace com.lornedex.util
 
 	   public virtual int randomInt()
 	   {
-		  int r = (int)this.random();
-	      return r;
+		  return (int)this.random();
 	   }
 
 	   public virtual int randomSignedInt()
 	   {
-		  int r = (int)this.random();
-	      return r;
+		  return (int)this.random();
 	   }
 
 	   public virtual int randomUnsignedInt()
 	   {
 		  // Only the low 7 bits are kept, so the result is 0..127.
-		  int r = (int)this.random() & 0x7f;
-	      return r;
+		  return (int)this.random() & 0x7f;
 	   }
 
 	   public virtual bool randomBoolean()
 	   { 
-	      bool retVal = ((this.random() & 1) == 1);
-	      return retVal;
+	      return ((this.random() & 1) == 1);
 	   }
 
 

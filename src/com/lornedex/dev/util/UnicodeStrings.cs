@@ -198,8 +198,7 @@ namespace com.lornedex.dev.util
 			// Left-pads with zeros and keeps the last digits. For example, 0xAB with 4 digits
 			// gives "00AB". Wider values lose their high digits.
 			System.String temp = "00000" + System.Convert.ToString(i, 16).ToUpper();
-			System.String ret = temp.Substring(temp.Length - digits);
-			return ret;
+			return temp.Substring(temp.Length - digits);
 		}
 		
 		/// <summary> Turns and index of chars into a Unicode string represenation to be processed by the compiler into a string
