@@ -127,8 +127,7 @@ namespace util
 		/// </summary>
 		private static string getNdigitHEX(int i, int digits) {
 			String zeros = "00000" + Convert.ToString(i, 16).ToUpper();
-			string result = zeros.Substring(zeros.Length - digits);
-			return result;
+			return zeros.Substring(zeros.Length - digits);
 		}
 		
 		public static string createUnicodeString(int[] hex, int len) {

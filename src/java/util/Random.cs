@@ -50,28 +50,24 @@ namespace java.util
 
 	   public int randomInt()
 	   {
-		  int r = (int)this.random();
-	      return r;
+		  return (int)this.random();
 	   }
 
 	   public int randomSignedInt()
 	   {
-		  int r = (int)this.random();
-	      return r;
+		  return (int)this.random();
 	   }
 
 	   public int randomUnsignedInt()
 	   {
 		  // Only the low 7 bits are kept, so the result is 0..127.
-		  int r = (int)this.random() & 0x7f;
-	      return r;
+		  return (int)this.random() & 0x7f;
 	   }
 
 	   public bool randomBoolean()
 	   { 
 	      // Decided by the lowest bit of the next value.
-	      bool retVal = ((this.random() & 1) == 1);
-	      return retVal;
+	      return ((this.random() & 1) == 1);
 	   }
     }
 
