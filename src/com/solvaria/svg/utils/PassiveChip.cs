@@ -458,8 +458,8 @@ namespace com.solvaria.svg.utils
 			int ny = 0;
 			// Gap in units between the box edge and a pin's name or number text.
 			int pex = 5;
-			string pane = "";
-			string pbne = "";
+			string nameWritingMode = "";
+			string numberWritingMode = "";
 			
 			SVGStringBuilder aBuf=new SVGStringBuilder();
 		    if (myOrder > 0)
@@ -476,7 +476,7 @@ namespace com.solvaria.svg.utils
 					    // Text anchored to the left of the box edge gets writing-mode rl. That is
 					    // the name inside the box for right-side pins and the number outside it
 					    // for left-side pins.
-					    pane = " writing-mode=|rl| ";
+					    nameWritingMode = " writing-mode=|rl| ";
 					    // pin name components
 					    nx = x2+(-pex);
 					    ny = y1;
@@ -496,7 +496,7 @@ namespace com.solvaria.svg.utils
 					    ny = y1;
 					    
 					    // pin number components
-					    pbne=" writing-mode=|rl| ";
+					    numberWritingMode=" writing-mode=|rl| ";
 					    xx = x2+(-pex);
 					    xy = y1;
 					    break;
@@ -511,7 +511,7 @@ namespace com.solvaria.svg.utils
 					    ny = y1;
 					    
 					    // pin number components
-					    pbne=" writing-mode=|rl| ";
+					    numberWritingMode=" writing-mode=|rl| ";
 					    xx = x2+(-pex);
 					    xy = y1;
 					    break;
@@ -522,7 +522,7 @@ namespace com.solvaria.svg.utils
 					    // Counts upward from h: h=63 and order 2 give y=49.
 					    y1 = h - (14*(myOrder - 1));
 					    y2 = y1;
-					    pane = " writing-mode=|rl| ";
+					    nameWritingMode = " writing-mode=|rl| ";
 					    // pin name components
 					    nx = x2+(-pex);
 					    ny = y1;
@@ -539,7 +539,7 @@ namespace com.solvaria.svg.utils
 					    // y=-14.
 					    y1 = -28;
 					    y2 = -14;
-					    pane = " writing-mode=|rl| ";
+					    nameWritingMode = " writing-mode=|rl| ";
 					    // pin name components
 					    nx = x2+pex;
 					    ny = (y1+24);
@@ -554,7 +554,7 @@ namespace com.solvaria.svg.utils
 					    x2 = x1;
 					    y1 = h + 28;
 					    y2 = h + 14;
-					    pane =" writing-mode=|rl| ";
+					    nameWritingMode =" writing-mode=|rl| ";
 					    // pin name components
 					    nx = x2+pex;
 					    ny = (y1-21);
@@ -566,9 +566,9 @@ namespace com.solvaria.svg.utils
 			    }
 			    //output the line
 			    aBuf.add(tabDepth+1, "<line x1=|" + BELNONORConverter.ToString(x1) + "| y1=|" + BELNONORConverter.ToString(y1) + "| x2=|" + BELNONORConverter.ToString(x2) + "| y2=|" + BELNONORConverter.ToString(y2) + "| stroke=|black| stroke-width=|1| />");
-			    aBuf.add(tabDepth+1, "<text x=|"+BELNONORConverter.ToString(nx)+"| y=|"+BELNONORConverter.ToString(ny)+"| "+ pane +">"+myName+"</text>");
+			    aBuf.add(tabDepth+1, "<text x=|"+BELNONORConverter.ToString(nx)+"| y=|"+BELNONORConverter.ToString(ny)+"| "+ nameWritingMode +">"+myName+"</text>");
 			    // The pin number is drawn 2 units above the line in a 7-unit font.
-			    aBuf.add(tabDepth+1, "<text font-size =|7| x=|" + BELNONORConverter.ToString(xx) + "| y=|" + BELNONORConverter.ToString(xy - 2) + "| " + pbne + ">" + BELNONORConverter.ToString(pinNumber) + "</text>");
+			    aBuf.add(tabDepth+1, "<text font-size =|7| x=|" + BELNONORConverter.ToString(xx) + "| y=|" + BELNONORConverter.ToString(xy - 2) + "| " + numberWritingMode + ">" + BELNONORConverter.ToString(pinNumber) + "</text>");
 			    aBuf.add(tabDepth, "</g>");
 		    }
 		    return aBuf.ToSvg();
