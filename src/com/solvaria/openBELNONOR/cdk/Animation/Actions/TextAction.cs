@@ -45,8 +45,7 @@ namespace com.solvaria.openBELNONOR.cdk.Animation.Actions
                 // make the conversion throw.
                 if (Convert.ToInt32(val) != val)
                 {
-                    string sl = val.ToString("0.00");
-                    this.txt.UpdateText(sl);
+                    this.txt.UpdateText(val.ToString("0.00"));
                 }
                 else
                 {
