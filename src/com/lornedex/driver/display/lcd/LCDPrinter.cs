@@ -235,7 +235,7 @@ namespace com.lornedex.driver.display.lcd
 		/// <param name="value">: the value to put on the pin.
 		/// 
 		/// </param>
-		private void  digitalWrite(int pin, bool value_Renamed)
+		private void  digitalWrite(int pin, bool value)
 		{
 			// digitalWrite uses setOutputPin while setPin uses setPin. Both silently skip unmapped
 			// pins.
@@ -244,7 +244,7 @@ namespace com.lornedex.driver.display.lcd
 				pin = pins[pin];
 				if (pin != - 1)
 				{
-					io.setOutputPin(value_Renamed, pin, 0);
+					io.setOutputPin(value, pin, 0);
 				}
 			}
 		}
@@ -258,14 +258,14 @@ namespace com.lornedex.driver.display.lcd
 		/// <param name="bool">: value the value of the pin
 		/// 
 		/// </param>
-		private void  setPin(int pin, bool value_Renamed)
+		private void  setPin(int pin, bool value)
 		{
 			if (pin < pins.Length)
 			{
 				pin = pins[pin];
 				if (pin != - 1)
 				{
-					io.setPin(value_Renamed, pin, 0);
+					io.setPin(value, pin, 0);
 				}
 			}
 		}
@@ -383,7 +383,7 @@ namespace com.lornedex.driver.display.lcd
 		/// <param name="">: value
 		/// 
 		/// </param>
-		private void  writeLCD(int value_Renamed)
+		private void  writeLCD(int value)
 		{
 			// In 4-bit mode the high nibble goes out on D4-D7 first, then the low nibble. EN falls
 			// after each nibble and rises again between them.
@@ -391,7 +391,7 @@ namespace com.lornedex.driver.display.lcd
 			{
 				setPin(PIN_EN, true);
 				
-				var temp = value_Renamed >> 4;
+				var temp = value >> 4;
 				// Index 7 is PIN_D4, so the four loop steps put bits 0-3 of temp on D4..D7.
 				for (var i = 7; i <= PIN_D7; i++)
 				{
@@ -402,7 +402,7 @@ namespace com.lornedex.driver.display.lcd
 				setPin(PIN_EN, false);
 				setPin(PIN_EN, true);
 				
-				temp = value_Renamed;
+				temp = value;
 				for (var i = 7; i <= PIN_D7; i++)
 				{
 					setPin(i, (temp & 0x01) == 1);
@@ -419,8 +419,8 @@ namespace com.lornedex.driver.display.lcd
 				// first.
 				for (var i = 3; i <= PIN_D7; i++)
 				{
-					setPin(i, (value_Renamed & 0x01) == 1);
-					value_Renamed = value_Renamed >> 1;
+					setPin(i, (value & 0x01) == 1);
+					value = value >> 1;
 				}
 				
 				setPin(PIN_EN, false);
