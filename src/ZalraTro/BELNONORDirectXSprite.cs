@@ -153,11 +153,11 @@ namespace ZalraTro
 					// The source is in bitmap pixels: screen offsets divide by zoom and are capped
 					// at the bitmap size. With zoom 2 and 40 screen pixels cut off the left, the
 					// source starts at x 20.
-					rect = new dxRECT((interArea.Left - screenRect.Left) / zoom, (double)0.0, Math.Min((interArea.Right - screenRect.Left) / zoom, myWidth), Math.Min((interArea.Bottom - screenRect.Top) / zoom, myHeight));
+					rect = new dxRECT((interArea.Left - screenRect.Left) / zoom, 0.0, Math.Min((interArea.Right - screenRect.Left) / zoom, myWidth), Math.Min((interArea.Bottom - screenRect.Top) / zoom, myHeight));
 				}
 				else
 				{
-					rect = new dxRECT((double)0.0, (interArea.Top - screenRect.Top) / zoom, Math.Min((interArea.Right - screenRect.Left) / zoom, myWidth), Math.Min((interArea.Bottom - screenRect.Top) / zoom, myHeight));
+					rect = new dxRECT(0.0, (interArea.Top - screenRect.Top) / zoom, Math.Min((interArea.Right - screenRect.Left) / zoom, myWidth), Math.Min((interArea.Bottom - screenRect.Top) / zoom, myHeight));
 				}
 				rect.ScaleXY(myScaleWidth / (double)myWidth, myScaleHeight / (double)myHeight);
 				Clip(interArea, rect, drawTo);

@@ -2546,10 +2546,10 @@ namespace ZalraTro
 												c.Click((int) ((r.Right - x) / Zoom), (int) ((r.Bottom - y) / Zoom), (x - r.Left), (y - r.Top), button);
 												break;
 											case 90:
-												c.Click((int) ((y - r.Top) / Zoom), (int) ((r.Right - x) / Zoom), (int) (x - r.Left), (int) (y - r.Top), button);
+												c.Click((int) ((y - r.Top) / Zoom), (int) ((r.Right - x) / Zoom), (x - r.Left), (y - r.Top), button);
 												break;
 											case 270:
-												c.Click((int) ((r.Bottom - y) / Zoom), (int) ((x - r.Left) / Zoom), (int) (x - r.Left), (int) (y - r.Top), button);
+												c.Click((int) ((r.Bottom - y) / Zoom), (int) ((x - r.Left) / Zoom), (x - r.Left), (y - r.Top), button);
 												break;
 
 										}
@@ -2559,15 +2559,15 @@ namespace ZalraTro
 										// part's corner. Otherwise they are whole-canvas
 										// coordinates divided by Zoom.
 										if (moveRelativeMode)
-											c.MouseMove((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (int) ((x - r.Left)), (int) ((y - r.Top)), button);
+											c.MouseMove((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (x - r.Left), (y - r.Top), button);
 										else
-                                            c.MouseMove((int)((x / Zoom)), (int)((y / Zoom)), (int)((x)), (int)((y)), button);
+                                            c.MouseMove((int)((x / Zoom)), (int)((y / Zoom)), x, y, button);
                                         break;
 									case ZalraTroEngine.MOUSE_EVENT_MOUSEDOWN:
-										dirty = c.MouseDown((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (int) ((x - r.Left)), (int) ((y - r.Top)), button);
+										dirty = c.MouseDown((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (x - r.Left), (y - r.Top), button);
 										break;
 									case ZalraTroEngine.MOUSE_EVENT_MOUSEUP:
-										c.MouseUp((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (int) ((x - r.Left)), (int) ((y - r.Top)), button);
+										c.MouseUp((int) ((x - r.Left) / Zoom), (int) ((y - r.Top) / Zoom), (x - r.Left), (y - r.Top), button);
 										break;
 									case ZalraTroEngine.KEYPRESS_EVENT:
 										c.KeyPressed(x, y);

@@ -639,7 +639,7 @@ public class PinRects
     /// </summary>
     public pinRef getExactPinScreenCoords(double x, double y, GraphicEngine g)
     {
-        double num = (double)g.getScaledGrid() / 2.0;
+        double num = g.getScaledGrid() / 2.0;
         pinRef closestPin = getClosestPin(x, y);
         if (closestPin == null)
         {
@@ -660,7 +660,7 @@ public class PinRects
     /// </summary>
     public pinRef getExactPinAbsoluteCoords(double x, double y, GraphicEngine g)
     {
-        double num = (double)g.getScaledGrid() / 2.0;
+        double num = g.getScaledGrid() / 2.0;
         pinRef closestPinAbs = getClosestPinAbs(x, y);
         if (closestPinAbs == null)
         {

@@ -84,7 +84,7 @@ namespace ZalraTro
             double screenX = 0;
             double screenY = 0;
             com.solvaria.interfaces.IMatrix transform = CreateTransform(context);
-            DrawContext dc = (DrawContext)context;
+            DrawContext dc = context;
 
             // The delta is merged only when the dot is not moving. While it is moving, the dot is
             // drawn at its old position.

@@ -145,7 +145,7 @@ public class matrix : com.solvaria.interfaces.IMatrix {
     public void IMatrix_setRotate(float angleDegrees)
     {
         double angleRadians = 0.0;
-        angleRadians = angleDegrees * ((double)Math.PI) / 180.0;
+        angleRadians = angleDegrees * Math.PI / 180.0;
         a[0, 0] = Math.Cos(angleRadians);
         a[0, 1] = Math.Sin(angleRadians);
         a[0, 2] = 0;

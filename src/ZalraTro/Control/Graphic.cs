@@ -1305,14 +1305,14 @@ namespace ZalraTro.Control
                     ToolStripMenuItem item = getSelection(size);
                     item.Tag = o;
                     item.Visible = true;
-                    if ((Object)o is dxoFrameInstance)
+                    if (o is dxoFrameInstance)
                     {
-                        string name = ((dxoFrameInstance)((Object)o)).component.name;
+                        string name = ((dxoFrameInstance)o).component.name;
                         // Only the part after the last dot is shown, so "lib.parts.Resistor"
                         // appears as "Resistor". A name with no dot is shown whole.
                         item.Text = name.Substring(name.LastIndexOf(".")+1);
                     }
-                    else if ((Object)o is dxLink)
+                    else if (o is dxLink)
                     {
                         item.Text = "Link";
                     }

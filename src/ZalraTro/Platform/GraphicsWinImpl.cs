@@ -266,9 +266,9 @@ namespace ZalraTro.Platform {
                 // Translating to the centre, rotating, then translating back turns the image about
                 // its midpoint. For a 40 by 20 image the pivot is at 20, 10. The order matters,
                 // because transforms are prepended and run in reverse.
-                graphic.TranslateTransform((float)Convert.ToSingle(srcImage.Width) / 2, (float)Convert.ToSingle(srcImage.Height) / 2); //set the rotation point as the center into the matrix
+                graphic.TranslateTransform(Convert.ToSingle(srcImage.Width) / 2, Convert.ToSingle(srcImage.Height) / 2); //set the rotation point as the center into the matrix
                 graphic.RotateTransform(angle);                                              //rotate
-                graphic.TranslateTransform(-(float)Convert.ToSingle(srcImage.Width) / 2, -(float)Convert.ToSingle(srcImage.Height) / 2); //restore rotation point into the matrix
+                graphic.TranslateTransform(-Convert.ToSingle(srcImage.Width) / 2, -Convert.ToSingle(srcImage.Height) / 2); //restore rotation point into the matrix
 
                 graphic.DrawImage(srcImage, new Point(0, 0));
             }
