@@ -319,9 +319,9 @@ public class PinRects
         Dictionary<string, pinRef> dictionary = new Dictionary<string, pinRef>();
         List<dxLink> list = new List<dxLink>();
         string key = null;
-        pinRef a2 = null;
-        List<LinkedListElement> list2 = new List<LinkedListElement>();
-        Dictionary<IDXComponentCallback, LinkedListElement> dictionary2 = new Dictionary<IDXComponentCallback, LinkedListElement>();
+        pinRef otherPin = null;
+        List<LinkedListElement> pipeEntries = new List<LinkedListElement>();
+        Dictionary<IDXComponentCallback, LinkedListElement> pipeLookup = new Dictionary<IDXComponentCallback, LinkedListElement>();
         dxLink dxLink;
         foreach (pinRef value in Pins.Values)
         {
@@ -336,32 +336,32 @@ public class PinRects
             // pairs.
             if (dictionary.ContainsKey(key))
             {
-                a2 = dictionary[key];
+                otherPin = dictionary[key];
                 // Pairs touching a pipe are held back for resolution through the pipe; plain pairs
                 // become a direct link at once.
-                if (value.IsPipe || a2.IsPipe)
+                if (value.IsPipe || otherPin.IsPipe)
                 {
                     if (value.IsPipe)
                     {
-                        appendPipe(dictionary2, value, a2);
+                        appendPipe(pipeLookup, value, otherPin);
                     }
                     else
                     {
-                        list2.Add(new LinkedListElement(value, a2));
+                        pipeEntries.Add(new LinkedListElement(value, otherPin));
                     }
 
-                    if (a2.IsPipe)
+                    if (otherPin.IsPipe)
                     {
-                        appendPipe(dictionary2, a2, value);
+                        appendPipe(pipeLookup, otherPin, value);
                     }
                     else
                     {
-                        list2.Add(new LinkedListElement(a2, value));
+                        pipeEntries.Add(new LinkedListElement(otherPin, value));
                     }
                 }
                 else
                 {
-                    dxLink = new dxLink(g, value, a2, "belnonor", 3, 1.0, 1);
+                    dxLink = new dxLink(g, value, otherPin, "belnonor", 3, 1.0, 1);
                     list.Add(dxLink);
                 }
             }
@@ -376,52 +376,52 @@ public class PinRects
         foreach (dxLink link in links)
         {
             pinRef pinRef = link.srcPin;
-            a2 = link.dstPin;
-            if (pinRef == null || a2 == null || (!pinRef.IsPipe && !a2.IsPipe))
+            otherPin = link.dstPin;
+            if (pinRef == null || otherPin == null || (!pinRef.IsPipe && !otherPin.IsPipe))
             {
                 continue;
             }
 
             if (pinRef.IsPipe)
             {
-                appendPipe(dictionary2, pinRef, a2);
+                appendPipe(pipeLookup, pinRef, otherPin);
             }
             else
             {
-                list2.Add(new LinkedListElement(pinRef, a2));
+                pipeEntries.Add(new LinkedListElement(pinRef, otherPin));
             }
 
-            if (a2.IsPipe)
+            if (otherPin.IsPipe)
             {
-                appendPipe(dictionary2, a2, pinRef);
+                appendPipe(pipeLookup, otherPin, pinRef);
             }
             else
             {
-                list2.Add(new LinkedListElement(a2, pinRef));
+                pipeEntries.Add(new LinkedListElement(otherPin, pinRef));
             }
         }
 
         // Tracks pins already joined so each non-pipe pin ends up in at most one resolved pipe
         // link; a pin reached by two pipe paths keeps only the first.
-        List<pinRef> list3 = new List<pinRef>();
-        foreach (LinkedListElement item in list2)
+        List<pinRef> joinedPins = new List<pinRef>();
+        foreach (LinkedListElement item in pipeEntries)
         {
-            if (list3.Contains(item.src))
+            if (joinedPins.Contains(item.src))
             {
                 continue;
             }
 
-            List<IDXComponentCallback> list4 = new List<IDXComponentCallback>();
-            list4.Add(item.src.Component);
+            List<IDXComponentCallback> visited = new List<IDXComponentCallback>();
+            visited.Add(item.src.Component);
             // The start component is preloaded as visited so traversal does not walk straight back
             // into it.
-            pinRef pinRef2 = item.traverseAndResolve(dictionary2, list4);
-            if (pinRef2 != null && !pinRef2.IsPipe && !list3.Contains(pinRef2))
+            pinRef resolvedPin = item.traverseAndResolve(pipeLookup, visited);
+            if (resolvedPin != null && !resolvedPin.IsPipe && !joinedPins.Contains(resolvedPin))
             {
-                dxLink = new dxLink(g, item.src, pinRef2, BELNONORConverter.ToString(0), 3, 1.0, 1);
+                dxLink = new dxLink(g, item.src, resolvedPin, BELNONORConverter.ToString(0), 3, 1.0, 1);
                 list.Add(dxLink);
-                list3.Add(item.src);
-                list3.Add(pinRef2);
+                joinedPins.Add(item.src);
+                joinedPins.Add(resolvedPin);
             }
         }
 
