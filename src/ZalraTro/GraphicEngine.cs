@@ -858,15 +858,11 @@ namespace ZalraTro
 
 		public bool SingleSelectedIsLink()
 		{
-			bool ret = false;
-			ret = mySelectedObjects.isSingleSelectedLink();
-			return ret;
+			return mySelectedObjects.isSingleSelectedLink();
 		}
 		public dxLink getSingleSelectedLink()
 		{
-			dxLink lk = null;
-			lk = mySelectedObjects.getSingleSelectedLink();
-			return lk;
+			return mySelectedObjects.getSingleSelectedLink();
 		}
 
 		public object SingleSelectedComponent()
@@ -1611,13 +1607,11 @@ namespace ZalraTro
 		private com.solvaria.interfaces.IMatrix createWorldTransform()
 		{
 			com.solvaria.interfaces.IMatrix newTransform = null;
-			com.solvaria.interfaces.IMatrix worldTransform = null;
 			com.solvaria.interfaces.IMatrix localMatrix2 = new matrix();
 			newTransform = new matrix();
 			localMatrix2.setTranslate(XOffset, YOffset);
 			newTransform.setScale(Zoom, Zoom);
-			worldTransform = localMatrix2.multiply(newTransform);
-			return worldTransform;
+			return localMatrix2.multiply(newTransform);
 		}
 
 		/// <summary>

@@ -321,9 +321,7 @@ namespace ZalraTro
             dxRECT Source = r.getScreenRECT();
             // The centre coordinates use integer division, so odd sums round toward zero. For
             // example, Left 3 and Right 6 give a centre of 4.
-            double distance = ZalraTroEngine.Distance(x, (Source.Left + Source.Right) / 2, y, (Source.Top + Source.Bottom) / 2);
-
-            return distance;
+            return ZalraTroEngine.Distance(x, (Source.Left + Source.Right) / 2, y, (Source.Top + Source.Bottom) / 2);
         }
 
         /// <summary>

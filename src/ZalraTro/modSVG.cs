@@ -197,9 +197,7 @@ namespace ZalraTro
             matrix.setTranslate(myX, myY);
 
             // Translation is applied last, after rotation and scale.
-            IMatrix tmp = matrixTransform.multiply(matrix);
-
-            return tmp;
+            return matrixTransform.multiply(matrix);
 
 
         }

@@ -80,8 +80,7 @@ namespace ZalraTro.Platform {
         }
         /// <summary> Gets a platform specific implementation of a static file </summary>
 	    public static System.Windows.Forms.Cursor GetEmbeddedCursor(String strName) {
-		    System.Windows.Forms.Cursor result = new System.Windows.Forms.Cursor(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(strName));
-		    return result;
+		    return new System.Windows.Forms.Cursor(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(strName));
 	    }
 	    public static System.Drawing.Bitmap getEmbeddedBitmap(String name){
 		    // Bare names get the cursors folder prefixed. A name that already starts with the
