@@ -1343,7 +1343,7 @@ namespace ZalraTro.Control
             // These checks come after the entries are filled, so a cancelled opening still leaves
             // them updated.
             int state = uiState.State;
-            if (state == 7 || state == 11 || state == 12)
+            if (state == UIState.STATE_CREATE_LINK || state == UIState.STATE_CREATE_NETLABEL || state == UIState.STATE_CREATE_JUNCTION)
             {
                 e.Cancel = true;
                 return;
