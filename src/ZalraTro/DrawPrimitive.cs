@@ -24,12 +24,12 @@ namespace ZalraTro
         protected string myOpacityName;
         protected int myWeight;
         protected string myXML;
-        protected double arv;
+        protected double myPenWidth;
         protected com.solvaria.interfaces.IColor myStrokeColor;
         protected DrawParameter myFillColorAttribute;
         protected DrawParameter myPenColorAttribute;
         protected string myFillColorName;
-        protected com.solvaria.interfaces.IColor arw;
+        protected com.solvaria.interfaces.IColor myFillColor;
         protected DrawParameter myOpacityAttribute;
         protected com.solvaria.interfaces.IBrush myBrush;
         protected string myPenColorName;
@@ -176,20 +176,20 @@ namespace ZalraTro
 
             if (myStrokeColor != null)
             {
-                if (arv == -1)
+                if (myPenWidth == -1)
                 {
                     string strWidth = context.GetNamedAttribute("stroke-width");
                     if (strWidth != null)
-                        arv = BELNONORConverter.ToDouble(strWidth);
+                        myPenWidth = BELNONORConverter.ToDouble(strWidth);
                 }
-                if (arv != -1)
+                if (myPenWidth != -1)
                 {
                     if (circleCaps)
                     {
-                        myPen = context.drawOnto.createdPenRoundCapped(myStrokeColor, Math.Max(((arv) * this._zoom), 0.01));
+                        myPen = context.drawOnto.createdPenRoundCapped(myStrokeColor, Math.Max(((myPenWidth) * this._zoom), 0.01));
                     }
                     else
-                        myPen = context.drawOnto.createPen(myStrokeColor, Math.Max(((arv) * this._zoom), 0.01));
+                        myPen = context.drawOnto.createPen(myStrokeColor, Math.Max(((myPenWidth) * this._zoom), 0.01));
                 }
             }
 
@@ -217,11 +217,11 @@ namespace ZalraTro
                 {
                     _opacity = myOpacityValue;
                 }
-                if (arw == null)
+                if (myFillColor == null)
                 {
                     String fill = context.GetNamedAttribute("fill");
                     if (fill != null)
-                        arw = GraphicEngine.GX.getSVGColor(fill);
+                        myFillColor = GraphicEngine.GX.getSVGColor(fill);
                 }
             }
             com.solvaria.interfaces.IColor color = CalculateFillColor();
@@ -260,7 +260,7 @@ namespace ZalraTro
                 intensity = myFillColorAttribute.Intensity / 100.0;
             }
             else
-                color = arw;
+                color = myFillColor;
             if (color != null)
             {
                 if (intensity != 1.0)
@@ -501,7 +501,7 @@ namespace ZalraTro
                         Stroke = xml.Value;
                         break;
                     case "stroke-width":
-                        arv = BELNONORConverter.ToDouble(xml.Value);
+                        myPenWidth = BELNONORConverter.ToDouble(xml.Value);
                         break;
                     case "stroke-linecap":
                         this.circleCaps = xml.Value == "round";
@@ -557,13 +557,13 @@ namespace ZalraTro
                 {
                     myFillColorAttribute = GraphicEngine.getDrawingParameter(myFillColorName);
                 }
-                arw = GraphicEngine.GX.getSVGColor(value);
+                myFillColor = GraphicEngine.GX.getSVGColor(value);
                 this.dirtyBrushPen = true;
             }
         }
 
         /// <summary>
-        /// The fields are reset before attributes are parsed so that reparsing starts clean. arv =
+        /// The fields are reset before attributes are parsed so that reparsing starts clean. myPenWidth =
         /// -1 means no explicit stroke width. Any exception makes the result false, and the fields
         /// may be left half set.
         /// </summary>
@@ -578,8 +578,8 @@ namespace ZalraTro
                 myPenColorAttribute = null;
                 myOpacityAttribute = null;
                 myStrokeColor = null;
-                arv = -1;
-                arw = null;
+                myPenWidth = -1;
+                myFillColor = null;
                 myFillColorName = null;
                 none_fill = false;
                 none_stroke = false;

@@ -31,7 +31,7 @@ namespace ZalraTro
 			y = t.computeY(myX, myY);
 
 			//the screen area includes the stroke around the circle
-			extent = (myRadiusInner + arv) * context.Zoom;
+			extent = (myRadiusInner + myPenWidth) * context.Zoom;
 			myscreenRect.Left = (int) (x - extent);
 			myscreenRect.Top = (int) (y - extent);
 			myscreenRect.Right = (int) (x + extent);

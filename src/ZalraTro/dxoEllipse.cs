@@ -149,11 +149,11 @@ namespace ZalraTro
 						break;
 					case "stroke-width":
 						myLocalStrokeWidth = true;
-						arv = modSVG.calcX(item.Value);
+						myPenWidth = modSVG.calcX(item.Value);
 						break;
 					case "fill":
 						myLocalFill = true;
-						arw = GraphicEngine.GX.getSVGColor(item.Value);
+						myFillColor = GraphicEngine.GX.getSVGColor(item.Value);
 						myFillName = item.Value;
 						break;
 					case "transform":

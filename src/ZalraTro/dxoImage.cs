@@ -29,7 +29,7 @@ namespace ZalraTro
             myLocalFill = false;
             myLocalStrokeWidth = false;
             this.myStrokeColor = GraphicEngine.GX.ColorBlack;
-            arv = 1;
+            myPenWidth = 1;
             parseXML(xml);
         }
 
@@ -278,7 +278,7 @@ namespace ZalraTro
                     this.myLocalFill = true;
                     // The fill colour is set before the attributes are read, so myLocalFill is
                     // always true after parsing.
-                    this.arw = GraphicEngine.GX.FromArgb(180, 255, 220);
+                    this.myFillColor = GraphicEngine.GX.FromArgb(180, 255, 220);
 
                     // The attributes are handled in document order. For the size fallback to work,
                     // width and height must come before bitmap or href. If they come after, the

@@ -70,8 +70,8 @@ namespace ZalraTro
 					context.drawOnto.DrawPolygon(myPen, points);
 			}
 			// Grows the box by half the pen width, or at least 1, so stroke edges stay inside it.
-			if(this.arv > 1.0)
-				myscreenRect.Grow((int)(arv / 2.0));
+			if(this.myPenWidth > 1.0)
+				myscreenRect.Grow((int)(myPenWidth / 2.0));
 			else myscreenRect.Grow(1);
 			return context.TransformToGlobalCoords(myscreenRect);
 		}

@@ -93,9 +93,9 @@ public class dxoText : DrawPrimitive
             {
               myBrush = context.drawOnto.createSolidBrush(myStrokeColor);
             }
-            else if (arw != null)
+            else if (myFillColor != null)
             {
-              myBrush = context.drawOnto.createSolidBrush(arw);
+              myBrush = context.drawOnto.createSolidBrush(myFillColor);
             }
             else
             {
@@ -110,7 +110,7 @@ public class dxoText : DrawPrimitive
               }
               else
               {
-                myBrush = context.drawOnto.createSolidBrush(arw);
+                myBrush = context.drawOnto.createSolidBrush(myFillColor);
               }
             }
           }
