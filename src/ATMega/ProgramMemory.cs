@@ -44,7 +44,7 @@ namespace ATMega {
 				return Memory[index & 0x3FFF];
 			}
 			set {
-				Memory[index & 0x3FFF] = (ushort)(value);
+				Memory[index & 0x3FFF] = value;
 			}
 		}
 

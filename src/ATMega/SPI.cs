@@ -211,7 +211,7 @@ namespace ATMega {
 
 						// The old SPDR contents count as sent. They are queued before SPIF is
 						// raised, so a reader never sees the flag set without the data.
-						interface_in.Enqueue((byte)retByte);
+						interface_in.Enqueue(retByte);
 
 				    SPSR_SPIF = true;
 

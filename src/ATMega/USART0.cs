@@ -546,7 +546,7 @@ namespace ATMega
 				BaudRateChanged(this, new BaudRateChangedEventArgs(BaudRate));
 		}
 
-		private byte UBRR0HRead() { return (byte)(UBRR0H); }
+		private byte UBRR0HRead() { return UBRR0H; }
 		private void UBRR0HWrite(byte content)
 		{
 			UBRR0H = content;

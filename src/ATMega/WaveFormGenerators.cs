@@ -37,12 +37,12 @@ namespace ATMega {
         /// generator's CompareOutputMode.
         /// </summary>
         protected int GetCompareOutPutMatchA(byte TCCR0A) {
-            return (int)((TCCR0A & 0xC0) >> 6);
+            return (TCCR0A & 0xC0) >> 6;
         }
 
         protected int GetCompareOutPutMatchB(byte TCCR0A) {
             // COM0B is bits 5 and 4 of TCCR0A. For example, 0x30 gives 3, which is SET.
-            return (int)((TCCR0A & 0x30) >> 4);
+            return (TCCR0A & 0x30) >> 4;
         }
 
 
