@@ -249,73 +249,73 @@ namespace ATMega
             this._modes[(int)TWIMode.SLAVE_TRANSMIT] = new TWISlaveTransmitMode(this);
 
             file.getRegister((int)Registers.TWBR).makeReadWriteRegister(
-                new RegisterReadHandler(TackTWBR), new RegisterWriteHandler(TockTWBR));
+                new RegisterReadHandler(ReadTWBR), new RegisterWriteHandler(WriteTWBR));
 
             // TWCR is connected bit by bit so that TWINT can be write-one-to-clear and TWWC can be
             // read-only.
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                7, new RegisterBitReadHandler(TackTWINT));
+                7, new RegisterBitReadHandler(ReadTWINT));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               7, new RegisterBitWriteHandler(TockTWINT));
+               7, new RegisterBitWriteHandler(WriteTWINT));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                6, new RegisterBitReadHandler(TackTWEA));
+                6, new RegisterBitReadHandler(ReadTWEA));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               6, new RegisterBitWriteHandler(TockTWEA));
+               6, new RegisterBitWriteHandler(WriteTWEA));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                5, new RegisterBitReadHandler(TackTWSTA));
+                5, new RegisterBitReadHandler(ReadTWSTA));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               5, new RegisterBitWriteHandler(TockTWSTA));
+               5, new RegisterBitWriteHandler(WriteTWSTA));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                4, new RegisterBitReadHandler(TackTWSTO));
+                4, new RegisterBitReadHandler(ReadTWSTO));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               4, new RegisterBitWriteHandler(TockTWSTO));
+               4, new RegisterBitWriteHandler(WriteTWSTO));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                3, new RegisterBitReadHandler(TackTWWC));
+                3, new RegisterBitReadHandler(ReadTWWC));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                2, new RegisterBitReadHandler(TackTWEN));
+                2, new RegisterBitReadHandler(ReadTWEN));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               2, new RegisterBitWriteHandler(TockTWEN));
+               2, new RegisterBitWriteHandler(WriteTWEN));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                0, new RegisterBitReadHandler(TackTWIE));
+                0, new RegisterBitReadHandler(ReadTWIE));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               0, new RegisterBitWriteHandler(TockTWIE));
+               0, new RegisterBitWriteHandler(WriteTWIE));
 
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                7, new RegisterBitReadHandler(TackTWS7));
+                7, new RegisterBitReadHandler(ReadTWS7));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                6, new RegisterBitReadHandler(TackTWS6));
+                6, new RegisterBitReadHandler(ReadTWS6));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                5, new RegisterBitReadHandler(TackTWS5));
+                5, new RegisterBitReadHandler(ReadTWS5));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                4, new RegisterBitReadHandler(TackTWS4));
+                4, new RegisterBitReadHandler(ReadTWS4));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                3, new RegisterBitReadHandler(TackTWS3));
+                3, new RegisterBitReadHandler(ReadTWS3));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                1, new RegisterBitReadHandler(TackTWPS1));
+                1, new RegisterBitReadHandler(ReadTWPS1));
             file.getRegister((int)Registers.TWSR).registerBitWriteHandler(
-               1, new RegisterBitWriteHandler(TockTWPS1));
+               1, new RegisterBitWriteHandler(WriteTWPS1));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                0, new RegisterBitReadHandler(TackTWPS0));
+                0, new RegisterBitReadHandler(ReadTWPS0));
             file.getRegister((int)Registers.TWSR).registerBitWriteHandler(
-               0, new RegisterBitWriteHandler(TockTWPS0));
+               0, new RegisterBitWriteHandler(WriteTWPS0));
 
             file.getRegister((int)Registers.TWDR).makeReadWriteRegister(
-                new RegisterReadHandler(TackTWDR), new RegisterWriteHandler(TockTWDR));
+                new RegisterReadHandler(ReadTWDR), new RegisterWriteHandler(WriteTWDR));
 
             file.getRegister((int)Registers.TWAR).makeReadWriteRegister(
-                new RegisterReadHandler(TackTWAR), new RegisterWriteHandler(TockTWAR));
+                new RegisterReadHandler(ReadTWAR), new RegisterWriteHandler(WriteTWAR));
 
             file.getRegister((int)Registers.TWAMR).makeReadWriteRegister(
-                new RegisterReadHandler(TackTWAMR), 0xFE, new RegisterWriteHandler(TockTWAMR), 0xFE);
+                new RegisterReadHandler(ReadTWAMR), 0xFE, new RegisterWriteHandler(WriteTWAMR), 0xFE);
 
-            file.getRegister((int)Registers.PRR).registerBitReadHandler(7, new RegisterBitReadHandler1(TackPRTWI));
-            file.getRegister((int)Registers.PRR).registerBitWriteHandler(7, new RegisterBitWriteHandler1(TockPRTWI));
+            file.getRegister((int)Registers.PRR).registerBitReadHandler(7, new RegisterBitReadHandler1(ReadPRTWI));
+            file.getRegister((int)Registers.PRR).registerBitWriteHandler(7, new RegisterBitWriteHandler1(WritePRTWI));
 
             ((CPUClock)clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
         }
@@ -391,17 +391,17 @@ namespace ATMega
         #endregion
         #region Register access methods
 
-        private byte TackTWBR()
+        private byte ReadTWBR()
         {
             return this.TWBR;
         }
 
-        private void TockTWBR(byte content)
+        private void WriteTWBR(byte content)
         {
             this.TWBR = content;
         }
 
-        private bool TackTWINT(int bit)
+        private bool ReadTWINT(int bit)
         {
             return BitField.Get(this.TWCR, bit);
         }
@@ -410,7 +410,7 @@ namespace ATMega
         /// Writing a one clears TWINT and writing a zero has no effect, which is the acknowledge
         /// that lets Tick run the next mode step.
         /// </summary>
-        private void TockTWINT(int bit, bool value)
+        private void WriteTWINT(int bit, bool value)
         {
             if (value)
             {
@@ -418,111 +418,111 @@ namespace ATMega
             }
         }
 
-        private bool TackTWEA(int bit)
+        private bool ReadTWEA(int bit)
         {
             return BitField.Get(this.TWCR, bit);
         }
 
-        private void TockTWEA(int bit, bool value)
+        private void WriteTWEA(int bit, bool value)
         {
             BitField.Set(ref this.TWCR, bit, value);
         }
 
-        private bool TackTWSTA(int bit)
+        private bool ReadTWSTA(int bit)
         {
             return BitField.Get(this.TWCR, bit);
         }
 
-        private void TockTWSTA(int bit, bool value)
+        private void WriteTWSTA(int bit, bool value)
         {
             BitField.Set(ref this.TWCR, bit, value);
         }
-        private bool TackTWSTO(int bit)
+        private bool ReadTWSTO(int bit)
         {
             return BitField.Get(this.TWCR, bit);
         }
 
-        private void TockTWSTO(int bit, bool value)
-        {
-            BitField.Set(ref this.TWCR, bit, value);
-        }
-
-        private bool TackTWWC(int bit)
-        {
-            return BitField.Get(this.TWCR, bit);
-        }
-
-        private bool TackTWEN(int bit)
-        {
-            return BitField.Get(this.TWCR, bit);
-        }
-
-        private void TockTWEN(int bit, bool value)
+        private void WriteTWSTO(int bit, bool value)
         {
             BitField.Set(ref this.TWCR, bit, value);
         }
 
-        private bool TackTWIE(int bit)
+        private bool ReadTWWC(int bit)
         {
             return BitField.Get(this.TWCR, bit);
         }
 
-        private void TockTWIE(int bit, bool value)
+        private bool ReadTWEN(int bit)
+        {
+            return BitField.Get(this.TWCR, bit);
+        }
+
+        private void WriteTWEN(int bit, bool value)
         {
             BitField.Set(ref this.TWCR, bit, value);
         }
 
-        private bool TackTWS7(int bit)
+        private bool ReadTWIE(int bit)
+        {
+            return BitField.Get(this.TWCR, bit);
+        }
+
+        private void WriteTWIE(int bit, bool value)
+        {
+            BitField.Set(ref this.TWCR, bit, value);
+        }
+
+        private bool ReadTWS7(int bit)
         {
             return BitField.Get(this.TWSR, bit);
         }
 
-        private bool TackTWS6(int bit)
+        private bool ReadTWS6(int bit)
         {
             return BitField.Get(this.TWSR, bit);
         }
 
-        private bool TackTWS5(int bit)
+        private bool ReadTWS5(int bit)
         {
             return BitField.Get(this.TWSR, bit);
         }
 
-        private bool TackTWS4(int bit)
+        private bool ReadTWS4(int bit)
         {
             return BitField.Get(this.TWSR, bit);
         }
 
-        private bool TackTWS3(int bit)
+        private bool ReadTWS3(int bit)
         {
             return BitField.Get(this.TWSR, bit);
         }
 
-        private bool TackTWPS1(int bit)
+        private bool ReadTWPS1(int bit)
         {
             return BitField.Get(this.TWSR, bit);
         }
 
-        private void TockTWPS1(int bit, bool value)
+        private void WriteTWPS1(int bit, bool value)
         {
             BitField.Set(ref this.TWSR, bit, value);
         }
 
-        private bool TackTWPS0(int bit)
+        private bool ReadTWPS0(int bit)
         {
             return BitField.Get(this.TWSR, bit);
         }
 
-        private void TockTWPS0(int bit, bool value)
+        private void WriteTWPS0(int bit, bool value)
         {
             BitField.Set(ref this.TWSR, bit, value);
         }
 
-        private byte TackTWDR()
+        private byte ReadTWDR()
         {
             return this.TWDR;
         }
 
-        private void TockTWDR(byte content)
+        private void WriteTWDR(byte content)
         {
             // Writing TWDR while TWINT is clear sets TWWC. The write still happens in either case.
             if (!BitField.Get(this.TWCR, TWINT))
@@ -536,32 +536,32 @@ namespace ATMega
             this.TWDR = content;
         }
 
-        private byte TackTWAR()
+        private byte ReadTWAR()
         {
             return this.TWAR;
         }
 
-        private void TockTWAR(byte content)
+        private void WriteTWAR(byte content)
         {
             this.TWAR = content;
         }
 
-        private byte TackTWAMR()
+        private byte ReadTWAMR()
         {
             return this.TWAMR;
         }
 
-        private void TockTWAMR(byte content)
+        private void WriteTWAMR(byte content)
         {
             this.TWAMR = content;
         }
 
-        private bool TackPRTWI()
+        private bool ReadPRTWI()
         {
             return BitField.Get(this.PRR, PRTWI);
         }
 
-        private void TockPRTWI(bool content)
+        private void WritePRTWI(bool content)
         {
             BitField.Set(ref this.PRR, PRTWI, content);
         }
