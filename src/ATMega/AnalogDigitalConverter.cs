@@ -823,11 +823,11 @@ namespace ATMega {
 				memory.IndicateRegisterChange(0x79);
 			}
 
-			// The interrupt is raised on every ADC cycle while both flags are set. auk is
+			// The interrupt is raised on every ADC cycle while both flags are set. ClearADCFlag is
 			// registered so that servicing the vector clears ADIF.
 			if(ADCSRA_ADIF && ADCSRA_ADIE) {
 				controller.SetPending(InterruptController.InterruptVectors.ADC);
-				controller.setIntVecClearer(InterruptController.InterruptVectors.ADC, auk);
+				controller.setIntVecClearer(InterruptController.InterruptVectors.ADC, ClearADCFlag);
 			}
 		}
 
@@ -854,7 +854,7 @@ namespace ATMega {
 		/// Called by the interrupt controller when the ADC vector is taken. It clears the flag as
 		/// hardware does on interrupt entry.
 		/// </summary>
-		private void auk() {
+		private void ClearADCFlag() {
 			ADCSRA_ADIF = false;
 		}
 	}
