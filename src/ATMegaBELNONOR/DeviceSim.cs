@@ -147,8 +147,7 @@ namespace ATMegaBELNONOR
         {
             get
             {
-                bool barrier = false;
-                return barrier;
+                return false;
             }
         }
 
@@ -166,8 +165,7 @@ namespace ATMegaBELNONOR
             this._coprocessComms = new VSerialPort(usart1);
 
             
-            SerialPort sp = this._coprocessComms;
-            return sp;
+            return this._coprocessComms;
         }
 
 
@@ -190,8 +188,7 @@ namespace ATMegaBELNONOR
 		
             // Always returns 0. Every byte is queued to the USART; none is reported as handled
             // here.
-            byte indicateIfProcessed = 0;
-            return indicateIfProcessed;
+            return 0;
         }
 
         void usart1_EnablesChanges(object sender, USARTEnableEventArgs e)
@@ -292,8 +289,7 @@ namespace ATMegaBELNONOR
         {
             // Emulated pins run from 0 to 5 V and the circuit side uses 0 to 1, so 5 V becomes 1.0
             // and 2.5 V becomes 0.5.
-            double voltage = emulateVoltage / 5.0;
-            return voltage;
+            return emulateVoltage / 5.0;
         }
 
         private double ConvertBELNONOR2GarvalinVoltage(double belnonorVoltage)
@@ -512,8 +508,7 @@ namespace ATMegaBELNONOR
         {
             get
             {
-                int barrier = package.PinCount;
-                return barrier;
+                return package.PinCount;
             }
         }
 
@@ -549,8 +544,7 @@ namespace ATMegaBELNONOR
         {
             get
             {
-                bool barrier = visible_;
-                return barrier;
+                return visible_;
             }
             set
             {
@@ -562,8 +556,7 @@ namespace ATMegaBELNONOR
         {
             get
             {
-                int barrier = id;
-                return barrier;
+                return id;
             }
             set
             {
@@ -575,8 +568,7 @@ namespace ATMegaBELNONOR
         {
             get
             {
-                object barrier = belnonorComponent_;
-                return barrier;
+                return belnonorComponent_;
             }
             set
             {
@@ -588,8 +580,7 @@ namespace ATMegaBELNONOR
         {
             get
             {
-                bool barrier = true;
-                return barrier;
+                return true;
             }
         }
 
@@ -832,8 +823,7 @@ namespace ATMegaBELNONOR
 
         private string StoreEEPROM()
         {
-            String encoded = DeviceSim.ByteArrayToString(_eeprom.GetMemoryClone());
-            return encoded;
+            return DeviceSim.ByteArrayToString(_eeprom.GetMemoryClone());
         }
 
         public  void wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors)
@@ -1119,8 +1109,7 @@ namespace ATMegaBELNONOR
                 sketchName = sketchName.Substring(0, sketchName.Length - 1);
                 sketchName = sketchName.Replace("%20"," ");
 
-                String belnonorProxyObjectFile = sketchName + "/BELNONORProxy/BELNONORProxy.ino.standard.hex";
-                return belnonorProxyObjectFile;
+                return sketchName + "/BELNONORProxy/BELNONORProxy.ino.standard.hex";
         }
 
         private  void Reload(IopenBELNONORWiringErrors errors, bool initial)
@@ -1354,8 +1343,7 @@ namespace ATMegaBELNONOR
             {
                 transferSPIData();
             }
-            double result = t;
-            return result;
+            return t;
         }
 
         private void transferSPIData()
@@ -1410,8 +1398,7 @@ namespace ATMegaBELNONOR
 
         public  bool animate()
         {
-            bool barrier = false;
-            return barrier;
+            return false;
         }
 
         private void PowerRunningOk()
@@ -1515,16 +1502,14 @@ namespace ATMegaBELNONOR
 
         public  Object invokeMethod(String methodName, Object[] args)
         {
-            Object barrier = null;
-            return barrier;
+            return null;
         }
 
         public  String Description
         {
             get
             {
-                String barrier = description_;
-                return barrier;
+                return description_;
             }
             set
             {
@@ -1543,8 +1528,7 @@ namespace ATMegaBELNONOR
 
         public  bool mouseDown(int button, float x, float y)
         {
-            bool barrier = false;
-            return barrier;
+            return false;
         }
 
         public  void mouseUp(int button, float x, float y)
@@ -1557,20 +1541,17 @@ namespace ATMegaBELNONOR
 
         public  bool keyPressed(int keyCode, int ASCII)
         {
-            bool barrier = false;
-            return barrier;
+            return false;
         }
 
         public  bool keyDown(int keyCode, int ASCII)
         {
-            bool barrier = false;
-            return barrier;
+            return false;
         }
 
         public  bool keyUp(int keyCode, int ASCII)
         {
-            bool barrier = false;
-            return barrier;
+            return false;
         }
 
         public  void dataSent(int bufferSize)
@@ -1582,14 +1563,12 @@ namespace ATMegaBELNONOR
 
         public  bool sweepFinal()
         {
-            bool barrier = false;
-            return barrier;
+            return false;
         }
 
         public  bool drawDirect(IGraphics g, double zoom, int orientation, int x, int y, int h, int w)
         {
-            bool barrier = false;
-            return barrier;
+            return false;
         }
 
         public  void notifyRuntimeError(IOpenBELNONORVoltage v, String msg)
@@ -1619,8 +1598,7 @@ namespace ATMegaBELNONOR
         {
             get
             {
-                bool barrier = false;
-                return barrier;
+                return false;
             }
         }
 
@@ -1630,8 +1608,7 @@ namespace ATMegaBELNONOR
         public  bool Dirty()
         {
             _dirty = true;
-            bool barraier = false;
-            return barraier;
+            return false;
         }
 
         public  bool CheckDirty()
@@ -1858,8 +1835,7 @@ namespace ATMegaBELNONOR
             {
                 get 
                 { 
-                    System.IO.Stream s = _out; 
-                    return s; 
+                    return _out; 
                 }
             }
 
@@ -1867,8 +1843,7 @@ namespace ATMegaBELNONOR
             {
                 get 
                 {
-                    System.IO.Stream s = _in; 
-                    return s; 
+                    return _in; 
                 }
             }
 

@@ -45,8 +45,7 @@ namespace ATMegaBELNONOR
         /// </summary>
         public override DevicePackage CreatePackage(string package)
         {
-            DevicePackage device = new ArduinoUNOSimDIP28Package(_solutionInfo);
-            return device;
+            return new ArduinoUNOSimDIP28Package(_solutionInfo);
         }
 
     }
@@ -62,8 +61,7 @@ namespace ATMegaBELNONOR
         /// </summary>
         public override DevicePackage CreatePackage(string package)
         {
-            DevicePackage device = new ArduinoUNOSimDIP8Package(_solutionInfo);
-            return device;
+            return new ArduinoUNOSimDIP8Package(_solutionInfo);
         }
     }
 }
