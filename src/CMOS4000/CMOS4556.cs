@@ -303,35 +303,35 @@ namespace CMOS4000 {
 			if(isAWired) {
 				// This is a one-hot mask of the selected output. It stays 0 while enable is high,
 				// which leaves every output high.
-				int dummy=0;
+				int selectedOutput=0;
 				
 				if(EA.isLow()){
-					dummy=1;
+					selectedOutput=1;
 					// The shifts work as in the 4555. For example, A1=1 and A0=0 gives mask 4, so
 					// only O2 goes low.
-					if(A0A.isHigh()) dummy<<=1;
-					if(A1A.isHigh()) dummy<<=2;
+					if(A0A.isHigh()) selectedOutput<<=1;
+					if(A1A.isHigh()) selectedOutput<<=2;
 				}
 				// The test is ==0, which inverts the mask: the selected output is driven low and
 				// the others high.
-				if(O0A!=null) O0A.BooleanVoltage =((dummy&1)==0);
-				if(O1A!=null) O1A.BooleanVoltage =((dummy&2)==0);
-				if(O2A!=null) O2A.BooleanVoltage =((dummy&4)==0);
-				if(O3A!=null) O3A.BooleanVoltage =((dummy&8)==0);
+				if(O0A!=null) O0A.BooleanVoltage =((selectedOutput&1)==0);
+				if(O1A!=null) O1A.BooleanVoltage =((selectedOutput&2)==0);
+				if(O2A!=null) O2A.BooleanVoltage =((selectedOutput&4)==0);
+				if(O3A!=null) O3A.BooleanVoltage =((selectedOutput&8)==0);
 			}
 			// Decoder B repeats decoder A's decode using its own pins.
 			if(isBWired) {
-				int dummy=0;
+				int selectedOutput=0;
 				
 				if(EB.isLow()){
-					dummy=1;
-					if(A0B.isHigh()) dummy<<=1;
-					if(A1B.isHigh()) dummy<<=2;
+					selectedOutput=1;
+					if(A0B.isHigh()) selectedOutput<<=1;
+					if(A1B.isHigh()) selectedOutput<<=2;
 				}
-				if(O0B!=null) O0B.BooleanVoltage =((dummy&1)==0);
-				if(O1B!=null) O1B.BooleanVoltage =((dummy&2)==0);
-				if(O2B!=null) O2B.BooleanVoltage =((dummy&4)==0);
-				if(O3B!=null) O3B.BooleanVoltage =((dummy&8)==0);
+				if(O0B!=null) O0B.BooleanVoltage =((selectedOutput&1)==0);
+				if(O1B!=null) O1B.BooleanVoltage =((selectedOutput&2)==0);
+				if(O2B!=null) O2B.BooleanVoltage =((selectedOutput&4)==0);
+				if(O3B!=null) O3B.BooleanVoltage =((selectedOutput&8)==0);
 			}
 		}
 	}
