@@ -254,56 +254,56 @@ namespace ATMega
             // TWCR is connected bit by bit so that TWINT can be write-one-to-clear and TWWC can be
             // read-only.
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                7, new RegisterBitReadHandler(ReadTWINT));
+                TWINT, new RegisterBitReadHandler(ReadTWINT));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               7, new RegisterBitWriteHandler(WriteTWINT));
+               TWINT, new RegisterBitWriteHandler(WriteTWINT));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                6, new RegisterBitReadHandler(ReadTWEA));
+                TWEA, new RegisterBitReadHandler(ReadTWEA));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               6, new RegisterBitWriteHandler(WriteTWEA));
+               TWEA, new RegisterBitWriteHandler(WriteTWEA));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                5, new RegisterBitReadHandler(ReadTWSTA));
+                TWSTA, new RegisterBitReadHandler(ReadTWSTA));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               5, new RegisterBitWriteHandler(WriteTWSTA));
+               TWSTA, new RegisterBitWriteHandler(WriteTWSTA));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                4, new RegisterBitReadHandler(ReadTWSTO));
+                TWSTO, new RegisterBitReadHandler(ReadTWSTO));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               4, new RegisterBitWriteHandler(WriteTWSTO));
+               TWSTO, new RegisterBitWriteHandler(WriteTWSTO));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                3, new RegisterBitReadHandler(ReadTWWC));
+                TWWC, new RegisterBitReadHandler(ReadTWWC));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                2, new RegisterBitReadHandler(ReadTWEN));
+                TWEN, new RegisterBitReadHandler(ReadTWEN));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               2, new RegisterBitWriteHandler(WriteTWEN));
+               TWEN, new RegisterBitWriteHandler(WriteTWEN));
 
             file.getRegister((int)(Registers.TWCR)).registerBitReadHandler(
-                0, new RegisterBitReadHandler(ReadTWIE));
+                TWIE, new RegisterBitReadHandler(ReadTWIE));
             file.getRegister((int)(Registers.TWCR)).registerBitWriteHandler(
-               0, new RegisterBitWriteHandler(WriteTWIE));
+               TWIE, new RegisterBitWriteHandler(WriteTWIE));
 
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                7, new RegisterBitReadHandler(ReadTWS7));
+                TWS7, new RegisterBitReadHandler(ReadTWS7));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                6, new RegisterBitReadHandler(ReadTWS6));
+                TWS6, new RegisterBitReadHandler(ReadTWS6));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                5, new RegisterBitReadHandler(ReadTWS5));
+                TWS5, new RegisterBitReadHandler(ReadTWS5));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                4, new RegisterBitReadHandler(ReadTWS4));
+                TWS4, new RegisterBitReadHandler(ReadTWS4));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                3, new RegisterBitReadHandler(ReadTWS3));
+                TWS3, new RegisterBitReadHandler(ReadTWS3));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                1, new RegisterBitReadHandler(ReadTWPS1));
+                TWPS1, new RegisterBitReadHandler(ReadTWPS1));
             file.getRegister((int)Registers.TWSR).registerBitWriteHandler(
-               1, new RegisterBitWriteHandler(WriteTWPS1));
+               TWPS1, new RegisterBitWriteHandler(WriteTWPS1));
             file.getRegister((int)Registers.TWSR).registerBitReadHandler(
-                0, new RegisterBitReadHandler(ReadTWPS0));
+                TWPS0, new RegisterBitReadHandler(ReadTWPS0));
             file.getRegister((int)Registers.TWSR).registerBitWriteHandler(
-               0, new RegisterBitWriteHandler(WriteTWPS0));
+               TWPS0, new RegisterBitWriteHandler(WriteTWPS0));
 
             file.getRegister((int)Registers.TWDR).makeReadWriteRegister(
                 new RegisterReadHandler(ReadTWDR), new RegisterWriteHandler(WriteTWDR));
@@ -314,8 +314,8 @@ namespace ATMega
             file.getRegister((int)Registers.TWAMR).makeReadWriteRegister(
                 new RegisterReadHandler(ReadTWAMR), 0xFE, new RegisterWriteHandler(WriteTWAMR), 0xFE);
 
-            file.getRegister((int)Registers.PRR).registerBitReadHandler(7, new RegisterBitReadHandler1(ReadPRTWI));
-            file.getRegister((int)Registers.PRR).registerBitWriteHandler(7, new RegisterBitWriteHandler1(WritePRTWI));
+            file.getRegister((int)Registers.PRR).registerBitReadHandler(PRTWI, new RegisterBitReadHandler1(ReadPRTWI));
+            file.getRegister((int)Registers.PRR).registerBitWriteHandler(PRTWI, new RegisterBitWriteHandler1(WritePRTWI));
 
             ((CPUClock)clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
         }
