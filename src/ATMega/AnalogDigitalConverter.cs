@@ -467,23 +467,23 @@ namespace ATMega {
 			                                          	ADMUX = content;
 			                                          }, 0xEF);
 
-			f.getRegister(0x7A).registerBitReadHandler(7, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADEN, delegate() {
 			                                           	return ADCSRA_ADEN;
 			                                           });
 			// A 0→1 edge on ADEN sets ADENTurnedOn, so Tick gives the next conversion 25 ADC
 			// cycles instead of 13.
-			f.getRegister(0x7A).registerBitWriteHandler(7, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADEN, delegate(bool content) {
 			                                            	if(!ADCSRA_ADEN && content)
 			                                            		ADENTurnedOn = true;
 			                                            	ADCSRA_ADEN = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(6, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADSC, delegate() {
 			                                           	return ADCSRA_ADSC;
 			                                           });
 			// Setting ADSC subscribes Tick to clkADC. Removing first makes sure a repeated start
 			// never adds a second handler. Writing 0 does nothing, so a conversion cannot be
 			// cancelled this way.
-			f.getRegister(0x7A).registerBitWriteHandler(6, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADSC, delegate(bool content) {
 			                                            	if(content) {
 			                                            		ADCSRA_ADSC = true;
 			                                            		ADCClock cc = (ADCClock)clockSource.getClock(ClockSource.Clocks.clkADC);
@@ -491,12 +491,12 @@ namespace ATMega {
 			                                            		cc.tickEvent += Tick;
 			                                            	}
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(5, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADATE, delegate() {
 			                                           	return ADCSRA_ADATE;
 			                                           });
 			// Auto-trigger also needs the ADC clock running, with the same remove-then-add guard
 			// against double subscription.
-			f.getRegister(0x7A).registerBitWriteHandler(5, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADATE, delegate(bool content) {
 			                                            	ADCSRA_ADATE = content;
 			                                            	if(content) {
 			                                            		ADCClock cc = (ADCClock)clockSource.getClock(ClockSource.Clocks.clkADC);
@@ -504,37 +504,37 @@ namespace ATMega {
 			                                            		cc.tickEvent += Tick;
 			                                            	}
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(4, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADIF, delegate() {
 			                                           	return ADCSRA_ADIF;
 			                                           });
 			// Writing 1 to ADIF clears it, and writing 0 has no effect.
-			f.getRegister(0x7A).registerBitWriteHandler(4, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADIF, delegate(bool content) {
 			                                            	if(content) {
 			                                            		ADCSRA_ADIF = false;
 			                                            	}
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(3, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADIE, delegate() {
 			                                           	return ADCSRA_ADIE;
 			                                           });
-			f.getRegister(0x7A).registerBitWriteHandler(3, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADIE, delegate(bool content) {
 			                                            	ADCSRA_ADIE = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(2, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADPS2, delegate() {
 			                                           	return ADCSRA_ADPS2;
 			                                           });
-			f.getRegister(0x7A).registerBitWriteHandler(2, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADPS2, delegate(bool content) {
 			                                            	ADCSRA_ADPS2 = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(1, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADPS1, delegate() {
 			                                           	return ADCSRA_ADPS1;
 			                                           });
-			f.getRegister(0x7A).registerBitWriteHandler(1, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADPS1, delegate(bool content) {
 			                                            	ADCSRA_ADPS1 = content;
 			                                            });
-			f.getRegister(0x7A).registerBitReadHandler(0, delegate() {
+			f.getRegister(0x7A).registerBitReadHandler(ADPS0, delegate() {
 			                                           	return ADCSRA_ADPS0;
 			                                           });
-			f.getRegister(0x7A).registerBitWriteHandler(0, delegate(bool content) {
+			f.getRegister(0x7A).registerBitWriteHandler(ADPS0, delegate(bool content) {
 			                                            	ADCSRA_ADPS0 = content;
 			                                            });
 			
@@ -555,22 +555,22 @@ namespace ATMega {
 			                                          	ADCH = content;
 			                                          });
 			
-			f.getRegister(0x7B).registerBitReadHandler(2, delegate() {
+			f.getRegister(0x7B).registerBitReadHandler(ADTS2, delegate() {
 			                                           	return ADCSRB_ADTS2;
 			                                           });
-			f.getRegister(0x7B).registerBitWriteHandler(2, delegate(bool content) {
+			f.getRegister(0x7B).registerBitWriteHandler(ADTS2, delegate(bool content) {
 			                                            	ADCSRB_ADTS2 = content;
 			                                            });
-			f.getRegister(0x7B).registerBitReadHandler(1, delegate() {
+			f.getRegister(0x7B).registerBitReadHandler(ADTS1, delegate() {
 			                                           	return ADCSRB_ADTS1;
 			                                           });
-			f.getRegister(0x7B).registerBitWriteHandler(1, delegate(bool content) {
+			f.getRegister(0x7B).registerBitWriteHandler(ADTS1, delegate(bool content) {
 			                                            	ADCSRB_ADTS1 = content;
 			                                            });
-			f.getRegister(0x7B).registerBitReadHandler(0, delegate() {
+			f.getRegister(0x7B).registerBitReadHandler(ADTS0, delegate() {
 			                                           	return ADCSRB_ADTS0;
 			                                           });
-			f.getRegister(0x7B).registerBitWriteHandler(0, delegate(bool content) {
+			f.getRegister(0x7B).registerBitWriteHandler(ADTS0, delegate(bool content) {
 			                                            	ADCSRB_ADTS0 = content;
 			                                            });
 
@@ -584,10 +584,10 @@ namespace ATMega {
 			                                          	DIDR0 = content;
 			                                          }, 0x1F);
 
-			f.getRegister(0x64).registerBitReadHandler(0, delegate() {
+			f.getRegister(0x64).registerBitReadHandler(PRADC, delegate() {
 			                                           	return PRR_PRADC;
 			                                           });
-			f.getRegister(0x64).registerBitWriteHandler(0, delegate(bool content) {
+			f.getRegister(0x64).registerBitWriteHandler(PRADC, delegate(bool content) {
 			                                            	PRR_PRADC = content;
 			                                            });
 

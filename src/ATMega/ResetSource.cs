@@ -19,12 +19,12 @@ namespace ATMega {
 			// Each cause flag gets its own bit handler on register 0x55. Other devices add
 			// handlers for other bits of the same register, and the per-bit path keeps them
 			// separate.
-			file.getRegister(0x55).registerBitReadHandler(2, RegisterReadBORF);
-			file.getRegister(0x55).registerBitWriteHandler(2, RegisterWriteBORF);
-			file.getRegister(0x55).registerBitReadHandler(1, RegisterReadEXTRF);
-			file.getRegister(0x55).registerBitWriteHandler(1, RegisterWriteEXTRF);
-			file.getRegister(0x55).registerBitReadHandler(0, RegisterReadPORF);
-			file.getRegister(0x55).registerBitWriteHandler(0, RegisterWritePORF);
+			file.getRegister(0x55).registerBitReadHandler(BORF, RegisterReadBORF);
+			file.getRegister(0x55).registerBitWriteHandler(BORF, RegisterWriteBORF);
+			file.getRegister(0x55).registerBitReadHandler(EXTRF, RegisterReadEXTRF);
+			file.getRegister(0x55).registerBitWriteHandler(EXTRF, RegisterWriteEXTRF);
+			file.getRegister(0x55).registerBitReadHandler(PORF, RegisterReadPORF);
+			file.getRegister(0x55).registerBitWriteHandler(PORF, RegisterWritePORF);
 		}
 
 		/// <summary>

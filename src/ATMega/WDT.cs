@@ -152,18 +152,18 @@ namespace ATMega
 
 			memory = (DataMemory)deviceManager[DeviceManager.Devices.DATA_MEMORY];
 
-			file.getRegister(96).registerBitReadHandler(7, () => { return WDTCSR_WDIF; });
-			file.getRegister(96).registerBitWriteHandler(7, (value) => { if (value) WDTCSR_WDIF = false; });
-			file.getRegister(96).registerBitReadHandler(6, () => { return WDTCSR_WDIE; });
-			file.getRegister(96).registerBitWriteHandler(6, (value) => { if (value) WDTCSR_WDIE = value; });
-			file.getRegister(96).registerBitReadHandler(4, () => { return WDTCSR_WDCE; });
+			file.getRegister(96).registerBitReadHandler(WDIF, () => { return WDTCSR_WDIF; });
+			file.getRegister(96).registerBitWriteHandler(WDIF, (value) => { if (value) WDTCSR_WDIF = false; });
+			file.getRegister(96).registerBitReadHandler(WDIE, () => { return WDTCSR_WDIE; });
+			file.getRegister(96).registerBitWriteHandler(WDIE, (value) => { if (value) WDTCSR_WDIE = value; });
+			file.getRegister(96).registerBitReadHandler(WDCE, () => { return WDTCSR_WDCE; });
 			// Every WDCE write restarts the 4-tick window. Removing the handler before adding it
 			// stops a repeated write from subscribing Tick twice.
-			file.getRegister(96).registerBitWriteHandler(4, (value) => { WDTCSR_WDCE = value; WDCEstart = 4; ((WDTClock)clockSource.getClock(ClockSource.Clocks.clkWDT)).tickEvent -= new AbstractClock.Tick(Tick); ((WDTClock)clockSource.getClock(ClockSource.Clocks.clkWDT)).tickEvent += new AbstractClock.Tick(Tick); });
-			file.getRegister(96).registerBitReadHandler(3, () => { return WDTCSR_WDE; });
+			file.getRegister(96).registerBitWriteHandler(WDCE, (value) => { WDTCSR_WDCE = value; WDCEstart = 4; ((WDTClock)clockSource.getClock(ClockSource.Clocks.clkWDT)).tickEvent -= new AbstractClock.Tick(Tick); ((WDTClock)clockSource.getClock(ClockSource.Clocks.clkWDT)).tickEvent += new AbstractClock.Tick(Tick); });
+			file.getRegister(96).registerBitReadHandler(WDE, () => { return WDTCSR_WDE; });
 			// WDE can always be set. Clearing it needs WDCE to be open and WDRF to be clear, so a
 			// watchdog reset keeps the watchdog running until WDRF is cleared.
-			file.getRegister(96).registerBitWriteHandler(3, (value) =>
+			file.getRegister(96).registerBitWriteHandler(WDE, (value) =>
 				{
 					if (value)
 					{
@@ -180,20 +180,20 @@ namespace ATMega
 						}
 					}
 				});
-			file.getRegister(96).registerBitReadHandler(0, () => { return WDTCSR_WDP0; });
+			file.getRegister(96).registerBitReadHandler(WDP0, () => { return WDTCSR_WDP0; });
 			// Prescaler bits change only while WDCE is open. Each change reloads the counter for
 			// the new timeout, one tick longer than the timeout (2048 becomes 2049).
-			file.getRegister(96).registerBitWriteHandler(0, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP0 = value; WDValue = GetOscilations() + 1; } });
-			file.getRegister(96).registerBitReadHandler(1, () => { return WDTCSR_WDP1; });
-			file.getRegister(96).registerBitWriteHandler(1, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP1 = value; WDValue = GetOscilations() + 1; } });
-			file.getRegister(96).registerBitReadHandler(2, () => { return WDTCSR_WDP2; });
-			file.getRegister(96).registerBitWriteHandler(2, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP2 = value; WDValue = GetOscilations() + 1; } });
-			file.getRegister(96).registerBitReadHandler(5, () => { return WDTCSR_WDP3; });
-			file.getRegister(96).registerBitWriteHandler(5, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP3 = value; WDValue = GetOscilations() + 1; } });
-			file.SetRegisterBitReadHandler(0x54, 3, (bit) => { return MCUSR_WDRF; });
+			file.getRegister(96).registerBitWriteHandler(WDP0, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP0 = value; WDValue = GetOscilations() + 1; } });
+			file.getRegister(96).registerBitReadHandler(WDP1, () => { return WDTCSR_WDP1; });
+			file.getRegister(96).registerBitWriteHandler(WDP1, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP1 = value; WDValue = GetOscilations() + 1; } });
+			file.getRegister(96).registerBitReadHandler(WDP2, () => { return WDTCSR_WDP2; });
+			file.getRegister(96).registerBitWriteHandler(WDP2, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP2 = value; WDValue = GetOscilations() + 1; } });
+			file.getRegister(96).registerBitReadHandler(WDP3, () => { return WDTCSR_WDP3; });
+			file.getRegister(96).registerBitWriteHandler(WDP3, (value) => { if (WDTCSR_WDCE) { WDTCSR_WDP3 = value; WDValue = GetOscilations() + 1; } });
+			file.SetRegisterBitReadHandler(0x54, WDRF, (bit) => { return MCUSR_WDRF; });
 			// Writing 0 clears WDRF. Writing 1 leaves WDRF as it is but forces WDE on and restarts
 			// the ticking.
-			file.SetRegisterBitWriteHandler(0x54, 3, (bit, value) =>
+			file.SetRegisterBitWriteHandler(0x54, WDRF, (bit, value) =>
 				{
 					if (!value)
 					{ 
