@@ -148,8 +148,7 @@ namespace lornedex
         {
             get
             {
-                bool ret = false;
-                return ret;
+                return false;
             }
         }
 

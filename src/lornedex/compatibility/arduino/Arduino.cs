@@ -150,16 +150,14 @@ namespace lornedex.compatibility.arduino {
          sbyte[] cols,
          int rowCount,
          int colCount) {
-         Keypad keypad = new Keypad(this,rows, cols, rowCount, colCount);
-         return keypad;
+         return new Keypad(this,rows, cols, rowCount, colCount);
       }
 
       public Keypad Keypad(String mask, sbyte[] rows,
                               sbyte[] cols,
                               int rowCount,
                               int colCount) {
-         Keypad keypad = new Keypad(this,mask, rows, cols, rowCount, colCount);
-         return keypad;
+         return new Keypad(this,mask, rows, cols, rowCount, colCount);
       }
 
       public LiquidCrystal LiquidCrystal(int E,int RS,int D4,int D5,int D6,int D7) {
@@ -170,8 +168,7 @@ namespace lornedex.compatibility.arduino {
       * override me with port specific mapping
       */
       public virtual int LookupPin(String RB) {
-         int pin = -1;
-         return pin;
+         return -1;
       }
       /// <summary>
       /// Copies up to len characters. If the string or the array is shorter, the copy stops there
@@ -496,33 +493,27 @@ namespace lornedex.compatibility.arduino {
                buffer[ptr++] = c[p];
             }
          }
-         String s = new String(buffer, 0, decodeCount);
-         return s;
+         return new String(buffer, 0, decodeCount);
       }
 
       public static int @sizeof(char[] c) {
-         int n = c.Length;
-         return n;
+         return c.Length;
       }
       public static int @sizeof(sbyte[] o)
       {
-            int n = o.Length;
-            return n;
+            return o.Length;
       }
 
       public static int  @sizeof(int[] o) {
-         int n = o.Length;
-         return n;
+         return o.Length;
       }
 
 		public static int @sizeof(byte[] o)
 		{
-            int n = o.Length;
-            return n;
+            return o.Length;
 		}
       public static int @sizeof(String o) {
-         int n = o.Length;
-         return n;
+         return o.Length;
       }
 
    /// <summary>
@@ -581,8 +572,7 @@ namespace lornedex.compatibility.arduino {
    }
 
    private int getTris(int[] pins) {
-      int out_ = 0;
-      return out_;
+      return 0;
    }
 
    public virtual void set_DDRD(int value) {
@@ -944,40 +934,31 @@ public override void Run() {
 #endregion
 
    public virtual int max(int a, int b){
-      int ret = Math.Max(a,b);
-      return ret;
+      return Math.Max(a,b);
    }
   public virtual int min(int a, int b){
-      int ret = Math.Min(a,b);
-      return ret;
+      return Math.Min(a,b);
    }
   public virtual int abs(int a){
-      int ret = Math.Abs(a);
-      return ret;
+      return Math.Abs(a);
    }
    public virtual long max(long a, long b){
-      long ret = Math.Max(a,b);
-      return ret;
+      return Math.Max(a,b);
    }
   public virtual long min(long a, long b){
-      long ret = Math.Min(a,b);
-      return ret;
+      return Math.Min(a,b);
    }
   public virtual long abs(long a){
-      long ret = Math.Abs(a);
-      return ret;
+      return Math.Abs(a);
    }
    public virtual double max(double a, double b){
-      double ret = Math.Max(a,b);
-      return ret;
+      return Math.Max(a,b);
    }
   public virtual double min(double a, double b){
-      double ret = Math.Min(a,b);
-      return ret;
+      return Math.Min(a,b);
    }
   public virtual double abs(double a){
-      double ret = Math.Abs(a);
-      return ret;
+      return Math.Abs(a);
    }
 
   public virtual double exp(double exponent) {

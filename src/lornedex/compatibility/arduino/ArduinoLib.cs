@@ -99,14 +99,12 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual System.String String()
 		{
-			System.String value_Renamed = "";
-			return value_Renamed;
+			return "";
 		}
 		
 		public virtual System.String String(int v)
 		{
-			System.String value_Renamed = parent.String(v);
-			return value_Renamed;
+			return parent.String(v);
 		}
 		
 		/// <summary>
@@ -114,14 +112,12 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual System.String String(int val, int format)
 		{
-			System.String value_Renamed = parent.String(val, format);
-			return value_Renamed;
+			return parent.String(val, format);
 		}
 		
 		public virtual System.String String(long val, int format)
 		{
-			System.String value_Renamed = parent.String(val, format);
-			return value_Renamed;
+			return parent.String(val, format);
 		}
 		
 		/// <summary>
@@ -129,8 +125,7 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual System.String String(System.String str)
 		{
-			System.String value_Renamed = str;
-			return value_Renamed;
+			return str;
 		}
 
 		/// <summary>
@@ -144,8 +139,7 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int get_DDRD()
 		{
-			int value_Renamed = parent.get_DDRD();
-			return value_Renamed;
+			return parent.get_DDRD();
 		}
 		
 		public virtual void  set_PORTD(int value_Renamed)
@@ -155,14 +149,12 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int get_PORTD()
 		{
-			int value_Renamed = parent.get_PORTD();
-			return value_Renamed;
+			return parent.get_PORTD();
 		}
 		
 		public virtual int get_PIND()
 		{
-			int value_Renamed = parent.get_PIND();
-			return value_Renamed;
+			return parent.get_PIND();
 		}
 		
 		public virtual void  set_DDRC(int value_Renamed)
@@ -172,8 +164,7 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int get_DDRC()
 		{
-			int value_Renamed = parent.get_DDRC();
-			return value_Renamed;
+			return parent.get_DDRC();
 		}
 		
 		public virtual void  set_PORTC(int value_Renamed)
@@ -183,14 +174,12 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int get_PORTC()
 		{
-			int value_Renamed = parent.get_PORTC();
-			return value_Renamed;
+			return parent.get_PORTC();
 		}
 		
 		public virtual int get_PINC()
 		{
-			int value_Renamed = parent.get_PINC();
-			return value_Renamed;
+			return parent.get_PINC();
 		}
 		
 		public virtual void  set_DDRB(int value_Renamed)
@@ -200,8 +189,7 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int get_DDRB()
 		{
-			int value_Renamed = parent.get_DDRB();
-			return value_Renamed;
+			return parent.get_DDRB();
 		}
 		
 		public virtual void  set_PORTB(int value_Renamed)
@@ -211,14 +199,12 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int get_PORTB()
 		{
-			int value_Renamed = parent.get_PORTB();
-			return value_Renamed;
+			return parent.get_PORTB();
 		}
 		
 		public virtual int get_PINB()
 		{
-			int value_Renamed = parent.get_PINB();
-			return value_Renamed;
+			return parent.get_PINB();
 		}
 		
 		public virtual void  pinMode(int pin, int mode)
@@ -241,50 +227,42 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int digitalRead(int pin)
 		{
-			int value_Renamed = parent.digitalRead(pin);
-			return value_Renamed;
+			return parent.digitalRead(pin);
 		}
 		
 		public virtual long millis()
 		{
-			long value_Renamed = parent.millis();
-			return value_Renamed;
+			return parent.millis();
 		}
 		
 		public virtual long pulseIn(int pin, int pulseEdge)
 		{
-			long value_Renamed = parent.pulseIn(pin, pulseEdge);
-			return value_Renamed;
+			return parent.pulseIn(pin, pulseEdge);
 		}
 		
 		public virtual long micros()
 		{
-			long value_Renamed = parent.micros();
-			return value_Renamed;
+			return parent.micros();
 		}
 		
 		public virtual long random(long max)
 		{
-			long value_Renamed = parent.random(max);
-			return value_Renamed;
+			return parent.random(max);
 		}
 		
 		public virtual int random(int max)
 		{
-			int value_Renamed = parent.random(max);
-			return value_Renamed;
+			return parent.random(max);
 		}
 		
 		public virtual int random(int min, int max)
 		{
-			int value_Renamed = parent.random(min, max);
-			return value_Renamed;
+			return parent.random(min, max);
 		}
 		
 		public virtual long random(long min, long max)
 		{
-			long value_Renamed = parent.random(min, max);
-			return value_Renamed;
+			return parent.random(min, max);
 		}
 		
 		public virtual void  randomSeed(long seed)
@@ -331,20 +309,17 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual int map(int x, int in_min, int in_max, int out_min, int out_max)
 		{
-			int value_Renamed = parent.map(x, in_min, in_max, out_min, out_max);
-			return value_Renamed;
+			return parent.map(x, in_min, in_max, out_min, out_max);
 		}
 		
 		public virtual long map(long x, long in_min, long in_max, long out_min, long out_max)
 		{
-			long value_Renamed = parent.map(x, in_min, in_max, out_min, out_max);
-			return value_Renamed;
+			return parent.map(x, in_min, in_max, out_min, out_max);
 		}
 		
 		public virtual int constrain(int x, int a, int b)
 		{
-			int value_Renamed = parent.constrain(x, a, b);
-			return value_Renamed;
+			return parent.constrain(x, a, b);
 		}
 		
 		public virtual void  tone(int pin, int frequency, int duration)
@@ -354,8 +329,7 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual int analogRead(int pin)
 		{
-			int value_Renamed = parent.analogRead(pin);
-			return value_Renamed;
+			return parent.analogRead(pin);
 		}
 		
 		public virtual void  analogWrite(int pin, int value_Renamed)
@@ -365,134 +339,112 @@ namespace lornedex.compatibility.arduino
 		
 		public virtual bool isAlpha(int c)
 		{
-			bool value_Renamed = parent.isAlpha(c);
-			return value_Renamed;
+			return parent.isAlpha(c);
 		}
 		
 		public virtual bool isDigit(int c)
 		{
-			bool value_Renamed = parent.isDigit(c);
-			return value_Renamed;
+			return parent.isDigit(c);
 		}
 		
 		public virtual bool isAlphaNumeric(int c)
 		{
-			bool value_Renamed = parent.isAlphaNumeric(c);
-			return value_Renamed;
+			return parent.isAlphaNumeric(c);
 		}
 		
 		public virtual bool isWhitespace(int c)
 		{
-			bool value_Renamed = parent.isWhitespace(c);
-			return value_Renamed;
+			return parent.isWhitespace(c);
 		}
 		
 		public virtual bool isSpace(int c)
 		{
-			bool value_Renamed = parent.isSpace(c);
-			return value_Renamed;
+			return parent.isSpace(c);
 		}
 		
 		public virtual bool isLowerCase(int c)
 		{
-			bool value_Renamed = parent.isLowerCase(c);
-			return value_Renamed;
+			return parent.isLowerCase(c);
 		}
 		
 		public virtual bool isUpperCase(int c)
 		{
-			bool value_Renamed = parent.isUpperCase(c);
-			return value_Renamed;
+			return parent.isUpperCase(c);
 		}
 		
 		public virtual int toLowerCase(int c)
 		{
-			int value_Renamed = parent.toLowerCase(c);
-			return value_Renamed;
+			return parent.toLowerCase(c);
 		}
 		
 		public virtual int toUpperCase(int c)
 		{
-			int value_Renamed = parent.toUpperCase(c);
-			return value_Renamed;
+			return parent.toUpperCase(c);
 		}
 		
 		public virtual bool isHexadecimalDigit(int c)
 		{
-			bool value_Renamed = parent.isHexadecimalDigit(c);
-			return value_Renamed;
+			return parent.isHexadecimalDigit(c);
 		}
 		
 		public virtual bool isAscii(int c)
 		{
-			bool value_Renamed = parent.isAscii(c);
-			return value_Renamed;
+			return parent.isAscii(c);
 		}
 		
 		public virtual bool isPunct(int c)
 		{
-			bool value_Renamed = parent.isPunct(c);
-			return value_Renamed;
+			return parent.isPunct(c);
 		}
 		
 		public virtual bool isPrintable(int c)
 		{
-			bool value_Renamed = parent.isPrintable(c);
-			return value_Renamed;
+			return parent.isPrintable(c);
 		}
 		
 		public virtual bool isControl(int c)
 		{
-			bool value_Renamed = parent.isControl(c);
-			return value_Renamed;
+			return parent.isControl(c);
 		}
 		
 		public virtual bool isGraph(int c)
 		{
-			bool value_Renamed = parent.isGraph(c);
-			return value_Renamed;
+			return parent.isGraph(c);
 		}
 		
 		public virtual int max(int a, int b)
 		{
-			int value_Renamed = parent.max(a, b);
-			return value_Renamed;
+			return parent.max(a, b);
 		}
 		
 		public virtual int min(int a, int b)
 		{
-			int value_Renamed = parent.min(a, b);
-			return value_Renamed;
+			return parent.min(a, b);
 		}
 		
 		public virtual int abs(int a)
 		{
-			int value_Renamed = parent.abs(a);
-			return value_Renamed;
+			return parent.abs(a);
 		}
 		
 		public virtual System.Double pow(System.Double base_Renamed, System.Double exponent)
 		{
-			System.Double value_Renamed = parent.pow(base_Renamed, exponent);
-			return value_Renamed;
+			return parent.pow(base_Renamed, exponent);
 		}
 		
 		public virtual float pow(float base_Renamed, float exponent)
 		{
-			float value_Renamed = parent.pow(base_Renamed, exponent);
-			return value_Renamed;
+			return parent.pow(base_Renamed, exponent);
 		}
 		
 		public virtual System.Double sqrt(System.Double x)
 		{
-			System.Double value_Renamed = parent.sqrt(x);
-			return value_Renamed;
+			return parent.sqrt(x);
 		}
 		
 		public virtual float sqrt(float x)
 		{
-			float value_Renamed = parent.sqrt(x);
-			return value_Renamed;
+			return parent.sqrt(x);
 		}
 		
 		/// <summary>
@@ -500,74 +452,62 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual float sqrt(long x)
 		{
-			float value_Renamed = parent.sqrt(x);
-			return value_Renamed;
+			return parent.sqrt(x);
 		}
 		
 		public virtual float sqrt(int x)
 		{
-			float value_Renamed = parent.sqrt(x);
-			return value_Renamed;
+			return parent.sqrt(x);
 		}
 		
 		public virtual float sin(float x)
 		{
-			float value_Renamed = parent.sin(x);
-			return value_Renamed;
+			return parent.sin(x);
 		}
 		
 		public virtual System.Double sin(System.Double x)
 		{
-			System.Double value_Renamed = parent.sin(x);
-			return value_Renamed;
+			return parent.sin(x);
 		}
 		
 		public virtual float cos(float x)
 		{
-			float value_Renamed = parent.cos(x);
-			return value_Renamed;
+			return parent.cos(x);
 		}
 		
 		public virtual System.Double cos(System.Double x)
 		{
-			System.Double value_Renamed = parent.cos(x);
-			return value_Renamed;
+			return parent.cos(x);
 		}
 		
 		public virtual float tan(float x)
 		{
-			float value_Renamed = parent.tan(x);
-			return value_Renamed;
+			return parent.tan(x);
 		}
 		
 		public virtual System.Double tan(System.Double x)
 		{
-			System.Double value_Renamed = parent.tan(x);
-			return value_Renamed;
+			return parent.tan(x);
 		}
 		
 		public virtual float atan(float x)
 		{
-			float value_Renamed = parent.atan(x);
-			return value_Renamed;
+			return parent.atan(x);
 		}
 		
 		public virtual System.Double atan(System.Double x)
 		{
-			System.Double value_Renamed = parent.atan(x);
-			return value_Renamed;
+			return parent.atan(x);
 		}
 		
 		public virtual float atan2(float y, float x)
 		{
-			float value_Renamed = parent.atan2(y, x);
-			return value_Renamed;
+			return parent.atan2(y, x);
 		}
 		
 		public virtual System.Double atan2(System.Double y, System.Double x)
 		{
-			System.Double value_Renamed = parent.atan2(y, x);
-			return value_Renamed;
+			return parent.atan2(y, x);
 		}
 		
 		/// <summary>
@@ -575,74 +515,62 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual sbyte lowByte(int x)
 		{
-			sbyte value_Renamed = parent.lowByte(x);
-			return value_Renamed;
+			return parent.lowByte(x);
 		}
 		
 		public virtual sbyte lowByte(long x)
 		{
-			sbyte value_Renamed = parent.lowByte(x);
-			return value_Renamed;
+			return parent.lowByte(x);
 		}
 		
 		public virtual sbyte highByte(int x)
 		{
-			sbyte value_Renamed = parent.highByte(x);
-			return value_Renamed;
+			return parent.highByte(x);
 		}
 		
 		public virtual sbyte highByte(long x)
 		{
-			sbyte value_Renamed = parent.highByte(x);
-			return value_Renamed;
+			return parent.highByte(x);
 		}
 		
 		public virtual int bitRead(int x, int bit)
 		{
-			int value_Renamed = parent.bitRead(x, bit);
-			return value_Renamed;
+			return parent.bitRead(x, bit);
 		}
 		
 		public virtual int bitRead(long x, int bit)
 		{
-			int value_Renamed = parent.bitRead(x, bit);
-			return value_Renamed;
+			return parent.bitRead(x, bit);
 		}
 		
 		public virtual int bitSet(int x, int bit)
 		{
-			int value_Renamed = parent.bitSet(x, bit);
-			return value_Renamed;
+			return parent.bitSet(x, bit);
 		}
 		
 		public virtual int bitSet(long x, int bit)
 		{
-			int value_Renamed = parent.bitSet(x, bit);
-			return value_Renamed;
+			return parent.bitSet(x, bit);
 		}
 		
 		public virtual int bitClear(int x, int bit)
 		{
-			int value_Renamed = parent.bitClear(x, bit);
-			return value_Renamed;
+			return parent.bitClear(x, bit);
 		}
 		
 		public virtual int bitClear(long x, int bit)
 		{
-			int value_Renamed = parent.bitClear(x, bit);
-			return value_Renamed;
+			return parent.bitClear(x, bit);
 		}
 		
 		public virtual int bit(int x, int bit)
 		{
-			int value_Renamed = parent.bit(x, bit);
-			return value_Renamed;
+			return parent.bit(x, bit);
 		}
 		
 		public virtual int bit(long x, int bit)
 		{
-			int value_Renamed = parent.bit(x, bit);
-			return value_Renamed;
+			return parent.bit(x, bit);
 		}
 
 		/// <summary>
@@ -650,18 +578,15 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public int word(sbyte msb, sbyte lsb)
 		{
-			int value_renamed = parent.word(msb, lsb);
-			return value_renamed;
+			return parent.word(msb, lsb);
 		}
 		public int word(byte msb, byte lsb)
 		{
-			int value_renamed = parent.word(msb, lsb);
-			return value_renamed;
+			return parent.word(msb, lsb);
 		}
 		public int word(int msb, int lsb)
 		{
-			int value_renamed = parent.word(msb, lsb);
-			return value_renamed;
+			return parent.word(msb, lsb);
 		}
 			
 		

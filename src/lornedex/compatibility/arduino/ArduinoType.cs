@@ -32,13 +32,11 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual int digitalRead(int pin)
 		{
-			int value_Renamed = -1;
-			return value_Renamed;
+			return -1;
 		}
 		public virtual long millis()
 		{
-			long value_Renamed = -1L;
-			return value_Renamed;
+			return -1L;
 		}
 		public virtual void  delay(long delay)
 		{
@@ -61,13 +59,11 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual int map(int x, int in_min, int in_max, int out_min, int out_max)
 		{
-			int value_Renamed = (x - in_min) * (out_max - out_min) / (in_max - in_min) + out_min;
-			return value_Renamed;
+			return (x - in_min) * (out_max - out_min) / (in_max - in_min) + out_min;
 		}
 		public virtual long map(long x, long in_min, long in_max, long out_min, long out_max)
 		{
-			long value_Renamed = (x - in_min) * (out_max - out_min) / (in_max - in_min) + out_min;
-			return value_Renamed;
+			return (x - in_min) * (out_max - out_min) / (in_max - in_min) + out_min;
 		}
 		/// <summary>
 		/// Below a gives a, above b gives b, else x; if a exceeds b, any x below a still returns a.
@@ -120,8 +116,7 @@ namespace lornedex.compatibility.arduino
 		}
 		public virtual int analogRead(int pin)
 		{
-			int value_Renamed = -1;
-			return value_Renamed;
+			return -1;
 		}
 		public virtual void  analogWrite(int pin, int value_Renamed)
 		{

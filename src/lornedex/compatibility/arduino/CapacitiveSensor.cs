@@ -30,15 +30,13 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public long capacitiveSensorRaw(byte samples)
 		{
-			long value_Renamed = 0;
-			return value_Renamed;
+			return 0;
 		}
 		
 		public long capacitiveSensor(byte samples)
 		{
 			
-			long value_Renamed = 0;
-			return value_Renamed;
+			return 0;
 		}
 		
 		

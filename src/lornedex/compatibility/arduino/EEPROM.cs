@@ -24,8 +24,7 @@ namespace lornedex.compatibility.arduino
         public virtual int read(int address)
         {
             // Returns 0..255 even though the store holds signed bytes.
-            int retVal = eeprom.peekByte(address & this.mask) & 0xff;
-            return retVal;
+            return eeprom.peekByte(address & this.mask) & 0xff;
         }
 
         public virtual void write(int address, int value_Renamed)

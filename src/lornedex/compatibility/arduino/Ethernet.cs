@@ -27,8 +27,7 @@ namespace lornedex.compatibility.arduino
         public string localIP()
         {
             // Always reports the loopback address, whatever ip was set.
-            string retVal = System.Net.IPAddress.Loopback.ToString();
-            return retVal;
+            return System.Net.IPAddress.Loopback.ToString();
         }
 
 
@@ -38,8 +37,7 @@ namespace lornedex.compatibility.arduino
         public int begin(sbyte[] mac)
         {
             this.mac = (byte[])(Array)mac;
-            int retVal  = 1;
-            return retVal;
+            return 1;
         }
 
         public void begin(sbyte[] mac, sbyte[] ip)
@@ -70,8 +68,7 @@ namespace lornedex.compatibility.arduino
         public int begin(byte[] mac)
         {
             this.mac = mac;
-            int retVal  = 1;
-            return retVal;
+            return 1;
         }
 
         public void begin(byte[] mac, byte[] ip)
@@ -109,8 +106,7 @@ namespace lornedex.compatibility.arduino
 
         public virtual bool begin(ubyte [] mac)
         {
-             bool retVal = true;
-             return retVal;
+             return true;
         }
 
         public virtual void  begin(ubyte[] mac, ubyte[] ip)

@@ -74,8 +74,7 @@ namespace lornedex.compatibility.arduino
         {
             get
             {
-                int retVal = this.index;
-                return retVal;
+                return this.index;
             }
 
         }
@@ -94,20 +93,17 @@ namespace lornedex.compatibility.arduino
 
         public virtual bool connect(IPAddress ip, int port)
         {
-            bool retVal = connect(ip.ipAddressBytes, port);
-            return retVal;
+            return connect(ip.ipAddressBytes, port);
         }
 
         public virtual bool connect(char[] address, int port)
         {
-            bool retVal = connect(new string(address), port);
-            return retVal;
+            return connect(new string(address), port);
         }
 
         public virtual bool connect(sbyte[] ip, int port)
         {
-            bool retVal = connect((byte[])(Array)ip, port);
-            return retVal;
+            return connect((byte[])(Array)ip, port);
         }
 
         public virtual bool connect(byte[] ip, int port)
@@ -125,8 +121,7 @@ namespace lornedex.compatibility.arduino
             {
             }
 
-            bool retVal = connect(host, port);
-            return retVal;
+            return connect(host, port);
         }
 
         private bool connect(string host, int port)
@@ -156,8 +151,7 @@ namespace lornedex.compatibility.arduino
 
         public virtual bool connected()
         {
-            bool retVal = isConnected;
-            return retVal;
+            return isConnected;
         }
 
         public virtual void write(sbyte b)

@@ -26,8 +26,7 @@ namespace lornedex.compatibility.arduino
             {
                 get
                 {
-                    EthernetUDP a_enclosingInstance = enclosingInstance;
-                    return a_enclosingInstance;
+                    return enclosingInstance;
                 }
 
             }
@@ -117,15 +116,13 @@ namespace lornedex.compatibility.arduino
             {
                 get
                 {
-                    int retVal = this.msg.Length;
-                    return retVal;
+                    return this.msg.Length;
                 }
             }
 
             public int available()
             {
-                int retVal = this.msg.Length - this.readPos;
-                return retVal;
+                return this.msg.Length - this.readPos;
             }
 
             public int read()
@@ -171,8 +168,7 @@ namespace lornedex.compatibility.arduino
             {
                 get
                 {
-                    IPAddress retVal = this.address_;
-                    return retVal;
+                    return this.address_;
                 }
             }
 
@@ -205,8 +201,7 @@ namespace lornedex.compatibility.arduino
         {
             get
             {
-                int retVal = this.index;
-                return retVal;
+                return this.index;
             }
 
         }
@@ -317,20 +312,17 @@ namespace lornedex.compatibility.arduino
 
         public bool beginPacket(IPAddress ip, int port)
         {
-            bool retVal = beginPacket(ip.ipAddressBytes, port);
-            return retVal;
+            return beginPacket(ip.ipAddressBytes, port);
         }
 
         public bool beginPacket(char[] address, int port)
         {
-            bool retVal = beginPacket(new string(address), port);
-            return retVal;
+            return beginPacket(new string(address), port);
         }
 
         public bool beginPacket(sbyte[] ip, int port)
         {
-            bool retVal  = beginPacket((byte[])(Array)ip, port);
-            return retVal;
+            return beginPacket((byte[])(Array)ip, port);
         }
 
         public bool beginPacket(byte[] ip, int port)
@@ -350,8 +342,7 @@ namespace lornedex.compatibility.arduino
             {
             }
 
-            bool retVal = beginPacket(host, port);
-            return retVal;
+            return beginPacket(host, port);
         }
 
         private bool beginPacket(string host, int port)
@@ -360,8 +351,7 @@ namespace lornedex.compatibility.arduino
             this.sendToPort = port;
             // Resets the send length so each packet starts empty.
             this.sendToMessageLen = 0;
-            bool retVal  = true;
-            return retVal;
+            return true;
         }
 
         public override void write(byte[] buf, int offset, int len)
@@ -384,8 +374,7 @@ namespace lornedex.compatibility.arduino
             {
                 return 0;
             }
-            int retVal = currentMessage.read(buf, len);
-            return retVal;
+            return currentMessage.read(buf, len);
         }
 
         public int read(sbyte[] buf, int len)
@@ -394,8 +383,7 @@ namespace lornedex.compatibility.arduino
             {
                 return 0;
             }
-            int retVal = currentMessage.read(buf, len);
-            return retVal;
+            return currentMessage.read(buf, len);
         }
 
         public virtual int read()
@@ -405,8 +393,7 @@ namespace lornedex.compatibility.arduino
                 // Returns 0 with no message, not -1 as the message read does.
                 return 0;
             }
-            int retVal = currentMessage.read();
-            return retVal;
+            return currentMessage.read();
         }
 
         public virtual int available()
@@ -415,8 +402,7 @@ namespace lornedex.compatibility.arduino
             {
                 return 0;
             }
-            int retVal  = currentMessage.available();
-            return retVal;
+            return currentMessage.available();
         }
 
         public virtual void quit()

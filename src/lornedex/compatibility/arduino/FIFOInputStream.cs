@@ -24,8 +24,7 @@ namespace lornedex.compatibility.arduino
 			// lock.
 			lock (this)
 			{
-				int result = rxBuf.readIntoArray(buf, start, len);
-				return result;
+				return rxBuf.readIntoArray(buf, start, len);
 			}
 		}
 		
@@ -33,8 +32,7 @@ namespace lornedex.compatibility.arduino
 		{
 			lock (this)
 			{
-				int result = rxBuf.readIntoArray(buf, 0, buf.Length);
-				return result;
+				return rxBuf.readIntoArray(buf, 0, buf.Length);
 			}
 		}
 		
@@ -47,8 +45,7 @@ namespace lornedex.compatibility.arduino
 			{
 				throw new System.IO.IOException();
 			}
-			int result = rxBuf.readFifo();
-			return result;
+			return rxBuf.readFifo();
 		}
 
 		public long skip(long skipBytes)
@@ -56,8 +53,7 @@ namespace lornedex.compatibility.arduino
 			lock (this)
 			{
 				// The count is cast to int, so a request past int range wraps around.
-				long result = rxBuf.skip((int) skipBytes);
-				return result;
+				return rxBuf.skip((int) skipBytes);
 			}
 		}
 		
@@ -65,8 +61,7 @@ namespace lornedex.compatibility.arduino
 		{
 			lock (this)
 			{
-				int result = rxBuf.size();
-				return result;
+				return rxBuf.size();
 			}
 		}
 
@@ -78,8 +73,7 @@ namespace lornedex.compatibility.arduino
 		
 		public override long Seek(long offset, System.IO.SeekOrigin origin)
 		{
-			long value_Renamed = 0;
-			return value_Renamed;
+			return 0;
 		}
 		
 		public override void  SetLength(long value)
@@ -90,8 +84,7 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			int value_Renamed = 0;
-			return value_Renamed;
+			return 0;
 		}
 		public override void  Write(byte[] buffer, int offset, int count)
 		{
@@ -100,8 +93,7 @@ namespace lornedex.compatibility.arduino
 		{
 			get
 			{
-				bool value_Renamed = false;
-				return value_Renamed;
+				return false;
 			}
 			
 		}
@@ -110,8 +102,7 @@ namespace lornedex.compatibility.arduino
 		{
 			get
 			{
-				bool value_Renamed = false;
-				return value_Renamed;
+				return false;
 			}
 			
 		}
@@ -120,8 +111,7 @@ namespace lornedex.compatibility.arduino
 		{
 			get
 			{
-				bool value_Renamed = false;
-				return value_Renamed;
+				return false;
 			}
 			
 		}
@@ -133,8 +123,7 @@ namespace lornedex.compatibility.arduino
 		{
 			get
 			{
-				long value_Renamed = available();
-				return value_Renamed;
+				return available();
 			}
 			
 		}
@@ -142,8 +131,7 @@ namespace lornedex.compatibility.arduino
 		{
 			get
 			{
-				long value_Renamed = 0;
-				return value_Renamed;
+				return 0;
 			}
 			set
 			{

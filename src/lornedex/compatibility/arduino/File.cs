@@ -156,14 +156,12 @@ namespace lornedex.compatibility.arduino
 
         public virtual int size()
         {
-            int retVal = this.size_Renamed_Field;
-            return retVal;
+            return this.size_Renamed_Field;
         }
 
         public virtual int position()
         {
-            int retVal = pos;
-            return retVal;
+            return pos;
         }
 
         public virtual void seek(int seekPos)

@@ -31,16 +31,14 @@ namespace lornedex.compatibility.arduino
             // Options are cleared even on an existing property, so callers must add options again
             // after each call.
             prop.Options.clear();
-            BELNONORProperty result = new BELNONORProperty(prop);
-            return result;
+            return new BELNONORProperty(prop);
         }
         
         public virtual BELNONORProperty getNamedProperty(string name)
         {
             // The wrapped property may be null when the name is absent; BELNONORProperty then returns
             // its empty or zero defaults.
-            BELNONORProperty result = new BELNONORProperty(properties_.getNamedProperty(name));
-            return result;
+            return new BELNONORProperty(properties_.getNamedProperty(name));
         }
     }
 

@@ -20,8 +20,7 @@ namespace lornedex.compatibility.arduino
 		{
 			get
 			{
-				IBitmap value_Renamed = this.bmp;
-				return value_Renamed;
+				return this.bmp;
 			}
 
 		}

@@ -31,8 +31,7 @@ namespace lornedex.compatibility.arduino
 		  {
 			  get
 			  {
-				  ISleepController tempSleepContoller = _sleeper;
-				  return tempSleepContoller;
+				  return _sleeper;
 			  }
 		  }
 
@@ -328,26 +327,22 @@ namespace lornedex.compatibility.arduino
     	public float parseFloat()
     	{
     		// Invariant culture makes '.' the decimal separator whatever the host locale.
-    		float retVal =(float)Double.Parse(readNumber(true), CultureInfo.InvariantCulture);
-    		return retVal;
+    		return (float)Double.Parse(readNumber(true), CultureInfo.InvariantCulture);
     	}
 
     	public double parseDouble()
     	{
-    		double retVal = Double.Parse(readNumber(true), CultureInfo.InvariantCulture);
-    		return retVal;		
+    		return Double.Parse(readNumber(true), CultureInfo.InvariantCulture);
     	}
     	
     	public int parseInt()
     	{
-    		int retVal = Int32.Parse(readNumber(false), CultureInfo.InvariantCulture);
-    		return retVal;
+    		return Int32.Parse(readNumber(false), CultureInfo.InvariantCulture);
     	}
     
     	public long parseLong()
     	{
-    		long retVal = Int64.Parse(readNumber(false), CultureInfo.InvariantCulture);
-    		return retVal;
+    		return Int64.Parse(readNumber(false), CultureInfo.InvariantCulture);
     	}
 
     	/// <summary>
@@ -365,8 +360,7 @@ namespace lornedex.compatibility.arduino
 
     	public String toString()
     	{
-    		String retVal = readExisting();
-    		return retVal;
+    		return readExisting();
     	}
 
         public abstract int available();

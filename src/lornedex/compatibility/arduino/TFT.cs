@@ -73,14 +73,12 @@ namespace lornedex.compatibility.arduino
 
         public int width()
         {
-            int retVal = tft.width();
-            return retVal;
+            return tft.width();
         }
 
         public int height()
         {
-            int retVal = tft.height();
-            return retVal;
+            return tft.height();
         }
 
         public void rect(int x, int y, int width, int height)
@@ -106,8 +104,7 @@ namespace lornedex.compatibility.arduino
         public PImage loadImage(string name)
         {
             // Images are looked up relative to the Arduino's Path.
-            PImage file = new PImage(tft.loadImage(this.arduino.Path, name));
-            return file;
+            return new PImage(tft.loadImage(this.arduino.Path, name));
         }
 
         public void setTextSize(int size)

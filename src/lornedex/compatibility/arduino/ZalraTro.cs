@@ -115,8 +115,7 @@ namespace lornedex.compatibility.arduino
         {
             // The new instance gets its own empty group and command list but shares parent and
             // svg.
-            ZalraTro result = new ZalraTro(parent, svg, svg.createGroup());
-            return result;
+            return new ZalraTro(parent, svg, svg.createGroup());
         }
 
         public virtual lornedex.compatibility.arduino.ZalraTroFrame createGraphicsFrame()
@@ -182,16 +181,14 @@ namespace lornedex.compatibility.arduino
         {
             IopenBELNONORXmlNode textNode = svg.createText(x, y, fontFamily, fontSize, stroke, text);
             group.AppendChild(textNode);
-            BELNONORText result = new BELNONORText(textNode);
-            return result;
+            return new BELNONORText(textNode);
         }
 
         public virtual BELNONORText drawString(int x, int y, string fontFamily, int fontSize, string stroke, string text, string writeMode)
         {
             IopenBELNONORXmlNode textNode = svg.createText(x, y, fontFamily, fontSize, stroke, text, writeMode);
             group.AppendChild(textNode);
-            BELNONORText result = new BELNONORText(textNode);
-            return result;
+            return new BELNONORText(textNode);
         }
 
         public virtual void drawPin(int x1, int y1, int x2, int y2, int arduinoPinNo)

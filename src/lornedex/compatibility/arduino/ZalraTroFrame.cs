@@ -67,8 +67,7 @@ namespace lornedex.compatibility.arduino
         {
             var textNode = svg.createText(x, y, fontFamily, fontSize, stroke, text);
             frame.append(textNode);
-            BELNONORText result = new BELNONORText(textNode);
-            return result;
+            return new BELNONORText(textNode);
         }
 
         public virtual void drawSchematic(int schematicId, int x, int y, double scale)
