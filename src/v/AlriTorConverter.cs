@@ -345,8 +345,7 @@ using System.IO;
 				string fTmp = getTypeName(variable.Signature);
 				psOut.WriteLine(FormatField(fTmp) + " " + variable.Name + ";");
 			}
-			char retType = returnType[0];
-			return retType;
+			return returnType[0];
 		}
 
 		/// <summary>

@@ -563,8 +563,7 @@ namespace v
                             t = Type.GetType(type);
                         }
                         System.Reflection.FieldInfo fi = t.GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public);
-                        Object val = fi.GetValue(base_Renamed);
-                        return val;
+                        return fi.GetValue(base_Renamed);
                     }
                     catch (Exception ex)
                     {

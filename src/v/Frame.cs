@@ -308,8 +308,7 @@ namespace v {
             return instrs;
         }
         private Object popObject() {
-            Object val = stack[--stackPointer];
-            return val;
+            return stack[--stackPointer];
         }
         /// <summary>
         /// Widens whatever the stack holds to int. TargetIO yields its register value, and bool
@@ -335,15 +334,13 @@ namespace v {
                 if (str.StartsWith("System.Threading.Tasks.Task")) {
                     return 0;
                 }
-                int i = System.Convert.ToInt32(obj);
-                return i;
+                return System.Convert.ToInt32(obj);
             }
         }
         private float popFloatValue() {
             --stackPointer;
             if (stack[stackPointer] is float) {
-                float val = (float)stack[stackPointer];
-                return val;
+                return (float)stack[stackPointer];
             } else if (stack[stackPointer] is double) {
                 double val = (double)stack[stackPointer];
                 return (float)val;
@@ -352,13 +349,11 @@ namespace v {
             }
         }
         private double popDoubleValue() {
-            double val = (double)stack[--stackPointer];
-            return val;
+            return (double)stack[--stackPointer];
         }
         private char popChar() {
             Object obj = stack[--stackPointer];
-            char val = System.Convert.ToChar(obj);
-            return val;
+            return System.Convert.ToChar(obj);
         }
         private void pushCharacter(int v) {
             Char val = (char)v;
@@ -390,11 +385,9 @@ namespace v {
             Object obj = stack[--stackPointer];
             if (obj is System.Int32) {
                 int i = (System.Int32)obj;
-                bool b = i != 0;
-                return b;
+                return i != 0;
             } else if (obj is System.Boolean) {
-                bool b = (System.Boolean)obj;
-                return b;
+                return (System.Boolean)obj;
             } else {
                 return false;
             }
@@ -415,23 +408,19 @@ namespace v {
             } else if (val is Int32) {
                 return (Int32)val;
             } else {
-                Int64 i = Int64.Parse(val.ToString());
-                return i;
+                return Int64.Parse(val.ToString());
             }
         }
         private Int16 popShortValue() {
-            Int16 val = (Int16)stack[--stackPointer];
-            return val;
+            return (Int16)stack[--stackPointer];
         }
         private SByte popByteValue() {
             Object obj = stack[--stackPointer];
             if (obj is System.Int32) {
                 int i = (System.Int32)obj;
-                SByte b = (SByte)i;
-                return b;
+                return (SByte)i;
             } else if (obj is System.SByte) {
-                SByte b = (SByte)obj;
-                return b;
+                return (SByte)obj;
             } else {
                 return (SByte)0;
             }
@@ -444,8 +433,7 @@ namespace v {
         /// uses this to decide how many entries form the second value.
         /// </summary>
         private bool isCategory2(Object obj) {
-            bool result = obj is long || obj is double;
-            return result;
+            return obj is long || obj is double;
         }
         /**
             Creates a Type instance from a Java class name */
@@ -524,8 +512,7 @@ namespace v {
                 // lornedex.boogie.Array maps to the .NET ArrayImpl type rather than a BELNONOR library
                 // type.
                 if (name.Equals("lornedex.boogie.Array")) {
-                    Type t = Type.GetType("Conversion.ArrayImpl");
-                    return t;
+                    return Type.GetType("Conversion.ArrayImpl");
                 }
                 return createDynamicType(name, "BoogieLib");
             } else if (name.StartsWith("lornedex.android")) {
@@ -534,8 +521,7 @@ namespace v {
                     // TypeMaker implements.
                     String[] parts = name.Split(new Char[] { '$' });
                     TypeMaker type = new TypeMaker();
-                    Type t = type.GetType().GetInterface(parts[1]);
-                    return t;
+                    return type.GetType().GetInterface(parts[1]);
                 } else {
                     return createDynamicType(name, "ArduinoLIB");
                 }
@@ -614,12 +600,10 @@ namespace v {
             }
         }
         public virtual Object invoke(String jClassName, c.Method method, ClassInstance instance, Object[] localParams) {
-            Object o = Invoke(jClassName, method, instance, localParams, false);
-            return o;
+            return Invoke(jClassName, method, instance, localParams, false);
         }
         public virtual Object invokeStatic(String jClassName, c.Method method, Object[] localParams) {
-            Object o = Invoke(jClassName, method, null, localParams, true);
-            return o;
+            return Invoke(jClassName, method, null, localParams, true);
         }
         /// <summary>
         /// Pops the pin, then the port index, and builds a pin name from them. Port 1 with pin 3
@@ -630,8 +614,7 @@ namespace v {
             int ddr = popInteger();
             char[] b = { (char)( (int)'A' + ddr ), (char)( (int)'0' + pin ) };
             String name = new string(b);
-            int index = runner.Target.LookupPin(name);
-            return index;
+            return runner.Target.LookupPin(name);
         }
         private void InvokePortIO(String method, String signature) {
             if (method.Equals("setPinLow")) {
@@ -886,8 +869,7 @@ namespace v {
             return map;
         }
         public Frame getTopmostFrame() {
-            Frame ret = topMostFrame;
-            return ret;
+            return topMostFrame;
         }
         /**
             Invokes the supplied method with the specified parameters on the given instance.

@@ -17,8 +17,7 @@ public class JClassGen
         {
             // This counts the local variables of the method being built, so it fails when no
             // method is open.
-            int ret = myMethod.LocalVariables.Length;
-            return ret;
+            return myMethod.LocalVariables.Length;
         }
     }
 
@@ -28,68 +27,57 @@ public class JClassGen
     /// </summary>
     public virtual int Const_TYPE_VOID()
     {
-        int returnValue = 1;
-        return returnValue;
+        return 1;
     }
 
     public virtual int Const_TYPE_INT()
     {
-        int returnValue = 2;
-        return returnValue;
+        return 2;
     }
 
     public virtual int Const_TYPE_DOUBLE()
     {
-        int returnValue = 8;
-        return returnValue;
+        return 8;
     }
 
     public virtual int Const_TYPE_FLOAT()
     {
-        int returnValue = 9;
-        return returnValue;
+        return 9;
     }
 
     public virtual int Const_TYPE_BYTE()
     {
-        int returnValue = TYPE_BYTE;
-        return returnValue;
+        return TYPE_BYTE;
     }
 
     public virtual int Const_TYPE_CHAR()
     {
-        int returnValue = TYPE_CHAR;
-        return returnValue;
+        return TYPE_CHAR;
     }
 
     public virtual int Const_TYPE_LONG()
     {
-        int returnValue = 3;
-        return returnValue;
+        return 3;
     }
 
     public virtual int Const_TYPE_STRING()
     {
-        int returnValue = 4;
-        return returnValue;
+        return 4;
     }
 
     public virtual int Const_TYPE_BOOLEAN()
     {
-        int returnValue = 5;
-        return returnValue;
+        return 5;
     }
 
     public virtual int Const_TYPE_OBJECT()
     {
-        int returnValue = 6;
-        return returnValue;
+        return 6;
     }
 
     public virtual int Const_TYPE_OBJECT_ARRAY()
     {
-        int returnValue = 7;
-        return returnValue;
+        return 7;
     }
 
     /// <summary>
@@ -98,74 +86,62 @@ public class JClassGen
     /// </summary>
     public virtual int Const_ACC_ABSTRACT()
     {
-        int returnValue = ACC_ABSTRACT;
-        return returnValue;
+        return ACC_ABSTRACT;
     }
 
     public virtual int Const_ACC_FINAL()
     {
-        int returnValue = ACC_FINAL;
-        return returnValue;
+        return ACC_FINAL;
     }
 
     public virtual int Const_ACC_INTERFACE()
     {
-        int returnValue = ACC_INTERFACE;
-        return returnValue;
+        return ACC_INTERFACE;
     }
 
     public virtual int Const_ACC_NATIVE()
     {
-        int returnValue = ACC_NATIVE;
-        return returnValue;
+        return ACC_NATIVE;
     }
 
     public virtual int Const_ACC_PRIVATE()
     {
-        int returnValue = ACC_PRIVATE;
-        return returnValue;
+        return ACC_PRIVATE;
     }
 
     public virtual int Const_ACC_PROTECTED()
     {
-        int returnValue = ACC_PROTECTED;
-        return returnValue;
+        return ACC_PROTECTED;
     }
 
     public virtual int Const_ACC_PUBLIC()
     {
-        int returnValue = ACC_PUBLIC;
-        return returnValue;
+        return ACC_PUBLIC;
     }
 
     public virtual int Const_ACC_SUPER()
     {
-        int returnValue = ACC_SUPER;
-        return returnValue;
+        return ACC_SUPER;
     }
 
     public virtual int Const_ACC_SYNCHRONIZED()
     {
-        int returnValue = ACC_SYNCHRONIZED;
-        return returnValue;
+        return ACC_SYNCHRONIZED;
     }
 
     public virtual int Const_ACC_STATIC()
     {
-        int returnValue = ACC_STATIC;
-        return returnValue;
+        return ACC_STATIC;
     }
 
     public virtual int Const_ACC_TRANSIENT()
     {
-        int returnValue = ACC_TRANSIENT;
-        return returnValue;
+        return ACC_TRANSIENT;
     }
 
     public virtual int Const_ACC_VOLATILE()
     {
-        int returnValue = ACC_VOLATILE;
-        return returnValue;
+        return ACC_VOLATILE;
     }
 
     // this method put the last instruction at an offset of 'offset' bytes from the current position
@@ -198,8 +174,7 @@ public class JClassGen
     {
         // The new array's elements are null until set. The returned id is how the caller fills it
         // and passes it to newClass or NewMethod.
-        int ret = myObjects.addObject(new string[size]);
-        return ret;
+        return myObjects.addObject(new string[size]);
     }
 
     public virtual void StringArraySetElement(int objectId, int elementId, string setMe)
@@ -213,15 +188,13 @@ public class JClassGen
     private string[] StringArray(int objectId)
     {
         // The cast throws if objectId names something other than a string[].
-        string[] ret = (string[])myObjects.getObject(objectId);
-        return ret;
+        return (string[])myObjects.getObject(objectId);
     }
 
     public virtual int TypeArrayNew(int size)
     {
         // Its elements are null until set. Pass the id to NewMethod as the parameter type list.
-        int ret = myObjects.addObject(new Type[size]);
-        return ret;
+        return myObjects.addObject(new Type[size]);
     }
 
     public virtual void TypeArraySetObjectType(int objectId, int elementId, string className)
@@ -242,8 +215,7 @@ public class JClassGen
 
     private Type[] TypeArray(int objectId)
     {
-        Type[] ret = (Type[])myObjects.getObject(objectId);
-        return ret;
+        return (Type[])myObjects.getObject(objectId);
     }
 
     public virtual void removeObject(int id)
@@ -348,14 +320,12 @@ public class JClassGen
 
     public virtual string getNthLocalVariableName(int nth)
     {
-        string ret = myMethod.LocalVariables[nth].Name;
-        return ret;
+        return myMethod.LocalVariables[nth].Name;
     }
 
     public virtual int getNthLocalVariableIndex(int nth)
     {
-        int ret = myMethod.LocalVariables[nth].Index;
-        return ret;
+        return myMethod.LocalVariables[nth].Index;
     }
 
     /// <summary>
@@ -375,8 +345,7 @@ public class JClassGen
 
     public virtual int addParameterAsLocalVariable(int nthParameter)
     {
-        int ret = myObjects.addObject(myMethod.LocalVariables[nthParameter]);
-        return ret;
+        return myObjects.addObject(myMethod.LocalVariables[nthParameter]);
     }
 
     public virtual int addField(string name, string signature, int access_flags)
@@ -388,28 +357,24 @@ public class JClassGen
 
         myClass.addField(f);
 
-        int ret = myObjects.addObject(f);
-        return ret;
+        return myObjects.addObject(f);
     }
 
     public virtual int addLocalVariable(string name, string signature)
     {
         // The returned number is a store id, not a slot. Pass it to getLocalVariableIndex to get
         // the slot used by load and store instructions.
-        int ret = myObjects.addObject(myMethod.addLocalVariable(name, getType(signature), null, null));
-        return ret;
+        return myObjects.addObject(myMethod.addLocalVariable(name, getType(signature), null, null));
     }
 
     private LocalVariableGen getLocalVariableGen(int variableId)
     {
-        LocalVariableGen ret = (LocalVariableGen)myObjects.getObject(variableId);
-        return ret;
+        return (LocalVariableGen)myObjects.getObject(variableId);
     }
 
     public virtual int getLocalVariableIndex(int variableId)
     {
-        int ret = getLocalVariableGen(variableId).Index;
-        return ret;
+        return getLocalVariableGen(variableId).Index;
     }
 
     public virtual void setLocalVariableStart(int variableId, int handleId)
@@ -418,8 +383,7 @@ public class JClassGen
 
     private InstructionHandle getInstructionHandle(int objectId)
     {
-        InstructionHandle ret = (InstructionHandle)myObjects.getObject(objectId);
-        return ret;
+        return (InstructionHandle)myObjects.getObject(objectId);
     }
 
     /// <summary>
@@ -432,15 +396,13 @@ public class JClassGen
     {
         // Stores the handle of the most recently appended instruction. Its id can later serve as a
         // branch target or as a SWITCH insertion point.
-        int ret = myObjects.addObject(myInstructionHandle);
-        return ret;
+        return myObjects.addObject(myInstructionHandle);
     }
 
     public virtual int getNextInstructionHandle(int handleId)
     {
         // At the end of the list Next is null, and that null is what gets stored under the new id.
-        int ret = myObjects.addObject(getInstructionHandle(handleId).Next);
-        return ret;
+        return myObjects.addObject(getInstructionHandle(handleId).Next);
     }
 
     public virtual int ConstantPoolAddString(int[] unicode)
@@ -454,68 +416,57 @@ public class JClassGen
             t[i] = (char)(unicode[i] & 0xffff);
         }
 
-        int ret = myConstantPoolGen.addString(new string(t));
-        return ret;
+        return myConstantPoolGen.addString(new string(t));
     }
 
     public virtual int ConstandPoolAddString(string str)
     {
-        int ret = myConstantPoolGen.addString(str);
-        return ret;
+        return myConstantPoolGen.addString(str);
     }
 
     public virtual int ConstanPoolAddInteger(int i)
     {
-        int ret = myConstantPoolGen.addInteger(i);
-        return ret;
+        return myConstantPoolGen.addInteger(i);
     }
 
     public virtual int ConstanPoolAddLong(long i)
     {
-        int ret = myConstantPoolGen.addLong(i);
-        return ret;
+        return myConstantPoolGen.addLong(i);
     }
 
     public virtual int ConstanPoolAddFloat(float i)
     {
-        int ret = myConstantPoolGen.addFloat(i);
-        return ret;
+        return myConstantPoolGen.addFloat(i);
     }
 
     public virtual int ConstanPoolAddDouble(double i)
     {
-        int ret = myConstantPoolGen.addDouble(i);
-        return ret;
+        return myConstantPoolGen.addDouble(i);
     }
 
     public virtual int ConstantPoolAddFieldRef(string class_name, string field_name, string signature)
     {
-        int ret = myConstantPoolGen.addFieldref(class_name, field_name, signature);
-        return ret;
+        return myConstantPoolGen.addFieldref(class_name, field_name, signature);
     }
 
     public virtual int ConstantPoolAddMethodRefForMethod()
     {
-        int ret = myConstantPoolGen.addMethodref(myMethod);
-        return ret;
+        return myConstantPoolGen.addMethodref(myMethod);
     }
 
     public virtual int ConstantPoolAddMethodref(string class_name, string method_name, string signature)
     {
-        int ret = myConstantPoolGen.addMethodref(class_name, method_name, signature);
-        return ret;
+        return myConstantPoolGen.addMethodref(class_name, method_name, signature);
     }
 
     public virtual int ConstantPoolAddInterfaceMethodref(string class_name, string method_name, string signature)
     {
-        int ret = myConstantPoolGen.addInterfaceMethodref(class_name, method_name, signature);
-        return ret;
+        return myConstantPoolGen.addInterfaceMethodref(class_name, method_name, signature);
     }
 
     public virtual int ConstantPoolAddClass(string class_name)
     {
-        int ret = myConstantPoolGen.addClass(class_name);
-        return ret;
+        return myConstantPoolGen.addClass(class_name);
     }
 
     public virtual int SWITCH(int[] match, int[] targets, int defaultTarget, int insertAfter)
@@ -534,8 +485,7 @@ public class JClassGen
         // the handle that addLineNumber and saveInstructionHandle use.
         myInstructionHandle = myInstructionList.append(handle, s);
 
-        int ret = myObjects.addObject(s);
-        return ret;
+        return myObjects.addObject(s);
     }
 
     public virtual void NOP()
@@ -550,8 +500,7 @@ public class JClassGen
         GOTO g = new GOTO(null);
         myInstructionHandle = myInstructionList.append(g);
 
-        int ret = myObjects.addObject(g);
-        return ret;
+        return myObjects.addObject(g);
     }
 
     public virtual void setBranchTarget(int gotoId, int targetId)
@@ -568,8 +517,7 @@ public class JClassGen
         IF_ICMPGT ret = new IF_ICMPGT(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IF_ICMPGE()
@@ -577,8 +525,7 @@ public class JClassGen
         IF_ICMPGE ret = new IF_ICMPGE(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IF_ICMPLT()
@@ -586,8 +533,7 @@ public class JClassGen
         IF_ICMPLT ret = new IF_ICMPLT(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IF_ICMPLE()
@@ -595,8 +541,7 @@ public class JClassGen
         IF_ICMPLE ret = new IF_ICMPLE(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IF_ICMPEQ()
@@ -604,8 +549,7 @@ public class JClassGen
         IF_ICMPEQ ret = new IF_ICMPEQ(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IF_ICMPNE()
@@ -613,8 +557,7 @@ public class JClassGen
         IF_ICMPNE ret = new IF_ICMPNE(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     /// <summary>
@@ -626,8 +569,7 @@ public class JClassGen
         IFLE ret = new IFLE(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IFGE()
@@ -635,8 +577,7 @@ public class JClassGen
         IFGE ret = new IFGE(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IFLT()
@@ -644,8 +585,7 @@ public class JClassGen
         IFLT ret = new IFLT(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IFGT()
@@ -653,8 +593,7 @@ public class JClassGen
         IFGT ret = new IFGT(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IFEQ()
@@ -662,8 +601,7 @@ public class JClassGen
         IFEQ ret = new IFEQ(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     public virtual int IFNE()
@@ -671,8 +609,7 @@ public class JClassGen
         IFNE ret = new IFNE(null);
         myInstructionHandle = myInstructionList.append(ret);
 
-        int objId = myObjects.addObject(ret);
-        return objId;
+        return myObjects.addObject(ret);
     }
 
     /// <summary>

@@ -12,8 +12,7 @@ namespace v
 				// Getter has a side effect: each read issues the next handle, starting at 1, so
 				// handles are never reused after remove.
 				myLastKey = (myLastKey + 1);
-				int result = myLastKey;
-				return result;
+				return myLastKey;
 			}
 		}
 		public virtual int addObject(object o)

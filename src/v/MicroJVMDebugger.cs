@@ -553,8 +553,7 @@ namespace v
 				// A Java line past the highest line number throws, and the method then returns 0.
 				// A line that exists but has no instructions also gives 0, the default array
 				// value.
-				int PC = lookupGPCFromJavaSourceLine[javaSourceLine];
-				return PC;
+				return lookupGPCFromJavaSourceLine[javaSourceLine];
 
 			}
 			catch (Exception e)
@@ -569,8 +568,7 @@ namespace v
 			{
 				// An unmapped PC gives -1, which is passed on to the source map as it is.
 				int javaSourceLine = lookupJavaSourceLineFomGPC[pc];
-				int sourceLine = sourceMap.getOriginalSourceLineFromJavaSourceLine(javaSourceLine);
-				return sourceLine;
+				return sourceMap.getOriginalSourceLineFromJavaSourceLine(javaSourceLine);
 
 			}
 			catch (Exception e)
@@ -589,8 +587,7 @@ namespace v
 		  else
 		  {
 			int javaSourceLine = lookupJavaSourceLineFomGPC[pc];
-			string sourceFile = sourceMap.getOriginalSourceFileFromJavaSourceLine(javaSourceLine);
-			return sourceFile;
+			return sourceMap.getOriginalSourceFileFromJavaSourceLine(javaSourceLine);
 
 		  }
 		}
@@ -599,8 +596,7 @@ namespace v
 
 		public virtual int getRAM(int address)
 		{
-			int tempVar = 0;
-			return tempVar;
+			return 0;
 		}
 
 		public virtual void getRAM(int start, int len, byte[] readIntoMe)
@@ -1036,8 +1032,7 @@ namespace v
 		{
 			get
 			{
-				int[] empty = new int[0];
-				return empty;
+				return new int[0];
 			}
 		}
 
@@ -1053,8 +1048,7 @@ namespace v
 		{
 			get
 			{
-                IopenBELNONORExec empty = null;
-				return empty;
+				return null;
             }
 			set
 			{
@@ -1119,8 +1113,7 @@ namespace v
 					validBreakpointLines.Add(breakOnSourceLine);
 				}
 			}
-			int[] breakPointLines = validBreakpointLines.ToArray();
-			return breakPointLines;
+			return validBreakpointLines.ToArray();
 		}
 
 

@@ -11,8 +11,7 @@ using System.Runtime.InteropServices;
 	{
 		public override string getJavaException()
 		{
-			string returnValue = "java/lang/IndexOutOfBoundsException";
-			return returnValue;
+			return "java/lang/IndexOutOfBoundsException";
 		}
 
 	}

@@ -16,8 +16,7 @@ using System.Runtime.InteropServices;
 		/// </summary>
 		public override string getJavaException()
 		{
-			string returnValue = thrownClass.className;
-			return returnValue;
+			return thrownClass.className;
 		}
 	}
 
