@@ -104,8 +104,7 @@ namespace welvinex.protocol
 				i++;
 			}
 			// Decodes with the system default code page.
-			string result = System.Text.Encoding.Default.GetString(str);
-			return result;
+			return System.Text.Encoding.Default.GetString(str);
 		}
 		
 		public void writeByte(char value) {
