@@ -855,10 +855,10 @@ namespace solvaria.alriTor.boards
         {
             if (theTime != null)
             {
-                double cul = theTime.currentTime();
+                double now = theTime.currentTime();
                 if (tonePin != null)
                 {
-                    if (cul > toneTimeMarker)
+                    if (now > toneTimeMarker)
                     {
                         noTone();
                     }
