@@ -1094,9 +1094,9 @@ namespace lornedex.compatibility.arduino
                     IopenBELNONORInterface sink = pin.getVoltageSink(i);
                     if (sink != null)
                     {
-                        if ((object) sink is com.solvaria.interfaces.IDataListener)
+                        if (sink is com.solvaria.interfaces.IDataListener)
                         {
-                            ((com.solvaria.interfaces.IDataListener)(object) sink).dataArrived((byte) b, null);
+                            ((com.solvaria.interfaces.IDataListener) sink).dataArrived((byte) b, null);
                         }
                     }
                 }

@@ -39,7 +39,7 @@ namespace lornedex.compatibility.arduino
 			
 			// Only the first port is used, and io must really be a PortIOImplementation or the
 			// cast throws.
-			com.solvaria.sim.components.uVM.LocalPortImplementation portI = ((com.solvaria.sim.components.uVM.PortIOImplementation) (object) io).Ports[0];
+			com.solvaria.sim.components.uVM.LocalPortImplementation portI = ((com.solvaria.sim.components.uVM.PortIOImplementation) io).Ports[0];
 			// Pin numbers pass through mapAnalogPins, so A0 to A15 work as serial pins too.
 			vTX = portI.getPinVoltage(parentArduino.mapAnalogPins(txPin));
 			vRX = portI.getPinVoltage(parentArduino.mapAnalogPins(rxPin));

@@ -298,23 +298,23 @@ namespace solvaria.alriTor.boards
             tonePin = null;
             tonePinNo = -1;
 
-            if ((object)factory is OpenBELNONORComponent)
+            if (factory is OpenBELNONORComponent)
             {
-                if ((object)factory is com.solvaria.sim.components.uVM.containers.BelnonorDUO)
+                if (factory is com.solvaria.sim.components.uVM.containers.BelnonorDUO)
                 {
-                    com.solvaria.sim.components.uVM.containers.BelnonorDUO f = (com.solvaria.sim.components.uVM.containers.BelnonorDUO)(object)factory;
+                    com.solvaria.sim.components.uVM.containers.BelnonorDUO f = (com.solvaria.sim.components.uVM.containers.BelnonorDUO)factory;
                     A0Offset = f.DevicePackage.A0;
                     adcChannels = f.DevicePackage.AnalogPins.Length;
                 }
-                else if ((object)factory is V18OBoard)
+                else if (factory is V18OBoard)
                 {
-                    V18OBoard f = (V18OBoard)(object)factory;
+                    V18OBoard f = (V18OBoard)factory;
                     A0Offset = f.DevicePackage.A0;
                     adcChannels = f.DevicePackage.AnalogPins.Length;
                 }
-                else if ((object)factory is ArduinoStandard)
+                else if (factory is ArduinoStandard)
                 {
-                    ArduinoStandard f = (ArduinoStandard)(object)factory;
+                    ArduinoStandard f = (ArduinoStandard)factory;
                     A0Offset = f.DevicePackage.A0;
                     adcChannels = f.DevicePackage.AnalogPins.Length;
                 }
@@ -328,7 +328,7 @@ namespace solvaria.alriTor.boards
             if (port != null)
             {
                 LornedexConfig.SetConfig("PORT", port);
-                LocalPortImplementation p = ((PortIOImplementation)(object)port).Ports[0];
+                LocalPortImplementation p = ((PortIOImplementation)port).Ports[0];
                 _portImpl = p;
                 adc = factory.createADCReader(0, BelnonorDUO.HEX);
                 theTime = factory.createTime();
@@ -764,7 +764,7 @@ namespace solvaria.alriTor.boards
         {
             try
             {
-                LocalPortImplementation localPort = ((PortIOImplementation)(object)port).Ports[0];
+                LocalPortImplementation localPort = ((PortIOImplementation)port).Ports[0];
 
                 pulsePin = localPort.getPinVoltage(pin);
                 if (pulsePin == null)
