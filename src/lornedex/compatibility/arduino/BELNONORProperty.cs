@@ -54,7 +54,7 @@ namespace lornedex.compatibility.arduino
             {
                 if (property_ == null)
                 {
-                    return (int) 0;
+                    return 0;
                 }
                 // Throws FormatException when the stored value is empty or not numeric, for
                 // example before a value has been set.

@@ -156,7 +156,7 @@ namespace lornedex.compatibility.arduino
 
         public virtual void write(sbyte b)
         {
-            write((int)(b & 0xff));
+            write(b & 0xff);
         }
 
         public virtual void write(int b)
@@ -178,7 +178,7 @@ namespace lornedex.compatibility.arduino
         public virtual void write(char b)
         {
             // Only the low byte of a char is sent.
-            write((int)(b & 0xff));
+            write(b & 0xff);
         }
 
         public virtual void write(long b)

@@ -68,7 +68,7 @@ namespace solvaria.alriTor.io
 			
 			if (vTX != null && vRX != null) 
 			{
-				serialPort = factory.createSerialPort(new com.solvaria.sim.components.uVM.UART(vTX, vRX, baud), (int)baud);
+				serialPort = factory.createSerialPort(new com.solvaria.sim.components.uVM.UART(vTX, vRX, baud), baud);
 			} 
 			else 
 			{
@@ -102,7 +102,7 @@ namespace solvaria.alriTor.io
 				}
 				// Port bit plus 0x1000 plus the code. Port 1 at 9600 gives 2 + 0x1000 + 64 =
 				// 0x1042.
-				serialPort = factory.createSerialPort(null, 0, (int) ((1 << _portId) + 0x1000 + baud));
+				serialPort = factory.createSerialPort(null, 0, (1 << _portId) + 0x1000 + baud);
 			}
             serialPort.InputBufferSize = 2000; 
             serialPort.OutputBufferSize = 2000; 
