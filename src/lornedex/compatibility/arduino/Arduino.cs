@@ -1130,20 +1130,20 @@ public override void Run() {
     pinMode (A0, INPUT);
     pinMode (A1, INPUT);
 
-    digitalWrite (D3, 0);
-    digitalWrite (D5, 0);
-    digitalWrite (D6, 0);
-    digitalWrite (D9, 0);
-    digitalWrite (D4, 0);
-    digitalWrite (D7, 0);
-    digitalWrite (D8, 0);
-    digitalWrite (D12, 0);
-    digitalWrite (D12, 0);
-    digitalWrite (LED_BUILTIN, 0);
-    digitalWrite (D3, 0);
-    digitalWrite (D11, 0);
-    digitalWrite (D9, 0);
-    digitalWrite (D8, 0);
+    digitalWrite (D3, LOW);
+    digitalWrite (D5, LOW);
+    digitalWrite (D6, LOW);
+    digitalWrite (D9, LOW);
+    digitalWrite (D4, LOW);
+    digitalWrite (D7, LOW);
+    digitalWrite (D8, LOW);
+    digitalWrite (D12, LOW);
+    digitalWrite (D12, LOW);
+    digitalWrite (LED_BUILTIN, LOW);
+    digitalWrite (D3, LOW);
+    digitalWrite (D11, LOW);
+    digitalWrite (D9, LOW);
+    digitalWrite (D8, LOW);
  }
 
  /// <summary>
