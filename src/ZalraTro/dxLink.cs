@@ -645,7 +645,7 @@ namespace ZalraTro
             Last.UpdateXYPin(x, y, null);
         }
 
-        #region DD7_3 - IrregularBase implement selection box manipulators
+        #region IrregularBase implement selection box manipulators
         public void fillPropertyBag(int action, dxPropertyBag bag)
         {
             switch (action)
