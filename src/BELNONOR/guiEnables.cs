@@ -43,15 +43,13 @@ namespace BELNONOR
         private bool editorActive()
         {
             bool editorActiveRet = default;
-            var _with1 = this;
-            editorActiveRet = _with1.BreadboardActive;
+            editorActiveRet = this.BreadboardActive;
             return editorActiveRet;
         }
         private bool guiPopUpURTAssistant()
         {
             bool guiPopUpURTAssistantRet = default;
-            var _with2 = this;
-            guiPopUpURTAssistantRet = _with2.uJVMRTSelected;
+            guiPopUpURTAssistantRet = this.uJVMRTSelected;
             return guiPopUpURTAssistantRet;
         }
         private bool guiaddClass()
@@ -65,15 +63,13 @@ namespace BELNONOR
         private bool guiPopUpaddClass()
         {
             bool guiPopUpaddClassRet = default;
-            var _with4 = this;
-            guiPopUpaddClassRet = _with4.uJVMSelected;
+            guiPopUpaddClassRet = this.uJVMSelected;
             return guiPopUpaddClassRet;
         }
         private object guiPopUpRemoveClass()
         {
             object guiPopUpRemoveClassRet = default;
-            var _with5 = this;
-            guiPopUpRemoveClassRet = _with5.javaSelected;
+            guiPopUpRemoveClassRet = this.javaSelected;
             return guiPopUpRemoveClassRet;
         }
         private bool guiNew()
@@ -205,8 +201,7 @@ namespace BELNONOR
         private bool guiJEditTools()
         {
             bool guiJEditToolsRet = default;
-            var _with17 = this;
-            guiJEditToolsRet = _with17.JEditActive;
+            guiJEditToolsRet = this.JEditActive;
             return guiJEditToolsRet;
         }
         private bool guiToolbarComponent()
@@ -260,13 +255,11 @@ namespace BELNONOR
         }
         private bool guimru()
         {
-            var _with25 = this;
-            return !_with25.projectOpen;
+            return !this.projectOpen;
         }
         private bool guiArrow()
         {
-            var _with26 = this;
-            return _with26.editmode;
+            return this.editmode;
         }
         private bool guiRotate()
         {
@@ -276,13 +269,11 @@ namespace BELNONOR
         }
         private bool getVerticalToolbar()
         {
-            var _with28 = this;
-            return _with28.editmode;
+            return this.editmode;
         }
         private bool guiend()
         {
-            var _with29 = this;
-            return !_with29.editmode;
+            return !this.editmode;
         }
         private bool guiSensors()
         {
@@ -331,8 +322,7 @@ namespace BELNONOR
         }
         public bool guiPanelTasks() {
 		bool guiPanelTasksRet = default;
-		var _with33 = this;
-		guiPanelTasksRet = (_with33.Immediate);
+		guiPanelTasksRet = (this.Immediate);
 		
 		return guiPanelTasksRet;
 	}
@@ -340,8 +330,7 @@ namespace BELNONOR
         public bool guipanelClass()
         {
             bool guipanelClassRet = default;
-            var _with34 = this;
-            guipanelClassRet = (_with34.JEditActive);
+            guipanelClassRet = (this.JEditActive);
 
             return guipanelClassRet;
         }

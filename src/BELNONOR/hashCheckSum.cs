@@ -44,15 +44,13 @@ namespace BELNONOR
         public int getHi()
         {
             int getHiRet = default;
-            var _with47 = this;
-            getHiRet = _with47.myChecksumHi;
+            getHiRet = this.myChecksumHi;
             return getHiRet;
         }
         public int getLo()
         {
             int getLoRet = default;
-            var _with48 = this;
-            getLoRet = _with48.myChecksumLo;
+            getLoRet = this.myChecksumLo;
             return getLoRet;
         }
         public int count
@@ -60,8 +58,7 @@ namespace BELNONOR
             get
             {
                 int countRet = default;
-                var _with49 = this;
-                countRet = _with49.myCount;
+                countRet = this.myCount;
 
                 return countRet;
             }
@@ -69,18 +66,16 @@ namespace BELNONOR
         public int getHighByteInverted()
         {
             int getHighByteInvertedRet = default;
-            var _with50 = this;
             object arguoffset = null;
             // Example: a folded sum of 0x12AB gives the high byte 0x12, inverted to 0xED.
-            getHighByteInvertedRet = (~(_with50.getCheckSum(ref arguoffset) / 256)) & 255;
+            getHighByteInvertedRet = (~(this.getCheckSum(ref arguoffset) / 256)) & 255;
             return getHighByteInvertedRet;
         }
         public int getLowByteInverted()
         {
             int getLowByteInvertedRet = default;
-            var _with51 = this;
             object arguoffset = null;
-            getLowByteInvertedRet = (~_with51.getCheckSum(ref arguoffset)) & 255;
+            getLowByteInvertedRet = (~this.getCheckSum(ref arguoffset)) & 255;
             return getLowByteInvertedRet;
         }
         public void put_byte(ref int tx)
@@ -195,7 +190,6 @@ namespace BELNONOR
 
         public void checkString(ref string s)
         {
-            var _with57 = this;
             int j = Strings.Len(s);
             int i = 1;
             while (i <= j)
@@ -203,7 +197,7 @@ namespace BELNONOR
                 // Each character is added as one byte from its Asc code; an empty string adds
                 // nothing.
                 int code = Strings.Asc(Strings.Mid(s, i, 1));
-                _with57.put_byte(ref code);
+                this.put_byte(ref code);
                 i = i + 1;
             }
         }
