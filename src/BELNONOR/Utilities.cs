@@ -49,8 +49,7 @@ namespace BELNONOR
 				// slot n-1.
 				string[] returnString = new string[-(-(c.Count - 1)) + 1];
 
-				var _with1 = c;
-				int parentCount = _with1.Count;
+				int parentCount = c.Count;
 				for (int parentIndex = 1; parentIndex <= parentCount; parentIndex++) {
 					returnString[parentIndex - 1] = Conversions.ToString(c[parentIndex]);
 				}
