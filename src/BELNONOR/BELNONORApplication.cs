@@ -1211,13 +1211,13 @@ namespace BELNONOR
 
         public void AddNewBELNONORSheet(BELNONOR.Core.BELNONORProjectX prj)
         {
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
-            dsx.defaultName = modBELNONOR.createSuggestedFilename(prj, "Breadboard", ".BELNONOR");
-            dsx.AddBreadboard();
-            dsx.ShowDialog();
-            if (dsx.DialogResult == DialogResult.OK)
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
+            dlg.defaultName = modBELNONOR.createSuggestedFilename(prj, "Breadboard", ".BELNONOR");
+            dlg.AddBreadboard();
+            dlg.ShowDialog();
+            if (dlg.DialogResult == DialogResult.OK)
             {
-                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName) != null)
+                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dlg.defaultName) != null)
                 {
                     Interaction.MsgBox("Breadboard Sheet exists, Design Sheet not added ", MsgBoxStyle.Information, "Add New Breadboard");
                 }
@@ -1228,11 +1228,11 @@ namespace BELNONOR
                     // one goes through AddDesign, which picks the sheet type from the file name.
                     if (CurrentSolution.SolutionDirectory == null)
                     {
-                        prj.Add(new BreadboardSheetWindowsDesktop(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dsx.defaultName)));
+                        prj.Add(new BreadboardSheetWindowsDesktop(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dlg.defaultName)));
                     }
                     else
                     {
-                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dlg.defaultName), null);
                     }
                 }
             }
@@ -1245,13 +1245,13 @@ namespace BELNONOR
 
         public void AddNewLogicAnalyserSheet(BELNONOR.Core.BELNONORProjectX prj)
         {
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
-            dsx.defaultName = modBELNONOR.createSuggestedFilename(prj, "LogicAnalyser", ".VLI");
-            dsx.AddLogicAnalyser();
-            dsx.ShowDialog();
-            if (dsx.DialogResult == DialogResult.OK)
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
+            dlg.defaultName = modBELNONOR.createSuggestedFilename(prj, "LogicAnalyser", ".VLI");
+            dlg.AddLogicAnalyser();
+            dlg.ShowDialog();
+            if (dlg.DialogResult == DialogResult.OK)
             {
-                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName) != null)
+                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dlg.defaultName) != null)
                 {
                     Interaction.MsgBox("Logic Analyser exists, Design Sheet not added ", MsgBoxStyle.Information, "Add New Logic Analyser");
                 }
@@ -1259,11 +1259,11 @@ namespace BELNONOR
                 {
                     if (CurrentSolution.SolutionDirectory == null)
                     {
-                        prj.Add(new VirtualInstrument(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dsx.defaultName)));
+                        prj.Add(new VirtualInstrument(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dlg.defaultName)));
                     }
                     else
                     {
-                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dlg.defaultName), null);
                     }
                 }
             }
@@ -1271,15 +1271,15 @@ namespace BELNONOR
 
         public void AddNewPinLoggerSheet(BELNONOR.Core.BELNONORProjectX prj)
         {
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
-            dsx.defaultName = modBELNONOR.createSuggestedFilename(prj, "TraceLog", ".VLG");
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
+            dlg.defaultName = modBELNONOR.createSuggestedFilename(prj, "TraceLog", ".VLG");
             // This sheet reuses the logic-analyser dialog setup, but the ".VLG" name becomes a
             // PinTraceLogger.
-            dsx.AddLogicAnalyser();
-            dsx.ShowDialog();
-            if (dsx.DialogResult == DialogResult.OK)
+            dlg.AddLogicAnalyser();
+            dlg.ShowDialog();
+            if (dlg.DialogResult == DialogResult.OK)
             {
-                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName) != null)
+                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dlg.defaultName) != null)
                 {
                     Interaction.MsgBox("Pin Trace Logger exists, Design Sheet not added ", MsgBoxStyle.Information, "Add New Pin Trace Logger");
                 }
@@ -1287,11 +1287,11 @@ namespace BELNONOR
                 {
                     if (CurrentSolution.SolutionDirectory == null)
                     {
-                        prj.Add(new PinTraceLogger(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dsx.defaultName)));
+                        prj.Add(new PinTraceLogger(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dlg.defaultName)));
                     }
                     else
                     {
-                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dlg.defaultName), null);
                     }
                 }
             }
@@ -1299,25 +1299,25 @@ namespace BELNONOR
 
         public void AddSheet(BELNONOR.Core.BELNONORProjectX prj, String name, String ext)   
         {
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
-            dsx.defaultName = modBELNONOR.createSuggestedFilename(prj, name, ext);
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
+            dlg.defaultName = modBELNONOR.createSuggestedFilename(prj, name, ext);
             // Only ".FLW", ".GPV" and ".DIA" set up the dialog; any other extension shows it
             // unconfigured.
             switch (ext)
             {
                 case ".FLW":
                 case ".GPV":
-                    dsx.AddPipingCode();
+                    dlg.AddPipingCode();
                     break;
                 case ".DIA":
-                    dsx.addCDK();
+                    dlg.addCDK();
                     break;
             }
-            dsx.ShowDialog();
-            if (dsx.DialogResult == DialogResult.OK)
+            dlg.ShowDialog();
+            if (dlg.DialogResult == DialogResult.OK)
             {
 
-                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName) != null)
+                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dlg.defaultName) != null)
                 {
                     Interaction.MsgBox("Design name exists, Design Sheet not added ", MsgBoxStyle.Information, "Add New " + name + " Sheet");
                 }
@@ -1328,7 +1328,7 @@ namespace BELNONOR
                     if (CurrentSolution.SolutionDirectory != null)
                     {
 
-                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dlg.defaultName), null);
                     }
                 }
             }
@@ -1346,15 +1346,15 @@ namespace BELNONOR
 
         public void AddNewXmlSheet(BELNONOR.Core.BELNONORProjectX prj)
         {
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
-            dsx.defaultName = modBELNONOR.createSuggestedFilename(prj, "Configuration", ".XML");
-            dsx.AddXmlCode();
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
+            dlg.defaultName = modBELNONOR.createSuggestedFilename(prj, "Configuration", ".XML");
+            dlg.AddXmlCode();
 
-            dsx.ShowDialog();
-            if (dsx.DialogResult == DialogResult.OK)
+            dlg.ShowDialog();
+            if (dlg.DialogResult == DialogResult.OK)
             {
 
-                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName) != null)
+                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dlg.defaultName) != null)
                 {
                     Interaction.MsgBox("Design name exists, Design Sheet not added ", MsgBoxStyle.Information, "Add New FlowCode Sheet");
                 }
@@ -1362,11 +1362,11 @@ namespace BELNONOR
                 {
                     if (CurrentSolution.SolutionDirectory == null)
                     {
-                        prj.Add(new XMLDesignSheet(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dsx.defaultName)));
+                        prj.Add(new XMLDesignSheet(prj, new Uri(BELNONORCore.BELNONORApp.TempDirectory, dlg.defaultName)));
                     }
                     else
                     {
-                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+                        prj.AddDesign(CurrentSolution, prj, new Uri(CurrentSolution.SolutionDirectory, dlg.defaultName), null);
                     }
                 }
             }
@@ -1374,13 +1374,13 @@ namespace BELNONOR
 
         public void AddNewSource(BELNONOR.Core.BELNONORProjectX prj, String projectType, String suggestedName, bool library)
         {
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
-            dsx.defaultName = modBELNONOR.createSuggestedFilename(prj, suggestedName, ".SRC");
-            dsx.AddSourceProject(projectType);
-            dsx.ShowDialog();
-            if (dsx.DialogResult == DialogResult.OK)
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)CurrentSolution, prj);
+            dlg.defaultName = modBELNONOR.createSuggestedFilename(prj, suggestedName, ".SRC");
+            dlg.AddSourceProject(projectType);
+            dlg.ShowDialog();
+            if (dlg.DialogResult == DialogResult.OK)
             {
-                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName) != null)
+                if (prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dlg.defaultName) != null)
                 {
                     Interaction.MsgBox("Source Project exists, Source Project not added ", MsgBoxStyle.Information, "Add New Source");
                 }
@@ -1389,11 +1389,11 @@ namespace BELNONOR
                     Uri suri;
                     if (CurrentSolution.SolutionDirectory == null)
                     {
-                        suri = new Uri(BELNONORCore.BELNONORApp.TempDirectory, dsx.defaultName);
+                        suri = new Uri(BELNONORCore.BELNONORApp.TempDirectory, dlg.defaultName);
                     }
                     else
                     {
-                        suri = new Uri(CurrentSolution.SolutionDirectory, dsx.defaultName);
+                        suri = new Uri(CurrentSolution.SolutionDirectory, dlg.defaultName);
                     }
                     SourceProjectSheet s = new SourceProjectSheet(prj, suri, projectType);
                     s.Library = library;
