@@ -451,11 +451,11 @@ namespace BELNONOR.SheetEditors.Instruments
 			}
 
 			probes = new List<LogicAnalyserProbe>();
-			foreach (BELNONOR.Core.Component or in insComponent)
+			foreach (BELNONOR.Core.Component component in insComponent)
 			{
 				// Each matched component must hold a LogicAnalyserProbe; any other type throws
 				// here.
-				LogicAnalyserProbe p = (LogicAnalyserProbe)(object)or.BELNONORComponent;
+				LogicAnalyserProbe p = (LogicAnalyserProbe)(object)component.BELNONORComponent;
 				probes.Add(p);
 			}
 
