@@ -1571,14 +1571,14 @@ namespace BELNONOR
 		private List<string> ReadLines(string source)
 		{
 			var reader = new StringReader(source);
-			var stuff = new List<string>();
+			var lines = new List<string>();
 			while(true)
 			{
 				string line = reader.ReadLine();
 				if(line == null) break;
-				stuff.Add(line);
+				lines.Add(line);
 			}
-			return stuff;
+			return lines;
 		}
 
 		public List<AppEngine.SourceInfo> CreateFileInfo()
