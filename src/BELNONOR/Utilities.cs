@@ -340,17 +340,17 @@ namespace BELNONOR
 		}
 		public static string extractFilename(object formattedFilename)
 		{
-			int UC1 = Strings.InStr(Conversions.ToString(formattedFilename), ".", CompareMethod.Binary);
+			int dot = Strings.InStr(Conversions.ToString(formattedFilename), ".", CompareMethod.Binary);
 
 			string output;
-			if (UC1 == 0) {
+			if (dot == 0) {
 				output = Strings.Replace(Conversions.ToString(formattedFilename), "*", "_", 1, -1, CompareMethod.Binary);
 				output = Strings.Replace(output, "[", "_", 1, -1, CompareMethod.Binary);
 				output = Strings.Replace(output, "]", "_", 1, -1, CompareMethod.Binary);
 			} else {
 				// Takes the text from position 2 up to, but not including, the first dot. This
 				// assumes a one-character prefix such as '['.
-				output = Strings.Mid(Conversions.ToString(formattedFilename), 2, UC1 - 2);
+				output = Strings.Mid(Conversions.ToString(formattedFilename), 2, dot - 2);
 			}
 
 			return output;
@@ -374,19 +374,19 @@ namespace BELNONOR
 		public static object verifyAnyFilenames(string filename, string propstring)
 		{
 			//Look for <RELATIVE> </RELATIVE> tags and resolve relative file accordingly
-			int UC1 = Strings.InStr(propstring, "<RELATIVE>", CompareMethod.Binary);
+			int openTag = Strings.InStr(propstring, "<RELATIVE>", CompareMethod.Binary);
 
 			object output;
 
-			if (UC1 > 0) {
+			if (openTag > 0) {
 				//Get tags positions
-				int UC2 = Strings.InStr(propstring, "<\\RELATIVE>", CompareMethod.Binary);
+				int closeTag = Strings.InStr(propstring, "<\\RELATIVE>", CompareMethod.Binary);
 
 				//Getpath from tags
-				string path = Strings.Mid(propstring, UC1 + Strings.Len("<RELATIVE>"), UC2 - (UC1 + Strings.Len("<RELATIVE>")));
+				string path = Strings.Mid(propstring, openTag + Strings.Len("<RELATIVE>"), closeTag - (openTag + Strings.Len("<RELATIVE>")));
 
 				//reconstruct propstring with absolute filename
-				output = verifyAnyFilenames(filename, Strings.Left(propstring, UC1 - 1) + BELNONORCore.getAbsoluteFilename(getFilePath(filename), path) + Strings.Right(propstring, Strings.Len(propstring) - (UC2 + Strings.Len("<\\RELATIVE>") - 1)));
+				output = verifyAnyFilenames(filename, Strings.Left(propstring, openTag - 1) + BELNONORCore.getAbsoluteFilename(getFilePath(filename), path) + Strings.Right(propstring, Strings.Len(propstring) - (closeTag + Strings.Len("<\\RELATIVE>") - 1)));
 			} else {
 				output = propstring;
 			}
