@@ -2288,35 +2288,35 @@ namespace BELNONOR
 		private JavaEditor AddArduinoJavaSource(System.Uri root, string className)
 		{
 			className = verifyClassname(root, className, ".java");
-			JavaEditor function;
+			JavaEditor addedEditor;
 			if (className == null)
 			{
-				function = null;
+				addedEditor = null;
 			}
 			else
 			{
 				var srcCode = new ArduinoEditor(this, root, className);
 				srcCode.TextEditor.GotEditorFocus += this.EditorFocus;
-				function = (JavaEditor) AddEditor(srcCode, className, ".java");
+				addedEditor = (JavaEditor) AddEditor(srcCode, className, ".java");
 			}
-			return function;
+			return addedEditor;
 		}
 
 		private JavaEditor AddWelviNexJavaSource(System.Uri root, string className)
 		{
 			className = verifyClassname(root, className, ".java");
-			JavaEditor function;
+			JavaEditor addedEditor;
 			if (className == null)
 			{
-				function = null;
+				addedEditor = null;
 			}
 			else
 			{
 				var srcCode = new WelviNexEditor(this, root, className);
 				srcCode.TextEditor.GotEditorFocus += this.EditorFocus;
-				function = (JavaEditor) AddEditor(srcCode, className, ".java");
+				addedEditor = (JavaEditor) AddEditor(srcCode, className, ".java");
 			}
-			return function;
+			return addedEditor;
 		}
 
 		private void EditorFocus()
@@ -2326,13 +2326,13 @@ namespace BELNONOR
 
 		private SourceEditor AddEditor(SourceEditor srcCode, string className, string imageKey)
 		{
-			SourceEditor function;
+			SourceEditor addedEditor;
 			// Keys are file names as given, so the same name cannot be added twice; the user is
 			// told and null is returned.
 			if (this.sourceFiles.Contains(className))
 			{
 				Interaction.MsgBox("File already in project", MsgBoxStyle.Information, "Add File");
-				function = null;
+				addedEditor = null;
 			}
 			else
 			{
@@ -2358,9 +2358,9 @@ namespace BELNONOR
 				addFileToSourceProjectTreeNode(srcCode);
 				srcCode.TextEditor.GotEditorFocus += this.EditorFocus;
 
-				function = srcCode;
+				addedEditor = srcCode;
 			}
-			return function;
+			return addedEditor;
 		}
 
 		private void tabChanged(object sender, System.EventArgs e)
