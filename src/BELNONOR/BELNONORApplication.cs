@@ -123,9 +123,7 @@ namespace BELNONOR
         protected void createPerspectives(IPlatformToolkit toolkit)
         {
             BELNONOR.Core.Properties prop = new BELNONOR.Core.Properties(BELNONORCore.BELNONORApp);
-            BELNONORPerspective v;
-            v = new SolvaRiaPerspective(toolkit);
-            theCurrentPerspective = v;
+            theCurrentPerspective = new SolvaRiaPerspective(toolkit);
             theSkin = new Skin(theCurrentPerspective.Name, theCurrentPerspective.SkinDoc);
             theMRU = new MRU(theCurrentPerspective);
         }
