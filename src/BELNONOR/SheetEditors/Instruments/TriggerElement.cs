@@ -53,7 +53,7 @@ namespace BELNONOR.SheetEditors.Instruments
                 this.theTrigger--;
                 if (this.theTrigger < 0)
                 {
-                    this.theTrigger = 4;
+                    this.theTrigger = TRIGGER_LOW;
                 }
                 this.Refresh();
                 if (this.TriggerChanged != null)
