@@ -51,9 +51,8 @@ namespace BELNONOR
 		private void addFile (string filename)
 		{
 			jarFile newFile = new jarFile ();
-			jarFile obj = newFile;
 			string from = Utilities.removeJavaPath (ref filename);
-			obj.constructor (ref from, ref filename);
+			newFile.constructor (ref from, ref filename);
 			myFiles.Add (newFile, filename, null, null);
 		}
 		

@@ -51,10 +51,9 @@ namespace BELNONOR
                 foreach (XmlNode lib in library)
                 {
                     XmlNode libNode = lib;
-                    List list = functionReturnValue;
                     object item = getLibraryName(ref libNode);
                     object key = null;
-                    list.AddItem(ref item, ref key);
+                    functionReturnValue.AddItem(ref item, ref key);
                 }
             }
             return functionReturnValue;
@@ -89,10 +88,9 @@ namespace BELNONOR
             foreach (XmlNode cell in cells)
             {
                 XmlNode cellNode = cell;
-                List list = functionReturnValue;
                 object item = this.getCellName(ref cellNode);
                 object key = null;
-                list.AddItem(ref item, ref key);
+                functionReturnValue.AddItem(ref item, ref key);
             }
             return functionReturnValue;
         }
