@@ -99,29 +99,29 @@ namespace BELNONOR
         {
             // Each perspective has its own list, stored under "MRU." plus the perspective name.
             mruKey = "MRU." + perspective.Name;
-            string theFKEY;
+            string storedList;
             try
             {
                 if (!BELNONORCore.IsRunningOnMono())
                 {
-                    theFKEY = Interaction.GetSetting("BELNONOR.NET", "Startup", mruKey, "NONE");
+                    storedList = Interaction.GetSetting("BELNONOR.NET", "Startup", mruKey, "NONE");
                 }
                 else
                 {
-                    theFKEY = Mono.GetSetting(mruKey, "NONE");
+                    storedList = Mono.GetSetting(mruKey, "NONE");
                 }
             }
             catch (Exception ex)
             {
-                theFKEY = "NONE";
+                storedList = "NONE";
             }
             myMRUList = new List();
             // Entries are joined with "|" when saved, so file names must not contain that
             // character.
             myMRUList.Seperator = "|";
-            if (Operators.CompareString(theFKEY, "NONE", false) != 0)
+            if (Operators.CompareString(storedList, "NONE", false) != 0)
             {
-                object memo = theFKEY;
+                object memo = storedList;
                 myMRUList.MemoTo(ref memo);
             }
         }
