@@ -319,8 +319,8 @@ namespace BELNONOR {
                 int[] newBreakpoints = provider.GetBreakpoints("this filename.. ");
                 Hashtable newLocations = new Hashtable();
                 int i;
-                int _lastIndex2 = (newBreakpoints.Length - 1);
-                for (i = 0; (i <= _lastIndex2); i++) {
+                int lastNew = (newBreakpoints.Length - 1);
+                for (i = 0; (i <= lastNew); i++) {
                     int position = newBreakpoints[i];
                     // Hashtable.Add throws on duplicate keys, so the provider must not return the
                     // same line twice.
@@ -331,8 +331,8 @@ namespace BELNONOR {
                     }
                 }
                 int i1;
-                int _lastIndex3 = (previousBreakpoints.Length - 1);
-                for (i1 = 0; (i1 <= _lastIndex3); i1++) {
+                int lastPrevious = (previousBreakpoints.Length - 1);
+                for (i1 = 0; (i1 <= lastPrevious); i1++) {
                     int position = this.previousBreakpoints[i1];
                     if ((!newLocations.ContainsKey(Conversions.ToString(position)) && Debugee != null)) {
                         Debugee.clearBreakpoint(
@@ -390,8 +390,8 @@ namespace BELNONOR {
         {
             if ((DebugProvider != null)) {
                 int i;
-                int _lastIndex2 = (previousBreakpoints.Length - 1);
-                for (i = 0; (i <= _lastIndex2); i++) {
+                int lastIndex = (previousBreakpoints.Length - 1);
+                for (i = 0; (i <= lastIndex); i++) {
                     // Reapplies the stored source breakpoints as PC breakpoints on a newly
                     // attached debuggee.
                     debugee.Breakpoint = DebugProvider.PCFromSource(this.BreakSourceName, previousBreakpoints [i]);
