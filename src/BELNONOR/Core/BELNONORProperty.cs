@@ -10,7 +10,7 @@ namespace BELNONOR.Core
         private string myName;
         private string myValue;
         private string myDescription;
-        private string myCustomerEditor;
+        private string myCustomEditor;
         private string myInitialiser;
         /// <summary>
         /// Replaced by the caller's dictionary in the private constructor. Otherwise each property
@@ -47,7 +47,7 @@ namespace BELNONOR.Core
             myOptions = options;
         }
         public String getCustomEditor() {
-            return myCustomerEditor;
+            return myCustomEditor;
         }
 
         public BELNONORProperty clone() {
@@ -63,7 +63,7 @@ namespace BELNONOR.Core
 
         private Boolean IopenBELNONORProperty_hasCustomEditor()
         {
-            return !String.IsNullOrEmpty(myCustomerEditor);
+            return !String.IsNullOrEmpty(myCustomEditor);
         }
 
         Boolean IopenBELNONORProperty.hasCustomEditor() {
@@ -71,7 +71,7 @@ namespace BELNONOR.Core
         }
 
          private void IopenBELNONORProperty_setCustomEditor(String editor, String initialiser) {
-            myCustomerEditor= editor;
+            myCustomEditor= editor;
             myInitialiser = initialiser;
         }
 
@@ -168,7 +168,7 @@ namespace BELNONOR.Core
         }
         private void IopenBELNONORProperty_doCustomEdit() {
             if (IopenBELNONORProperty_hasCustomEditor()) {
-                myValue = BELNONORApp.PlatformToolkit.EditProperty(myCustomerEditor, myInitialiser, myName, myValue);
+                myValue = BELNONORApp.PlatformToolkit.EditProperty(myCustomEditor, myInitialiser, myName, myValue);
             }
         }
 

@@ -9,7 +9,7 @@ namespace BELNONOR.Core
     /// writing go through the XML &lt;properties&gt;/&lt;property&gt; layout.
     /// </summary>
     public class Properties : IopenNorroTo, IDisposable{
-        private String myCustomerEditor;
+        private String myCustomEditor;
         private String myInitialiser;
         private Dictionary<string, IopenBELNONORProperty> myProperties = new Dictionary<string, IopenBELNONORProperty>();
         private Component myComponent;
@@ -228,7 +228,7 @@ namespace BELNONOR.Core
         }
 
         private void IopenNorroTo_setCustomEditor(String editor, String initialiser) {
-            myCustomerEditor = editor;
+            myCustomEditor = editor;
             myInitialiser = initialiser;
         }
 

@@ -9,7 +9,7 @@ public class OpenBELNONORProperty: IopenBELNONORProperty {
 	private string myName;
 	private string myValue;
 	private string myDescription;
-	private string myCustomerEditor;
+	private string myCustomEditor;
 	private string myInitialiser;
 	private OpenBELNONORList myOptions = new OpenBELNONORList();
 	private Dictionary<string, string> propertyBag = new Dictionary<string, string>();
@@ -61,7 +61,7 @@ public class OpenBELNONORProperty: IopenBELNONORProperty {
 	}
 	
 	public bool HasCustomEditor() {
-		return !string.IsNullOrEmpty(myCustomerEditor);
+		return !string.IsNullOrEmpty(myCustomEditor);
 	}
 		
 	bool IopenBELNONORProperty.hasCustomEditor() {
@@ -172,11 +172,11 @@ public class OpenBELNONORProperty: IopenBELNONORProperty {
 	}
 	
 	public string getCustomEditor() {
-		return myCustomerEditor;
+		return myCustomEditor;
 	}
 
 	public void setCustomEditor(string editor, string @params) {
-		myCustomerEditor = editor;
+		myCustomEditor = editor;
 		myInitialiser = @params;
 	}
 	

@@ -13,7 +13,7 @@ namespace com.solvaria.openBELNONOR
 	[ComVisible(true)]
 	public class OpenNorroTo : use.IopenNorroTo
 	{
-		private string myCustomerEditor;
+		private string myCustomEditor;
 		private string myInitialiser;
 
 		/// <summary>
