@@ -758,14 +758,14 @@ namespace BELNONOR.Core {
                 myIObject.Bounds = BELNONORApp.PlatformToolkit.CreateRectangle(left, top, width, height);
         }
 
-        private static Stopwatch MouseMouse_lastDraw = Stopwatch.StartNew();
-        private static int MouseMouse_lastX;
-        private static int MouseMouse_lastY;
+        private static Stopwatch MouseMove_lastDraw = Stopwatch.StartNew();
+        private static int MouseMove_lastX;
+        private static int MouseMove_lastY;
         public void MouseMove(int x, int y, int xAbs, int yAbs, int button) {
             if (myIObject == null) return;
             // Events at the same position as the previous move are ignored. The last position is
             // static and shared across all components.
-            if (x != MouseMouse_lastX | y != MouseMouse_lastY) {
+            if (x != MouseMove_lastX | y != MouseMove_lastY) {
                 // Unlike Click, these two kinds of part get absolute coordinates for moves.
                 if (myName == "BELNONOR.CDK.BreadboardComponent" || myName.EndsWith(".BELNONORComponent"))
                     myIObject.mouseMoved(button, xAbs, yAbs);
@@ -773,13 +773,13 @@ namespace BELNONOR.Core {
                     myIObject.mouseMoved(button, x / myScalor, y / myScalor);
 
                 // Need to redraw for cursor on THREADS
-                if (isMouseDown & MouseMouse_lastDraw.ElapsedMilliseconds > 100) {
+                if (isMouseDown & MouseMove_lastDraw.ElapsedMilliseconds > 100) {
                     myBreadboard.dx.draw();
-                    MouseMouse_lastDraw = Stopwatch.StartNew();
+                    MouseMove_lastDraw = Stopwatch.StartNew();
                 }
             }
-            MouseMouse_lastX = x;
-            MouseMouse_lastY = y;
+            MouseMove_lastX = x;
+            MouseMove_lastY = y;
 
         }
 
