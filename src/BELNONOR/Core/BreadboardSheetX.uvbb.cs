@@ -880,8 +880,8 @@ namespace BELNONOR.Core
         /// </summary>
         private void mergeLittleBits()
         {
-            Dictionary<string, Component> Hine = new Dictionary<string,Component>();
-            Dictionary<string, Component> Vine = new Dictionary<string, Component>();
+            Dictionary<string, Component> littleBits = new Dictionary<string,Component>();
+            Dictionary<string, Component> vzBits = new Dictionary<string, Component>();
             foreach(Component component in bdg.Components.ComponentList)
             {
                 if (component != null)
@@ -894,42 +894,42 @@ namespace BELNONOR.Core
                         if (Name.EndsWith("_BELNONOR"))
                         {
                             Name = Name.Replace("_BELNONOR",linkedTo);
-                            if (Vine.ContainsKey(Name))
+                            if (vzBits.ContainsKey(Name))
                             {
                                 BELNONORApp.SendToast(new ConsoleMessage("Duplicate VZBit "+linkedTo+" - Link to a different color ", "/Assets/Toasts/Tip.png"));
                             }
                             else
                             {
-                                Vine.Add(Name, component);
+                                vzBits.Add(Name, component);
                             }
                         }
                         else
                         {
 
                             Name = Name + linkedTo;
-                            if (Hine.ContainsKey(Name))
+                            if (littleBits.ContainsKey(Name))
                             {
                                 BELNONORApp.SendToast(new ConsoleMessage("Duplicate LittleBit " + linkedTo + " - Link to a different color ", "/Assets/Toasts/Tip.png"));
                             }
                             else
                             {
-                                Hine.Add(Name, component);
+                                littleBits.Add(Name, component);
                             }
                         }
                     }
                 }
             }
             int j = 0;
-            foreach (KeyValuePair<string, Component> entry in Hine)
+            foreach (KeyValuePair<string, Component> entry in littleBits)
             {
-                if (Vine.ContainsKey(entry.Key))
+                if (vzBits.ContainsKey(entry.Key))
                 {
                     // j only increases when a pair matches, so each matched pair gets its own net
                     // prefix: LB0_, LB1_, and so on.
                     string net = createNet("LB"+Convert.ToString(j)+"_");
                     j = j + 1;
                     entry.Value.Properties.getNamedProperty("netlist").Value = net;
-                    Vine[entry.Key].Properties.getNamedProperty("netlist").Value = net;
+                    vzBits[entry.Key].Properties.getNamedProperty("netlist").Value = net;
                 }
             }
         }
