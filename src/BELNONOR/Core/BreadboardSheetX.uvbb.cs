@@ -350,8 +350,8 @@ namespace BELNONOR.Core
             if (start>0)
             {
                 int end = val.IndexOf("</value>",start);
-                string send = val.Substring(0, start) + val.Substring(end);
-                return stripTransientValues(send);
+                string stripped = val.Substring(0, start) + val.Substring(end);
+                return stripTransientValues(stripped);
             }
             return val;
         }
