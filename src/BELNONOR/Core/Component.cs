@@ -431,11 +431,7 @@ namespace BELNONOR.Core {
         }
 
         public string getConfigXML() {
-            string configXML;
-
-            configXML = myIObject.ConfigXML;
-
-            return configXML;
+            return myIObject.ConfigXML;
         }
 
         /// <summary> Discover the baseclass - all components may be derived from it </summary>
