@@ -1279,8 +1279,8 @@ namespace BELNONOR.Core
                     String qualifier = compo.getPropertyValue("Pin Diagram");
                     if (!string.IsNullOrEmpty(qualifier))
                     {
-                        BreadboardSheetX lNet = (BreadboardSheetX)this.Solution.GetNamedDesignSheet(qualifier);
-                        String footprint = lNet.getPinDiagramSVG(null, 1, lNet.getOrigin());
+                        BreadboardSheetX pinDiagramSheet = (BreadboardSheetX)this.Solution.GetNamedDesignSheet(qualifier);
+                        String footprint = pinDiagramSheet.getPinDiagramSVG(null, 1, pinDiagramSheet.getOrigin());
                         compo.Properties.getNamedProperty("footprint").Value = footprint;
                     }
                 }
