@@ -148,7 +148,7 @@ namespace BELNONOR.Core
 			{
 				if (c == null)
 				{
-					this._buildInfo = new BuildInfo(BELNONORApp, c, 16);
+					this._buildInfo = new BuildInfo(BELNONORApp, c, BuildInfo.BUILD_COMPILE_ONLY);
 				}
 				else
 				{
