@@ -451,7 +451,7 @@ namespace BELNONOR.Core
             }
 
             // Stays true. The method reports failure only through the early returns below.
-            bool bError = true;
+            bool success = true;
 
             // Build the component globals
             foreach (BELNONORProjectX proj in _Projects)
@@ -478,7 +478,7 @@ namespace BELNONOR.Core
                 return false;
             }
 
-            return bError;
+            return success;
         }
 
         public void UpdateLanguage()
