@@ -711,7 +711,7 @@ namespace BELNONOR.Core.CDK
                 // PORTA/B/C shifts: first byte is port A (bits 16-23), second is port B (bits
                 // 8-15), third is port C (bits 0-7). For example, bytes 0x20, 0x10, 0x04 give
                 // 0x201004, which sets bit 21 (D7/A5), bit 12 (D2/B4) and bit 2 (D3/C2).
-                int word2 = (Convert.ToInt32(Connection.Pop()) << 16) + (Convert.ToInt32(Connection.Pop()) << 8) + (int)Connection.Pop();
+                int bitBangWord = (Convert.ToInt32(Connection.Pop()) << 16) + (Convert.ToInt32(Connection.Pop()) << 8) + (int)Connection.Pop();
 
                 // The word is only queued here. step() applies queued words to the pins one at a
                 // time, so this must stay locked against the dequeue there.
@@ -719,7 +719,7 @@ namespace BELNONOR.Core.CDK
                 {
                    
 
-                        bitBangQueue.Enqueue(word2);
+                        bitBangQueue.Enqueue(bitBangWord);
                  
                 }
                 return true;
