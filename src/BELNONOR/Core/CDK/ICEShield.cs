@@ -874,11 +874,11 @@ namespace BELNONOR.Core.CDK
             UART1 = new UART(this, realRx, realTx, 115200, true);
 
 
-            byte pid1 = this.attachProcess(null,PROCESSTYPE_UARTIO, 0x01, System.Convert.ToByte(UART1.Baud >> 8), System.Convert.ToByte(UART1.Baud & 0xFF));
+            byte processId = this.attachProcess(null,PROCESSTYPE_UARTIO, 0x01, System.Convert.ToByte(UART1.Baud >> 8), System.Convert.ToByte(UART1.Baud & 0xFF));
 
-            UARTProxy peripheral = new UARTProxy(null, this, pid1, UART1);
+            UARTProxy peripheral = new UARTProxy(null, this, processId, UART1);
 
-            this.myPeripheralProxiesProcesses[pid1] = peripheral;
+            this.myPeripheralProxiesProcesses[processId] = peripheral;
             myPeripheralProxies.Add(peripheral);
             }
 
@@ -903,11 +903,11 @@ namespace BELNONOR.Core.CDK
 
                 {
                     this.bindPin(Reset);
-                    byte pid1 = this.attachProcess(null,PROCESSTYPE_LCD);
+                    byte processId = this.attachProcess(null,PROCESSTYPE_LCD);
 
-                    LCDProxy peripheral = new LCDProxy(null, this, pid1, (VZ_HD44780)Reset.GetTypedSink(lcdType));
+                    LCDProxy peripheral = new LCDProxy(null, this, processId, (VZ_HD44780)Reset.GetTypedSink(lcdType));
 
-                    this.myPeripheralProxiesProcesses[pid1] = peripheral;
+                    this.myPeripheralProxiesProcesses[processId] = peripheral;
                     myPeripheralProxies.Add(peripheral);
 
             }
@@ -933,11 +933,11 @@ namespace BELNONOR.Core.CDK
                 if (CS.ContainsSinkType(t))
                 {
                     this.bindPin(CS);
-                    byte pid1 = this.attachProcess(null, PROCESSTYPE_TFT);
+                    byte processId = this.attachProcess(null, PROCESSTYPE_TFT);
 
-                    TFTProxy peripheral = new TFTProxy(null, this, pid1, (VZ_TFT)CS.GetTypedSink(t) );
+                    TFTProxy peripheral = new TFTProxy(null, this, processId, (VZ_TFT)CS.GetTypedSink(t) );
 
-                    this.myPeripheralProxiesProcesses[pid1] = peripheral;
+                    this.myPeripheralProxiesProcesses[processId] = peripheral;
                     myPeripheralProxies.Add(peripheral);
                 }
             }
@@ -948,11 +948,11 @@ namespace BELNONOR.Core.CDK
 
         public byte RegisterProcess(PeripheralProxy proxy, byte processType)
         {
-            byte pid1 = this.attachProcess(null, processType);
+            byte processId = this.attachProcess(null, processType);
 
-            this.myPeripheralProxiesProcesses[pid1] = proxy;
+            this.myPeripheralProxiesProcesses[processId] = proxy;
             myPeripheralProxies.Add(proxy);
-            return pid1;
+            return processId;
         }
 
 
@@ -976,11 +976,11 @@ namespace BELNONOR.Core.CDK
                 {
                     this.bindPin(CS);
                     this.bindPin(portInterface.getPin(8));
-                    byte pid1 = this.attachProcess(null, PROCESSTYPE_MAX7219);
+                    byte processId = this.attachProcess(null, PROCESSTYPE_MAX7219);
 
-                    SPIProxy peripheral = new SPIProxy(null, this, pid1, (VZ_SPI)CS.GetTypedSink(t));
+                    SPIProxy peripheral = new SPIProxy(null, this, processId, (VZ_SPI)CS.GetTypedSink(t));
 
-                    this.myPeripheralProxiesProcesses[pid1] = peripheral;
+                    this.myPeripheralProxiesProcesses[processId] = peripheral;
                     myPeripheralProxies.Add(peripheral);
                 }
             }
@@ -1010,11 +1010,11 @@ namespace BELNONOR.Core.CDK
                         this.bindPin(p);
                     }
 
-                    byte pid1 = this.attachProcess(null, PROCESSTYPE_T6963);
+                    byte processId = this.attachProcess(null, PROCESSTYPE_T6963);
 
-                    T6963Proxy peripheral = new T6963Proxy(null, this, pid1, t);
+                    T6963Proxy peripheral = new T6963Proxy(null, this, processId, t);
 
-                    this.myPeripheralProxiesProcesses[pid1] = peripheral;
+                    this.myPeripheralProxiesProcesses[processId] = peripheral;
                     myPeripheralProxies.Add(peripheral);
                     return;
                 }
