@@ -26,10 +26,10 @@ namespace BELNONOR.Core.CDK
         /// a unique id that is used for routing ProcessData asynchronous event messages.
         /// </param>
         /// 
-        public T6963Proxy(com.solvaria.interfaces.IInfinityViewerNotification infinityServer, com.solvaria.interfaces.IWireRemote parent, byte processId, com.solvaria.sim.components.shields.VZ_T6963 spi) :
+        public T6963Proxy(com.solvaria.interfaces.IInfinityViewerNotification infinityServer, com.solvaria.interfaces.IWireRemote parent, byte processId, com.solvaria.sim.components.shields.VZ_T6963 lcd) :
             base(parent, processId)
         {
-            lcd = spi;
+            this.lcd = lcd;
         }
         /// <summary>
         /// This method is called when data is arrived from the device (over the wires).
