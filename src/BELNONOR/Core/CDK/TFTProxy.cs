@@ -52,7 +52,7 @@ namespace BELNONOR.Core.CDK
                 com.solvaria.interfaces.IGraphics g = tft.getGraphics();
                 com.solvaria.interfaces.IPen p ;
                 com.solvaria.interfaces.IBrush b ;
-                int h, w;
+                int width, height;
                 switch (command)
                 {                    
                     case TFT_DRAWVLINE:
@@ -62,18 +62,17 @@ namespace BELNONOR.Core.CDK
                         break;
                     case TFT_FILLRECT:
                          b = tft.getSolidBrush(_color);
-                        // The locals are named the other way round: h holds the x extent, which
-                        // GDI-style calls take as width. Corners (2,3) to (7,9) give a 5 by 6
-                        // area.
-                        h = x1 - x0;
-                        w = y1 - y0;
-                        g.FillRectangle(b, x0, y0, h, w);
+                        // The x extent is the width GDI-style calls take. Corners (2,3) to (7,9)
+                        // give a 5 by 6 area.
+                        width = x1 - x0;
+                        height = y1 - y0;
+                        g.FillRectangle(b, x0, y0, width, height);
                         break;
                     case TFT_DRAWRECT:
                          p = tft.getPen(_color);
-                        h = x1 - x0;
-                        w = y1 - y0;
-                        g.DrawRectangle(p, x0, y0, h, w);
+                        width = x1 - x0;
+                        height = y1 - y0;
+                        g.DrawRectangle(p, x0, y0, width, height);
                         break;
                 }
             }
