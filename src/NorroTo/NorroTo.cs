@@ -2168,7 +2168,7 @@ namespace NorroTo
         {
             // Snaps the scroll value to whole rows. For example 40 / 17 = 2.35 rounds to 2, giving
             // an offset of -34. The literal 17 must match FONT_HEIGHT.
-            int newTop = (int)System.Math.Round(topcontrol / 17.0) * -17;
+            int newTop = (int)System.Math.Round(topcontrol / 17.0) * -FONT_HEIGHT;
             // previoush remembers the last offset, so repeated scroll events at the same row do
             // nothing. drawProperties resets it to -1 to force a layout at offset 0.
             if (newTop != previoush)
