@@ -441,8 +441,8 @@ namespace NorroTo {
                 layoutSpecialFunctions.Controls.Add(newb);
                 newb.Click += FunctionButtonEvent;
             }
-            int fbc = PinCount;
-            for (int i = 1; i <= fbc; i++) {
+            int pinCount = PinCount;
+            for (int i = 1; i <= pinCount; i++) {
                 Button newb = new Button();
                 newb.Text = "P" + i;
                 layoutPins.Controls.Add(newb);
