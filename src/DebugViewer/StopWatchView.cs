@@ -46,15 +46,15 @@ namespace DebugViewer
 
 		    consoleContainer.Dock = DockStyle.Fill;
 
-		    Button bp = new Button();
-		    bp.Text = "Start";
-		    bp.Bounds = new Rectangle(10, 10, 100, 20);
-		    topPanel.Controls.Add(bp);	
+		    Button startButton = new Button();
+		    startButton.Text = "Start";
+		    startButton.Bounds = new Rectangle(10, 10, 100, 20);
+		    topPanel.Controls.Add(startButton);	
 
             topPanel.Size = new Size(10, 80);
 		    topPanel.Dock = DockStyle.Top;
 
-		    bp.Click += new EventHandler(addWatchElement);
+		    startButton.Click += new EventHandler(addWatchElement);
 
             
 		    lblClocks = new Label();
