@@ -441,22 +441,22 @@ namespace DebugViewer.AssertModels
 		}
 		public long getTraceBitVector()
 		{
-			long sb = 0;
+			long vector = 0;
 			for (long i = 0; i <= (long)(myStackPointer - 1); i++)
 			{
 				if (myStackTrace[(int)i] == REF)
 				{
-					sb = sb * 2 + 1;
+					vector = vector * 2 + 1;
 				}
 				else
 				{
 					// A literal adds two zero bits and a reference one set bit, so the trace {REF,
 					// LIT} gives 1 then 4.
-					sb = sb * 4;
+					vector = vector * 4;
 				}
 			}
 
-			return sb;
+			return vector;
 		}
 
 		public bool peekNthIsObject(long offset)
@@ -473,20 +473,20 @@ namespace DebugViewer.AssertModels
 
 		public long getSize()
 		{
-			long sb = 0;
+			long size = 0;
 			for (long i = 0; i <= (long)(myStackPointer - 1); i++)
 			{
 				if (myStackTrace[(int)i] == REF)
 				{
-					sb = sb + 1;
+					size = size + 1;
 				}
 				else
 				{
-					sb = sb + 2;
+					size = size + 2;
 				}
 			}
 
-			return sb;
+			return size;
 		}
 
 		public void clearTrace()
