@@ -60,9 +60,9 @@ namespace DebugViewer {
             g[0, 1] = new SourceGrid.Cells.ColumnHeader("ClassName");
             g[0, 2] = new SourceGrid.Cells.ColumnHeader("Location");
             Bitmap bmp = utils.getEmbeddedBitmap("DebugViewer.Class.bmp");
-            var loopTo = doc.SelectNodes("//CLASS").GetEnumerator();
-            while (loopTo.MoveNext()) {
-                XmlNode node = (XmlNode) loopTo.Current;
+            var classNodes = doc.SelectNodes("//CLASS").GetEnumerator();
+            while (classNodes.MoveNext()) {
+                XmlNode node = (XmlNode) classNodes.Current;
                 g.Rows.Insert(g.RowsCount);
                 g[g.Rows.Count - 1, 0] = new SourceGrid.Cells.Image(bmp);
                 // A CLASS element without text in "name" or "location" gets an empty cell there.
