@@ -201,9 +201,9 @@ namespace DebugViewer
 
             lornedexAssertModel = new DebugViewer.AssertModels.LornedexRuntimeModel(debugee, unitTests, symbolTable);
 
-            DebugViewer.AssertModels.LornedexConstants m = new DebugViewer.AssertModels.LornedexConstants(symbolTable);
+            DebugViewer.AssertModels.LornedexConstants constants = new DebugViewer.AssertModels.LornedexConstants(symbolTable);
             maxHeapAddress = Convert.ToInt32(symbolTable["MAX_HEAP_ADDRESS"]);
-            heapPointerLSB_Address = m.HeapBasePointer;
+            heapPointerLSB_Address = constants.HeapBasePointer;
             // The heap pointer is stored little-endian in two consecutive RAM bytes.
             heapPointerMSB_Address = heapPointerLSB_Address + 1;
 
