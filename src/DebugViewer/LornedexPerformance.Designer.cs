@@ -668,7 +668,7 @@ namespace DebugViewer
 			int theMaxBars = (int)Math.Round((this.picMemory.Height - 35) / 3.0);
 			int memBars = (int)Math.Round(theMaxBars * this.theMemory / (double)this.theMaxMemory);
 
-			int start = theMaxBars - 1;
+			int lastBar = theMaxBars - 1;
 			int barWidth = bar.Width;
 			int bar_x = 8;
 
@@ -676,7 +676,7 @@ namespace DebugViewer
 			string s = ((int)Math.Round((100 * this.theMemory) / (double)this.theMaxMemory)).ToString();
 			e.Graphics.DrawString(s + " %", f, Brushes.Lime, 30 - s.Length * 5, max + 7);
 
-			for (int i = 0; i <= start; i += 1)
+			for (int i = 0; i <= lastBar; i += 1)
 			{
 				if (i < memBars)
 				{
