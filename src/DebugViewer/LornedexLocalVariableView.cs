@@ -250,7 +250,7 @@ namespace DebugViewer
         /// icon picked by the element name. Object and array rows keep the XML node in the icon
         /// cell's Tag and get the open controller.
         /// </summary>
-        private void insertRow(XmlNode node,int row,int depth,bool last,int theNextDepth)
+        private void insertRow(XmlNode node,int row,int depth,bool last,int treeVector)
         {
             SourceGrid.Grid grid=this.ListGrid;
             SourceGrid.Cells.Cell cell;
@@ -269,14 +269,14 @@ namespace DebugViewer
             string type=node.Name;
             grid.Rows.Insert(row);
             cell=new SourceGrid.Cells.Cell();
-            grid[row,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,theNextDepth,IMG_NONE,last));
+            grid[row,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,treeVector,IMG_NONE,last));
             grid[row,COL_NAME]=new SourceGrid.Cells.Cell(name);
             grid[row,COL_DEPTH]=new SourceGrid.Cells.Cell(depth.ToString());
             switch(type)
             {
                 case "object":
                 case "OBJECT":
-                    grid[row,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,theNextDepth,IMG_CLASS,last));
+                    grid[row,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,treeVector,IMG_CLASS,last));
                     grid[row,COL_ICON].Tag=node;
                     grid[row,COL_ICON].AddController(buttonOpenClickEvent);
                     grid[row,COL_VALUE]=new SourceGrid.Cells.Cell(type);
@@ -284,7 +284,7 @@ namespace DebugViewer
                     break;
                 case "array":
                 case "ARRAY":
-                    grid[row,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,theNextDepth,IMG_ARRAY,last));
+                    grid[row,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,treeVector,IMG_ARRAY,last));
                     grid[row,COL_ICON].Tag=node;
                     grid[row,COL_ICON].AddController(buttonOpenClickEvent);
                     grid[row,COL_TYPE]=new SourceGrid.Cells.Cell(node.Attributes.GetNamedItem("type").Value);
@@ -469,16 +469,16 @@ namespace DebugViewer
             // Must be read before the children are inserted, since the next row then becomes the
             // first child.
             object last=isLastInGroup(index);
-            int theNextDepth=createTreeVector(index);
+            int treeVector=createTreeVector(index);
             if (node.Name=="array")
             {
-                insertArray(node,index+1,depth+1,theNextDepth);
-                ListGrid[index,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,theNextDepth,IMG_ARRAY|IMG_MINUS,(bool)last));
+                insertArray(node,index+1,depth+1,treeVector);
+                ListGrid[index,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,treeVector,IMG_ARRAY|IMG_MINUS,(bool)last));
             }
             else
             {
-                insertObject(node,index+1,depth+1,theNextDepth);
-                ListGrid[index,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,theNextDepth,IMG_CLASS|IMG_MINUS,(bool)last));
+                insertObject(node,index+1,depth+1,treeVector);
+                ListGrid[index,COL_ICON]=new SourceGrid.Cells.Image(createBitmap(depth,treeVector,IMG_CLASS|IMG_MINUS,(bool)last));
             }
             ListGrid[index,COL_ICON].AddController(buttonCloseClickEvent);
             ListGrid[index,COL_ICON].Tag=node;
@@ -498,7 +498,7 @@ namespace DebugViewer
             int index=cell.Row.Index;
             openObject(index);
         }
-        private void insertArray(XmlNode objectNode,int index,int depth,int theNextDepth)
+        private void insertArray(XmlNode objectNode,int index,int depth,int treeVector)
         {
             string objectId=objectNode.FirstChild.Value;
             // Find referenced node
@@ -512,12 +512,12 @@ namespace DebugViewer
                 XmlNode last=parentNode.LastChild;
                 foreach(XmlNode node in parentNode.ChildNodes)
                 {
-                    insertRow(node,index,depth,node==last,theNextDepth);
+                    insertRow(node,index,depth,node==last,treeVector);
                     index++;
                 }
             }
         }
-        private void insertObject(XmlNode objectNode,int index,int depth,int theNextDepth)
+        private void insertObject(XmlNode objectNode,int index,int depth,int treeVector)
         {
             string objectId=objectNode.FirstChild.Value;
             // Find referenced node
@@ -531,7 +531,7 @@ namespace DebugViewer
                 XmlNode last=parentNode.LastChild;
                 foreach(XmlNode node in parentNode.ChildNodes)
                 {
-                    insertRow(node,index,depth,node==last,theNextDepth);
+                    insertRow(node,index,depth,node==last,treeVector);
                     index++;
                 }
             }
