@@ -153,17 +153,17 @@ namespace belnonor.componentImpl.PICMICROS
 
         public void doStep(IopenBELNONORStepInfo stepinfo)
         {
-            bool flag = false;
-            int num2 = 0;
-            double num3 = stepinfo.ForecastTimeStep;
+            bool singleStep = false;
+            int stepsRun = 0;
+            double actualElapsed = stepinfo.ForecastTimeStep;
             // Leftover time from slices too short for one clock is carried forward. Example: time
             // step 1e-6 and forecast 4e-7 rounds to 0 clocks, so 4e-7 is stored and added next
             // call.
-            double num4 = stepinfo.ForecastTimeStep + this.elapsedSinceLastClock;
-            int num5 = (int) Math.Round((num4 / this.myTimeStep));
-            if (num5 == 0)
+            double availableTime = stepinfo.ForecastTimeStep + this.elapsedSinceLastClock;
+            int clocks = (int) Math.Round((availableTime / this.myTimeStep));
+            if (clocks == 0)
             {
-                this.elapsedSinceLastClock = num4;
+                this.elapsedSinceLastClock = availableTime;
             }
             else
             {
@@ -209,11 +209,11 @@ namespace belnonor.componentImpl.PICMICROS
                             // least 1.
                             if (this.myCPUClocks == 0)
                             {
-                                num5 = 1;
+                                clocks = 1;
                             }
                             else
                             {
-                                num5 = this.myCPUClocks;
+                                clocks = this.myCPUClocks;
                             }
                             if (this.singleStepCount > 0)
                             {
@@ -233,7 +233,7 @@ namespace belnonor.componentImpl.PICMICROS
                             {
                                 this.debug_flag -= DEBUG_STEP;
                             }
-                            flag = true;
+                            singleStep = true;
                         }
                         else if ((this.debug_flag & DEBUG_NOT_RUNNING) == DEBUG_NOT_RUNNING)
                         {
@@ -249,14 +249,14 @@ namespace belnonor.componentImpl.PICMICROS
                     Monitor.Exit(stepMonitor);
                 }
                 this.changedOutputPin = false;
-                double num6 = num5 * this.myTimeStep;
-                int singleStep = (int) Math.Round(num6 / this.myTimeStep);
+                double runTime = clocks * this.myTimeStep;
+                int predictedClocks = (int) Math.Round(runTime / this.myTimeStep);
                 long mySteps = this.mySteps;
                 try
                 {
                     // Exceptions from the program run are swallowed so one faulty instruction
                     // cannot end the simulation step.
-                    this.clockInnerLoop(singleStep, flag);
+                    this.clockInnerLoop(predictedClocks, singleStep);
                 }
                 catch (Exception exception1)
                 {
@@ -267,10 +267,10 @@ namespace belnonor.componentImpl.PICMICROS
                 stepinfo.RealElapsedTime = this.ElapsedRealTime;
                 try
                 {
-                    num2 = (int) (this.mySteps - mySteps);
+                    stepsRun = (int) (this.mySteps - mySteps);
                     // Reported time is the clocks actually run minus the carried-over remainder
                     // that was part of the forecast.
-                    num3 = (num2 * this.myTimeStep) - this.elapsedSinceLastClock;
+                    actualElapsed = (stepsRun * this.myTimeStep) - this.elapsedSinceLastClock;
                 }
                 catch (Exception exception2)
                 {
@@ -279,13 +279,13 @@ namespace belnonor.componentImpl.PICMICROS
                     ProjectData.ClearProjectError();
                 }
                 this.elapsedSinceLastClock = 0.0;
-                flag = false;
+                singleStep = false;
             }
-            stepinfo.ActualElapsedTime = num3;
+            stepinfo.ActualElapsedTime = actualElapsed;
             stepinfo.LocalElapsedTime = this.mySteps * this.myTimeStep;
             if (this._wdtEnabled)
             {
-                this.WatchdogTimeout(num3);
+                this.WatchdogTimeout(actualElapsed);
             }
             // Next change forecast is the smallest request of any peripheral, capped at 0.1.
             double val = 0.1;
@@ -293,7 +293,7 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 foreach (Peripheral peripheral in this.enabledPeripherals)
                 {
-                    val = Math.Min(peripheral.stepPeripheral(num3, (OpenBELNONORStepInfoImpl) stepinfo), val);
+                    val = Math.Min(peripheral.stepPeripheral(actualElapsed, (OpenBELNONORStepInfoImpl) stepinfo), val);
                 }
             }
             // Removals are deferred until after the loop, because removing from enabledPeripherals
