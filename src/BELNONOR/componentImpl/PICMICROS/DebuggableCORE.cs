@@ -602,22 +602,21 @@ namespace belnonor.componentImpl.PICMICROS
             int num2 = len - 1;
             for (int i = 0; i <= num2; i++)
             {
-                int num = start + i;
+                int address = start + i;
                 // Addresses beyond ramSize_ read as 0 rather than indexing past the array.
-                if (num > this.ramSize_)
+                if (address > this.ramSize_)
                 {
                     readIntoMe[i] = 0;
                 }
                 else
                 {
-                    int num3 = this.readRAM(num) & 0xff;
+                    int value = this.readRAM(address) & 0xff;
                     // Maps 0..255 to the signed range -128..127, e.g. 0xC8 becomes -56.
-                    if (num3 > 0x7f)
+                    if (value > 0x7f)
                     {
-                        num3 -= 0x100;
+                        value -= 0x100;
                     }
-                    sbyte num4 = (sbyte) num3;
-                    readIntoMe[i] = num4;
+                    readIntoMe[i] = (sbyte) value;
                 }
             }
         }
