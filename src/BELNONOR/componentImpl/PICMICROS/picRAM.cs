@@ -100,26 +100,26 @@ namespace belnonor.componentImpl.PICMICROS
             object[] functionReturnValue = default(object[]);
 
             object[] image = new object[(mySize + 1)];
-            int aa = default(int);
-            int ex = default(int);
-            int xx = default(int);
+            int address = default(int);
+            int lastLow = default(int);
+            int half = default(int);
             if ((my18Family == true))
             {
-                for (aa = 0; (aa <= (mySize - 1)); aa++)
-                    image[aa] = readRamDirect(aa);
+                for (address = 0; (address <= (mySize - 1)); address++)
+                    image[address] = readRamDirect(address);
             }
             else
             {
-                // For mySize = 511, 255.5 rounds to 256 by banker's rounding, so entry 2 * aa
-                // holds address aa and entry 2 * aa + 1 holds address aa + 256.
-                xx = ((int)(Math.Round((double)mySize / (double)2)));
-                ex = (xx - 1);
-                for (aa = 0; (aa <= ex); aa++)
+                // For mySize = 511, 255.5 rounds to 256 by banker's rounding, so entry 2 * address
+                // holds that address and entry 2 * address + 1 holds address + 256.
+                half = ((int)(Math.Round((double)mySize / (double)2)));
+                lastLow = (half - 1);
+                for (address = 0; (address <= lastLow); address++)
                 {
                     // Goes through readRAM, so unimplemented cells appear as 0 and mapped cells
                     // show their shared value.
-                    image[2 * aa] = readRAM(aa);
-                    image[2 * aa + 1] = readRAM(aa + xx);
+                    image[2 * address] = readRAM(address);
+                    image[2 * address + 1] = readRAM(address + half);
                 }
             }
             functionReturnValue = image;
@@ -393,19 +393,19 @@ namespace belnonor.componentImpl.PICMICROS
             def.moveFirst();
             while (!def.eof_Renamed())
             {
-                object test = def.getLine();
+                object line = def.getLine();
                 // An empty line is skipped without calling getLine again.
-                if (Operators.ConditionalCompareObjectEqual(test, "", false))
+                if (Operators.ConditionalCompareObjectEqual(line, "", false))
                     continue;
-                if (Operators.ConditionalCompareObjectEqual(test, "[RAM]", false))
+                if (Operators.ConditionalCompareObjectEqual(line, "[RAM]", false))
                 {
                     inRAM = true;
                 }
-                else if (Operators.ConditionalCompareObjectEqual(test, "[END RAM]", false))
+                else if (Operators.ConditionalCompareObjectEqual(line, "[END RAM]", false))
                 {
                     break;
                 }
-                else if (Operators.ConditionalCompareObjectEqual(test, "[PAGESIZE]", false))
+                else if (Operators.ConditionalCompareObjectEqual(line, "[PAGESIZE]", false))
                 {
                     // The page size applies only to later GENERALMAPPED lines, so [PAGESIZE] must
                     // come before them.
@@ -414,16 +414,16 @@ namespace belnonor.componentImpl.PICMICROS
                 else if ((inRAM == true))
                 {
                     place = 0;
-                    int equals = Strings.InStr(place + 1, Conversions.ToString(test), " ", VB.CompareMethod.Binary);
-                    object lowHex = Strings.Mid(Conversions.ToString(test), place + 1, equals - place - 1);
-                    place = equals;
-                    equals = Strings.InStr(place + 1, Conversions.ToString(test), " ", VB.CompareMethod.Binary);
-                    object highHex = Strings.Mid(Conversions.ToString(test), place + 1, equals - place - 1);
+                    int space = Strings.InStr(place + 1, Conversions.ToString(line), " ", VB.CompareMethod.Binary);
+                    object lowHex = Strings.Mid(Conversions.ToString(line), place + 1, space - place - 1);
+                    place = space;
+                    space = Strings.InStr(place + 1, Conversions.ToString(line), " ", VB.CompareMethod.Binary);
+                    object highHex = Strings.Mid(Conversions.ToString(line), place + 1, space - place - 1);
                     // The name is everything after the second space, so it may contain spaces.
-                    string namer = Strings.Mid(Conversions.ToString(test), equals + 1, Strings.Len(RuntimeHelpers.GetObjectValue(test)) - equals);
+                    string name = Strings.Mid(Conversions.ToString(line), space + 1, Strings.Len(RuntimeHelpers.GetObjectValue(line)) - space);
                     int low = picNumeric.Hex2Dec(Conversions.ToString(lowHex));
                     int high = picNumeric.Hex2Dec(Conversions.ToString(highHex));
-                    addRAM(ref low, ref high, ref i, ref namer);
+                    addRAM(ref low, ref high, ref i, ref name);
                 }
             }
         }
