@@ -104,9 +104,9 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         private string SFPin(string A, string B)
         {
-            string aa = SFPin(A);
-            if (aa != "")
-                return aa;
+            string port = SFPin(A);
+            if (port != "")
+                return port;
             else
                 return SFPin(B);
         }

@@ -121,7 +121,7 @@ namespace belnonor.componentImpl.PICMICROS
                 launcher += "\t\t<NODE name=\"PIC" + deviceName + "\" icon=\"PIC\" launch=\"PIC" + deviceName + "/EXAMPLE\" />\r\n";
 
                 string deviceHeader = "\t\t<PIC" + deviceName + ">\r\n";
-                string xxx = deviceHeader;
+                string deviceExamples = deviceHeader;
                 foreach (SampleGen sample in samples)
                 {
                     // @device and @eg are placeholders, replaced with the device and sample names
@@ -133,7 +133,7 @@ namespace belnonor.componentImpl.PICMICROS
                     {
                         node = node.Replace("@device", deviceName);
                         node = node.Replace("@eg", sample.SampleName());
-                        xxx += node + "\r\n";
+                        deviceExamples += node + "\r\n";
                         if (genSample())
                         {
                             pass.Value = checked(pass.Value + 1);
@@ -145,8 +145,8 @@ namespace belnonor.componentImpl.PICMICROS
                         }
                     }
                 }
-                xxx += "\t\t</PIC" + deviceName + ">\r\n";
-                examples += xxx;
+                deviceExamples += "\t\t</PIC" + deviceName + ">\r\n";
+                examples += deviceExamples;
             }
             // The launcher and examples XML is assembled but not written anywhere in this method.
             examples += "\t</EXAMPLES>";
@@ -216,14 +216,14 @@ namespace belnonor.componentImpl.PICMICROS
         private void CopyBreadboard()
         {
             string From = TEMPLATE_DIR + currentSample.SampleName() + "\\";
-            string To1 = SampleDirectory();
-            File.Copy(From + currentSample.SampleName() + ".SIM", To1 + currentSample.SampleName() + ".SIM");
-            File.Copy(From + currentSample.SampleName() + ".VSM", To1 + currentSample.SampleName() + ".VSM");
+            string To = SampleDirectory();
+            File.Copy(From + currentSample.SampleName() + ".SIM", To + currentSample.SampleName() + ".SIM");
+            File.Copy(From + currentSample.SampleName() + ".VSM", To + currentSample.SampleName() + ".VSM");
             // These two files are optional for a sample, so a missing one is ignored.
             try
             {
-                File.Copy(From + "Microchip0.MCH", To1 + "Microchip0.MCH");
-                File.Copy(From + "Source0.SRC", To1 + "Source0.SRC");
+                File.Copy(From + "Microchip0.MCH", To + "Microchip0.MCH");
+                File.Copy(From + "Source0.SRC", To + "Source0.SRC");
             }
             catch (Exception)
             {
@@ -236,7 +236,7 @@ namespace belnonor.componentImpl.PICMICROS
             // The class name without its namespace replaces @DEVICE in the breadboard.
             string cls = currentDevice.GetType().ToString().Replace("belnonor.componentImpl.PICMICROS.", "");
             s = s.Replace("@DEVICE", cls);
-            StreamWriter w = new StreamWriter(To1 + "Breadboard0.belnonor", true);
+            StreamWriter w = new StreamWriter(To + "Breadboard0.belnonor", true);
             w.Write(s);
             w.Close();
         }

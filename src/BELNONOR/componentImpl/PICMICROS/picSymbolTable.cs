@@ -179,17 +179,17 @@ namespace belnonor.componentImpl.PICMICROS
         {
             int oldplace = default(int);
             int place = default(int);
-            int tempplace = default(int);
+            int value = default(int);
             do
             {
                 string newSymb = getNext(parseMe, ref place, ref oldplace);
 
                 // Val reads only the leading number, and an empty field gives 0.
-                tempplace = (int)Math.Round(Conversion.Val(getNext(parseMe, ref place, ref oldplace)));
+                value = (int)Math.Round(Conversion.Val(getNext(parseMe, ref place, ref oldplace)));
 
-                object obj = tempplace;
+                object obj = value;
                 addSymbol(newSymb, ref obj);
-                tempplace = Conversions.ToInteger(obj);
+                value = Conversions.ToInteger(obj);
 
             } while (oldplace != 0 && islast(parseMe, oldplace) == false);
         }
