@@ -1698,7 +1698,7 @@ namespace belnonor
                         {
                             // Upper access half: with partition 128, offset 128 lands on 3968
                             // (portA) and offset 255 on 4095 (TOSU).
-                            ramAddress = 3840 + reg;
+                            ramAddress = SFR_BASE + reg;
                         }
 
                         else
@@ -1721,7 +1721,7 @@ namespace belnonor
                     // bank or through bank 15.
                     int ramFileAddress = ramAddress;
                     // Below 3840 an address is ordinary RAM and needs no substitution.
-                    if (ramFileAddress < 3840)
+                    if (ramFileAddress < SFR_BASE)
                     {
                     }
                     else
