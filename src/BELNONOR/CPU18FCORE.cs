@@ -1597,9 +1597,7 @@ namespace belnonor
 
                 private object getState(ref picRAM ram)
                 {
-                    string stateRet = default;
-                    stateRet = ram.readRAM(3) + "," + regW + "," + ram.readRAM(4) + "," + ram.readRAM(10) + "," + ram.readRAM(124) + "," + ram.readRAM(121);
-                    return stateRet;
+                    return ram.readRAM(3) + "," + regW + "," + ram.readRAM(4) + "," + ram.readRAM(10) + "," + ram.readRAM(124) + "," + ram.readRAM(121);
                 }
 
                 private void registerRX()
@@ -2724,9 +2722,7 @@ namespace belnonor
                 {
                     get
                     {
-                        int BankRet = default;
-                        BankRet = myCurrentBank;
-                        return BankRet;
+                        return myCurrentBank;
                     }
 
                     set
@@ -3439,9 +3435,7 @@ namespace belnonor
                 {
                     get
                     {
-                        int getStackSizeRet = default;
-                        getStackSizeRet = default;
-                        return getStackSizeRet;
+                        return default;
                     }
                 }
 

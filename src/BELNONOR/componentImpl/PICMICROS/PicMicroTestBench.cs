@@ -28,14 +28,12 @@ namespace belnonor.componentImpl.PICMICROS
 
         private int readRamTestPassAsParam(RAM r)
         {
-            int temp = r.readRam(0);
-            return temp;
+            return r.readRam(0);
         }
 
         private int readRamTestReadAsField()
         {
-            int temp = myRAM.readRam(0);
-            return temp;
+            return myRAM.readRam(0);
         }
 
         private RAM myRAM;

@@ -30,9 +30,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public picInstruction[] GetROM() //this is fugly but efficient
         {
-            picInstruction[] functionReturnValue = default(picInstruction[]);
-            functionReturnValue = myMem;
-            return functionReturnValue;
+            return myMem;
         }
 
         /// <summary>
@@ -57,9 +55,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int functionReturnValue = default(int);
-                functionReturnValue = Microsoft.VisualBasic.Information.UBound(myMem, 1) + 1;
-                return functionReturnValue;
+                return Microsoft.VisualBasic.Information.UBound(myMem, 1) + 1;
             }
         }
 
@@ -67,9 +63,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                int functionReturnValue = default(int);
-                functionReturnValue = myMaxAddress;
-                return functionReturnValue;
+                return myMaxAddress;
             }
         }
 
@@ -129,9 +123,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public picInstruction get_getPicInstruction(int address)
         {
-            picInstruction functionReturnValue = default(picInstruction);
-            functionReturnValue = myMem[address];
-            return functionReturnValue;
+            return myMem[address];
         }
 
         /// <summary>

@@ -18,9 +18,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                object functionReturnValue = default(object);
-                functionReturnValue = myValue;
-                return functionReturnValue;
+                return myValue;
             }
             set
             {
@@ -33,9 +31,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                object functionReturnValue = default(object);
-                functionReturnValue = myAddress;
-                return functionReturnValue;
+                return myAddress;
             }
             set
             {
@@ -48,9 +44,7 @@ namespace belnonor.componentImpl.PICMICROS
         {
             get
             {
-                object functionReturnValue = default(object);
-                functionReturnValue = mySymbol;
-                return functionReturnValue;
+                return mySymbol;
             }
             set
             {

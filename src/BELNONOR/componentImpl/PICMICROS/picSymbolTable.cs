@@ -24,9 +24,7 @@ namespace belnonor.componentImpl.PICMICROS
         /// </summary>
         private string createAddressKey(ref int address)
         {
-            string functionReturnValue = default(string);
-            functionReturnValue = "K" + Conversions.ToString(address);
-            return functionReturnValue;
+            return "K" + Conversions.ToString(address);
         }
 
         /// <summary>
@@ -149,9 +147,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         private bool islast(string map, int oldplace)
         {
-            bool functionReturnValue = default(bool);
-            functionReturnValue = Strings.InStr(oldplace + 1, map, ",", VB.CompareMethod.Binary) == 0;
-            return functionReturnValue;
+            return Strings.InStr(oldplace + 1, map, ",", VB.CompareMethod.Binary) == 0;
         }
 
         /// <summary>

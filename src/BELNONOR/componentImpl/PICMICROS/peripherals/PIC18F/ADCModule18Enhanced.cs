@@ -105,8 +105,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
         /// </summary>
         public int[] getRegisterAddresses()
         {
-            int[] a = { 0xFC2, 0xFC1, 0xFC0, 0xFC4, 0xFC3 };
-            return a;
+            return new int[] { 0xFC2, 0xFC1, 0xFC0, 0xFC4, 0xFC3 };
         }
 
         #endregion
