@@ -1609,7 +1609,7 @@ namespace belnonor
                 /// down to 4608, which is word 2304, so words 2304 to 2335 are cleared. TBLPTR
                 /// values of 3145728 or more change nothing.
                 /// </summary>
-                private void eraseFlash(ref picRAM rame)
+                private void eraseFlash(ref picRAM ram)
                 {
                     int flashAddress = myFlashPointerByteAddress;
                     if (flashAddress >= 3145728)
