@@ -950,8 +950,7 @@ namespace belnonor
                     // image decodes nothing but still runs the rest of the method.
                     if (programHex.Length == 1)
                         return;
-                    var loopTo = programmedBoundary;
-                    for (int i = 0, loopTo1 = loopTo; i <= loopTo1; i++)
+                    for (int i = 0, loopTo1 = programmedBoundary; i <= loopTo1; i++)
                     {
                         // Decoding runs one word behind storing. A two-word instruction needs its
                         // operand word already in ROM, so word i-1 is decoded right after word i
@@ -1572,8 +1571,7 @@ namespace belnonor
                     if (myStackPointer == 0)
                     {
                         myStackUnderflow = true;
-                        var ex = new CallStackUnderflowed();
-                        throw ex;
+                        throw new CallStackUnderflowed();
                     }
 
                     int popStackRet = myStack[myStackPointer];

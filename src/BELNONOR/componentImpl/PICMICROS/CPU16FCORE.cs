@@ -1395,8 +1395,7 @@ namespace belnonor.componentImpl.PICMICROS
                 // flag that opSLEEP and opCLRWDT set to 1.
                 setPCL(0);
                 WDT.clear();
-                int temp = picNumeric.clrBit(readRAM(0x03), 4);
-                writeRAM(0x03, temp);
+                writeRAM(0x03, picNumeric.clrBit(readRAM(0x03), 4));
             }
         }
 

@@ -1234,7 +1234,6 @@ namespace belnonor.componentImpl.PICMICROS
 	/// </summary>
 	private int buildRegister(bool b7, bool b6, bool b5, bool b4, bool b3, bool b2, bool b1, bool b0)
 	{
-		int tempVar = default(int);
 		int temp = 0;
 		if(b7)
 		{
@@ -1268,8 +1267,7 @@ namespace belnonor.componentImpl.PICMICROS
 		{
         temp = temp + (int) Math.Pow((double) 2, 0.0);
 		}
-		tempVar = temp;
-		return tempVar;
+		return temp;
 	}
 	/// <summary>
 	/// Only disables the port and idles the master state machine; the pins and the other flags keep

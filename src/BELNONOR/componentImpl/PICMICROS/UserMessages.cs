@@ -40,9 +40,8 @@ namespace belnonor.componentImpl.PICMICROS
         // Methods
         public static string getMessage(int id)
         {
-            int num = id;
             // Unknown ids, 0 and any negative value, give an empty string.
-            switch (num)
+            switch (id)
             {
                 case 1:
                     return "SolvaRia";

@@ -25,9 +25,7 @@ namespace belnonor.componentImpl.PICMICROS
 
             }
 
-            Stream strm = asm.GetManifestResourceStream(name);
-
-            return new StreamReader(strm);
+            return new StreamReader(asm.GetManifestResourceStream(name));
 
         }
     }

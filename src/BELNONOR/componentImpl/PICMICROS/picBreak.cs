@@ -28,8 +28,7 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 picBreakpoint myBreakPoint;
                 // A missing key throws, so the catch below is the normal "no breakpoint" path.
-                var _currentBreakPoint = myBreakSRC[Conversions.ToString(SourceLine)];
-                myBreakPoint = (picBreakpoint)_currentBreakPoint;
+                myBreakPoint = (picBreakpoint)myBreakSRC[Conversions.ToString(SourceLine)];
                 return true;
             }
             catch (Exception)

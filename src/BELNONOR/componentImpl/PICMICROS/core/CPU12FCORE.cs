@@ -29,10 +29,8 @@ namespace belnonor.componentImpl.PICMICROS.core
         
         public int read(int address)
         {
-            int _read;
             int read = default;
-            int localaddress = address;
-            switch (localaddress)
+            switch (address)
             {
                 case 3:
                 case 131:
@@ -86,14 +84,12 @@ namespace belnonor.componentImpl.PICMICROS.core
                     break;
                 }
             }
-            _read = read;
-            return _read;
+            return read;
         }
         
         public void write(int address, int value)
         {
-            int localaddress = address;
-            switch (localaddress)
+            switch (address)
             {
                 case 3:
                 case 131:

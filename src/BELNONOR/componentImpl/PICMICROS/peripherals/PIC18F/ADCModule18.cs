@@ -43,8 +43,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
         public int read(int address)
         {
             int returnValue = 0;
-            int hex_val = address;
-            switch (hex_val)
+            switch (address)
             {
                 case var case_val when case_val == 0xFC8:
                     {
@@ -84,8 +83,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
 
         public void write(int address, int value)
         {
-            int hex_val = address;
-            switch (hex_val)
+            switch (address)
             {
                 case var case_val when case_val == 0xFC8:
                     {

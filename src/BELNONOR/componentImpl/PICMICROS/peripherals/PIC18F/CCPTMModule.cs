@@ -87,8 +87,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
         public int read(int address)
         {
             int returnValue = 0;
-            int hex_val = address;
-            switch (hex_val)
+            switch (address)
             {
                 case 0xFD3:
                     {
@@ -103,8 +102,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
 
         public void write(int address, int value)
         {
-            int hex_val = address;
-            switch (hex_val)
+            switch (address)
             {
                 case 0xFD3:
                     {
