@@ -13,9 +13,8 @@ namespace  belnonor.componentImpl.PICMICROS
         /// </summary>
         public static IopenBELNONORInterface createMicro(String micro, IopenNorroTo p, IopenVBBSVG svg, IVBBApp solutioninfo)
         {
-            Type value = Type.GetType(micro);
-            Object n = Activator.CreateInstance(value, p, svg, solutioninfo);
-            return (IopenBELNONORInterface)n;
+            Type type = Type.GetType(micro);
+            return (IopenBELNONORInterface)Activator.CreateInstance(type, p, svg, solutioninfo);
         }
 
     }
