@@ -638,25 +638,25 @@ namespace belnonor.componentImpl.PICMICROS
                     myInstructions = (picConsts.instruction[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(myInstructions, new picConsts.instruction[checked(myInstructionCount + 1)]);
                     myInstructions[myInstructionCount].name = Convert.ToString(def[i]);
                     ++i;
-                    string str2 = Convert.ToString(def[i]);
-                    int num1 = picNumeric.Bin2Dec(ref str2);
-                    def[i] = str2;
-                    myInstructions[myInstructionCount].opcode = num1;
+                    string opcodeText = Convert.ToString(def[i]);
+                    int opcode = picNumeric.Bin2Dec(ref opcodeText);
+                    def[i] = opcodeText;
+                    myInstructions[myInstructionCount].opcode = opcode;
                     ++i;
-                    string str3 = Convert.ToString(def[i]);
-                    int num2 = picNumeric.Bin2Dec(ref str3);
-                    def[i] = str3;
-                    myInstructions[myInstructionCount].opcode_mask = num2;
+                    string opcodeMaskText = Convert.ToString(def[i]);
+                    int opcodeMask = picNumeric.Bin2Dec(ref opcodeMaskText);
+                    def[i] = opcodeMaskText;
+                    myInstructions[myInstructionCount].opcode_mask = opcodeMask;
                     ++i;
-                    string str4 = Convert.ToString(def[i]);
-                    int num3 = picNumeric.Bin2Dec(ref str4);
-                    def[i] = str4;
-                    myInstructions[myInstructionCount].operand1_mask = num3;
+                    string operand1MaskText = Convert.ToString(def[i]);
+                    int operand1Mask = picNumeric.Bin2Dec(ref operand1MaskText);
+                    def[i] = operand1MaskText;
+                    myInstructions[myInstructionCount].operand1_mask = operand1Mask;
                     ++i;
-                    string str5 = Convert.ToString(def[i]);
-                    int num4 = picNumeric.Bin2Dec(ref str5);
-                    def[i] = str5;
-                    myInstructions[myInstructionCount].operand2_mask = num4;
+                    string operand2MaskText = Convert.ToString(def[i]);
+                    int operand2Mask = picNumeric.Bin2Dec(ref operand2MaskText);
+                    def[i] = operand2MaskText;
+                    myInstructions[myInstructionCount].operand2_mask = operand2Mask;
                     ++i;
                 }
             }
@@ -680,11 +680,11 @@ namespace belnonor.componentImpl.PICMICROS
             int myInstrCount = myInstructionCount;
             for (int j = 1; j <= myInstrCount; ++j)
             {
-                int num2 = instruction & myInstructions[j].opcode_mask;
+                int masked = instruction & myInstructions[j].opcode_mask;
                 // An instruction matches when its bits under opcode_mask equal the stored opcode.
                 // The entries are tried in file order and the first match wins, so the order of
                 // the definitions in the INI file decides overlapping patterns.
-                if ((num2 ^ myInstructions[j].opcode) == 0)
+                if ((masked ^ myInstructions[j].opcode) == 0)
                 {
                     result.name = myInstructions[j].name;
                     // The masked operand is divided by the value masksize returns for its mask, so
@@ -875,12 +875,12 @@ namespace belnonor.componentImpl.PICMICROS
             int nextPC = calcRegister(decode.operand2);
             // If == 0 then w used
 
-            object tempInstruction = picNumeric.Dec2BinByte(readRAM(nextPC));
+            object binary = picNumeric.Dec2BinByte(readRAM(nextPC));
             // The byte is rendered as eight binary digits and its two 4-character halves are
             // exchanged, then parsed back. This swaps the nibbles, so 0x3C becomes 0xC3. No flags
             // change.
-            string text1 = Microsoft.VisualBasic.Strings.Right(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(tempInstruction), 4) + Microsoft.VisualBasic.Strings.Left(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(tempInstruction), 4);
-            int result = picNumeric.Bin2Dec(ref text1);
+            string swapped = Microsoft.VisualBasic.Strings.Right(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(binary), 4) + Microsoft.VisualBasic.Strings.Left(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(binary), 4);
+            int result = picNumeric.Bin2Dec(ref swapped);
 
             if (decode.operand1 == 0)
             {
