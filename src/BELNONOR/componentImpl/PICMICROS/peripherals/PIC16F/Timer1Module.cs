@@ -97,20 +97,20 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
     /// </summary>
     public int read(int address)
     {
-      int num1 = 0;
+      int value = 0;
       switch (address)
       {
         case 14:
-          num1 = this.myCounter & (int) byte.MaxValue;
+          value = this.myCounter & (int) byte.MaxValue;
           break;
         case 15:
-          num1 = this.myCounter >> 8 & (int) byte.MaxValue;
+          value = this.myCounter >> 8 & (int) byte.MaxValue;
           break;
         default:
-          num1 = 0;
+          value = 0;
           break;
       }
-      return num1;
+      return value;
     }
 
     public void write(int address, int value)
@@ -328,7 +328,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
         this.myCCP2CaptureEnabled = false;
         this.myCCP2CompareEnabled = false;
         bool drivenByCCP2 = true;
-        double num1 = 0.0;
+        double ccp2Voltage = 0.0;
         switch (value & 15)
         {
           case 0:
@@ -380,7 +380,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
           if ((this.myTRISC & 0) != 0)
             drivenByCCP2 = false;
           if ((this.myLATC & -1) != 0)
-            num1 = 1.0;
+            ccp2Voltage = 1.0;
         }
         if (drivenByCCP2)
         {
@@ -396,7 +396,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
             this.CCP2.UnRegisterAsVoltageSink((IopenBELNONORInterface) this.myParent);
           if (this.CCP2.isARegisteredVoltageSource((IopenBELNONORInterface) this.myParent))
             return;
-          this.CCP2.RegisterAsVoltageSource((IopenBELNONORInterface) this.myParent, num1);
+          this.CCP2.RegisterAsVoltageSource((IopenBELNONORInterface) this.myParent, ccp2Voltage);
         }
       }
     }
@@ -407,23 +407,23 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
     /// </summary>
     public override double stepPeripheral(double stepTime, OpenBELNONORStepInfoImpl stepInfo)
     {
-      bool flag1 = false;
-      bool flag2 = false;
+      bool ccp1Level = false;
+      bool ccp2Level = false;
       if (this.CCP1 != null)
-        flag1 = this.CCP1.BooleanVoltage;
+        ccp1Level = this.CCP1.BooleanVoltage;
       if (this.CCP2 != null)
-        flag2 = this.CCP2.BooleanVoltage;
+        ccp2Level = this.CCP2.BooleanVoltage;
       // An edge is any change since the previous step. The direction is checked against the
       // configured edge later.
-      bool flag3 = flag1 != this.myCCP1Previous;
-      bool flag4 = flag2 != this.myCCP2Previous;
-      bool flag5 = false;
+      bool ccp1Changed = ccp1Level != this.myCCP1Previous;
+      bool ccp2Changed = ccp2Level != this.myCCP2Previous;
+      bool tick = false;
       if (this.myEnabled)
       {
         if (this.myTimerMode)
         {
           // Timer mode counts CPU clocks in doCount.
-          flag5 = false;
+          tick = false;
         }
         else
         {
@@ -432,31 +432,31 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
             this.myTMR1OscCurrent = this.myTMR1OscCurrent - stepTime;
             if (this.myTMR1OscCurrent < 0.0)
             {
-              flag5 = true;
+              tick = true;
               this.myTMR1OscCurrent = this.myTMR1OscCurrent + this.myTMR1OscPeriod;
             }
           }
           else
-            flag5 = this.myWaitForFallingEdge & this.C0.FallingEdge;
+            tick = this.myWaitForFallingEdge & this.C0.FallingEdge;
         }
       }
 
-      if (flag5)
+      if (tick)
       {
         this.myPreScalor = this.myPreScalor + 1;
         // The counter advances once per scaleFactor ticks. Example: scaleFactor 8 means eight
         // ticks per count.
-        bool flag6 = Operators.ConditionalCompareObjectEqual(Operators.ModObject(this.myPreScalor, BELNONORDefs.scaleFactor), 0, false);
-        if (flag6)
+        bool prescalerWrapped = Operators.ConditionalCompareObjectEqual(Operators.ModObject(this.myPreScalor, BELNONORDefs.scaleFactor), 0, false);
+        if (prescalerWrapped)
         {
           this.myCounter = this.myCounter + 1;
           this.myPreScalor = 0;
         }
       }
-      if (this.myCCP1CaptureEnabled & flag3)
+      if (this.myCCP1CaptureEnabled & ccp1Changed)
       {
         // Only edges in the configured direction count toward the capture prescaler.
-        if (this.myCPP1DetectEdgeRising == flag1)
+        if (this.myCPP1DetectEdgeRising == ccp1Level)
         {
           this.myCapture1Prescalor = this.myCapture1Prescalor + 1;
           int num = this.myCapture1Prescalor;
@@ -473,9 +473,9 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
           }
         }
       }
-      if (this.myCCP2CaptureEnabled & flag4)
+      if (this.myCCP2CaptureEnabled & ccp2Changed)
       {
-        if (this.myCPP2DetectEdgeRising == flag2)
+        if (this.myCPP2DetectEdgeRising == ccp2Level)
         {
           this.myCapture2Prescalor = this.myCapture2Prescalor + 1;
           int num = this.myCapture2Prescalor;
@@ -537,31 +537,31 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       }
       doCount();
       // The pin levels are saved after use, so the next step detects edges against this step.
-      this.myCCP1Previous = flag1;
-      this.myCCP2Previous = flag2;
+      this.myCCP1Previous = ccp1Level;
+      this.myCCP2Previous = ccp2Level;
       return (this.myOverflowValue - this.myCounter) * this.clockPeriod;
 
     }
 
     private void doCount()
     {
-      int num1 = (int) cpu.getClockCount() - myPreviousClocks;
+      int clocks = (int) cpu.getClockCount() - myPreviousClocks;
 
             if (myInhibit > 0)
             {
-                num1 = num1 - myInhibit;
+                clocks = clocks - myInhibit;
                 myInhibit = 0;
             }
       this.myPreviousClocks = (int) cpu.getClockCount();
             if (this.myEnabled && this.myTimerMode)
             {
-                this.myPreScalor = this.myPreScalor + num1;
-                num1 = this.myPreScalor / Conversions.ToInteger(BELNONORDefs.scaleFactor);
+                this.myPreScalor = this.myPreScalor + clocks;
+                clocks = this.myPreScalor / Conversions.ToInteger(BELNONORDefs.scaleFactor);
                 this.myPreScalor = this.myPreScalor % Conversions.ToInteger(BELNONORDefs.scaleFactor);
             }
             else
-                num1 = 0;
-            this.myCounter = this.myCounter + num1;
+                clocks = 0;
+            this.myCounter = this.myCounter + clocks;
             if (myCounter < 0)
             {
                 myCounter = 0;
