@@ -269,23 +269,23 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
             break;
           case 8:
             this.myCCP1CompareEnabled = true;
-            this.myCPP1CompareMode = 0;
+            this.myCPP1CompareMode = COMPARE_SETOUTPUTONMATCH;
             // Set/clear-on-match modes drive the pin, so CCP1 must become a voltage source rather
             // than a sink.
             drivenByCCP1 = false;
             break;
           case 9:
             this.myCCP1CompareEnabled = true;
-            this.myCPP1CompareMode = 1;
+            this.myCPP1CompareMode = COMPARE_CLEAROUTPUTONMATCH;
             drivenByCCP1 = false;
             break;
           case 10:
             this.myCCP1CompareEnabled = true;
-            this.myCPP1CompareMode = 2;
+            this.myCPP1CompareMode = COMPARE_INTERRUPTMATCH;
             break;
           case 11:
             this.myCCP1CompareEnabled = true;
-            this.myCPP1CompareMode = 3;
+            this.myCPP1CompareMode = COMPARE_SPECIALONMATCH;
             break;
         }
         if (!this.myCCP1CompareEnabled)
@@ -358,21 +358,21 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
             break;
           case 8:
             this.myCCP2CompareEnabled = true;
-            this.myCPP2CompareMode = 0;
+            this.myCPP2CompareMode = COMPARE_SETOUTPUTONMATCH;
             drivenByCCP2 = false;
             break;
           case 9:
             this.myCCP2CompareEnabled = true;
-            this.myCPP2CompareMode = 1;
+            this.myCPP2CompareMode = COMPARE_CLEAROUTPUTONMATCH;
             drivenByCCP2 = false;
             break;
           case 10:
             this.myCCP2CompareEnabled = true;
-            this.myCPP2CompareMode = 2;
+            this.myCPP2CompareMode = COMPARE_INTERRUPTMATCH;
             break;
           case 11:
             this.myCCP2CompareEnabled = true;
-            this.myCPP2CompareMode = 3;
+            this.myCPP2CompareMode = COMPARE_SPECIALONMATCH;
             break;
         }
         if (!this.myCCP2CompareEnabled)
@@ -496,18 +496,18 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       {
         switch (this.myCPP1CompareMode)
         {
-          case 0:
+          case COMPARE_SETOUTPUTONMATCH:
             this.CCP1.setHigh();
             this._doCCP1Interrupt.InterruptFlag = true;
             break;
-          case 1:
+          case COMPARE_CLEAROUTPUTONMATCH:
             this.CCP1.setLow();
             this._doCCP1Interrupt.InterruptFlag = true;
             break;
-          case 2:
+          case COMPARE_INTERRUPTMATCH:
             this._doCCP1Interrupt.InterruptFlag = true;
             break;
-          case 3:
+          case COMPARE_SPECIALONMATCH:
             this._doCCP1Interrupt.InterruptFlag = true;
             // Mode 3 (special event) also resets the timer to 0.
             this.myCounter = 0;
@@ -518,18 +518,18 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
       {
         switch (this.myCPP2CompareMode)
         {
-          case 0:
+          case COMPARE_SETOUTPUTONMATCH:
             this.CCP2.setHigh();
             this._doCCP2Interrupt.InterruptFlag = true;
             break;
-          case 1:
+          case COMPARE_CLEAROUTPUTONMATCH:
             this.CCP2.setLow();
             this._doCCP2Interrupt.InterruptFlag = true;
             break;
-          case 2:
+          case COMPARE_INTERRUPTMATCH:
             this._doCCP2Interrupt.InterruptFlag = true;
             break;
-          case 3:
+          case COMPARE_SPECIALONMATCH:
             this._doCCP2Interrupt.InterruptFlag = true;
             this.myCounter = 0;
             break;
