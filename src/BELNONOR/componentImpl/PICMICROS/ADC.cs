@@ -20,21 +20,11 @@ namespace belnonor.componentImpl.PICMICROS
 		}
 
         public override String Description() {
-        String msg;
-
-        msg = "Reads the analog channel and outputs a level to the bar graph";
-
-
-        return msg;
+        return "Reads the analog channel and outputs a level to the bar graph";
         }
 
         public override String SampleName() {
-        String msg;
-
-        msg = "ADC";
-
-
-        return msg;
+        return "ADC";
         }
 
 		/// <summary>

@@ -16,14 +16,9 @@ namespace belnonor.componentImpl.PICMICROS
 		
 		public override String Description()
 		{
-			String msg;
-
-			msg = "Core is a collection of unit tests designed to prove the correctness of " +
+			return "Core is a collection of unit tests designed to prove the correctness of " +
 			"the instruction set and processor model. Incorrect behaviour " +
 			"should be reported with an UnitTest for expected behaviour.";
-
-
-			return msg;
 		}
 
 		public override Boolean preConditions(DeviceSim device)

@@ -18,21 +18,11 @@ namespace belnonor.componentImpl.PICMICROS
 		}
 
 		public override String Description() {
-        String msg;
-
-        msg = "Read and writes to the EEPROM";
-
-
-        return msg;
+        return "Read and writes to the EEPROM";
         }
 
         public override String SampleName() {
-        String msg;
-
-        msg = "EEPROM";
-
-
-        return msg;
+        return "EEPROM";
         }
 
 		/// <summary>

@@ -13,11 +13,7 @@ namespace belnonor.componentImpl.PICMICROS
 
 		public override String Description()
 		{
-			String msg;
-
-			msg = "Increments " + device.StdPort  + " by counting rising edges on the INT0 pin";
-
-			return msg;
+			return "Increments " + device.StdPort  + " by counting rising edges on the INT0 pin";
 		}
 
 		public override String SampleName()

@@ -13,13 +13,9 @@ namespace belnonor.componentImpl.PICMICROS
 
 		public override String Description()
 		{
-			String msg;
-
-			msg = "Increments " + device.StdPort  + " on low priority Timer0 interrupt, if a high priority " +
+			return "Increments " + device.StdPort  + " on low priority Timer0 interrupt, if a high priority " +
 			"interrupt on INT0 occurs during the"
 			+ "counting rising edges on the INT0 pin";
-
-			return msg;
 		}
 
 		public override String SampleName()

@@ -13,12 +13,8 @@ namespace belnonor.componentImpl.PICMICROS
 
 		public override String Description()
 		{
-			String msg;
-
-			msg = "Increments " + device.StdPort  + " by counting interrupts as the 16 bit timer0 overflows " +
+			return "Increments " + device.StdPort  + " by counting interrupts as the 16 bit timer0 overflows " +
 			"with a prescalor of 16. This gives aproximately 1 second increments at 4Mhz (1Mip)";
-
-			return msg;
 		}
 
 		public override String SampleName()

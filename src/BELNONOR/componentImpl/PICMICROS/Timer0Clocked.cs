@@ -13,12 +13,8 @@ namespace belnonor.componentImpl.PICMICROS
 
 		public override String Description()
 		{
-			String msg;
-
-			msg = "Increments " + device.StdPort  + " by clocking Timer0 with the internal clock with "+
+			return "Increments " + device.StdPort  + " by clocking Timer0 with the internal clock with "+
 			"a prescalor of 128";
-
-			return msg;
 		}
 
 		public override String SampleName()

@@ -13,11 +13,7 @@ namespace belnonor.componentImpl.PICMICROS
 
 		public override String Description()
 		{
-			String msg;
-
-			msg = "Increments " + device.StdPort  + " by counting interrupts as the timer0 overflows";
-
-			return msg;
+			return "Increments " + device.StdPort  + " by counting interrupts as the timer0 overflows";
 		}
 
 		public override String SampleName()

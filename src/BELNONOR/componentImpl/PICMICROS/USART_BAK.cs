@@ -472,9 +472,7 @@ namespace belnonor.componentImpl.PICMICROS
 
 		private bool StartBitDetected()
 		{
-			bool result;
-			result = !RSR[0];
-			return result;
+			return !RSR[0];
 		}
 
 		/// <summary>
@@ -517,9 +515,7 @@ namespace belnonor.componentImpl.PICMICROS
 
 		private bool isFramingError()
 		{
-			bool result;
-			result = !RSR[stopBit];
-			return result;
+			return !RSR[stopBit];
 		}
 
 		/// <summary>
