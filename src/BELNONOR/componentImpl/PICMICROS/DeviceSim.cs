@@ -788,10 +788,10 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 // Drops everything up to and including the first "]", so "[proj]main.asm" becomes
                 // "main.asm"; a "]" at position 0 is left in place.
-                int lastColon = name.IndexOf("]");
+                int bracket = name.IndexOf("]");
 
-                if (lastColon > 0)
-                    name = name.Substring((lastColon + 1));
+                if (bracket > 0)
+                    name = name.Substring((bracket + 1));
 
                 return name;
             }
