@@ -193,9 +193,7 @@ namespace belnonor.componentImpl.PICMICROS
 	{
 		get
 		{
-			int SSPADD = 0;
-			SSPADD = mySSPADD;
-			return SSPADD;
+			return mySSPADD;
 		}
 		set
 		{
