@@ -644,11 +644,11 @@ namespace belnonor.componentImpl.PICMICROS
     }
     switch(myState)
     {
-        case 0:
+        case SLAVE_BUS_IDLE:
             //'SLAVE_BUS_IDLE
             myBit = 0;
             break;
-        case 1:
+        case SLAVE_READ_ADDRESS_BYTE:
             //SLAVE_READ_ADDRESS_BYTE:
             
             if(slaveReadByte())
@@ -678,7 +678,7 @@ namespace belnonor.componentImpl.PICMICROS
                 }
             }
             break;
-        case 2:
+        case SLAVE_READ_BYTE:
             //SLAVE_READ_BYTE:
             //Reading subsequent byte from master.
             if(slaveReadByte())
@@ -690,7 +690,7 @@ namespace belnonor.componentImpl.PICMICROS
                 slaveAcknowledgeThen(SLAVE_READ_BYTE);
             }
             break;
-        case 3:
+        case SLAVE_WRITE_ACKNOWLEDGE_NEXT_FALLING_CLK:
             //SLAVE_WRITE_ACKNOWLEDGE_NEXT_FALLING_CLK:
             //We are acknowledging the last byte from the master.
             //Wait for the next falling clock and then assert our acknowledge.
@@ -700,7 +700,7 @@ namespace belnonor.componentImpl.PICMICROS
                 driveSDALow(true);
             }
             break;
-        case 4:
+        case SLAVE_WRITE_ACKNOWLEDGE_UNTIL_NEXT_FALLING_CLK:
             //SLAVE_WRITE_ACKNOWLEDGE_UNTIL_NEXT_FALLING_CLK:
             //We are asserting our acknowledge.  Modified to be a much more
             //lower level clock driven state machines
@@ -712,11 +712,11 @@ namespace belnonor.componentImpl.PICMICROS
                 //'stay/release clock control mode as needed
                 switch (myNextState)
                 {
-                    case 2:
+                    case SLAVE_READ_BYTE:
                         //SLAVE_READ_BYTE:
                         driveSDALow(false);
                         break;
-                    case 5:
+                    case SLAVE_WRITE_BYTE:
                         //SLAVE_WRITE_BYTE:
                         myCKPClockPolaritySelectBit = false;
                         //'SLAVE_WRITE_ACKNOWLEDGE_UNTIL_RELEASED
@@ -725,14 +725,14 @@ namespace belnonor.componentImpl.PICMICROS
                 }
             }
             break;
-        case 5:
+        case SLAVE_WRITE_BYTE:
             //SLAVE_WRITE_BYTE:
             if(Microsoft.VisualBasic.CompilerServices.Conversions.ToBoolean(slaveWriteByte()))
             {
                 slaveReadacknowledgeThen(SLAVE_WRITE_BYTE);
             }
             break;
-        case 6:
+        case SLAVE_WRITE_ACKNOWLEDGE_UNTIL_RELEASED:
             //SLAVE_WRITE_ACKNOWLEDGE_UNTIL_RELEASED:
             //We asserted acknowledge until the application
             //fields the interrupt and sets the control bit
@@ -746,7 +746,7 @@ namespace belnonor.componentImpl.PICMICROS
                 driveSDALow(!(Utilities.tstBit(mySSPSR, 7)));
             }
             break;
-        case 7:
+        case SLAVE_READ_ACK_ON_NEXT_RISING_CLK:
             if(isClockEdge())
             {
                 //This is the clock edge--sample the negative ACK
