@@ -770,30 +770,30 @@ namespace belnonor.componentImpl.PICMICROS
 
         private int opADDWF(ref picConsts.decodeInstruction decode)
         {
-            int nextPC; // Since many of the instructions are indistinugishable in terms
+            int fileAddress; // Since many of the instructions are indistinugishable in terms
             // of length of execution 2.0x it reduces program size to simply increment pc
             // and return numberofCmd;
 
             pc_reg = pc_reg + 1;
-            nextPC = calcRegister(decode.operand2);
+            fileAddress = calcRegister(decode.operand2);
 
-            int num1 = readRAM(nextPC);
+            int result = readRAM(fileAddress);
             // DC comes from the low nibbles alone: any sum above 15 sets a bit in 0xF0. Example:
             // W=0x0F, f=0x01 gives 0x10, so DC is set.
-            DC_ = ((w_reg & 15) + (num1 & 15) & 240) != 0;
-            num1 = num1 + w_reg;
+            DC_ = ((w_reg & 15) + (result & 15) & 240) != 0;
+            result = result + w_reg;
             // Carry is bit 8 of the unmasked sum, so it must be read before masking to 8 bits.
             // Example: 0xFF + 0x02 = 0x101, so C is set and the result is 0x01.
-            C_ = (num1 & 0x100) != 0;
-            num1 = num1 & 0xFF;
-            Z_ = num1 == 0; 
+            C_ = (result & 0x100) != 0;
+            result = result & 0xFF;
+            Z_ = result == 0; 
             if (decode.operand1 == 0)
             {
-                w_reg = num1;
+                w_reg = result;
             }
             else
             {
-                writeRAM(nextPC, num1);
+                writeRAM(fileAddress, result);
             }
             return 1; //nCommand = 1 cycle instruction
 
@@ -872,10 +872,10 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
             // If == 0 then w used
 
-            object binary = picNumeric.Dec2BinByte(readRAM(nextPC));
+            object binary = picNumeric.Dec2BinByte(readRAM(fileAddress));
             // The byte is rendered as eight binary digits and its two 4-character halves are
             // exchanged, then parsed back. This swaps the nibbles, so 0x3C becomes 0xC3. No flags
             // change.
@@ -888,7 +888,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, result);
+                writeRAM(fileAddress, result);
             }
             
 
@@ -930,9 +930,9 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
-            int value = readRAM(nextPC);
+            int value = readRAM(fileAddress);
             // The file register minus W, with the same borrow rule as SUBLW. Z is tested before
             // wrapping, so it is set only for an exact zero.
             DC_ = ((value & 0xf) - (w_reg & 0xf)) >= 0;
@@ -953,7 +953,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, value);
+                writeRAM(fileAddress, value);
             }
 
 
@@ -965,9 +965,9 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
-            int value = readRAM(nextPC);
+            int value = readRAM(fileAddress);
             value = value ^ w_reg;
             Z_ = value == 0;
             if (decode.operand1 == 0)
@@ -976,7 +976,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, value);
+                writeRAM(fileAddress, value);
             }
 
 
@@ -987,9 +987,9 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
-            int value = readRAM(nextPC);
+            int value = readRAM(fileAddress);
             value = value | w_reg;
             Z_ = value == 0;
             if (decode.operand1 == 0)
@@ -998,7 +998,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, value);
+                writeRAM(fileAddress, value);
             }
             
 
@@ -1009,9 +1009,9 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
-            int res = readRAM(nextPC) & w_reg;
+            int res = readRAM(fileAddress) & w_reg;
             Z_ = res == 0;
             if (decode.operand1 == 0)
             {
@@ -1019,7 +1019,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, res);
+                writeRAM(fileAddress, res);
             }
             
 
@@ -1042,19 +1042,19 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
             // complement f, destination w/f
-            int num1 = (255 ^ readRAM(nextPC));
-            Z_ = num1 == 0;
+            int result = (255 ^ readRAM(fileAddress));
+            Z_ = result == 0;
 
             if (decode.operand1 == 0)
             {
-                w_reg = num1;
+                w_reg = result;
             }
             else
             {
-                writeRAM(nextPC, num1);
+                writeRAM(fileAddress, result);
             }
 
             
@@ -1075,12 +1075,12 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBCF(ref picConsts.decodeInstruction decode)
         {
             pc_reg = pc_reg + 1;
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
             // Setting the bit and then subtracting its weight clears it whatever its previous
             // state. Example: 0x0F with bit 2 gives 0x0F - 4 = 0x0B.
-            int sum = (int)Math.Round((double)((short)(readRAM(nextPC) | (long)Math.Round(Math.Pow(2, (double)decode.operand1))) - Math.Pow(2, (double)decode.operand1)));
-            writeRAM(nextPC, sum);
+            int sum = (int)Math.Round((double)((short)(readRAM(fileAddress) | (long)Math.Round(Math.Pow(2, (double)decode.operand1))) - Math.Pow(2, (double)decode.operand1)));
+            writeRAM(fileAddress, sum);
 
             return 1; // 1 cycle instruction            
         }
@@ -1088,12 +1088,12 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBSF(ref picConsts.decodeInstruction decode)
         {
             pc_reg = pc_reg + 1;
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
 
             // operand1 is the bit number 0-7, so 2^operand1 is the bit mask.
-            int sum = (int)(readRAM(nextPC) | (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
-            writeRAM(nextPC, sum);
+            int sum = (int)(readRAM(fileAddress) | (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
+            writeRAM(fileAddress, sum);
             return 1; // 1 cycle instruction            
         }
 
@@ -1149,8 +1149,8 @@ namespace belnonor.componentImpl.PICMICROS
         private int opMOVF(ref picConsts.decodeInstruction decode)
         {
             pc_reg = pc_reg + 1;
-            int nextPC = calcRegister(decode.operand2);
-            int result = readRAM(nextPC);
+            int fileAddress = calcRegister(decode.operand2);
+            int result = readRAM(fileAddress);
             Z_ = result == 0;
             if (decode.operand1 == 0)
             {
@@ -1158,7 +1158,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, result);
+                writeRAM(fileAddress, result);
             }
 
             return 1; // 1 cycle instruction            
@@ -1168,10 +1168,10 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
             // If == 0 then w used
 
-            int result = readRAM(nextPC) + 1 & 0xFF;
+            int result = readRAM(fileAddress) + 1 & 0xFF;
 
             Z_ = result == 0;
 
@@ -1181,7 +1181,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, result);
+                writeRAM(fileAddress, result);
             }
 
 
@@ -1195,11 +1195,11 @@ namespace belnonor.componentImpl.PICMICROS
 
 
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
             // Decrementing 0 wraps to 255 instead of going negative. Z is set only when the result
             // is exactly 0.
-            int result = readRAM(nextPC) - 1;
+            int result = readRAM(fileAddress) - 1;
             // dont underflow
             if (result < 0)
             {result = 255;}
@@ -1211,7 +1211,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, result);
+                writeRAM(fileAddress, result);
             }
 
             
@@ -1221,10 +1221,10 @@ namespace belnonor.componentImpl.PICMICROS
         private int opINCFSZ(ref picConsts.decodeInstruction decode)
         {
             
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
             // If == 0 then w used
 
-            int result = readRAM(nextPC) + 1 & 0xFF;
+            int result = readRAM(fileAddress) + 1 & 0xFF;
 
             if (decode.operand1 == 0)
             {
@@ -1232,7 +1232,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, result);
+                writeRAM(fileAddress, result);
             }
 
             
@@ -1253,8 +1253,8 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBTFSC(ref picConsts.decodeInstruction decode)
         {
             
-            int nextPC = calcRegister(decode.operand2);
-            int result = (int)(readRAM(nextPC) & (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
+            int fileAddress = calcRegister(decode.operand2);
+            int result = (int)(readRAM(fileAddress) & (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
             // If the tested bit is clear, the next word is skipped. The skip costs a second cycle
             // so that timing against the time-base stays right.
             if (result == 0)
@@ -1276,9 +1276,9 @@ namespace belnonor.componentImpl.PICMICROS
         private int opBTFSS(ref picConsts.decodeInstruction decode)
         {
             
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
-            int result = (int)(readRAM(nextPC) & (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
+            int result = (int)(readRAM(fileAddress) & (long)Math.Round(Math.Pow(2, (double)decode.operand1)));
 
             // A clear bit does not skip. A set bit skips the next instruction and takes two
             // cycles.
@@ -1303,9 +1303,9 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
-            int value = readRAM(nextPC);
+            int value = readRAM(fileAddress);
             // The shift moves bit 7 into bit 8, where it becomes the new carry. The old carry
             // fills bit 0.
             value = value << 1;
@@ -1322,7 +1322,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, value & 255);
+                writeRAM(fileAddress, value & 255);
             }
 
 
@@ -1333,9 +1333,9 @@ namespace belnonor.componentImpl.PICMICROS
         {
             pc_reg = pc_reg + 1;
 
-            int nextPC = calcRegister(decode.operand2);
+            int fileAddress = calcRegister(decode.operand2);
 
-            int value = readRAM(nextPC);
+            int value = readRAM(fileAddress);
             if (C_)
             {
                 // The old carry enters as bit 8 so that the right shift brings it into bit 7. Bit
@@ -1352,7 +1352,7 @@ namespace belnonor.componentImpl.PICMICROS
             }
             else
             {
-                writeRAM(nextPC, value);
+                writeRAM(fileAddress, value);
             }
 
 
