@@ -553,14 +553,14 @@ namespace belnonor.componentImpl.PICMICROS
 
         private void printTrace()
         {
-            int num = this.myTracePos;
+            int pos = this.myTracePos;
             int num2 = this.myTraceLength;
             for (int i = 0; i <= num2; i++)
             {
-                num--;
-                if (num < 0)
+                pos--;
+                if (pos < 0)
                 {
-                    num += this.myTraceFifo.Length;
+                    pos += this.myTraceFifo.Length;
                 }
             }
         }
@@ -623,19 +623,19 @@ namespace belnonor.componentImpl.PICMICROS
 
         public int getRAM(int address)
         {
-            int num;
+            int value;
             try
             {
-                num = this.readRAM(address);
+                value = this.readRAM(address);
             }
             catch (Exception exception1)
             {
                 ProjectData.SetProjectError(exception1);
                 Exception exception = exception1;
-                num = -1;
+                value = -1;
                 ProjectData.ClearProjectError();
             }
-            return num;
+            return value;
         }
 
         public void getRAM(int start, int len, byte[] readIntoMe)
@@ -643,14 +643,14 @@ namespace belnonor.componentImpl.PICMICROS
             int num2 = len - 1;
             for (int i = 0; i <= num2; i++)
             {
-                int num = start + i;
-                if (num > this.ramSize_)
+                int address = start + i;
+                if (address > this.ramSize_)
                 {
                     readIntoMe[i] = 0;
                 }
                 else
                 {
-                    readIntoMe[i] = (byte) (this.readRAM(num) & 0xff);
+                    readIntoMe[i] = (byte) (this.readRAM(address) & 0xff);
                 }
             }
         }

@@ -39,7 +39,7 @@ namespace belnonor.componentImpl.PICMICROS
 
         public int read(int address)
         {
-            int num;
+            int value;
             if (address == this.tris_regAddr)
             {
                 return (this.tris_reg & 0xff);
@@ -49,23 +49,23 @@ namespace belnonor.componentImpl.PICMICROS
                 // Input pins (TRIS bit set) read the live pin level, output pins (TRIS bit clear)
                 // read back the latch, masked to 8 bits. Example: tris 0xF0, pins 0xA5, latch 0x3C
                 // gives 0xA0 | 0x0C = 0xAC.
-                num = ((this.tris_reg & picMod.readPortBits(ref this.pins)) | (this.latch_reg & (this.tris_reg ^ 0xff))) & 0xff;
+                value = ((this.tris_reg & picMod.readPortBits(ref this.pins)) | (this.latch_reg & (this.tris_reg ^ 0xff))) & 0xff;
             }
             else
             {
                 // Any address other than TRIS or PORT, including the latch address, returns the
                 // raw latch value.
-                num = this.latch_reg;
+                value = this.latch_reg;
             }
-            return num;
+            return value;
         }
 
         public void ClearTrisBit(int bit)
         {
-            int num = 1 << bit;
+            int mask = 1 << bit;
             // OR then XOR with the mask clears only this bit, turning one pin into an output
             // without touching the rest.
-            this.tris_reg = (this.tris_reg | num) ^ num;
+            this.tris_reg = (this.tris_reg | mask) ^ mask;
             // Direction is pushed to the pins before the latch is driven, so the newly made output
             // carries the current latch value.
             picMod.writeTRISPortBits(ref this.pins, ref this.tris_reg, ref this.latch_reg, ref this.parent);

@@ -46,7 +46,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
 
     public int read(int address)
     {
-      int num = 0;
+      int value = 0;
       switch (address)
       {
         // Left-justified: ADRESH holds the top 8 of the 10 bits. Right-justified: it holds the top
@@ -54,26 +54,26 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
         case 30:
           if (this.rightJustified)
           {
-            num = this.sample >> 8 & (int) byte.MaxValue;
+            value = this.sample >> 8 & (int) byte.MaxValue;
             break;
           }
-          num = this.sample >> 2 & (int) byte.MaxValue;
+          value = this.sample >> 2 & (int) byte.MaxValue;
           break;
         case 31:
-          num = this.ADCON0;
+          value = this.ADCON0;
           break;
         case 158:
           if (this.rightJustified)
           {
-            num = this.sample & (int) byte.MaxValue;
+            value = this.sample & (int) byte.MaxValue;
             break;
           }
           // Left-justified: the low byte holds the bottom 2 bits in bits 7..6. Example: sample
           // 0x3FF gives 0xC0.
-          num = this.sample << 6 & (int) byte.MaxValue;
+          value = this.sample << 6 & (int) byte.MaxValue;
           break;
       }
-      return num;
+      return value;
     }
 
     public void write(int address, int value)
@@ -92,26 +92,26 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
     {
       get
       {
-        int num = this.channel < 0 ? 0 : this.channel << 2;
+        int value = this.channel < 0 ? 0 : this.channel << 2;
         if (this.myEnabled)
-          ++num;
+          ++value;
         if (this.rightJustified)
-          num += (int) sbyte.MaxValue + 1;
+          value += (int) sbyte.MaxValue + 1;
         if (this.useVREF)
-          num += 64;
-        return num;
+          value += 64;
+        return value;
       }
       set
       {
         this.rightJustified = (value & 128) != 0;
         this.useVREF = (value & 64) != 0;
         // Bits 3..2 select the channel (0..3). This index must be within the pin array.
-        int num = value >> 2 & 3;
+        int newChannel = value >> 2 & 3;
         // The previous pin is released before switching channel, so it is not left as a sink.
-        if (num != this.channel && this.mySamplingPin != null)
+        if (newChannel != this.channel && this.mySamplingPin != null)
           this.mySamplingPin.UnRegisterAsVoltageSink((IopenBELNONORInterface) this.parent);
-        this.channel = num;
-        this.mySamplingPin = this.myADCPins[num];
+        this.channel = newChannel;
+        this.mySamplingPin = this.myADCPins[newChannel];
         this.myEnabled = (value & 1) != 0;
         if (this.mySamplingPin != null)
         {

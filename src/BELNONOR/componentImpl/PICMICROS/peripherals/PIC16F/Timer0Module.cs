@@ -161,7 +161,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
     /// </summary>
     public int read(int address)
     {
-      int num = 0;
+      int value = 0;
       if (!counterMode)
         doCount();
       switch (address)
@@ -170,14 +170,14 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
         case 257:
           // myCounter holds raw cycles that include the prescaler, so shifting by the prescaler
           // exponent gives the visible 8-bit count.
-          num = (myCounter >> myPreScalorShifter) & 0xff;
+          value = (myCounter >> myPreScalorShifter) & 0xff;
           break;
         case 129:
         case 385:
-          num = T0CON_Reg;
+          value = T0CON_Reg;
           break;
       }
-      return num;
+      return value;
     }
 
     public void write(int address, int value)
@@ -208,16 +208,16 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
     /// </summary>
     private void doCount()
     {
-      int num1 = (int) cpu.getClockCount() - myPreviousClocks;
+      int clocks = (int) cpu.getClockCount() - myPreviousClocks;
 
             if (myInhibit>0)
             {
-                num1 = num1 - myInhibit;
+                clocks = clocks - myInhibit;
                 myInhibit = 0;
             }
 
       myPreviousClocks = (int) cpu.getClockCount();
-            myCounter = myCounter + num1;
+            myCounter = myCounter + clocks;
             if (myCounter < 0)
             {
                 myCounter = 0;
