@@ -60,10 +60,10 @@ namespace belnonor.componentImpl.PICMICROS {
 			}
 
 			// test if comment or space
-			string car = Strings.Left(label, 1);
+			string firstChar = Strings.Left(label, 1);
 			// After the cut, a leading space, tab or semicolon means the line held no label.
-			if (Operators.CompareString(car, " ", true) == 0 || Operators.CompareString(car, "\t", true) == 0 ||
-				Operators.CompareString(car, ";", true) == 0) {
+			if (Operators.CompareString(firstChar, " ", true) == 0 || Operators.CompareString(firstChar, "\t", true) == 0 ||
+				Operators.CompareString(firstChar, ";", true) == 0) {
 				return "";
 			} else {
 				return label;
