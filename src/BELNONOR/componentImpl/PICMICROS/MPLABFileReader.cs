@@ -46,11 +46,11 @@ namespace belnonor.componentImpl.PICMICROS
         private static ArrayList decode(string b64)
         {
             MemoryStream ms = new MemoryStream(Convert.FromBase64String(b64));
-            GZipStream compressor = new GZipStream(ms, CompressionMode.Decompress);
+            GZipStream decompressor = new GZipStream(ms, CompressionMode.Decompress);
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SystemTypesBinder();
-            ArrayList a = (ArrayList)formatter.Deserialize(compressor);
-            compressor.Close();
+            ArrayList a = (ArrayList)formatter.Deserialize(decompressor);
+            decompressor.Close();
             ms.Close();
             return a;
         }
