@@ -427,17 +427,17 @@ namespace belnonor.componentImpl.PICMICROS
         /// Returns one entry per requested pin in the same order; entries stay null when the
         /// interface is null or has no pin at that number.
         /// </summary>
-        public IOpenBELNONORVoltage[] MapPortDirect(IopenBELNONORPortInterface interface_Renamed, Int32[] pins)
+        public IOpenBELNONORVoltage[] MapPortDirect(IopenBELNONORPortInterface portInterface, Int32[] pins)
         {
             IOpenBELNONORVoltage[] ret = new IOpenBELNONORVoltage[pins.Length];
-            if (interface_Renamed != null)
+            if (portInterface != null)
             {
                 int i;
                 for (i = 0; i <= pins.Length - 1; i++)
                 {
-                    if (interface_Renamed.getPin(pins[i]) != null)
+                    if (portInterface.getPin(pins[i]) != null)
                     {
-                        ret[i] = (IOpenBELNONORVoltage)interface_Renamed.getPin(pins[i]);
+                        ret[i] = (IOpenBELNONORVoltage)portInterface.getPin(pins[i]);
                     }
                 }
             }

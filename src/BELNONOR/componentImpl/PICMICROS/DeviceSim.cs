@@ -495,7 +495,7 @@ namespace belnonor.componentImpl.PICMICROS
         /// Returns one voltage per requested pin in the same order; a pin the interface does not
         /// have is left null, so callers must allow null entries.
         /// </summary>
-        private IOpenBELNONORVoltage[] MapPort(ref IopenBELNONORPortInterface interface_Renamed, params object[] pins)
+        private IOpenBELNONORVoltage[] MapPort(ref IopenBELNONORPortInterface portInterface, params object[] pins)
         {
             var mapped = new IOpenBELNONORVoltage[(Information.UBound(pins, 1) + 1)];
             int i;
@@ -505,9 +505,9 @@ namespace belnonor.componentImpl.PICMICROS
                 for (I = 0; I <= loopTo; I++)
                 {
                     i = I;
-                    if (interface_Renamed.getPin(Conversions.ToInteger(pins[i])) != null)
+                    if (portInterface.getPin(Conversions.ToInteger(pins[i])) != null)
                     {
-                        mapped[i] = interface_Renamed.getPin(Conversions.ToInteger(pins[i]));
+                        mapped[i] = portInterface.getPin(Conversions.ToInteger(pins[i]));
                     }
                 }
             }

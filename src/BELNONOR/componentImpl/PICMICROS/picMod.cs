@@ -310,22 +310,22 @@ namespace belnonor.componentImpl.PICMICROS
             }
         }
 
-        public static IOpenBELNONORVoltage[] MapPort(IopenBELNONORPortInterface interface_Renamed, params object[] pins)
+        public static IOpenBELNONORVoltage[] MapPort(IopenBELNONORPortInterface portInterface, params object[] pins)
         {
             // The result always has one slot per requested pin and keeps the order of pins. Pins
             // the interface cannot supply stay null.
             IOpenBELNONORVoltage[] vPort = new IOpenBELNONORVoltage[(Information.UBound((System.Array)pins, 1) + 1)];
 
             // With no interface, every slot of the array stays null.
-            if ((interface_Renamed != null))
+            if ((portInterface != null))
             {
 
                 Int32 upperBound = Information.UBound((System.Array)pins, 1);
                 for (short ii = 0; ii <= upperBound; ii = (short)(ii + 1))
                 {
-                    if ((interface_Renamed.getPin(Conversions.ToInteger(pins[ii])) != null))
+                    if ((portInterface.getPin(Conversions.ToInteger(pins[ii])) != null))
                     {
-                        vPort[ii] = interface_Renamed.getPin(Conversions.ToInteger(pins[ii]));
+                        vPort[ii] = portInterface.getPin(Conversions.ToInteger(pins[ii]));
                     }
                 }
             }
