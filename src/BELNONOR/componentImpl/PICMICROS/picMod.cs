@@ -343,24 +343,24 @@ namespace belnonor.componentImpl.PICMICROS
             // least 8 entries.
             for (short i = 4; i <= 7; i = (short)(i + 1))
             {
-                IOpenBELNONORVoltage workingValue = pins[i];
-                if ((workingValue != null))
+                IOpenBELNONORVoltage pin = pins[i];
+                if ((pin != null))
                 {
                     // A pin only counts when this parent is registered as a sink for its voltage.
-                    if ((workingValue.isARegisteredVoltageSink(parent)))
+                    if ((pin.isARegisteredVoltageSink(parent)))
                     {
                         // With pull-ups on, any pin that is not driven low (including floating)
                         // reads as 1. Without them, a pin must be actively high.
                         if ((pullup))
                         {
-                            if ((!workingValue.isLow()))
+                            if ((!pin.isLow()))
                             {
                                 returnValue = returnValue + portBase;
                             }
                         }
                         else
                         {
-                            if ((workingValue.isHigh()))
+                            if ((pin.isHigh()))
                             {
                                 returnValue = returnValue + portBase;
                             }
