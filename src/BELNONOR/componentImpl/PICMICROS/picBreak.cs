@@ -135,37 +135,37 @@ namespace belnonor.componentImpl.PICMICROS
             // first match wins.
             foreach (picBreakpoint myBreakpoint in myBreakSRC)
             {
-                var _picBreakpoint = new picBreakpoint();
-                int _myOffset = 0;
+                var tracked = new picBreakpoint();
+                int offset = 0;
                 do
                 {
                     // Clamped at 1, so address 0 is never searched.
-                    int _ = Math.Max(1, myBreakpoint.programCounter - _myOffset);
-                    if (myBreakpoint.HEX_Renamed == rom.get_instruction(_))
+                    int address = Math.Max(1, myBreakpoint.programCounter - offset);
+                    if (myBreakpoint.HEX_Renamed == rom.get_instruction(address))
                     {
-                        _picBreakpoint.programCounter = _;
-                        _picBreakpoint.SourceLine = rom[_];
+                        tracked.programCounter = address;
+                        tracked.SourceLine = rom[address];
 
                         // Key clashes throw here and break the whole rebuild; a breakpoint with no
                         // match within 10 addresses is dropped.
-                        myBreakpointsPC.Add(_picBreakpoint, Conversions.ToString(_picBreakpoint.programCounter), null, default);
-                        myBreakpointsSRC.Add(_picBreakpoint, Conversions.ToString(_picBreakpoint.SourceLine), null, default);
+                        myBreakpointsPC.Add(tracked, Conversions.ToString(tracked.programCounter), null, default);
+                        myBreakpointsSRC.Add(tracked, Conversions.ToString(tracked.SourceLine), null, default);
                         break;
                     }
 
-                    _ = Math.Min(rom.Size, myBreakpoint.programCounter + _myOffset);
-                    if (myBreakpoint.HEX_Renamed == rom.get_instruction(_))
+                    address = Math.Min(rom.Size, myBreakpoint.programCounter + offset);
+                    if (myBreakpoint.HEX_Renamed == rom.get_instruction(address))
                     {
-                        _picBreakpoint.programCounter = _;
-                        _picBreakpoint.SourceLine = rom[_];
+                        tracked.programCounter = address;
+                        tracked.SourceLine = rom[address];
 
-                        myBreakpointsPC.Add(_picBreakpoint, Conversions.ToString(_picBreakpoint.programCounter), null, default);
-                        myBreakpointsSRC.Add(_picBreakpoint, Conversions.ToString(_picBreakpoint.SourceLine), null, default);
+                        myBreakpointsPC.Add(tracked, Conversions.ToString(tracked.programCounter), null, default);
+                        myBreakpointsSRC.Add(tracked, Conversions.ToString(tracked.SourceLine), null, default);
                         break;
                     }
 
-                    _myOffset = _myOffset + 1;
-                } while (_myOffset <= 10);
+                    offset = offset + 1;
+                } while (offset <= 10);
             }
 
             // Swapped only after all are placed, so the old sets stay valid while searching.

@@ -106,8 +106,8 @@ namespace belnonor.componentImpl.PICMICROS
             }
 
             myEEPROM = new int[Size + 1];
-            int _ = Information.UBound(myEEPROM, 1);
-            for (int i = 0; i <= _; i++)
+            int last = Information.UBound(myEEPROM, 1);
+            for (int i = 0; i <= last; i++)
                 myEEPROM[i] = 0xff;
         }
 
