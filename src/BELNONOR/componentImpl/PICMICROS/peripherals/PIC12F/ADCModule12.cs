@@ -109,7 +109,7 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
         int newChannel = value >> 2 & 3;
         // The previous pin is released before switching channel, so it is not left as a sink.
         if (newChannel != this.channel && this.mySamplingPin != null)
-          this.mySamplingPin.UnRegisterAsVoltageSink((IopenBELNONORInterface) this.parent);
+          this.mySamplingPin.UnRegisterAsVoltageSink(this.parent);
         this.channel = newChannel;
         this.mySamplingPin = this.myADCPins[newChannel];
         this.myEnabled = (value & 1) != 0;
@@ -117,11 +117,11 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC12F
         {
           if (this.myEnabled)
           {
-            if (!this.mySamplingPin.isARegisteredVoltageSink((IopenBELNONORInterface) this.parent))
-              this.mySamplingPin.RegisterAsVoltageSink((IopenBELNONORInterface) this.parent);
+            if (!this.mySamplingPin.isARegisteredVoltageSink(this.parent))
+              this.mySamplingPin.RegisterAsVoltageSink(this.parent);
           }
-          else if (this.mySamplingPin.isARegisteredVoltageSink((IopenBELNONORInterface) this.parent))
-            this.mySamplingPin.UnRegisterAsVoltageSink((IopenBELNONORInterface) this.parent);
+          else if (this.mySamplingPin.isARegisteredVoltageSink(this.parent))
+            this.mySamplingPin.UnRegisterAsVoltageSink(this.parent);
         }
         // The sample is taken and flagged as complete at once, in the same write that sets GO.
         if ((value & 2) == 0)

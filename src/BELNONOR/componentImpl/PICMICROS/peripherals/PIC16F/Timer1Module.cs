@@ -299,19 +299,19 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
         // at the same time. An existing registration of the wanted kind is kept unchanged.
         if (drivenByCCP1)
         {
-          if (this.CCP1.isARegisteredVoltageSource((IopenBELNONORInterface) this.myParent))
-            this.CCP1.UnRegisterAsVoltageSource((IopenBELNONORInterface) this.myParent);
-          if (this.CCP1.isARegisteredVoltageSink((IopenBELNONORInterface) this.myParent))
+          if (this.CCP1.isARegisteredVoltageSource(this.myParent))
+            this.CCP1.UnRegisterAsVoltageSource(this.myParent);
+          if (this.CCP1.isARegisteredVoltageSink(this.myParent))
             return;
-          this.CCP1.RegisterAsVoltageSink((IopenBELNONORInterface) this.myParent);
+          this.CCP1.RegisterAsVoltageSink(this.myParent);
         }
         else
         {
-          if (this.CCP1.isARegisteredVoltageSink((IopenBELNONORInterface) this.myParent))
-            this.CCP1.UnRegisterAsVoltageSink((IopenBELNONORInterface) this.myParent);
-          if (this.CCP1.isARegisteredVoltageSource((IopenBELNONORInterface) this.myParent))
+          if (this.CCP1.isARegisteredVoltageSink(this.myParent))
+            this.CCP1.UnRegisterAsVoltageSink(this.myParent);
+          if (this.CCP1.isARegisteredVoltageSource(this.myParent))
             return;
-          this.CCP1.RegisterAsVoltageSource((IopenBELNONORInterface) this.myParent, ccp1Voltage);
+          this.CCP1.RegisterAsVoltageSource(this.myParent, ccp1Voltage);
         }
       }
     }
@@ -384,19 +384,19 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
         }
         if (drivenByCCP2)
         {
-          if (this.CCP2.isARegisteredVoltageSource((IopenBELNONORInterface) this.myParent))
-            this.CCP2.UnRegisterAsVoltageSource((IopenBELNONORInterface) this.myParent);
-          if (this.CCP2.isARegisteredVoltageSink((IopenBELNONORInterface) this.myParent))
+          if (this.CCP2.isARegisteredVoltageSource(this.myParent))
+            this.CCP2.UnRegisterAsVoltageSource(this.myParent);
+          if (this.CCP2.isARegisteredVoltageSink(this.myParent))
             return;
-          this.CCP2.RegisterAsVoltageSink((IopenBELNONORInterface) this.myParent);
+          this.CCP2.RegisterAsVoltageSink(this.myParent);
         }
         else
         {
-          if (this.CCP2.isARegisteredVoltageSink((IopenBELNONORInterface) this.myParent))
-            this.CCP2.UnRegisterAsVoltageSink((IopenBELNONORInterface) this.myParent);
-          if (this.CCP2.isARegisteredVoltageSource((IopenBELNONORInterface) this.myParent))
+          if (this.CCP2.isARegisteredVoltageSink(this.myParent))
+            this.CCP2.UnRegisterAsVoltageSink(this.myParent);
+          if (this.CCP2.isARegisteredVoltageSource(this.myParent))
             return;
-          this.CCP2.RegisterAsVoltageSource((IopenBELNONORInterface) this.myParent, ccp2Voltage);
+          this.CCP2.RegisterAsVoltageSource(this.myParent, ccp2Voltage);
         }
       }
     }
