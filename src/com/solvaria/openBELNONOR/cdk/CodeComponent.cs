@@ -30,7 +30,7 @@ namespace com.solvaria.openBELNONOR.cdk {
                 {
             
                     // Kept as the project path and later passed to the EEPROM store.
-                    afs = projectPath;
+                    myProjectPath = projectPath;
                 }
                 /// <summary>
                 /// Base64 image data kept as a constant and not referenced by the code here.
@@ -395,7 +395,7 @@ namespace com.solvaria.openBELNONOR.cdk {
 
 
                      public override ByteDataStore getEEPROM() {
-                         return new EEPROMStoreImpl(ptyEEPROM_AVR, MASK_BIT_9, true, afs);
+                         return new EEPROMStoreImpl(ptyEEPROM_AVR, MASK_BIT_9, true, myProjectPath);
                      }
                      public override string getDeviceName() {
                          return "CodeComponent";

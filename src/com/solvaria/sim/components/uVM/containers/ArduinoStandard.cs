@@ -20,7 +20,7 @@ namespace com.solvaria.sim.components.uVM.containers
 	[ComVisibleAttribute(true)]
 	public class ArduinoStandard : uVM
 	{		
-		protected string afs, aft;
+		protected string myProjectPath, aft;
 		private bool initialised = false;
 		private bool myOn = false;
 		private string myColor = "red";
@@ -37,7 +37,7 @@ namespace com.solvaria.sim.components.uVM.containers
             // With no package supplied the board falls back to the UNO pinout, so every later pin
             // lookup always has a package to map through.
             if (_package == null) _package = new ArduinoUNOEmPackage(_solutionInfo);
-			afs = projectPath;
+			myProjectPath = projectPath;
 		}
 
 	    public override void Dipose()
@@ -85,7 +85,7 @@ namespace com.solvaria.sim.components.uVM.containers
 		    }
 		    else
 		    {
-		        return new EEPROMStoreImpl(ptyEEPROM_AVR, int.Parse(ptyEEPROMSize.Value), true, afs);
+		        return new EEPROMStoreImpl(ptyEEPROM_AVR, int.Parse(ptyEEPROMSize.Value), true, myProjectPath);
 		    }
 		}
 
