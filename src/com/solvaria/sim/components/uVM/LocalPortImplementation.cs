@@ -299,19 +299,19 @@ namespace com.solvaria.sim.components.uVM{
 		/// Arguments go into shared fields that Step reads, so only one request can be outstanding
 		/// at a time.
 		/// </summary>
-		private void  waitForStep(int command, int value_Renamed, bool boolValue, int PinId, bool forceTris){
+		private void  waitForStep(int command, int value, bool boolValue, int PinId, bool forceTris){
 			myCommand = command;
 			ArgValueBool = boolValue;
-			ArgValueInt = value_Renamed;
+			ArgValueInt = value;
 			ArgForceTris = forceTris;
 			ArgPinId = PinId;
 			waitForStep();
         }
 
-		private void  waitForStep(int command, int value_Renamed, bool boolValue, int[] PinId, bool forceTris){
+		private void  waitForStep(int command, int value, bool boolValue, int[] PinId, bool forceTris){
 			myCommand = command;
 			ArgValueBool = boolValue;
-			ArgValueInt = value_Renamed;
+			ArgValueInt = value;
 			ArgForceTris = forceTris;
 			ArgPinIds = PinId;
 			waitForStep();
@@ -321,9 +321,9 @@ namespace com.solvaria.sim.components.uVM{
 		/// The latch is always updated, even for an unwired pin, so later reads of that pin still
 		/// return what was written.
 		/// </summary>
-		private void  doSetPin(int pin, bool value_Renamed, bool forceTris){
+		private void  doSetPin(int pin, bool value, bool forceTris){
 		
-			myPortLatch[pin] = value_Renamed;
+			myPortLatch[pin] = value;
 
 			if(myPortPins[pin] != null){			
                 // forceTris turns an input into an output by moving this chip from sink to source,
@@ -332,14 +332,14 @@ namespace com.solvaria.sim.components.uVM{
                 {
 					// unregister as a sink and then register as a Source
 					myPortPins[pin].UnRegisterAsVoltageSink(this.myParent);
-					myPortPins[pin].RegisterAsVoltageSource(this.myParent, getVoltageFromBoolean(value_Renamed));
+					myPortPins[pin].RegisterAsVoltageSource(this.myParent, getVoltageFromBoolean(value));
 				}
 				else{
-					if(value_Renamed){
-						myPortPins[pin].BooleanVoltage = value_Renamed;
+					if(value){
+						myPortPins[pin].BooleanVoltage = value;
 					}
 					else{
-						myPortPins[pin].BooleanVoltage = value_Renamed;
+						myPortPins[pin].BooleanVoltage = value;
 					}						                   
 				}
 			}
@@ -418,9 +418,9 @@ namespace com.solvaria.sim.components.uVM{
 			}
 		}
 
-		private double getVoltageFromBoolean(bool value_Renamed){
+		private double getVoltageFromBoolean(bool value){
 			
-			if(value_Renamed){
+			if(value){
 				return 1.0;
 			}else{
 				return 0.0;
@@ -494,12 +494,12 @@ namespace com.solvaria.sim.components.uVM{
 			}
         }
 
-		public virtual void setPin(bool value_Renamed, int pinId){
-			waitForStep(INSTRUCTION_SETPIN,INTARG_UNUSED,value_Renamed,pinId,true);
+		public virtual void setPin(bool value, int pinId){
+			waitForStep(INSTRUCTION_SETPIN,INTARG_UNUSED,value,pinId,true);
 		}
 
-        public virtual void setPort(bool value_Renamed, int[] portPinId){
-			waitForStep(INSTRUCTION_SETPINS,INTARG_UNUSED,value_Renamed,portPinId,true);
+        public virtual void setPort(bool value, int[] portPinId){
+			waitForStep(INSTRUCTION_SETPINS,INTARG_UNUSED,value,portPinId,true);
 		}
 
 		public virtual bool getPin(int pinId){
@@ -507,8 +507,8 @@ namespace com.solvaria.sim.components.uVM{
 			return booleanReturn;
 		}
 
-		public virtual void setOutputPin(bool value_Renamed, int pinId){		
-			waitForStep(INSTRUCTION_SETPIN,INTARG_UNUSED,value_Renamed,pinId,false);
+		public virtual void setOutputPin(bool value, int pinId){		
+			waitForStep(INSTRUCTION_SETPIN,INTARG_UNUSED,value,pinId,false);
 		}
 
 		public virtual bool getInputPin(int pinId){

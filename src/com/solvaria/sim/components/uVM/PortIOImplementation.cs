@@ -39,7 +39,7 @@ namespace com.solvaria.sim.components.uVM
 		/// <summary>
 		/// Properties are accepted and ignored.
 		/// </summary>
-		public override void setProperty(int property, int value_Renamed)
+		public override void setProperty(int property, int value)
 		{
 		}
 
@@ -97,10 +97,10 @@ namespace com.solvaria.sim.components.uVM
 			return this.myPorts[portId].PortLowerBCD;
 		}
 
-		public override void setPin(bool value_Renamed, int pinId, int portId)
+		public override void setPin(bool value, int pinId, int portId)
 		{
 
-			this.myPorts[portId].setPin(value_Renamed, pinId);
+			this.myPorts[portId].setPin(value, pinId);
 		}
 
 		public override bool getPin(int pinId, int portId)
@@ -108,9 +108,9 @@ namespace com.solvaria.sim.components.uVM
 			return this.myPorts[portId].getPin(pinId);
 		}
 
-		public override void setOutputPin(bool value_Renamed, int pinId, int portId)
+		public override void setOutputPin(bool value, int pinId, int portId)
 		{
-			this.myPorts[portId].setOutputPin(value_Renamed, pinId);
+			this.myPorts[portId].setOutputPin(value, pinId);
 		}
 
 		public override bool getInputPin(int pinId, int portId)
