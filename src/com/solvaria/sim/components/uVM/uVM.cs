@@ -535,22 +535,22 @@ namespace com.solvaria.sim.components.uVM{
 				_initialised = true;
 
 			} else {			
-				string worldName = getDeviceName(); 
-				if (worldName.StartsWith("SpitFire")
-				    || worldName.StartsWith("Waveduino")
-				    || worldName.StartsWith("ALRITOR")
-				    ||	worldName.StartsWith("BelnonorDUO")
-				    ||	worldName.StartsWith("Belnonor4PI")
-				    ||	worldName.StartsWith("V18")
-				    ||	worldName.StartsWith("GrapeVine")
-				    ||	worldName.StartsWith("Boogie")
-				    || worldName.StartsWith("Droidino")
-				    || worldName.StartsWith("Arduino")
+				string deviceName = getDeviceName(); 
+				if (deviceName.StartsWith("SpitFire")
+				    || deviceName.StartsWith("Waveduino")
+				    || deviceName.StartsWith("ALRITOR")
+				    ||	deviceName.StartsWith("BelnonorDUO")
+				    ||	deviceName.StartsWith("Belnonor4PI")
+				    ||	deviceName.StartsWith("V18")
+				    ||	deviceName.StartsWith("GrapeVine")
+				    ||	deviceName.StartsWith("Boogie")
+				    || deviceName.StartsWith("Droidino")
+				    || deviceName.StartsWith("Arduino")
 				    ){	
-					string groupContent = PlatformToolkit.GetStringResource(worldName);
+					string groupContent = PlatformToolkit.GetStringResource(deviceName);
 					myGroup = scene.createGroup(groupContent);
-				} else if (worldName.StartsWith("VZ-NANO")) {								
-					string groupContent = PlatformToolkit.GetStringResource(worldName);
+				} else if (deviceName.StartsWith("VZ-NANO")) {								
+					string groupContent = PlatformToolkit.GetStringResource(deviceName);
 					bool useSevenSeg = true;
 					int vzControlStrip = 30;
 					myGroup = scene.createGroup(groupContent);
@@ -566,9 +566,9 @@ namespace com.solvaria.sim.components.uVM{
 				} else {
 					string svgFile = SVGFile;
 					if (myDevModeIsVisij) {
-						worldName += "-visij";
+						deviceName += "-visij";
 					}
-					myGroup = scene.createGroup(svgFile + ".svg", worldName);
+					myGroup = scene.createGroup(svgFile + ".svg", deviceName);
 				}
 				scene.SetActiveGraphic(myGroup);
 			}
