@@ -39,9 +39,8 @@ namespace com.solvaria.sim.components.uVM
 		/// </summary>
 		public virtual PulseTrainGen createPulseTrainGenerator(int implementation)
 		{
-			PulseTrainGenAPTImpl ret = new PulseTrainGenAPTImpl(this,
+			return new PulseTrainGenAPTImpl(this,
 				getPinVoltages(Footprint.getPinMap(config.PulsePins)), implementation, _PeripheralList);
-			return ret;
 		}
 
 		/// <summary>
@@ -49,9 +48,8 @@ namespace com.solvaria.sim.components.uVM
 		/// </summary>
 		public virtual MultiServoController createMultiServoController()
 		{
-			MultiServoController ret = new MultiServoControllerImpl(this,
+			return new MultiServoControllerImpl(this,
 				getPinVoltages(Footprint.getPinMap(config.ServoSignalPins)), MaxServoValue, _PeripheralList);
-			return ret;
 		}
 
 		/// <summary>

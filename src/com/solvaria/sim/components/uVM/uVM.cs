@@ -798,9 +798,8 @@ namespace com.solvaria.sim.components.uVM{
 
 		
 		public virtual com.lornedex.apt.PeriodicTimer createPeriodicTimer(TimerListener listener,int delayms, int priority) {
-			com.lornedex.apt.PeriodicTimer ret = new PeriodicTimerPeripheral(listener,
-				getEventListener(),delayms, priority, _PeripheralList);		
-			return ret;
+			return new PeriodicTimerPeripheral(listener,
+				getEventListener(),delayms, priority, _PeripheralList);
 		}
 		
 		private TonePlayer getMatchingTonePlayer(int channel) {
