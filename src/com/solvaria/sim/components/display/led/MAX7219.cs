@@ -347,7 +347,7 @@ namespace com.solvaria.sim.components.display.led
         /// has no DIN pin of its own, so each device in a cascade passes its data on by one 16-bit
         /// frame.
         /// </summary>
-        public bool DOUTBit { get { bool r = ((shiftRegister>>16)&1)==1;  return r; } }
+        public bool DOUTBit { get { return ((shiftRegister>>16)&1)==1; } }
 
         public void writeRegister(int address, int value)
         {
