@@ -63,7 +63,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
             if (myADCPin == null) return 0;
             else if (channels != null && channels.ContainsKey(myADCPin))
             {
-                return (int)channels[myADCPin];
+                return channels[myADCPin];
             }
             else
             {

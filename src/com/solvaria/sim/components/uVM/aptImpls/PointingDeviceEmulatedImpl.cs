@@ -187,7 +187,7 @@ public class PointingDeviceEmulatedImpl : com.lornedex.apt.PointingDevice, IPeri
 			{
 				com.solvaria.interfaces.IopenVBBRMI rmimodel = (com.solvaria.interfaces.IopenVBBRMI) o;
 				System.String name = rmimodel.DeviceName;
-				if (((System.String)name).Equals("PointingDevice"))
+				if (name.Equals("PointingDevice"))
 				{
 					myBELNONOREm = rmimodel;
 					break;

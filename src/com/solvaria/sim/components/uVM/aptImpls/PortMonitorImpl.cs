@@ -94,11 +94,11 @@ public class PortMonitorImpl : com.lornedex.apt.PortMonitor, IPeripheral
 				myLevels[i] = p[i].BooleanVoltage;
 		}
 		// Joins the swept peripherals only while started; stop removes it again.
-		myPeripherals.Add((IPeripheral)this);
+		myPeripherals.Add(this);
 	}
 	public override void stop()
 	{
-		myPeripherals.Remove((IPeripheral)this);
+		myPeripherals.Remove(this);
 		myEnabled = false;
 	}
 	public virtual void sweepPins(double elapsedTime)
