@@ -185,8 +185,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
 			// Read from hub
 			lock (_hubApp2CogBuffer)
 			{
-                int temp = _hubApp2CogBuffer.dequeueByte(cogId);
-                return (byte)temp;
+                return (byte)_hubApp2CogBuffer.dequeueByte(cogId);
 			}
 		}
 

@@ -164,9 +164,7 @@ namespace com.solvaria.sim.components.uVM.aptImpls
             // time is converted to 'virtual' time.
 			countNonZero++;
 			// For example, cpuTime 0.015 and elapsed 0.010 give 0.005.
-			var result = cpuTime - elapsedTotalTime;
-
-            return result;
+			return cpuTime - elapsedTotalTime;
 
 		}
 
