@@ -69,7 +69,7 @@ namespace com.solvaria.sim.components.Breadboard
 
             // Open-circuit parts get plain circles with no pins. The legacy names "normal" and
             // "document" are handled the same as "wire" and "open-circuit".
-            bool circuit = (ptyFunction.Value == "open-circuit" || ptyFunction.Value=="document");
+            bool openCircuit = (ptyFunction.Value == "open-circuit" || ptyFunction.Value=="document");
             if (ptyFunction.Value == "wire" || ptyFunction.Value == "normal")
             {
                 // Wire mode gives both ends pin number 1, so the two lead holes form one net. This
@@ -77,7 +77,7 @@ namespace com.solvaria.sim.components.Breadboard
                 pinNo2 = pinNo;
             }
 
-            if (circuit)
+            if (openCircuit)
             {
                 myPinout.AppendChild(svg.createCircle(0, 0, 4, "black", "none"));
             }
@@ -90,7 +90,7 @@ namespace com.solvaria.sim.components.Breadboard
             // "4" gives w = 56, and "1" is clamped to 42.
             int w = Math.Max(Convert.ToInt32(ptySpacing.Value), 3) * 14;
 
-            if (circuit)
+            if (openCircuit)
             {
                 myPinout.AppendChild(svg.createCircle(w, 0, 4, "black", "none"));
             }
