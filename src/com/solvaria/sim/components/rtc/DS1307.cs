@@ -166,9 +166,7 @@ namespace com.solvaria.sim.components.rtc
 
             // This throws if the registers hold an impossible date, for example month 0 or day 31
             // in a 30-day month.
-            DateTime newTime = new DateTime(year, month, day, hour, minute, second);
-
-            return newTime;
+            return new DateTime(year, month, day, hour, minute, second);
         }
 
         /// <summary>

@@ -133,9 +133,7 @@ namespace com.solvaria.sim.components.uVM.footprints
         {
             get
             {
-                int ports = 1;
-
-                return ports;
+                return 1;
             }
         }
 
