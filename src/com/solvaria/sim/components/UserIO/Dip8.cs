@@ -182,8 +182,7 @@ namespace com.solvaria.sim.components.userio
 				}
 				
 				// Runs after any rebuild so the switch frames are placed for the restored values.
-				System.String pv = p.Value;
-				SwitchArray = int.Parse(pv);
+				SwitchArray = int.Parse(p.Value);
 			}
 			catch (System.Exception)
 			{

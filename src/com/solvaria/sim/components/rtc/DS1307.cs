@@ -252,16 +252,13 @@ namespace com.solvaria.sim.components.rtc
         {
             if (isWired)
             {
-                bool protoFlag = mSDA.dataAvailable();
-                if (protoFlag)
+                if (mSDA.dataAvailable())
                 {
-                    bool addressFlag = mSDA.getAddress() == DS1307_ADDRESS;
-                    if (addressFlag)
+                    if (mSDA.getAddress() == DS1307_ADDRESS)
                     {
                         String protocol = mSDA.getProtocol();
                         {
-                            bool i2cFlag = protocol == "I2C_MASTER_WRITE";
-                            if (i2cFlag)
+                            if (protocol == "I2C_MASTER_WRITE")
                             {
                                 byte[] myData = mSDA.getData();
                                 if (myData != null)

@@ -576,8 +576,7 @@ namespace com.solvaria.sim.components.display.lcd
 		{
 			get
 			{
-				int _PinCount=16;
-				return(_PinCount);
+				return 16;
 			}
 		}
 		
