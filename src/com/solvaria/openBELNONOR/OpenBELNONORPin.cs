@@ -1,6 +1,5 @@
 using System;
 using use = com.solvaria.interfaces;
-using sim = System.Windows.Forms;
 using com.solvaria.exceptions;
 using com.solvaria.openBELNONOR.common;
 

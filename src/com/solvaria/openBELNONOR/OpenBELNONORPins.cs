@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using use = com.solvaria.interfaces;
-using sim = System.Windows.Forms;
 using com.solvaria.exceptions;
 
 namespace com.solvaria.openBELNONOR
