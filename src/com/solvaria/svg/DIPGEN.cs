@@ -17,19 +17,19 @@ namespace com.solvaria.svg
             // np, so markers and body stay matched.
             int np = pinCount / 2;
             int pinindex = 1;
-            int pincolor = 1;
+            int row = 1;
             // Row one runs left to right at the far row offset. Row two runs right to left at y 0,
             // so pin numbers go around the package in one direction.
             for (int i = 0; i < np; i++)
             {
-                rval.AppendChild(svg.createPinCircle(scale * i * 14, scale * 14 * pincolor * pinSpacing, 4, pinindex));
+                rval.AppendChild(svg.createPinCircle(scale * i * 14, scale * 14 * row * pinSpacing, 4, pinindex));
                 pinindex++;
             }
 
-            pincolor = 0;
+            row = 0;
             for (int i = np - 1; i >= 0; i--)
             {
-                rval.AppendChild(svg.createPinCircle(scale * i * 14, scale * 14 * pincolor * pinSpacing, 4, pinindex));
+                rval.AppendChild(svg.createPinCircle(scale * i * 14, scale * 14 * row * pinSpacing, 4, pinindex));
                 pinindex++;
             }
             // The frame built below attaches to this group, so it must be made the active graphic
@@ -51,19 +51,19 @@ namespace com.solvaria.svg
                 scale = 8;
             int np = pinCount / 2;
             // Body width: for 8 pins, np is 4, so (4 - 1) * 112 + 84 = 420.
-            int npins = (np - 1) * 112 + 84;
+            int bodyWidth = (np - 1) * 112 + 84;
             // Body height between rows: a pinSpacing of 3 gives 3 * 112 - 56 = 280.
             int nh = pinSpacing * 112 - 56;
             // The shift puts the body edge 42 units left of pin 1's centre and 28 below the far
             // pin row.
             String dipVis = "<g transform=\"translate(-42,28) \">";
-            dipVis += "<rect x=\"0\" y = \"0\" width = \"" + npins + "\"   height =\"" + nh + "\"  stroke=\"none\" stroke-width = \"1\" fill=\"rgb(48,48,48)\"  /> ";
+            dipVis += "<rect x=\"0\" y = \"0\" width = \"" + bodyWidth + "\"   height =\"" + nh + "\"  stroke=\"none\" stroke-width = \"1\" fill=\"rgb(48,48,48)\"  /> ";
             dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"rgb(32,32,32)\" d=\"M0,0  l14,28  l0," + (nh - 56) + "  l-14,28   \" /> ";
 
-            dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"rgb(64,64,64)\" d=\"M0,0  l14,28 l" + (npins - 28) + " ,0  l14,-28 \" /> ";
+            dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"rgb(64,64,64)\" d=\"M0,0  l14,28 l" + (bodyWidth - 28) + " ,0  l14,-28 \" /> ";
 
-            dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"rgb(16,16,16)\" d=\"M" + npins + ",0  l-14,28  l0," + (nh - 56) + " l14,28 \" />";
-            dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"black\" d=\"M0," + nh + "  l14,-28  l" + (npins - 28) + ",0   l14,28  \" />";
+            dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"rgb(16,16,16)\" d=\"M" + bodyWidth + ",0  l-14,28  l0," + (nh - 56) + " l14,28 \" />";
+            dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"black\" d=\"M0," + nh + "  l14,-28  l" + (bodyWidth - 28) + ",0   l14,28  \" />";
 
             dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"rgb(64,64,64)\" d=\"M14," + (28 + nh / 2) + " c14,0 28,-14 28,-28 M42," + (nh / 2) + " c14,0 28,0 28,0 M70," + (nh / 2) + " c0,28 -28,56 -56,56 M014," + (nh / 2 + 56) + " c0,-14 0,-28 0,-28  \" />";
             dipVis += "<path   stroke=\"none\" stroke-width = \"1\" fill=\"rgb(32,32,32)\" d=\"M70," + (nh / 2) + " c-14,0 -28,0 -28,0 M42," + (nh / 2) + " c0,-14 -14,-28 -28,-28 M14," + (-28 + nh / 2) + " c0,-14 0,-28 0,-28 M14," + (-56 + nh / 2) + " c28,0 56,28 56,56   \" />";
@@ -84,12 +84,12 @@ namespace com.solvaria.svg
             if (logo != "")
 			{
 				IBitmap b=svg.GetGraphics.createB64Image(logo);
-				int iw=b.Height;
+				int bitmapHeight=b.Height;
                 int lh = nh-84;
                 // The logo keeps its aspect ratio at a height of nh - 84. For example, nh 280
                 // gives lh 196, and a 100x50 bitmap gives lw 392.
                 int lw = b.Width * lh / b.Height;
-                dipVis += "<image  x=\"" + ((npins - lw) / 2) + "\" y = \"42\" height=\"" + lh + "\" width=\"" + lw + "\" bitmap=\"" + logo +"\" />";
+                dipVis += "<image  x=\"" + ((bodyWidth - lw) / 2) + "\" y = \"42\" height=\"" + lh + "\" width=\"" + lw + "\" bitmap=\"" + logo +"\" />";
             }
             if (names != "")
             {
@@ -124,9 +124,9 @@ namespace com.solvaria.svg
                 string[] ll = label.Split(',');
                 // The block is centred vertically: each extra line moves the start up by 28. For
                 // example, nh 280 with two lines gives 63 + 140 - 56 = 147.
-                int page = 35+28+ nh / 2 - ll.Length * 28;
+                int firstLineY = 35+28+ nh / 2 - ll.Length * 28;
                 for (int i = 0; i < ll.Length; i++)
-                    dipVis += "<text x=\"84\" y=\"" + (page + i*70) + "\" width =\"" + (npins - 70) + "\" height=\"70\" stroke = \"rgb(220,220,220)\" font-family=\"OCR A Extended\" font-size=\"56\" writing-mode=\"lr\" >" + ll[i] + "</text>";
+                    dipVis += "<text x=\"84\" y=\"" + (firstLineY + i*70) + "\" width =\"" + (bodyWidth - 70) + "\" height=\"70\" stroke = \"rgb(220,220,220)\" font-family=\"OCR A Extended\" font-size=\"56\" writing-mode=\"lr\" >" + ll[i] + "</text>";
             }
             dipVis += "</g>";
             return dipVis;
