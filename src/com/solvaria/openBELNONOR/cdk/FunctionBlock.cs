@@ -44,8 +44,8 @@ namespace com.solvaria.openBELNONOR.cdk {
                             String[] nodenames = nets.Split(new Char[] { ',' });
                             // At most PinCount-1 entries from the netlist override the defaults,
                             // so the output pin's name is never taken from it.
-                            int test = Math.Min(PinCount-1, nodenames.Length);
-                            for (int i = 1; i <= test; i++) {
+                            int overrideCount = Math.Min(PinCount-1, nodenames.Length);
+                            for (int i = 1; i <= overrideCount; i++) {
                                 names[i] = nodenames[i - 1];
                             }
 

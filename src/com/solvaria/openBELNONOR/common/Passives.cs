@@ -97,13 +97,13 @@ namespace com.solvaria.openBELNONOR.common
 			{
 				if (_StandardResistorValues == null)
 				{
-					string[] sar = StandardResistors;
-					double[] rar = new double[sar.Length];
-					for (int i = 0; i < sar.Length; i++)
+					string[] labels = StandardResistors;
+					double[] values = new double[labels.Length];
+					for (int i = 0; i < labels.Length; i++)
 					{
-						rar[i] = ConvertResistance(sar[i]);
+						values[i] = ConvertResistance(labels[i]);
 					}
-					_StandardResistorValues = rar;
+					_StandardResistorValues = values;
 				}
 				return _StandardResistorValues;
 			}
@@ -115,13 +115,13 @@ namespace com.solvaria.openBELNONOR.common
 			{
 				if (_StandardCapacitorValues == null)
 				{
-					string[] sar = StandardCapacitors;
-					double[] rar = new double[sar.Length];
-					for (int i = 0; i < sar.Length; i++)
+					string[] labels = StandardCapacitors;
+					double[] values = new double[labels.Length];
+					for (int i = 0; i < labels.Length; i++)
 					{
-						rar[i] = ConvertCapacitance(sar[i]);
+						values[i] = ConvertCapacitance(labels[i]);
 					}
-					_StandardCapacitorValues = rar;
+					_StandardCapacitorValues = values;
 				}
 				return _StandardCapacitorValues;
 			}

@@ -457,7 +457,7 @@ namespace com.solvaria.svg.utils
 			int nx = 0;
 			int ny = 0;
 			// Gap in units between the box edge and a pin's name or number text.
-			int pex = 5;
+			int textGap = 5;
 			string nameWritingMode = "";
 			string numberWritingMode = "";
 			
@@ -478,11 +478,11 @@ namespace com.solvaria.svg.utils
 					    // for left-side pins.
 					    nameWritingMode = " writing-mode=|rl| ";
 					    // pin name components
-					    nx = x2+(-pex);
+					    nx = x2+(-textGap);
 					    ny = y1;
 					    
 					    // pin number components
-					    xx = x2+(pex);
+					    xx = x2+(textGap);
 					    xy = y1;
 					    break;
 				    case ORIENTATION_TOP_LEFT_ID :
@@ -492,12 +492,12 @@ namespace com.solvaria.svg.utils
 					    y1 = 14*(myOrder - 1);
 					    y2 = y1;
 					    // pin name components
-					    nx = x2+pex;
+					    nx = x2+textGap;
 					    ny = y1;
 					    
 					    // pin number components
 					    numberWritingMode=" writing-mode=|rl| ";
-					    xx = x2+(-pex);
+					    xx = x2+(-textGap);
 					    xy = y1;
 					    break;
 				    case ORIENTATION_BOTTOM_LEFT_ID :
@@ -507,12 +507,12 @@ namespace com.solvaria.svg.utils
 					    y1 = h - (14*(myOrder - 1));
 					    y2 = y1;
 					    // pin name components
-					    nx = x2+pex;
+					    nx = x2+textGap;
 					    ny = y1;
 					    
 					    // pin number components
 					    numberWritingMode=" writing-mode=|rl| ";
-					    xx = x2+(-pex);
+					    xx = x2+(-textGap);
 					    xy = y1;
 					    break;
 				    case ORIENTATION_BOTTOM_RIGHT_ID :
@@ -524,11 +524,11 @@ namespace com.solvaria.svg.utils
 					    y2 = y1;
 					    nameWritingMode = " writing-mode=|rl| ";
 					    // pin name components
-					    nx = x2+(-pex);
+					    nx = x2+(-textGap);
 					    ny = y1;
 					    
 					    // pin number components
-					    xx = x2+pex;
+					    xx = x2+textGap;
 					    xy = y1;
 					    break;
 				    case ORIENTATION_TOP_CENTER_ID :
@@ -541,11 +541,11 @@ namespace com.solvaria.svg.utils
 					    y2 = -14;
 					    nameWritingMode = " writing-mode=|rl| ";
 					    // pin name components
-					    nx = x2+pex;
+					    nx = x2+textGap;
 					    ny = (y1+24);
 					    
 					    // pin number components
-					    xx = x2+pex;
+					    xx = x2+textGap;
 					    xy = (y1+12);
 					    break;
 				    case ORIENTATION_BOTTOM_CENTER_ID :
@@ -556,11 +556,11 @@ namespace com.solvaria.svg.utils
 					    y2 = h + 14;
 					    nameWritingMode =" writing-mode=|rl| ";
 					    // pin name components
-					    nx = x2+pex;
+					    nx = x2+textGap;
 					    ny = (y1-21);
 					    
 					    // pin number components
-					    xx = x2+pex;
+					    xx = x2+textGap;
 					    xy = y1;
 					    break;
 			    }
