@@ -483,8 +483,6 @@ namespace com.solvaria.openBELNONOR
                     val = ((int)(voltage * 100)).ToString();
                 }
 
-                string componentId;
-
                 string voltage_id = belnonor_comp.Properties.getNamedProperty("ID").Value;
                 if (!string.IsNullOrEmpty(voltage_id) && val != null)
                 {
@@ -496,9 +494,8 @@ namespace com.solvaria.openBELNONOR
                         {
                             // check if this pin has sent a change to this voltage, 
                             // if so we need the component identifier and the pin number.
-                            componentId = voltage_id + "." + p.PinNumber
+                            return voltage_id + "." + p.PinNumber
                              + "." + val;
-                            return componentId;
                         }
                     }
                 }
