@@ -204,16 +204,12 @@ namespace com.solvaria.openBELNONOR
 		/// <returns>the list of associated pins</returns>
 		public List<OpenBELNONORPin> getPinsAssociatedWithVoltages(Dictionary<string, OpenBELNONORVoltage> voltageCollection, OpenBELNONORPin parent)
 		{
-			OpenBELNONORPin thePin = null;
-
 			List<OpenBELNONORPin> result = new List<OpenBELNONORPin>();
 			// The parent comes first and is skipped in the scan so it appears only once.
 			result.Add(parent);
 
-			foreach (OpenBELNONORPin values in myPins.Values)
+			foreach (OpenBELNONORPin thePin in myPins.Values)
 			{
-				thePin = values as OpenBELNONORPin;
-
 				//if the pin was on one of the voltages add it (not itself)
 				if (thePin != parent & voltageCollection.ContainsKey(thePin.VoltageNode.Key))
 				{
