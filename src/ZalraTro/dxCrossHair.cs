@@ -33,11 +33,11 @@ namespace ZalraTro
 		
 		public void drawhDC(IGraphics g, IMatrix transform, GraphicEngine context)
 		{
-			double dx = 0;
-			double ey = 0;
-			double fy = 0;
-			double hy = 0;
-			double iy = 0;
+			double armLength = 0;
+			double x1 = 0;
+			double x2 = 0;
+			double y1 = 0;
+			double y2 = 0;
 			
 			// Each axis is transformed with the other input set to 0.
 			myXCoord = (int) transform.computeX(context.snapToScaledGrid(myX, context.Zoom), 0);
@@ -45,23 +45,23 @@ namespace ZalraTro
 			
 			IPen p = g.PensDarkRed;
 			// Arm length: two 50-pixel lines crossing at the snapped point.
-			dx = 25;
+			armLength = 25;
 			
 			double myXCoordD = myXCoord;
 			double myYCoordD = myYCoord;
 			
-			ey = myXCoordD;
-			fy = myXCoordD;
-			hy = myYCoordD - dx;
-			iy = myYCoordD + dx;
-			g.DrawLine(p, System.Convert.ToInt32(ey), System.Convert.ToInt32(hy), System.Convert.ToInt32(fy), System.Convert.ToInt32(iy));
+			x1 = myXCoordD;
+			x2 = myXCoordD;
+			y1 = myYCoordD - armLength;
+			y2 = myYCoordD + armLength;
+			g.DrawLine(p, System.Convert.ToInt32(x1), System.Convert.ToInt32(y1), System.Convert.ToInt32(x2), System.Convert.ToInt32(y2));
 			
-			hy = myYCoordD;
-			iy = myYCoordD;
-			ey = myXCoordD - dx;
-			fy = myXCoordD + dx;
+			y1 = myYCoordD;
+			y2 = myYCoordD;
+			x1 = myXCoordD - armLength;
+			x2 = myXCoordD + armLength;
 			
-			g.DrawLine(p, System.Convert.ToInt32(ey), System.Convert.ToInt32(hy), System.Convert.ToInt32(fy), System.Convert.ToInt32(iy));
+			g.DrawLine(p, System.Convert.ToInt32(x1), System.Convert.ToInt32(y1), System.Convert.ToInt32(x2), System.Convert.ToInt32(y2));
 			
 
 		}
