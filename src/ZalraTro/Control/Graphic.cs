@@ -338,7 +338,7 @@ namespace ZalraTro.Control
             }
         }
 
-        public void createToolbar(int tbr){
+        public void createToolbar(int mask){
             loadToolbarImages();
 
             myToolbar = new ToolStrip();
@@ -346,43 +346,43 @@ namespace ZalraTro.Control
 
             // The order of these calls sets the left-to-right order on the toolbar. The Select
             // button is kept so setSelectMode can check it later.
-            selectModeButton = addButton("Select", tbr, BUTTON_SELECT, ToolBarButtonStyle.ToggleButton);
-            addButton("Rotate Left", tbr, BUTTON_ROTATE_LEFT, ToolBarButtonStyle.PushButton);
-            addButton("Rotate Right", tbr, BUTTON_ROTATE_RIGHT, ToolBarButtonStyle.PushButton);
-            addButton("Rotate Free", tbr, BUTTON_ROTATE_FREE, ToolBarButtonStyle.ToggleButton);
-            addButton("Move", tbr, BUTTON_MOVE, ToolBarButtonStyle.ToggleButton);
-            addButton("Add Link", tbr, BUTTON_LINK, ToolBarButtonStyle.ToggleButton);
+            selectModeButton = addButton("Select", mask, BUTTON_SELECT, ToolBarButtonStyle.ToggleButton);
+            addButton("Rotate Left", mask, BUTTON_ROTATE_LEFT, ToolBarButtonStyle.PushButton);
+            addButton("Rotate Right", mask, BUTTON_ROTATE_RIGHT, ToolBarButtonStyle.PushButton);
+            addButton("Rotate Free", mask, BUTTON_ROTATE_FREE, ToolBarButtonStyle.ToggleButton);
+            addButton("Move", mask, BUTTON_MOVE, ToolBarButtonStyle.ToggleButton);
+            addButton("Add Link", mask, BUTTON_LINK, ToolBarButtonStyle.ToggleButton);
 
             nets = new ToolStripDropDownButton();
-            nets.Visible = ((TOOLBAR_NET & tbr) != 0);
+            nets.Visible = ((TOOLBAR_NET & mask) != 0);
             nets.Image = myToolbarImages.Images[BUTTON_NET];
             myToolbar.Items.Add(nets);
 
             // The nets menu is rebuilt each time it opens, so the net names it shows are current.
             nets.DropDownOpening += this.PopulateNets;
 
-            addButton("Add Pipe", tbr, BUTTON_PIPE, ToolBarButtonStyle.ToggleButton);
-            addButton("Add Junction", tbr, BUTTON_JUNCTION, ToolBarButtonStyle.ToggleButton);
+            addButton("Add Pipe", mask, BUTTON_PIPE, ToolBarButtonStyle.ToggleButton);
+            addButton("Add Junction", mask, BUTTON_JUNCTION, ToolBarButtonStyle.ToggleButton);
 
-            addButton("Zoom", tbr, BUTTON_ZOOM, ToolBarButtonStyle.ToggleButton);
-            addButton("ZoomIn", tbr, BUTTON_ZOOMIN, ToolBarButtonStyle.PushButton);
-            addButton("ZoomOut", tbr, BUTTON_ZOOMOUT, ToolBarButtonStyle.PushButton);
-            addButton("Region Zoom", tbr, BUTTON_ZOOMWINDOW, ToolBarButtonStyle.ToggleButton);
-            addButton("Zoom Extents", tbr, BUTTON_ZOOMEXTENTS, ToolBarButtonStyle.PushButton);
-            addButton("Restore Origin", tbr, BUTTON_ZOOMORIGIN, ToolBarButtonStyle.PushButton);
-            ToolStripButton lockOriginButton = addButton("Lock Origin", tbr, BUTTON_LOCKORIGIN, ToolBarButtonStyle.ToggleButton);
+            addButton("Zoom", mask, BUTTON_ZOOM, ToolBarButtonStyle.ToggleButton);
+            addButton("ZoomIn", mask, BUTTON_ZOOMIN, ToolBarButtonStyle.PushButton);
+            addButton("ZoomOut", mask, BUTTON_ZOOMOUT, ToolBarButtonStyle.PushButton);
+            addButton("Region Zoom", mask, BUTTON_ZOOMWINDOW, ToolBarButtonStyle.ToggleButton);
+            addButton("Zoom Extents", mask, BUTTON_ZOOMEXTENTS, ToolBarButtonStyle.PushButton);
+            addButton("Restore Origin", mask, BUTTON_ZOOMORIGIN, ToolBarButtonStyle.PushButton);
+            ToolStripButton lockOriginButton = addButton("Lock Origin", mask, BUTTON_LOCKORIGIN, ToolBarButtonStyle.ToggleButton);
             // The Lock Origin button starts unchecked, so the engine starts unlocked too. This
             // step is skipped if Platform has not been set yet.
             if (g != null)
                 g.LockOrigin = lockOriginButton.Checked;
-            addButton("Pan", tbr, BUTTON_PAN, ToolBarButtonStyle.ToggleButton);
-            addButton("Scale up component", tbr, BUTTON_SCALEUP, ToolBarButtonStyle.PushButton);
-            addButton("Scale down component", tbr, BUTTON_SCALEDOWN, ToolBarButtonStyle.PushButton);
+            addButton("Pan", mask, BUTTON_PAN, ToolBarButtonStyle.ToggleButton);
+            addButton("Scale up component", mask, BUTTON_SCALEUP, ToolBarButtonStyle.PushButton);
+            addButton("Scale down component", mask, BUTTON_SCALEDOWN, ToolBarButtonStyle.PushButton);
 
             // Colour and width choices are menu items, not buttons. ButtonHandler recognises them
             // by type and reads their Text.
             wires = new ToolStripDropDownButton();
-            wires.Visible = ((TOOLBAR_LINK_COLOR & tbr) != 0);
+            wires.Visible = ((TOOLBAR_LINK_COLOR & mask) != 0);
             // Blue is shown as the initial pick. ButtonHandler replaces this image with the chosen
             // item's image.
             wires.Image = myToolbarImages.Images[IMAGE_BLUELINK];
@@ -399,7 +399,7 @@ namespace ZalraTro.Control
             wires.DropDownItems.Add("Purple", myToolbarImages.Images[IMAGE_PURPLELINK]).Click += ButtonHandler;
 
             linkWidth = new ToolStripDropDownButton();
-            linkWidth.Visible = ((TOOLBAR_LINK_WIDTH & tbr) != 0);
+            linkWidth.Visible = ((TOOLBAR_LINK_WIDTH & mask) != 0);
             linkWidth.Image = myToolbarImages.Images[IMAGE_LINK_WIDTH_3];
             myToolbar.Items.Add(linkWidth);
             // Width item text must end in "pt". ButtonHandler strips the last two characters and
@@ -413,25 +413,25 @@ namespace ZalraTro.Control
             linkWidth.DropDownItems.Add("7 pt", myToolbarImages.Images[IMAGE_LINK_WIDTH_7]).Click += ButtonHandler;
             linkWidth.DropDownItems.Add("8 pt", myToolbarImages.Images[IMAGE_LINK_WIDTH_8]).Click += ButtonHandler;
 
-            addShowNets(tbr);
+            addShowNets(mask);
 
             // These four buttons are only created when their flag is set, so their fields stay
             // null otherwise. All other buttons are always created and merely hidden.
-            if ((tbr & TOOLBAR_JARVIS_FUNCTIONBLOCK) != 0)
-                addShowFunctionBlocks(tbr);
+            if ((mask & TOOLBAR_JARVIS_FUNCTIONBLOCK) != 0)
+                addShowFunctionBlocks(mask);
 
-            if ((tbr & TOOLBAR_CLEAN) != 0)
-                addCleanStaticAnalysis(tbr);
+            if ((mask & TOOLBAR_CLEAN) != 0)
+                addCleanStaticAnalysis(mask);
 
-            if ((tbr & TOOLBAR_JARVIS) != 0)
-                addButton("J.A.R.V.I.S", tbr, BUTTON_JARVIS, ToolBarButtonStyle.ToggleButton);
+            if ((mask & TOOLBAR_JARVIS) != 0)
+                addButton("J.A.R.V.I.S", mask, BUTTON_JARVIS, ToolBarButtonStyle.ToggleButton);
 
-            if ((tbr & TOOLBAR_JARVIS_ADD) != 0)
-                addButton("J.A.R.V.I.S Add", tbr, BUTTON_JARVIS_ADD, ToolBarButtonStyle.PushButton);
+            if ((mask & TOOLBAR_JARVIS_ADD) != 0)
+                addButton("J.A.R.V.I.S Add", mask, BUTTON_JARVIS_ADD, ToolBarButtonStyle.PushButton);
 
 
-            if ((tbr & TOOLBAR_PCB_PREVIEW) != 0)
-                addShowPCBPreview(tbr);
+            if ((mask & TOOLBAR_PCB_PREVIEW) != 0)
+                addShowPCBPreview(mask);
 
             // When Select is hidden this line uses uiState, so Platform must already be set.
             if (!selectModeButton.Visible) {//No select mode, we're in move edit mode
@@ -439,10 +439,10 @@ namespace ZalraTro.Control
             }
         }
 
-        private void addShowFunctionBlocks(int tbr)
+        private void addShowFunctionBlocks(int mask)
         {
             showFunctionBlocks = new ToolStripButton();
-            showFunctionBlocks.Visible = ((int)Math.Pow(2, (BUTTON_SHOWFUNCTIONBLOCKS)) & tbr) != 0;
+            showFunctionBlocks.Visible = ((int)Math.Pow(2, (BUTTON_SHOWFUNCTIONBLOCKS)) & mask) != 0;
             showFunctionBlocks.CheckOnClick = true;
             showFunctionBlocks.Image = myToolbarImages.Images[BUTTON_SHOWFUNCTIONBLOCKS];
             // ImageIndex also identifies the button: selectNone skips it by this value.
@@ -451,10 +451,10 @@ namespace ZalraTro.Control
             showFunctionBlocks.CheckStateChanged += new EventHandler(this.showFunctionBlocksChanged);
         }
 
-        private void addCleanStaticAnalysis(int tbr)
+        private void addCleanStaticAnalysis(int mask)
         {
             butClean = new ToolStripButton();
-            butClean.Visible = ((int)Math.Pow(2, (BUTTON_CLEAN)) & tbr) != 0;
+            butClean.Visible = ((int)Math.Pow(2, (BUTTON_CLEAN)) & mask) != 0;
             butClean.CheckOnClick = true;
             butClean.Image = myToolbarImages.Images[BUTTON_CLEAN];
             butClean.ImageIndex = BUTTON_CLEAN;
@@ -471,10 +471,10 @@ namespace ZalraTro.Control
             uiState.RefreshAll();
         }
 
-        private void addShowPCBPreview(int tbr)
+        private void addShowPCBPreview(int mask)
         {
             showPCBPreview = new ToolStripButton();
-            showPCBPreview.Visible = ((int)Math.Pow(2, BUTTON_PCBPREVIEW) & tbr) != 0;
+            showPCBPreview.Visible = ((int)Math.Pow(2, BUTTON_PCBPREVIEW) & mask) != 0;
             showPCBPreview.CheckOnClick = true;
             showPCBPreview.Image = myToolbarImages.Images[BUTTON_PCBPREVIEW];
             showPCBPreview.ImageIndex = BUTTON_PCBPREVIEW;
@@ -482,10 +482,10 @@ namespace ZalraTro.Control
             showPCBPreview.CheckStateChanged += new EventHandler(this.previewPCBBlocksChanged);
         }
 
-        private void addShowNets(int tbr)
+        private void addShowNets(int mask)
         {
             showNets = new ToolStripButton();
-            showNets.Visible = ((int)Math.Pow(2, (BUTTON_SHOWNETS)) & tbr) != 0;
+            showNets.Visible = ((int)Math.Pow(2, (BUTTON_SHOWNETS)) & mask) != 0;
             showNets.CheckOnClick = true;
             showNets.Image = myToolbarImages.Images[BUTTON_SHOWNETS];
             showNets.ImageIndex = BUTTON_SHOWNETS;
