@@ -130,8 +130,7 @@ namespace ZalraTro
                 try
                 {
                     System.IO.Stream s = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
-                    System.Drawing.Bitmap b = new System.Drawing.Bitmap(s);
-                    return b;
+                    return new System.Drawing.Bitmap(s);
                 }
                 catch (System.Exception)
                 {

@@ -1288,8 +1288,7 @@ namespace ZalraTro
                     // its absolute x by inverse-transforming that position and snapping it to the
                     // grid at linkZoom. Drawing therefore also moves stored coordinates, so
                     // exportXML written after a draw reflects where the pin currently is.
-                    double d = context.g.snapToScaledGrid(context.invTransform.computeX(pin.XScreen, pin.YScreen), _parent.linkZoom);
-                    x = d;
+                    x = context.g.snapToScaledGrid(context.invTransform.computeX(pin.XScreen, pin.YScreen), _parent.linkZoom);
                     XScreen = pin.XScreen;
                 }
                 return Convert.ToInt32(XScreen);
@@ -1305,8 +1304,7 @@ namespace ZalraTro
                 {
                     // Mirrors getScreenXCoord for y. Both must run for a pinned joint before its x
                     // and y are consistent with the pin.
-                    double d = context.g.snapToScaledGrid(context.invTransform.computeY(pin.XScreen, pin.YScreen), _parent.linkZoom);
-                    y = d;
+                    y = context.g.snapToScaledGrid(context.invTransform.computeY(pin.XScreen, pin.YScreen), _parent.linkZoom);
                     YScreen = pin.YScreen;
                 }
                 return Convert.ToInt32(YScreen);

@@ -110,8 +110,7 @@ namespace ZalraTro
                         {
                             i = matrixString.IndexOf(')', prePTR);
                             string[] tr_val = matrixString.Substring(prePTR, i - prePTR).Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
-                            string str_tmp = tr_val[0];
-                            myX = BELNONORConverter.ToDouble(str_tmp);
+                            myX = BELNONORConverter.ToDouble(tr_val[0]);
 
                             // A single value means the Y translation is 0.
                             myY = tr_val.Length > 1 ? BELNONORConverter.ToDouble(tr_val[1]) : 0;
@@ -122,8 +121,7 @@ namespace ZalraTro
                     case "rotate":
                         {
                             i = matrixString.IndexOf(')', prePTR);
-                            string str_tmp = matrixString.Substring(prePTR, i - prePTR);
-                            myRotation = (int)BELNONORConverter.ToDouble(str_tmp);
+                            myRotation = (int)BELNONORConverter.ToDouble(matrixString.Substring(prePTR, i - prePTR));
                             break;
                         }
                     case "scale":
