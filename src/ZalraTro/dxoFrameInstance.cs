@@ -390,18 +390,18 @@ namespace ZalraTro {
 
             if (myScalor != 1.0) {
                 m_s = new matrix();
-                ((IMatrix)m_s).setScale(myScalor, myScalor);
+                m_s.setScale(myScalor, myScalor);
                 m_1 = new matrix();
-                ((IMatrix)m_1).setRotateSpecial(myRotation);
+                m_1.setRotateSpecial(myRotation);
                 m_1 = m_1.multiply(m_s);
             }
             else {
                 m_1 = new matrix();
-                ((IMatrix)m_1).setRotateSpecial(myRotation);
+                m_1.setRotateSpecial(myRotation);
             }
 
             m1 = new matrix();
-            ((IMatrix)m1).setTranslate(myX, myY);
+            m1.setTranslate(myX, myY);
             return m_1.multiply(m1);
         }
         public void constructor(dxFrame frame, double x1, double y1, int orientation, double scalor) {
