@@ -949,8 +949,8 @@ namespace ZalraTro
             double xOff = g.XOffset, yOff = g.YOffset;
             foreach (LINK_JOINT link in _Joints)
             {
-                string cx = dxoPin.SnappedPinCoords(zoom, link.XScreen, link.YScreen, xOff, yOff);
-                List<pinRef> pins = g.globalPins.PinsAtSnappedCoords(cx);
+                string snappedCoords = dxoPin.SnappedPinCoords(zoom, link.XScreen, link.YScreen, xOff, yOff);
+                List<pinRef> pins = g.globalPins.PinsAtSnappedCoords(snappedCoords);
                 pinRef linkedPin = null;
                 if (pins != null)
                 {

@@ -67,24 +67,24 @@ namespace ZalraTro
             {
                 List<coord> minprox_cs = GetClosestLinks(c.x, c.y);
 
-                foreach (var cy in minprox_cs)
+                foreach (var nearest in minprox_cs)
                 {
                     string skey = null;
 
                     // When the x values differ, the key puts the left point first. The same pair
                     // seen from either end then gives one key and only one wire.
-                    if (c.x < cy.x)
+                    if (c.x < nearest.x)
                     {
-                        skey = "" + c.x.ToString() + "," + c.y.ToString() + "," + cy.x.ToString() + "," + cy.y.ToString();
+                        skey = "" + c.x.ToString() + "," + c.y.ToString() + "," + nearest.x.ToString() + "," + nearest.y.ToString();
                     }
                     else
                     {
-                        skey = "" + cy.x.ToString() + "," + cy.y.ToString() + "," + c.x.ToString() + "," + c.y.ToString();
+                        skey = "" + nearest.x.ToString() + "," + nearest.y.ToString() + "," + c.x.ToString() + "," + c.y.ToString();
                     }
                     if (!links_added.ContainsKey(skey))
                     {
 
-                        double[] dcoords = new double[4] { c.x, c.y, cy.x, cy.y };
+                        double[] dcoords = new double[4] { c.x, c.y, nearest.x, nearest.y };
                         //create a wire to connect the labels together
                         dxLink newlink = new dxLink(g, dcoords, 1);
                         // Each generated wire carries this net's name.
