@@ -4,7 +4,6 @@ using System.Linq;
 using com.solvaria.interfaces;
 using com.solvaria.parameters;
 using ZalraTro.Interfaces;
-using VB = Microsoft.VisualBasic.CompilerServices;
 
 
 namespace ZalraTro
