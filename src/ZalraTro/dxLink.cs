@@ -710,7 +710,7 @@ namespace ZalraTro
             int color = this.GraphicEngine.SelectedBoxColor.Color2RGB;
             // Dividing by zoom keeps each corner box 3 screen pixels wide on every side at any
             // zoom.
-            dev = (3) / g.Zoom;
+            dev = SELECTION_BOX_WIDTH / g.Zoom;
             lines.Add(new dxLine(x - dev, y - dev, x + dev, y - dev, color, 1, 1));
             lines.Add(new dxLine(x + dev, y - dev, x + dev, y + dev, color, 1, 1));
             lines.Add(new dxLine(x + dev, y + dev, x - dev, y + dev, color, 1, 1));
