@@ -101,10 +101,10 @@ namespace ATMega
 			f.getRegister(68).makeReadWriteRegister(new RegisterReadHandler(TCCR0A_read), (byte)0xF3, new RegisterWriteHandler(TCCR0A_write), (byte)0xF3); 
 		
 			// FOC0A and FOC0B always read back as 0; only their write handlers act.
-			f.getRegister(69).registerBitReadHandler(7, new RegisterBitReadHandler(delegate(int bit){ return false;}));
-			f.getRegister(69).registerBitWriteHandler(7, new RegisterBitWriteHandler(FOC0A_write)); 
-			f.getRegister(69).registerBitReadHandler(6, new RegisterBitReadHandler(delegate(int bit){ return false;}));
-			f.getRegister(69).registerBitWriteHandler(6, new RegisterBitWriteHandler(FOC0B_write)); 
+			f.getRegister(69).registerBitReadHandler(TimerClock0.FOC0A, new RegisterBitReadHandler(delegate(int bit){ return false;}));
+			f.getRegister(69).registerBitWriteHandler(TimerClock0.FOC0A, new RegisterBitWriteHandler(FOC0A_write)); 
+			f.getRegister(69).registerBitReadHandler(TimerClock0.FOC0B, new RegisterBitReadHandler(delegate(int bit){ return false;}));
+			f.getRegister(69).registerBitWriteHandler(TimerClock0.FOC0B, new RegisterBitWriteHandler(FOC0B_write)); 
 			// Bits 0..3 cover the clock select bits CS00..CS02 and WGM02.
 			for(int i=0; i<4; i++)
 			{
@@ -197,7 +197,7 @@ namespace ATMega
 						controller.setIntVecClearer(InterruptController.InterruptVectors.TIMER0_OVF, 
 							delegate()
 							{
-								BitField.Clear(ref TIFR0, 0);
+								BitField.Clear(ref TIFR0, TimerClock0.TOV0);
 							});
 					}
 				}
@@ -245,7 +245,7 @@ namespace ATMega
 				controller.setIntVecClearer(InterruptController.InterruptVectors.TIMER0_COMPB, 
 					delegate()
 					{
-						BitField.Clear(ref TIFR0, 2);
+						BitField.Clear(ref TIFR0, TimerClock0.OCF0B);
 					});
 			}
 			if(BitField.Get(TIMSK0, TimerClock0.OCIE0A) && BitField.Get(TIFR0, TimerClock0.OCF0A))
@@ -254,7 +254,7 @@ namespace ATMega
 				controller.setIntVecClearer(InterruptController.InterruptVectors.TIMER0_COMPA, 
 					delegate()
 					{
-						BitField.Clear(ref TIFR0, 1);
+						BitField.Clear(ref TIFR0, TimerClock0.OCF0A);
 					});
 			}
 			if(BitField.Get(TIMSK0, TimerClock0.TOIE0) && BitField.Get(TIFR0, TimerClock0.TOV0))
@@ -263,7 +263,7 @@ namespace ATMega
 				controller.setIntVecClearer(InterruptController.InterruptVectors.TIMER0_OVF, 
 					delegate()
 					{
-						BitField.Clear(ref TIFR0, 0);
+						BitField.Clear(ref TIFR0, TimerClock0.TOV0);
 					});
 			}
 

@@ -153,10 +153,10 @@ namespace ATMega
             f.getRegister(129).makeReadWriteRegister(new RegisterReadHandler(ReadTCCR1B), (byte)223, new RegisterWriteHandler(WriteTCCR1B), (byte)223);
             // FOC bits always read back as 0. Their writes go through WriteFOC1A/WriteFOC1B, which
             // accept them only in non-PWM modes.
-            f.getRegister(130).registerBitReadHandler(7, new RegisterBitReadHandler((bit) => false));
-            f.getRegister(130).registerBitWriteHandler(7, new RegisterBitWriteHandler(WriteFOC1A));
-            f.getRegister(130).registerBitReadHandler(6, new RegisterBitReadHandler((bit) => false));
-            f.getRegister(130).registerBitWriteHandler(6, new RegisterBitWriteHandler(WriteFOC1B));
+            f.getRegister(130).registerBitReadHandler(FOC1A, new RegisterBitReadHandler((bit) => false));
+            f.getRegister(130).registerBitWriteHandler(FOC1A, new RegisterBitWriteHandler(WriteFOC1A));
+            f.getRegister(130).registerBitReadHandler(FOC1B, new RegisterBitReadHandler((bit) => false));
+            f.getRegister(130).registerBitWriteHandler(FOC1B, new RegisterBitWriteHandler(WriteFOC1B));
             f.getRegister(133).makeReadWriteRegister(new RegisterReadHandler(ReadTCNT1H), new RegisterWriteHandler(WriteTCNT1H));
             f.getRegister(132).makeReadWriteRegister(new RegisterReadHandler(ReadTCNT1L), new RegisterWriteHandler(WriteTCNT1L));
             f.getRegister(137).makeReadWriteRegister(new RegisterReadHandler(ReadOCR1AH), new RegisterWriteHandler(WriteOCR1AH));
