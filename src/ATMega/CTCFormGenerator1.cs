@@ -33,22 +33,22 @@ namespace ATMega
 			OCR1A = OCR1A_DB;
 			OCR1B = OCR1B_DB;
 
-			ushort por;
+			ushort top;
 			//Where to reset
 			bool icr1 = BitField.Get(TCCR1B, 4); //WGM13
 			// With TOP 5 the counter runs 0..5 and resets on the following tick, a period of 6
 			// steps.
 			if(icr1)
 			{
-				por = ICR1;
+				top = ICR1;
 			}
 			else
 			{
-				por = OCR1A;
+				top = OCR1A;
 			}
 
 			//Reset? or Tick
-			if(TCNT == por)
+			if(TCNT == top)
 			{
 				TCNT = 0;
 				BitField.Set(ref TIFR1, 0); //TOV1
@@ -57,7 +57,7 @@ namespace ATMega
 			{
 				TCNT++;
 				//Did ICR1 match ouccur?
-				if(TCNT == por && icr1)
+				if(TCNT == top && icr1)
 				{
 					BitField.Set(ref TIFR1, 5); //ICF1
 				}
@@ -128,7 +128,7 @@ namespace ATMega
 			}
 
 			/*CompOutMd*/
-			if(TCNT == por)
+			if(TCNT == top)
 			{
 				com = (CompareOutputMode)GetCompareOutPutMatchA(TCCR1A);
 				switch(com)
