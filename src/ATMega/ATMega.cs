@@ -471,7 +471,7 @@ namespace ATMega
                     }
                 case (int)(SenseControl.ANY_CHANGE):
                     {
-                        if ((from == garvalin.PowerLevel.HIGH) & (((int)(to)) == 0))
+                        if ((from == garvalin.PowerLevel.HIGH) & (to == garvalin.PowerLevel.LOW))
                         {
                             interrupt();
                         }
@@ -479,7 +479,7 @@ namespace ATMega
                     }
                 case (int)(SenseControl.FALLING):
                     {
-                        if (((int)(from)) == 0 && (to == garvalin.PowerLevel.HIGH))
+                        if (from == garvalin.PowerLevel.LOW && (to == garvalin.PowerLevel.HIGH))
                         {
                             interrupt();
                         }
@@ -569,7 +569,7 @@ namespace ATMega
                 {
                     // The pin level is compared against zero as an integer, so any level whose
                     // value is 0 counts as low.
-                    if ((int)pins[ATMegaPins.Pins.PD2] == 0)
+                    if (pins[ATMegaPins.Pins.PD2] == garvalin.PowerLevel.LOW)
                     {
                         EIFR_INTF[INTF0] = true;
                         memory.IndicateRegisterChange(0x3C);
@@ -591,7 +591,7 @@ namespace ATMega
                 }
                 else if ((EICRA_ISC10 == false) && (EICRA_ISC11 == false))
                 {
-                    if ((int)pins[ATMegaPins.Pins.PD3] == 0)
+                    if (pins[ATMegaPins.Pins.PD3] == garvalin.PowerLevel.LOW)
                     {
                         EIFR_INTF[INTF1] = true;
                         memory.IndicateRegisterChange(0x3C);
