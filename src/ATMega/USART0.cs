@@ -310,8 +310,8 @@ namespace ATMega
 			file.getRegister(0x64).registerBitReadHandler(PRUSART0, PRUSART0Read);
 			file.getRegister(0x64).registerBitWriteHandler(PRUSART0, PRUSART0Write);
 
-			((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
-			((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
+			((CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
+			((CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
 		}
 
 		private byte UDRRead()
@@ -460,8 +460,8 @@ namespace ATMega
 			doUDRInt = true;
 			UDRBufferSize = 0;
 
-			((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
-			((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
+			((CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
+			((CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
 		}
 
 		private bool UCSR0A_RXC0Read() { lock(this) { return UCSR0A_RXC0; } }
@@ -562,11 +562,11 @@ namespace ATMega
 			// unsubscribes, which stops all USART interrupt requests until the bit is cleared again or
 			// Reset runs.
 			if (!content) {
-				((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
-				((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
+				((CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
+				((CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent += new AbstractClock.Tick(Tick);
 			}
 			else {
-				((CPUClock)(CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
+				((CPUClock)this.clockSource.getClock(ClockSource.Clocks.clkCPU)).tickEvent -= new AbstractClock.Tick(Tick);
 			}
 		}
 
