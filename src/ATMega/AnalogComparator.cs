@@ -155,7 +155,7 @@ namespace ATMega
             // Writing 1 to ACI clears it and writing 0 leaves it as it is; software cannot set the
             // flag.
             f.getRegister(0x50).registerBitWriteHandler(ACI, delegate(bool value) { if (value) ACSR_ACI = false; });
-            f.getRegister(0x50).registerBitReadHandler(ACIE, delegate() { return garvalin.BitField.Get(ACSR,3); });
+            f.getRegister(0x50).registerBitReadHandler(ACIE, delegate() { return garvalin.BitField.Get(ACSR, ACIE); });
             f.getRegister(0x50).registerBitWriteHandler(ACIE, delegate(bool value) { ACSR_ACIE = value; EnableTick(); });
             f.getRegister(0x50).registerBitReadHandler(ACIC, delegate() { return ACSR_ACIC; });
             f.getRegister(0x50).registerBitWriteHandler(ACIC, delegate(bool value) { ACSR_ACIC = value; EnableTick(); });
@@ -198,7 +198,7 @@ namespace ATMega
         {
             // ACD set means the comparator is disabled, so no tick handler is attached; the
             // handler is not removed here, and Tick stops it only when ACME is clear.
-            if (!BitField.Get(ACSR,7))
+            if (!BitField.Get(ACSR, ACD))
             {
                 ((AsyncTimerClock)clockSource.getClock(ClockSource.Clocks.clkASY)).tickEvent -= new AbstractClock.Tick(Tick);
                 ((AsyncTimerClock)clockSource.getClock(ClockSource.Clocks.clkASY)).tickEvent += new AbstractClock.Tick(Tick);
@@ -254,7 +254,7 @@ namespace ATMega
                 switch(ACSR&3)
                 {
                     case 0:
-                        if (ACSR_ACO != BitField.Get(oldACSR, 5))
+                        if (ACSR_ACO != BitField.Get(oldACSR, ACO))
                         {
                             // ACI is set even when ACIE is clear, so software can still poll the
                             // flag.
@@ -278,7 +278,7 @@ namespace ATMega
                     case 1:
                         break;
                     case 2:
-                        if (!ACSR_ACO && BitField.Get(oldACSR, 5))
+                        if (!ACSR_ACO && BitField.Get(oldACSR, ACO))
                         {
                             ACSR_ACI = true;
                             if (ACSR_ACIE)
@@ -296,7 +296,7 @@ namespace ATMega
                         }
                         break;
                     case 3:
-                        if (BitField.Get(ACSR, 5) && !BitField.Get(oldACSR, 5))
+                        if (BitField.Get(ACSR, ACO) && !BitField.Get(oldACSR, ACO))
                         {
                             ACSR_ACI = true;
                             if (ACSR_ACIE)

@@ -203,7 +203,7 @@ namespace ATMega {
 						if (interface_out.Count > 0) {
 							// The byte that arrives from outside replaces SPDR. If the queue is
 							// empty, zero is shifted in.
-							SPDR = (byte)interface_out.Dequeue();
+							SPDR = interface_out.Dequeue();
 						}
 						else {
 							SPDR = 0;
