@@ -154,7 +154,7 @@ namespace ATMega
                         {
                             uint longWord;
                             // Get another 16bit
-                            longWord = (uint)((((uint)word) << 16) + (memory[(ushort)(PC + 1)]));
+                            longWord = (((uint)word) << 16) + (memory[(ushort)(PC + 1)]);
                             instruction.Decode(longWord, PC);
                         }
                         else
@@ -267,7 +267,7 @@ namespace ATMega
                     {
                         uint longWord;
                         // Get another 16bit
-                        longWord = (uint)((((uint)word) << 16) + (memory[(ushort)(i + 1)]));
+                        longWord = (((uint)word) << 16) + (memory[(ushort)(i + 1)]);
                         instruction.Decode(longWord, i);
                         // A 32-bit instruction takes two words, so the next entry starts two
                         // addresses on.
