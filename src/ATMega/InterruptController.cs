@@ -51,8 +51,7 @@ namespace ATMega
             get
             {
                 // IVSEL is bit 1 and IVCE bit 0, so both set gives 0x03.
-                int res = (MCUCR_IVSEL ? 0x02 : 00) + (MCUCR_IVCE ? 0x01 : 00);
-                return (byte)res;
+                return (byte)((MCUCR_IVSEL ? 0x02 : 00) + (MCUCR_IVCE ? 0x01 : 00));
             }
             set
             {
