@@ -84,8 +84,7 @@ namespace ATMega
 			// 2).
 			for (int indx = 0; indx < array.Length; indx++)
 			{
-				IAVRDevice aVRDevice = array[indx];
-				aVRDevice.Reset();
+				array[indx].Reset();
 			}
 		}
 	}
