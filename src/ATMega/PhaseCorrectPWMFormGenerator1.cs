@@ -101,10 +101,8 @@ namespace ATMega {
                     }
                 }
             }
-            bool changedB = false;
-            bool changedA = changedB;
-            OC1BChanged = changedB;
-            OC1AChanged = changedA;
+            OC1BChanged = false;
+            OC1AChanged = false;
             PhaseCorrectPWMFormGenerator1.CompareOutputMode mode;
             // The compare match is tested after the counter has stepped, so it sees the new TCNT.
             // The same match sets the pin one way on the up-count and the opposite way on the

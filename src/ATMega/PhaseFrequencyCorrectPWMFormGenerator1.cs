@@ -43,10 +43,8 @@ namespace ATMega {
                 default:
                     break;
             }
-            bool changedB = false;
-            bool changedA = changedB;
-            OC1BChanged = changedB;
-            OC1AChanged = changedA;
+            OC1BChanged = false;
+            OC1AChanged = false;
             // At TOP the direction switches to DOWN and the counter steps back in the same tick.
             // The MAX != 0 guard stops the counter from wrapping below zero to 65535.
             if ((TCNT == MAX)) {

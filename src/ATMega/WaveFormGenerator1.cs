@@ -44,9 +44,7 @@ namespace ATMega
             // The byte widens to a non-negative int of 0 to 255, so shifting by 6 leaves only bits
             // 7:6 and needs no mask. The result is always 0 to 3. For example, 0xC0 gives 3 and
             // 0x80 gives 2.
-            var compareOutPutMatch = TCCR1A >> 6;
-
-            return compareOutPutMatch;
+            return TCCR1A >> 6;
         }
 
         /// <summary>
@@ -59,9 +57,7 @@ namespace ATMega
             // Bits 5:4 drop to 1:0, and the channel A bits land on 3:2, so the mask keeps only
             // channel B. The result is always 0 to 3. For example, 0xE0 >> 4 is 0x0E, and 0x0E &
             // 0x3 is 2.
-            var compareOutPutMatch = (TCCR1A >> 4) & 0x3;
-
-            return compareOutPutMatch;
+            return (TCCR1A >> 4) & 0x3;
         }
         #endregion
     }
