@@ -997,10 +997,7 @@ namespace ATMegaBELNONOR
             }
             else
             {
-                bool chk = false;
-                chk = _bootloader.UpdateAvailable();
-
-                if (chk)
+                if (_bootloader.UpdateAvailable())
                 {
                     // After the first call, a hex is returned only when the bootloader reports a
                     // new upload.
@@ -1301,9 +1298,7 @@ namespace ATMegaBELNONOR
                 }
                 catch (Exception)
                 {
-                    double result1 = stepInfo.notifyNeverChanges();
-               
-                    return result1;
+                    return stepInfo.notifyNeverChanges();
                 }
             }
             else if (realTime == null)
@@ -1727,7 +1722,7 @@ namespace ATMegaBELNONOR
 
             public override long Length
             {
-                get { long _return = _queue.Count; return _return; }
+                get { return _queue.Count; }
             }
 
             public override bool CanRead
@@ -1852,8 +1847,7 @@ namespace ATMegaBELNONOR
                 get 
                 { 
                     lock (_fromAVR2PIC) {
-                        int b =  _fromAVR2PIC.Count; 
-                        return b;
+                        return _fromAVR2PIC.Count;
                     }
                 }
                 set
