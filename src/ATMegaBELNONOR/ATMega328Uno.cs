@@ -34,18 +34,17 @@ namespace ATMegaBELNONOR
 
         public override DevicePackage CreatePackage(string package)
 		{
-			string text = package;
 			// Names are matched exactly and case-sensitively, so a name differing only in case or
 			// spacing gets the standard board.
-			if (text == "ArduinoSim UNO")
+			if (package == "ArduinoSim UNO")
 			{
 				return new ArduinoUNOSimPackage(_solutionInfo);
 			}
-			if (text == PACKAGE_DIP_28)
+			if (package == PACKAGE_DIP_28)
 			{
 				return new ArduinoUNOSimDIP28Package(_solutionInfo);
 			}
-			if (text == PACKAGE_DIP_8)
+			if (package == PACKAGE_DIP_8)
 			{
 				return new ArduinoUNOSimDIP8Package(_solutionInfo);
 			}

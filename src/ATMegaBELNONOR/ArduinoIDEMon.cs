@@ -45,8 +45,7 @@ namespace ATMegaBELNONOR
         {
             DirectoryInfo path = new DirectoryInfo(solutionDirectory);
             // For C:\Temp\blinky the watched file is C:\Temp\blinky\blinky.ino.standard.hex.
-            ArduinoIDEMon tmp = new ArduinoIDEMon(Path.Combine(solutionDirectory, path.Name + ".ino.standard.hex"));
-            return (tmp);
+            return new ArduinoIDEMon(Path.Combine(solutionDirectory, path.Name + ".ino.standard.hex"));
         }
 
         /// <summary>
@@ -54,8 +53,7 @@ namespace ATMegaBELNONOR
         /// </summary>
         public static ArduinoIDEMon MonitorHEX(string hexFile)
         {
-            ArduinoIDEMon tmp = new ArduinoIDEMon(hexFile);
-            return (tmp);
+            return new ArduinoIDEMon(hexFile);
         }
 
         public void Dispose()
