@@ -499,8 +499,7 @@ namespace AppEngine
                         {
                             msg = lineRead.Substring(pos + 1);
                             lineRead = lineRead.Substring(0, pos);
-                            string parse = lineRead;
-                            string[] splitParse = parse.Split(',');
+                            string[] splitParse = lineRead.Split(',');
                             line = int.Parse(splitParse[1].Substring(6));
                             column = int.Parse(splitParse[2].Substring(8));
                         }

@@ -107,8 +107,7 @@ namespace AlriTor.DebugServer
                     + "\" sourceLine=\"" + e.Line + "\" />\n");
             }
             stb.AppendLine("</COMPILE>");
-            String results = stb.ToString();
-            byte[] data = System.Text.Encoding.UTF8.GetBytes(results);
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(stb.ToString());
 
             _connection.WriteBytes(data, 0, data.Length);
         }
@@ -315,10 +314,7 @@ namespace AlriTor.DebugServer
 
         public void notifyHalt(String debuggerName, String debuggeeMessage)
         {
-            String xml2 = _debugInfo.getDebugXML();
-            
-
-            byte[] data = Encoding.UTF8.GetBytes(xml2);
+            byte[] data = Encoding.UTF8.GetBytes(_debugInfo.getDebugXML());
 
             _connection.WriteBytes(data, 0, data.Length);
             

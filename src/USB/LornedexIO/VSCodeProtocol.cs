@@ -58,8 +58,7 @@ namespace USB.LornedexIO
             byte[] b = Encoding.UTF8.GetBytes(s);
             for (int ix = 0; ix < b.Length; ix++)
             {
-                byte bb = b[ix];
-                _outgoingBuffer.Enqueue(bb);
+                _outgoingBuffer.Enqueue(b[ix]);
             }
             _outgoingBuffer.Enqueue((byte)0xFF);
         }

@@ -61,8 +61,7 @@ namespace welvinex.protocol
 		}
 		
 		public bool isAvailable() {
-			int av = inStream.Available();
-			return av>0; 
+			return inStream.Available()>0; 
 		}
 		
 		/// <summary>

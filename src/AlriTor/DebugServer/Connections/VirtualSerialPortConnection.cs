@@ -110,9 +110,7 @@ namespace AlriTor.DebugServer.Connections {
                 }
             }
 
-            int rc = _output.Read(buffer, 0, buffer.Length);
-
-            return rc;
+            return _output.Read(buffer, 0, buffer.Length);
         }
 
         public void serialEvent(com.lornedex.apt.SerialPortEvent ev) {
