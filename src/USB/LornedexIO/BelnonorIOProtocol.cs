@@ -343,8 +343,8 @@ namespace USB.LornedexIO
                     v = buf[read++] & 0xFF;
                     if (v == 0xFE)
                         v = 0xFF;
-                    else if (v == 0xC0)
-                        v = 0xC0;
+                    else if (v == PACKET_ESCAPE)
+                        v = PACKET_ESCAPE;
                     else
                         return -1;
                 }
