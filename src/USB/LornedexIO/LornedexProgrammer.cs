@@ -481,7 +481,7 @@ namespace USB.LornedexIO
         /// </summary>
         public bool EraseDevice()
         {
-            byte[] command = new byte[1] { (byte)INSTRUCTION_ERASE_DEVICE };
+            byte[] command = new byte[1] { INSTRUCTION_ERASE_DEVICE };
 
             _hid.SendAndReceive(0x81, command, 0, 1);
 
