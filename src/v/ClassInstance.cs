@@ -742,16 +742,16 @@ namespace v
                                                                 {
                                                                     if (signature.Equals("(C)Z"))
                                                                     {
-                                                                        char str = (char)paramValues[0];
+                                                                        char suffix = (char)paramValues[0];
                                                                         // The character form indexes Length-1, so an empty
                                                                         // receiver throws.
-                                                                        return (((String)base_Renamed)[((String)base_Renamed).Length - 1] == str);
+                                                                        return (((String)base_Renamed)[((String)base_Renamed).Length - 1] == suffix);
                                                                     }
                                                                     else
                                                                         if (signature.Equals("(I)Z"))
                                                                         {
-                                                                            int str = (int)paramValues[0];
-                                                                            return (((String)base_Renamed)[((String)base_Renamed).Length - 1] == (char)str);
+                                                                            int suffix = (int)paramValues[0];
+                                                                            return (((String)base_Renamed)[((String)base_Renamed).Length - 1] == (char)suffix);
                                                                         }
                                                                         else
                                                                             if (signature.Equals("(Ljava/lang/String;)Z"))
@@ -834,16 +834,16 @@ namespace v
                                                                                         // lookup as well.
                                                                                         if (signature.Equals("(J)V"))
                                                                                         {
-                                                                                            long newStr = (long)paramValues[0];
-                                                                                            System.Object t = ((String)base_Renamed) + System.Convert.ToString(newStr);
+                                                                                            long number = (long)paramValues[0];
+                                                                                            System.Object t = ((String)base_Renamed) + System.Convert.ToString(number);
 
                                                                                             callFrom.updateObject(base_Renamed, t);
                                                                                         }
                                                                                         else
                                                                                             if (signature.Equals("(I)V"))
                                                                                             {
-                                                                                                int newStr = (int)paramValues[0];
-                                                                                                System.Object t = ((String)base_Renamed) + System.Convert.ToString(newStr);
+                                                                                                int number = (int)paramValues[0];
+                                                                                                System.Object t = ((String)base_Renamed) + System.Convert.ToString(number);
 
                                                                                                 callFrom.updateObject(base_Renamed, t);
                                                                                             }

@@ -611,8 +611,8 @@ namespace v {
         /// </summary>
         private int PopPortIOPin() {
             int pin = popInteger();
-            int ddr = popInteger();
-            char[] b = { (char)( (int)'A' + ddr ), (char)( (int)'0' + pin ) };
+            int port = popInteger();
+            char[] b = { (char)( (int)'A' + port ), (char)( (int)'0' + pin ) };
             String name = new string(b);
             return runner.Target.LookupPin(name);
         }
@@ -725,12 +725,12 @@ namespace v {
                         return;
                     }
                 }
-                Type threadType = null;
+                Type classType = null;
                 Type[] paramTypes = getParamTypes(signature);
                 MethodInfo method = null;
                 try {
-                    threadType = getObjectType(className);
-                    method = threadType.GetMethod(methodName, ( paramTypes != null ? paramTypes : new Type[0] ));
+                    classType = getObjectType(className);
+                    method = classType.GetMethod(methodName, ( paramTypes != null ? paramTypes : new Type[0] ));
                 } catch (Exception) {
                 }
                 try {

@@ -211,7 +211,7 @@ namespace v
 
 		private int allMethodsCount()
 		{
-			int methods = 0;
+			int count = 0;
 			if (jClasses == null)
 			{
 				return 0;
@@ -219,10 +219,10 @@ namespace v
 			for (int cl = 0; cl < jClasses.Length; cl++)
 			{
 				JavaClass clz = jClasses[cl];
-				Method[] method = clz.Methods;
-				methods += method.Length;
+				Method[] methods = clz.Methods;
+				count += methods.Length;
 			}
-			return methods;
+			return count;
 		}
 
 
@@ -238,23 +238,23 @@ namespace v
 			for (int j = 0; j < jClasses.Length; j++)
 			{
 				JavaClass jClass = jClasses[j];
-				Method[] method = jClass.Methods;
-				for (int m = 0, k = method.Length; m < k; m++)
+				Method[] methods = jClass.Methods;
+				for (int m = 0, k = methods.Length; m < k; m++)
 				{
 					// Every method, including one without code, writes its start offset into the
 					// current slot. A method without code does not advance methodCount, so the
 					// next method with code overwrites the same slot.
 					methodPartition[methodCount] = totalInstructions;
-					Method method2 = method[m];
+					Method method = methods[m];
 					// The lookup stores the slot index, so a method without code shares a slot
 					// with the next method that has code. Add throws if the same Method object
 					// appears twice.
-					methodPartionLookup.Add(method2, methodCount);
+					methodPartionLookup.Add(method, methodCount);
 					// Virtual address space of the actual address after it is loaded
-					if (method2.Code != null)
+					if (method.Code != null)
 					{
-						LineNumberTable lnt = method2.Code.LineNumberTable;
-						InstructionList instructionList = new InstructionList(method2.Code.getCode());
+						LineNumberTable lnt = method.Code.LineNumberTable;
+						InstructionList instructionList = new InstructionList(method.Code.getCode());
 						InstructionHandle[] handles = instructionList.InstructionHandles;
 						// This assumes each method with code has at least one instruction; an
 						// empty handle array would throw here.
