@@ -27,22 +27,22 @@ public class JClassGen
     /// </summary>
     public virtual int Const_TYPE_VOID()
     {
-        return 1;
+        return TYPE_VOID;
     }
 
     public virtual int Const_TYPE_INT()
     {
-        return 2;
+        return TYPE_INT;
     }
 
     public virtual int Const_TYPE_DOUBLE()
     {
-        return 8;
+        return TYPE_DOUBLE;
     }
 
     public virtual int Const_TYPE_FLOAT()
     {
-        return 9;
+        return TYPE_FLOAT;
     }
 
     public virtual int Const_TYPE_BYTE()
@@ -57,27 +57,27 @@ public class JClassGen
 
     public virtual int Const_TYPE_LONG()
     {
-        return 3;
+        return TYPE_LONG;
     }
 
     public virtual int Const_TYPE_STRING()
     {
-        return 4;
+        return TYPE_STRING;
     }
 
     public virtual int Const_TYPE_BOOLEAN()
     {
-        return 5;
+        return TYPE_BOOLEAN;
     }
 
     public virtual int Const_TYPE_OBJECT()
     {
-        return 6;
+        return TYPE_OBJECT;
     }
 
     public virtual int Const_TYPE_OBJECT_ARRAY()
     {
-        return 7;
+        return TYPE_OBJECT_ARRAY;
     }
 
     /// <summary>
