@@ -342,8 +342,7 @@ using System.IO;
 			for (int i = paramTypes.Count + startParams; i < localVariableTable.Length; i++)
 			{
 				LocalVariable variable = localVariableTable[i];
-				string fTmp = getTypeName(variable.Signature);
-				psOut.WriteLine(FormatField(fTmp) + " " + variable.Name + ";");
+				psOut.WriteLine(FormatField(getTypeName(variable.Signature)) + " " + variable.Name + ";");
 			}
 			return returnType[0];
 		}
