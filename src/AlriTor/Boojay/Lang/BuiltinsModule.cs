@@ -57,8 +57,7 @@ namespace AlriTor.Boojay.Lang
 					buf.Append(sep);
 				}
 				
-				string val = e.Current.ToString();
-				buf.Append(val);
+				buf.Append(e.Current.ToString());
 			}
 			
 			return buf.ToString();

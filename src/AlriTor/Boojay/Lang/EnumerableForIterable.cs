@@ -58,9 +58,7 @@ namespace AlriTor.Boojay.Lang
 				return this;
 			}
 			
-			EnumerableForIterable result = new EnumerableForIterable(source_.iterator());
-			
-			return result;
+			return new EnumerableForIterable(source_.iterator());
 		}
 	}
 }

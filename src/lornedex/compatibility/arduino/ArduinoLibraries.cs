@@ -554,8 +554,7 @@ namespace lornedex.compatibility.arduino
 			this.theTime = theTime;
 			
 			this._portId = port;
-			bool a = this.listener != null;
-			if (a)
+			if (this.listener != null)
 			{
                 this.listener.addStdInListener(this);
 			}

@@ -170,14 +170,12 @@ namespace lornedex.compatibility.arduino
 
 		public virtual void print(float f)
 		{
-			string v = f.ToString();
-			write(v);
+			write(f.ToString());
 		}
 
 		public virtual void print(double f)
 		{
-			string v = f.ToString();
-			write(v);
+			write(f.ToString());
 		}
 
 		public virtual void println(char c)
