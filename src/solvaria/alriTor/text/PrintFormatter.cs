@@ -181,14 +181,12 @@ namespace solvaria.alriTor.text
 		
 		public virtual void  print(float f)
 		{
-			System.String s = f.ToString();
-			write(s);
+			write(f.ToString());
 		}
 		
 		public virtual void  print(double f)
 		{
-			System.String s = f.ToString();
-			write(s);
+			write(f.ToString());
 		}
 		
 		public virtual void  println(char c)
