@@ -10,1730 +10,1483 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources {
         
         internal static string str3666 {
             get {
-                string varstr3666 = ResourceManager.GetString("str3666", resourceCulture);
-                return varstr3666;
+                return ResourceManager.GetString("str3666", resourceCulture);
             }
         }
         
         internal static string str3667 {
             get {
-                string varstr3667 = ResourceManager.GetString("str3667", resourceCulture);
-                return varstr3667;
+                return ResourceManager.GetString("str3667", resourceCulture);
             }
         }
         
         internal static string str3668 {
             get {
-                string varstr3668 = ResourceManager.GetString("str3668", resourceCulture);
-                return varstr3668;
+                return ResourceManager.GetString("str3668", resourceCulture);
             }
         }
         
         internal static string str3669 {
             get {
-                string varstr3669 = ResourceManager.GetString("str3669", resourceCulture);
-                return varstr3669;
+                return ResourceManager.GetString("str3669", resourceCulture);
             }
         }
         
         internal static string str367 {
             get {
-                string varstr367 = ResourceManager.GetString("str367", resourceCulture);
-                return varstr367;
+                return ResourceManager.GetString("str367", resourceCulture);
             }
         }
         
         internal static string str3670 {
             get {
-                string varstr3670 = ResourceManager.GetString("str3670", resourceCulture);
-                return varstr3670;
+                return ResourceManager.GetString("str3670", resourceCulture);
             }
         }
         
         internal static string str3671 {
             get {
-                string varstr3671 = ResourceManager.GetString("str3671", resourceCulture);
-                return varstr3671;
+                return ResourceManager.GetString("str3671", resourceCulture);
             }
         }
         
         internal static string str3672 {
             get {
-                string varstr3672 = ResourceManager.GetString("str3672", resourceCulture);
-                return varstr3672;
+                return ResourceManager.GetString("str3672", resourceCulture);
             }
         }
         
         internal static string str3673 {
             get {
-                string varstr3673 = ResourceManager.GetString("str3673", resourceCulture);
-                return varstr3673;
+                return ResourceManager.GetString("str3673", resourceCulture);
             }
         }
         
         internal static string str3674 {
             get {
-                string varstr3674 = ResourceManager.GetString("str3674", resourceCulture);
-                return varstr3674;
+                return ResourceManager.GetString("str3674", resourceCulture);
             }
         }
         
         internal static string str3675 {
             get {
-                string varstr3675 = ResourceManager.GetString("str3675", resourceCulture);
-                return varstr3675;
+                return ResourceManager.GetString("str3675", resourceCulture);
             }
         }
         
         internal static string str3676 {
             get {
-                string varstr3676 = ResourceManager.GetString("str3676", resourceCulture);
-                return varstr3676;
+                return ResourceManager.GetString("str3676", resourceCulture);
             }
         }
         
         internal static string str3677 {
             get {
-                string varstr3677 = ResourceManager.GetString("str3677", resourceCulture);
-                return varstr3677;
+                return ResourceManager.GetString("str3677", resourceCulture);
             }
         }
         
         internal static string str3678 {
             get {
-                string varstr3678 = ResourceManager.GetString("str3678", resourceCulture);
-                return varstr3678;
+                return ResourceManager.GetString("str3678", resourceCulture);
             }
         }
         
         internal static string str3679 {
             get {
-                string varstr3679 = ResourceManager.GetString("str3679", resourceCulture);
-                return varstr3679;
+                return ResourceManager.GetString("str3679", resourceCulture);
             }
         }
         
         internal static string str368 {
             get {
-                string varstr368 = ResourceManager.GetString("str368", resourceCulture);
-                return varstr368;
+                return ResourceManager.GetString("str368", resourceCulture);
             }
         }
         
         internal static string str3680 {
             get {
-                string varstr3680 = ResourceManager.GetString("str3680", resourceCulture);
-                return varstr3680;
+                return ResourceManager.GetString("str3680", resourceCulture);
             }
         }
         
         internal static string str3681 {
             get {
-                string varstr3681 = ResourceManager.GetString("str3681", resourceCulture);
-                return varstr3681;
+                return ResourceManager.GetString("str3681", resourceCulture);
             }
         }
         
         internal static string str3682 {
             get {
-                string varstr3682 = ResourceManager.GetString("str3682", resourceCulture);
-                return varstr3682;
+                return ResourceManager.GetString("str3682", resourceCulture);
             }
         }
         
         internal static string str3683 {
             get {
-                string varstr3683 = ResourceManager.GetString("str3683", resourceCulture);
-                return varstr3683;
+                return ResourceManager.GetString("str3683", resourceCulture);
             }
         }
         
         internal static string str3684 {
             get {
-                string varstr3684 = ResourceManager.GetString("str3684", resourceCulture);
-                return varstr3684;
+                return ResourceManager.GetString("str3684", resourceCulture);
             }
         }
         
         internal static string str3685 {
             get {
-                string varstr3685 = ResourceManager.GetString("str3685", resourceCulture);
-                return varstr3685;
+                return ResourceManager.GetString("str3685", resourceCulture);
             }
         }
         
         internal static string str3686 {
             get {
-                string varstr3686 = ResourceManager.GetString("str3686", resourceCulture);
-                return varstr3686;
+                return ResourceManager.GetString("str3686", resourceCulture);
             }
         }
         
         internal static string str3687 {
             get {
-                string varstr3687 = ResourceManager.GetString("str3687", resourceCulture);
-                return varstr3687;
+                return ResourceManager.GetString("str3687", resourceCulture);
             }
         }
         
         internal static string str3688 {
             get {
-                string varstr3688 = ResourceManager.GetString("str3688", resourceCulture);
-                return varstr3688;
+                return ResourceManager.GetString("str3688", resourceCulture);
             }
         }
         
         internal static string str3689 {
             get {
-                string varstr3689 = ResourceManager.GetString("str3689", resourceCulture);
-                return varstr3689;
+                return ResourceManager.GetString("str3689", resourceCulture);
             }
         }
         
         internal static string str369 {
             get {
-                string varstr369 = ResourceManager.GetString("str369", resourceCulture);
-                return varstr369;
+                return ResourceManager.GetString("str369", resourceCulture);
             }
         }
         
         internal static string str3690 {
             get {
-                string varstr3690 = ResourceManager.GetString("str3690", resourceCulture);
-                return varstr3690;
+                return ResourceManager.GetString("str3690", resourceCulture);
             }
         }
         
         internal static string str3691 {
             get {
-                string varstr3691 = ResourceManager.GetString("str3691", resourceCulture);
-                return varstr3691;
+                return ResourceManager.GetString("str3691", resourceCulture);
             }
         }
         
         internal static string str3692 {
             get {
-                string varstr3692 = ResourceManager.GetString("str3692", resourceCulture);
-                return varstr3692;
+                return ResourceManager.GetString("str3692", resourceCulture);
             }
         }
         
         internal static string str3693 {
             get {
-                string varstr3693 = ResourceManager.GetString("str3693", resourceCulture);
-                return varstr3693;
+                return ResourceManager.GetString("str3693", resourceCulture);
             }
         }
         
         internal static string str3694 {
             get {
-                string varstr3694 = ResourceManager.GetString("str3694", resourceCulture);
-                return varstr3694;
+                return ResourceManager.GetString("str3694", resourceCulture);
             }
         }
         
         internal static string str3695 {
             get {
-                string varstr3695 = ResourceManager.GetString("str3695", resourceCulture);
-                return varstr3695;
+                return ResourceManager.GetString("str3695", resourceCulture);
             }
         }
         
         internal static string str3696 {
             get {
-                string varstr3696 = ResourceManager.GetString("str3696", resourceCulture);
-                return varstr3696;
+                return ResourceManager.GetString("str3696", resourceCulture);
             }
         }
         
         internal static string str3697 {
             get {
-                string varstr3697 = ResourceManager.GetString("str3697", resourceCulture);
-                return varstr3697;
+                return ResourceManager.GetString("str3697", resourceCulture);
             }
         }
         
         internal static string str3698 {
             get {
-                string varstr3698 = ResourceManager.GetString("str3698", resourceCulture);
-                return varstr3698;
+                return ResourceManager.GetString("str3698", resourceCulture);
             }
         }
         
         internal static string str3699 {
             get {
-                string varstr3699 = ResourceManager.GetString("str3699", resourceCulture);
-                return varstr3699;
+                return ResourceManager.GetString("str3699", resourceCulture);
             }
         }
         
         internal static string str37 {
             get {
-                string varstr37 = ResourceManager.GetString("str37", resourceCulture);
-                return varstr37;
+                return ResourceManager.GetString("str37", resourceCulture);
             }
         }
         
         internal static string str370 {
             get {
-                string varstr370 = ResourceManager.GetString("str370", resourceCulture);
-                return varstr370;
+                return ResourceManager.GetString("str370", resourceCulture);
             }
         }
         
         internal static string str3700 {
             get {
-                string varstr3700 = ResourceManager.GetString("str3700", resourceCulture);
-                return varstr3700;
+                return ResourceManager.GetString("str3700", resourceCulture);
             }
         }
         
         internal static string str3701 {
             get {
-                string varstr3701 = ResourceManager.GetString("str3701", resourceCulture);
-                return varstr3701;
+                return ResourceManager.GetString("str3701", resourceCulture);
             }
         }
         
         internal static string str3702 {
             get {
-                string varstr3702 = ResourceManager.GetString("str3702", resourceCulture);
-                return varstr3702;
+                return ResourceManager.GetString("str3702", resourceCulture);
             }
         }
         
         internal static string str3703 {
             get {
-                string varstr3703 = ResourceManager.GetString("str3703", resourceCulture);
-                return varstr3703;
+                return ResourceManager.GetString("str3703", resourceCulture);
             }
         }
         
         internal static string str3704 {
             get {
-                string varstr3704 = ResourceManager.GetString("str3704", resourceCulture);
-                return varstr3704;
+                return ResourceManager.GetString("str3704", resourceCulture);
             }
         }
         
         internal static string str3705 {
             get {
-                string varstr3705 = ResourceManager.GetString("str3705", resourceCulture);
-                return varstr3705;
+                return ResourceManager.GetString("str3705", resourceCulture);
             }
         }
         
         internal static string str3706 {
             get {
-                string varstr3706 = ResourceManager.GetString("str3706", resourceCulture);
-                return varstr3706;
+                return ResourceManager.GetString("str3706", resourceCulture);
             }
         }
         
         internal static string str3707 {
             get {
-                string varstr3707 = ResourceManager.GetString("str3707", resourceCulture);
-                return varstr3707;
+                return ResourceManager.GetString("str3707", resourceCulture);
             }
         }
         
         internal static string str3708 {
             get {
-                string varstr3708 = ResourceManager.GetString("str3708", resourceCulture);
-                return varstr3708;
+                return ResourceManager.GetString("str3708", resourceCulture);
             }
         }
         
         internal static string str3709 {
             get {
-                string varstr3709 = ResourceManager.GetString("str3709", resourceCulture);
-                return varstr3709;
+                return ResourceManager.GetString("str3709", resourceCulture);
             }
         }
         
         internal static string str371 {
             get {
-                string varstr371 = ResourceManager.GetString("str371", resourceCulture);
-                return varstr371;
+                return ResourceManager.GetString("str371", resourceCulture);
             }
         }
         
         internal static string str3710 {
             get {
-                string varstr3710 = ResourceManager.GetString("str3710", resourceCulture);
-                return varstr3710;
+                return ResourceManager.GetString("str3710", resourceCulture);
             }
         }
         
         internal static string str3711 {
             get {
-                string varstr3711 = ResourceManager.GetString("str3711", resourceCulture);
-                return varstr3711;
+                return ResourceManager.GetString("str3711", resourceCulture);
             }
         }
         
         internal static string str3712 {
             get {
-                string varstr3712 = ResourceManager.GetString("str3712", resourceCulture);
-                return varstr3712;
+                return ResourceManager.GetString("str3712", resourceCulture);
             }
         }
         
         internal static string str3713 {
             get {
-                string varstr3713 = ResourceManager.GetString("str3713", resourceCulture);
-                return varstr3713;
+                return ResourceManager.GetString("str3713", resourceCulture);
             }
         }
         
         internal static string str3714 {
             get {
-                string varstr3714 = ResourceManager.GetString("str3714", resourceCulture);
-                return varstr3714;
+                return ResourceManager.GetString("str3714", resourceCulture);
             }
         }
         
         internal static string str3715 {
             get {
-                string varstr3715 = ResourceManager.GetString("str3715", resourceCulture);
-                return varstr3715;
+                return ResourceManager.GetString("str3715", resourceCulture);
             }
         }
         
         internal static string str3716 {
             get {
-                string varstr3716 = ResourceManager.GetString("str3716", resourceCulture);
-                return varstr3716;
+                return ResourceManager.GetString("str3716", resourceCulture);
             }
         }
         
         internal static string str3717 {
             get {
-                string varstr3717 = ResourceManager.GetString("str3717", resourceCulture);
-                return varstr3717;
+                return ResourceManager.GetString("str3717", resourceCulture);
             }
         }
         
         internal static string str3718 {
             get {
-                string varstr3718 = ResourceManager.GetString("str3718", resourceCulture);
-                return varstr3718;
+                return ResourceManager.GetString("str3718", resourceCulture);
             }
         }
         
         internal static string str3719 {
             get {
-                string varstr3719 = ResourceManager.GetString("str3719", resourceCulture);
-                return varstr3719;
+                return ResourceManager.GetString("str3719", resourceCulture);
             }
         }
         
         internal static string str372 {
             get {
-                string varstr372 = ResourceManager.GetString("str372", resourceCulture);
-                return varstr372;
+                return ResourceManager.GetString("str372", resourceCulture);
             }
         }
         
         internal static string str3720 {
             get {
-                string varstr3720 = ResourceManager.GetString("str3720", resourceCulture);
-                return varstr3720;
+                return ResourceManager.GetString("str3720", resourceCulture);
             }
         }
         
         internal static string str3721 {
             get {
-                string varstr3721 = ResourceManager.GetString("str3721", resourceCulture);
-                return varstr3721;
+                return ResourceManager.GetString("str3721", resourceCulture);
             }
         }
         
         internal static string str3722 {
             get {
-                string varstr3722 = ResourceManager.GetString("str3722", resourceCulture);
-                return varstr3722;
+                return ResourceManager.GetString("str3722", resourceCulture);
             }
         }
         
         internal static string str3723 {
             get {
-                string varstr3723 = ResourceManager.GetString("str3723", resourceCulture);
-                return varstr3723;
+                return ResourceManager.GetString("str3723", resourceCulture);
             }
         }
         
         internal static string str3724 {
             get {
-                string varstr3724 = ResourceManager.GetString("str3724", resourceCulture);
-                return varstr3724;
+                return ResourceManager.GetString("str3724", resourceCulture);
             }
         }
         
         internal static string str3725 {
             get {
-                string varstr3725 = ResourceManager.GetString("str3725", resourceCulture);
-                return varstr3725;
+                return ResourceManager.GetString("str3725", resourceCulture);
             }
         }
         
         internal static string str3726 {
             get {
-                string varstr3726 = ResourceManager.GetString("str3726", resourceCulture);
-                return varstr3726;
+                return ResourceManager.GetString("str3726", resourceCulture);
             }
         }
         
         internal static string str3727 {
             get {
-                string varstr3727 = ResourceManager.GetString("str3727", resourceCulture);
-                return varstr3727;
+                return ResourceManager.GetString("str3727", resourceCulture);
             }
         }
         
         internal static string str3728 {
             get {
-                string varstr3728 = ResourceManager.GetString("str3728", resourceCulture);
-                return varstr3728;
+                return ResourceManager.GetString("str3728", resourceCulture);
             }
         }
         
         internal static string str3729 {
             get {
-                string varstr3729 = ResourceManager.GetString("str3729", resourceCulture);
-                return varstr3729;
+                return ResourceManager.GetString("str3729", resourceCulture);
             }
         }
         
         internal static string str373 {
             get {
-                string varstr373 = ResourceManager.GetString("str373", resourceCulture);
-                return varstr373;
+                return ResourceManager.GetString("str373", resourceCulture);
             }
         }
         
         internal static string str3730 {
             get {
-                string varstr3730 = ResourceManager.GetString("str3730", resourceCulture);
-                return varstr3730;
+                return ResourceManager.GetString("str3730", resourceCulture);
             }
         }
         
         internal static string str3731 {
             get {
-                string varstr3731 = ResourceManager.GetString("str3731", resourceCulture);
-                return varstr3731;
+                return ResourceManager.GetString("str3731", resourceCulture);
             }
         }
         
         internal static string str3732 {
             get {
-                string varstr3732 = ResourceManager.GetString("str3732", resourceCulture);
-                return varstr3732;
+                return ResourceManager.GetString("str3732", resourceCulture);
             }
         }
         
         internal static string str3733 {
             get {
-                string varstr3733 = ResourceManager.GetString("str3733", resourceCulture);
-                return varstr3733;
+                return ResourceManager.GetString("str3733", resourceCulture);
             }
         }
         
         internal static string str3734 {
             get {
-                string varstr3734 = ResourceManager.GetString("str3734", resourceCulture);
-                return varstr3734;
+                return ResourceManager.GetString("str3734", resourceCulture);
             }
         }
         
         internal static string str3735 {
             get {
-                string varstr3735 = ResourceManager.GetString("str3735", resourceCulture);
-                return varstr3735;
+                return ResourceManager.GetString("str3735", resourceCulture);
             }
         }
         
         internal static string str3736 {
             get {
-                string varstr3736 = ResourceManager.GetString("str3736", resourceCulture);
-                return varstr3736;
+                return ResourceManager.GetString("str3736", resourceCulture);
             }
         }
         
         internal static string str3737 {
             get {
-                string varstr3737 = ResourceManager.GetString("str3737", resourceCulture);
-                return varstr3737;
+                return ResourceManager.GetString("str3737", resourceCulture);
             }
         }
         
         internal static string str3738 {
             get {
-                string varstr3738 = ResourceManager.GetString("str3738", resourceCulture);
-                return varstr3738;
+                return ResourceManager.GetString("str3738", resourceCulture);
             }
         }
         
         internal static string str3739 {
             get {
-                string varstr3739 = ResourceManager.GetString("str3739", resourceCulture);
-                return varstr3739;
+                return ResourceManager.GetString("str3739", resourceCulture);
             }
         }
         
         internal static string str374 {
             get {
-                string varstr374 = ResourceManager.GetString("str374", resourceCulture);
-                return varstr374;
+                return ResourceManager.GetString("str374", resourceCulture);
             }
         }
         
         internal static string str3740 {
             get {
-                string varstr3740 = ResourceManager.GetString("str3740", resourceCulture);
-                return varstr3740;
+                return ResourceManager.GetString("str3740", resourceCulture);
             }
         }
         
         internal static string str3741 {
             get {
-                string varstr3741 = ResourceManager.GetString("str3741", resourceCulture);
-                return varstr3741;
+                return ResourceManager.GetString("str3741", resourceCulture);
             }
         }
         
         internal static string str3742 {
             get {
-                string varstr3742 = ResourceManager.GetString("str3742", resourceCulture);
-                return varstr3742;
+                return ResourceManager.GetString("str3742", resourceCulture);
             }
         }
         
         internal static string str3743 {
             get {
-                string varstr3743 = ResourceManager.GetString("str3743", resourceCulture);
-                return varstr3743;
+                return ResourceManager.GetString("str3743", resourceCulture);
             }
         }
         
         internal static string str3744 {
             get {
-                string varstr3744 = ResourceManager.GetString("str3744", resourceCulture);
-                return varstr3744;
+                return ResourceManager.GetString("str3744", resourceCulture);
             }
         }
         
         internal static string str3745 {
             get {
-                string varstr3745 = ResourceManager.GetString("str3745", resourceCulture);
-                return varstr3745;
+                return ResourceManager.GetString("str3745", resourceCulture);
             }
         }
         
         internal static string str3746 {
             get {
-                string varstr3746 = ResourceManager.GetString("str3746", resourceCulture);
-                return varstr3746;
+                return ResourceManager.GetString("str3746", resourceCulture);
             }
         }
         
         internal static string str3747 {
             get {
-                string varstr3747 = ResourceManager.GetString("str3747", resourceCulture);
-                return varstr3747;
+                return ResourceManager.GetString("str3747", resourceCulture);
             }
         }
         
         internal static string str3748 {
             get {
-                string varstr3748 = ResourceManager.GetString("str3748", resourceCulture);
-                return varstr3748;
+                return ResourceManager.GetString("str3748", resourceCulture);
             }
         }
         
         internal static string str3749 {
             get {
-                string varstr3749 = ResourceManager.GetString("str3749", resourceCulture);
-                return varstr3749;
+                return ResourceManager.GetString("str3749", resourceCulture);
             }
         }
         
         internal static string str375 {
             get {
-                string varstr375 = ResourceManager.GetString("str375", resourceCulture);
-                return varstr375;
+                return ResourceManager.GetString("str375", resourceCulture);
             }
         }
         
         internal static string str3750 {
             get {
-                string varstr3750 = ResourceManager.GetString("str3750", resourceCulture);
-                return varstr3750;
+                return ResourceManager.GetString("str3750", resourceCulture);
             }
         }
         
         internal static string str3751 {
             get {
-                string varstr3751 = ResourceManager.GetString("str3751", resourceCulture);
-                return varstr3751;
+                return ResourceManager.GetString("str3751", resourceCulture);
             }
         }
         
         internal static string str3752 {
             get {
-                string varstr3752 = ResourceManager.GetString("str3752", resourceCulture);
-                return varstr3752;
+                return ResourceManager.GetString("str3752", resourceCulture);
             }
         }
         
         internal static string str3753 {
             get {
-                string varstr3753 = ResourceManager.GetString("str3753", resourceCulture);
-                return varstr3753;
+                return ResourceManager.GetString("str3753", resourceCulture);
             }
         }
         
         internal static string str3754 {
             get {
-                string varstr3754 = ResourceManager.GetString("str3754", resourceCulture);
-                return varstr3754;
+                return ResourceManager.GetString("str3754", resourceCulture);
             }
         }
         
         internal static string str3755 {
             get {
-                string varstr3755 = ResourceManager.GetString("str3755", resourceCulture);
-                return varstr3755;
+                return ResourceManager.GetString("str3755", resourceCulture);
             }
         }
         
         internal static string str3756 {
             get {
-                string varstr3756 = ResourceManager.GetString("str3756", resourceCulture);
-                return varstr3756;
+                return ResourceManager.GetString("str3756", resourceCulture);
             }
         }
         
         internal static string str3757 {
             get {
-                string varstr3757 = ResourceManager.GetString("str3757", resourceCulture);
-                return varstr3757;
+                return ResourceManager.GetString("str3757", resourceCulture);
             }
         }
         
         internal static string str3758 {
             get {
-                string varstr3758 = ResourceManager.GetString("str3758", resourceCulture);
-                return varstr3758;
+                return ResourceManager.GetString("str3758", resourceCulture);
             }
         }
         
         internal static string str3759 {
             get {
-                string varstr3759 = ResourceManager.GetString("str3759", resourceCulture);
-                return varstr3759;
+                return ResourceManager.GetString("str3759", resourceCulture);
             }
         }
         
         internal static string str376 {
             get {
-                string varstr376 = ResourceManager.GetString("str376", resourceCulture);
-                return varstr376;
+                return ResourceManager.GetString("str376", resourceCulture);
             }
         }
         
         internal static string str3760 {
             get {
-                string varstr3760 = ResourceManager.GetString("str3760", resourceCulture);
-                return varstr3760;
+                return ResourceManager.GetString("str3760", resourceCulture);
             }
         }
         
         internal static string str3761 {
             get {
-                string varstr3761 = ResourceManager.GetString("str3761", resourceCulture);
-                return varstr3761;
+                return ResourceManager.GetString("str3761", resourceCulture);
             }
         }
         
         internal static string str3762 {
             get {
-                string varstr3762 = ResourceManager.GetString("str3762", resourceCulture);
-                return varstr3762;
+                return ResourceManager.GetString("str3762", resourceCulture);
             }
         }
         
         internal static string str3763 {
             get {
-                string varstr3763 = ResourceManager.GetString("str3763", resourceCulture);
-                return varstr3763;
+                return ResourceManager.GetString("str3763", resourceCulture);
             }
         }
         
         internal static string str3764 {
             get {
-                string varstr3764 = ResourceManager.GetString("str3764", resourceCulture);
-                return varstr3764;
+                return ResourceManager.GetString("str3764", resourceCulture);
             }
         }
         
         internal static string str3765 {
             get {
-                string varstr3765 = ResourceManager.GetString("str3765", resourceCulture);
-                return varstr3765;
+                return ResourceManager.GetString("str3765", resourceCulture);
             }
         }
         
         internal static string str3766 {
             get {
-                string varstr3766 = ResourceManager.GetString("str3766", resourceCulture);
-                return varstr3766;
+                return ResourceManager.GetString("str3766", resourceCulture);
             }
         }
         
         internal static string str3767 {
             get {
-                string varstr3767 = ResourceManager.GetString("str3767", resourceCulture);
-                return varstr3767;
+                return ResourceManager.GetString("str3767", resourceCulture);
             }
         }
         
         internal static string str3768 {
             get {
-                string varstr3768 = ResourceManager.GetString("str3768", resourceCulture);
-                return varstr3768;
+                return ResourceManager.GetString("str3768", resourceCulture);
             }
         }
         
         internal static string str3769 {
             get {
-                string varstr3769 = ResourceManager.GetString("str3769", resourceCulture);
-                return varstr3769;
+                return ResourceManager.GetString("str3769", resourceCulture);
             }
         }
         
         internal static string str377 {
             get {
-                string varstr377 = ResourceManager.GetString("str377", resourceCulture);
-                return varstr377;
+                return ResourceManager.GetString("str377", resourceCulture);
             }
         }
         
         internal static string str3770 {
             get {
-                string varstr3770 = ResourceManager.GetString("str3770", resourceCulture);
-                return varstr3770;
+                return ResourceManager.GetString("str3770", resourceCulture);
             }
         }
         
         internal static string str3771 {
             get {
-                string varstr3771 = ResourceManager.GetString("str3771", resourceCulture);
-                return varstr3771;
+                return ResourceManager.GetString("str3771", resourceCulture);
             }
         }
         
         internal static string str3772 {
             get {
-                string varstr3772 = ResourceManager.GetString("str3772", resourceCulture);
-                return varstr3772;
+                return ResourceManager.GetString("str3772", resourceCulture);
             }
         }
         
         internal static string str3773 {
             get {
-                string varstr3773 = ResourceManager.GetString("str3773", resourceCulture);
-                return varstr3773;
+                return ResourceManager.GetString("str3773", resourceCulture);
             }
         }
         
         internal static string str3774 {
             get {
-                string varstr3774 = ResourceManager.GetString("str3774", resourceCulture);
-                return varstr3774;
+                return ResourceManager.GetString("str3774", resourceCulture);
             }
         }
         
         internal static string str3775 {
             get {
-                string varstr3775 = ResourceManager.GetString("str3775", resourceCulture);
-                return varstr3775;
+                return ResourceManager.GetString("str3775", resourceCulture);
             }
         }
         
         internal static string str3776 {
             get {
-                string varstr3776 = ResourceManager.GetString("str3776", resourceCulture);
-                return varstr3776;
+                return ResourceManager.GetString("str3776", resourceCulture);
             }
         }
         
         internal static string str3777 {
             get {
-                string varstr3777 = ResourceManager.GetString("str3777", resourceCulture);
-                return varstr3777;
+                return ResourceManager.GetString("str3777", resourceCulture);
             }
         }
         
         internal static string str3778 {
             get {
-                string varstr3778 = ResourceManager.GetString("str3778", resourceCulture);
-                return varstr3778;
+                return ResourceManager.GetString("str3778", resourceCulture);
             }
         }
         
         internal static string str3779 {
             get {
-                string varstr3779 = ResourceManager.GetString("str3779", resourceCulture);
-                return varstr3779;
+                return ResourceManager.GetString("str3779", resourceCulture);
             }
         }
         
         internal static string str378 {
             get {
-                string varstr378 = ResourceManager.GetString("str378", resourceCulture);
-                return varstr378;
+                return ResourceManager.GetString("str378", resourceCulture);
             }
         }
         
         internal static string str3780 {
             get {
-                string varstr3780 = ResourceManager.GetString("str3780", resourceCulture);
-                return varstr3780;
+                return ResourceManager.GetString("str3780", resourceCulture);
             }
         }
         
         internal static string str3781 {
             get {
-                string varstr3781 = ResourceManager.GetString("str3781", resourceCulture);
-                return varstr3781;
+                return ResourceManager.GetString("str3781", resourceCulture);
             }
         }
         
         internal static string str3782 {
             get {
-                string varstr3782 = ResourceManager.GetString("str3782", resourceCulture);
-                return varstr3782;
+                return ResourceManager.GetString("str3782", resourceCulture);
             }
         }
         
         internal static string str3783 {
             get {
-                string varstr3783 = ResourceManager.GetString("str3783", resourceCulture);
-                return varstr3783;
+                return ResourceManager.GetString("str3783", resourceCulture);
             }
         }
         
         internal static string str3784 {
             get {
-                string varstr3784 = ResourceManager.GetString("str3784", resourceCulture);
-                return varstr3784;
+                return ResourceManager.GetString("str3784", resourceCulture);
             }
         }
         
         internal static string str3785 {
             get {
-                string varstr3785 = ResourceManager.GetString("str3785", resourceCulture);
-                return varstr3785;
+                return ResourceManager.GetString("str3785", resourceCulture);
             }
         }
         
         internal static string str3786 {
             get {
-                string varstr3786 = ResourceManager.GetString("str3786", resourceCulture);
-                return varstr3786;
+                return ResourceManager.GetString("str3786", resourceCulture);
             }
         }
         
         internal static string str3787 {
             get {
-                string varstr3787 = ResourceManager.GetString("str3787", resourceCulture);
-                return varstr3787;
+                return ResourceManager.GetString("str3787", resourceCulture);
             }
         }
         
         internal static string str3788 {
             get {
-                string varstr3788 = ResourceManager.GetString("str3788", resourceCulture);
-                return varstr3788;
+                return ResourceManager.GetString("str3788", resourceCulture);
             }
         }
         
         internal static string str3789 {
             get {
-                string varstr3789 = ResourceManager.GetString("str3789", resourceCulture);
-                return varstr3789;
+                return ResourceManager.GetString("str3789", resourceCulture);
             }
         }
         
         internal static string str379 {
             get {
-                string varstr379 = ResourceManager.GetString("str379", resourceCulture);
-                return varstr379;
+                return ResourceManager.GetString("str379", resourceCulture);
             }
         }
         
         internal static string str3790 {
             get {
-                string varstr3790 = ResourceManager.GetString("str3790", resourceCulture);
-                return varstr3790;
+                return ResourceManager.GetString("str3790", resourceCulture);
             }
         }
         
         internal static string str3791 {
             get {
-                string varstr3791 = ResourceManager.GetString("str3791", resourceCulture);
-                return varstr3791;
+                return ResourceManager.GetString("str3791", resourceCulture);
             }
         }
         
         internal static string str3792 {
             get {
-                string varstr3792 = ResourceManager.GetString("str3792", resourceCulture);
-                return varstr3792;
+                return ResourceManager.GetString("str3792", resourceCulture);
             }
         }
         
         internal static string str3793 {
             get {
-                string varstr3793 = ResourceManager.GetString("str3793", resourceCulture);
-                return varstr3793;
+                return ResourceManager.GetString("str3793", resourceCulture);
             }
         }
         
         internal static string str3794 {
             get {
-                string varstr3794 = ResourceManager.GetString("str3794", resourceCulture);
-                return varstr3794;
+                return ResourceManager.GetString("str3794", resourceCulture);
             }
         }
         
         internal static string str3795 {
             get {
-                string varstr3795 = ResourceManager.GetString("str3795", resourceCulture);
-                return varstr3795;
+                return ResourceManager.GetString("str3795", resourceCulture);
             }
         }
         
         internal static string str3796 {
             get {
-                string varstr3796 = ResourceManager.GetString("str3796", resourceCulture);
-                return varstr3796;
+                return ResourceManager.GetString("str3796", resourceCulture);
             }
         }
         
         internal static string str3797 {
             get {
-                string varstr3797 = ResourceManager.GetString("str3797", resourceCulture);
-                return varstr3797;
+                return ResourceManager.GetString("str3797", resourceCulture);
             }
         }
         
         internal static string str3798 {
             get {
-                string varstr3798 = ResourceManager.GetString("str3798", resourceCulture);
-                return varstr3798;
+                return ResourceManager.GetString("str3798", resourceCulture);
             }
         }
         
         internal static string str3799 {
             get {
-                string varstr3799 = ResourceManager.GetString("str3799", resourceCulture);
-                return varstr3799;
+                return ResourceManager.GetString("str3799", resourceCulture);
             }
         }
         
         internal static string str38 {
             get {
-                string varstr38 = ResourceManager.GetString("str38", resourceCulture);
-                return varstr38;
+                return ResourceManager.GetString("str38", resourceCulture);
             }
         }
         
         internal static string str380 {
             get {
-                string varstr380 = ResourceManager.GetString("str380", resourceCulture);
-                return varstr380;
+                return ResourceManager.GetString("str380", resourceCulture);
             }
         }
         
         internal static string str3800 {
             get {
-                string varstr3800 = ResourceManager.GetString("str3800", resourceCulture);
-                return varstr3800;
+                return ResourceManager.GetString("str3800", resourceCulture);
             }
         }
         
         internal static string str3801 {
             get {
-                string varstr3801 = ResourceManager.GetString("str3801", resourceCulture);
-                return varstr3801;
+                return ResourceManager.GetString("str3801", resourceCulture);
             }
         }
         
         internal static string str3802 {
             get {
-                string varstr3802 = ResourceManager.GetString("str3802", resourceCulture);
-                return varstr3802;
+                return ResourceManager.GetString("str3802", resourceCulture);
             }
         }
         
         internal static string str3803 {
             get {
-                string varstr3803 = ResourceManager.GetString("str3803", resourceCulture);
-                return varstr3803;
+                return ResourceManager.GetString("str3803", resourceCulture);
             }
         }
         
         internal static string str3804 {
             get {
-                string varstr3804 = ResourceManager.GetString("str3804", resourceCulture);
-                return varstr3804;
+                return ResourceManager.GetString("str3804", resourceCulture);
             }
         }
         
         internal static string str3805 {
             get {
-                string varstr3805 = ResourceManager.GetString("str3805", resourceCulture);
-                return varstr3805;
+                return ResourceManager.GetString("str3805", resourceCulture);
             }
         }
         
         internal static string str3806 {
             get {
-                string varstr3806 = ResourceManager.GetString("str3806", resourceCulture);
-                return varstr3806;
+                return ResourceManager.GetString("str3806", resourceCulture);
             }
         }
         
         internal static string str3807 {
             get {
-                string varstr3807 = ResourceManager.GetString("str3807", resourceCulture);
-                return varstr3807;
+                return ResourceManager.GetString("str3807", resourceCulture);
             }
         }
         
         internal static string str3808 {
             get {
-                string varstr3808 = ResourceManager.GetString("str3808", resourceCulture);
-                return varstr3808;
+                return ResourceManager.GetString("str3808", resourceCulture);
             }
         }
         
         internal static string str3809 {
             get {
-                string varstr3809 = ResourceManager.GetString("str3809", resourceCulture);
-                return varstr3809;
+                return ResourceManager.GetString("str3809", resourceCulture);
             }
         }
         
         internal static string str381 {
             get {
-                string varstr381 = ResourceManager.GetString("str381", resourceCulture);
-                return varstr381;
+                return ResourceManager.GetString("str381", resourceCulture);
             }
         }
         
         internal static string str3810 {
             get {
-                string varstr3810 = ResourceManager.GetString("str3810", resourceCulture);
-                return varstr3810;
+                return ResourceManager.GetString("str3810", resourceCulture);
             }
         }
         
         internal static string str3811 {
             get {
-                string varstr3811 = ResourceManager.GetString("str3811", resourceCulture);
-                return varstr3811;
+                return ResourceManager.GetString("str3811", resourceCulture);
             }
         }
         
         internal static string str3812 {
             get {
-                string varstr3812 = ResourceManager.GetString("str3812", resourceCulture);
-                return varstr3812;
+                return ResourceManager.GetString("str3812", resourceCulture);
             }
         }
         
         internal static string str3813 {
             get {
-                string varstr3813 = ResourceManager.GetString("str3813", resourceCulture);
-                return varstr3813;
+                return ResourceManager.GetString("str3813", resourceCulture);
             }
         }
         
         internal static string str3814 {
             get {
-                string varstr3814 = ResourceManager.GetString("str3814", resourceCulture);
-                return varstr3814;
+                return ResourceManager.GetString("str3814", resourceCulture);
             }
         }
         
         internal static string str3815 {
             get {
-                string varstr3815 = ResourceManager.GetString("str3815", resourceCulture);
-                return varstr3815;
+                return ResourceManager.GetString("str3815", resourceCulture);
             }
         }
         
         internal static string str3816 {
             get {
-                string varstr3816 = ResourceManager.GetString("str3816", resourceCulture);
-                return varstr3816;
+                return ResourceManager.GetString("str3816", resourceCulture);
             }
         }
         
         internal static string str3817 {
             get {
-                string varstr3817 = ResourceManager.GetString("str3817", resourceCulture);
-                return varstr3817;
+                return ResourceManager.GetString("str3817", resourceCulture);
             }
         }
         
         internal static string str3818 {
             get {
-                string varstr3818 = ResourceManager.GetString("str3818", resourceCulture);
-                return varstr3818;
+                return ResourceManager.GetString("str3818", resourceCulture);
             }
         }
         
         internal static string str3819 {
             get {
-                string varstr3819 = ResourceManager.GetString("str3819", resourceCulture);
-                return varstr3819;
+                return ResourceManager.GetString("str3819", resourceCulture);
             }
         }
         
         internal static string str382 {
             get {
-                string varstr382 = ResourceManager.GetString("str382", resourceCulture);
-                return varstr382;
+                return ResourceManager.GetString("str382", resourceCulture);
             }
         }
         
         internal static string str3820 {
             get {
-                string varstr3820 = ResourceManager.GetString("str3820", resourceCulture);
-                return varstr3820;
+                return ResourceManager.GetString("str3820", resourceCulture);
             }
         }
         
         internal static string str3821 {
             get {
-                string varstr3821 = ResourceManager.GetString("str3821", resourceCulture);
-                return varstr3821;
+                return ResourceManager.GetString("str3821", resourceCulture);
             }
         }
         
         internal static string str3822 {
             get {
-                string varstr3822 = ResourceManager.GetString("str3822", resourceCulture);
-                return varstr3822;
+                return ResourceManager.GetString("str3822", resourceCulture);
             }
         }
         
         internal static string str3823 {
             get {
-                string varstr3823 = ResourceManager.GetString("str3823", resourceCulture);
-                return varstr3823;
+                return ResourceManager.GetString("str3823", resourceCulture);
             }
         }
         
         internal static string str3824 {
             get {
-                string varstr3824 = ResourceManager.GetString("str3824", resourceCulture);
-                return varstr3824;
+                return ResourceManager.GetString("str3824", resourceCulture);
             }
         }
         
         internal static string str3825 {
             get {
-                string varstr3825 = ResourceManager.GetString("str3825", resourceCulture);
-                return varstr3825;
+                return ResourceManager.GetString("str3825", resourceCulture);
             }
         }
         
         internal static string str3826 {
             get {
-                string varstr3826 = ResourceManager.GetString("str3826", resourceCulture);
-                return varstr3826;
+                return ResourceManager.GetString("str3826", resourceCulture);
             }
         }
         
         internal static string str3827 {
             get {
-                string varstr3827 = ResourceManager.GetString("str3827", resourceCulture);
-                return varstr3827;
+                return ResourceManager.GetString("str3827", resourceCulture);
             }
         }
         
         internal static string str3828 {
             get {
-                string varstr3828 = ResourceManager.GetString("str3828", resourceCulture);
-                return varstr3828;
+                return ResourceManager.GetString("str3828", resourceCulture);
             }
         }
         
         internal static string str3829 {
             get {
-                string varstr3829 = ResourceManager.GetString("str3829", resourceCulture);
-                return varstr3829;
+                return ResourceManager.GetString("str3829", resourceCulture);
             }
         }
         
         internal static string str383 {
             get {
-                string varstr383 = ResourceManager.GetString("str383", resourceCulture);
-                return varstr383;
+                return ResourceManager.GetString("str383", resourceCulture);
             }
         }
         
         internal static string str3830 {
             get {
-                string varstr3830 = ResourceManager.GetString("str3830", resourceCulture);
-                return varstr3830;
+                return ResourceManager.GetString("str3830", resourceCulture);
             }
         }
         
         internal static string str3831 {
             get {
-                string varstr3831 = ResourceManager.GetString("str3831", resourceCulture);
-                return varstr3831;
+                return ResourceManager.GetString("str3831", resourceCulture);
             }
         }
         
         internal static string str3832 {
             get {
-                string varstr3832 = ResourceManager.GetString("str3832", resourceCulture);
-                return varstr3832;
+                return ResourceManager.GetString("str3832", resourceCulture);
             }
         }
         
         internal static string str3833 {
             get {
-                string varstr3833 = ResourceManager.GetString("str3833", resourceCulture);
-                return varstr3833;
+                return ResourceManager.GetString("str3833", resourceCulture);
             }
         }
         
         internal static string str3834 {
             get {
-                string varstr3834 = ResourceManager.GetString("str3834", resourceCulture);
-                return varstr3834;
+                return ResourceManager.GetString("str3834", resourceCulture);
             }
         }
         
         internal static string str3835 {
             get {
-                string varstr3835 = ResourceManager.GetString("str3835", resourceCulture);
-                return varstr3835;
+                return ResourceManager.GetString("str3835", resourceCulture);
             }
         }
         
         internal static string str3836 {
             get {
-                string varstr3836 = ResourceManager.GetString("str3836", resourceCulture);
-                return varstr3836;
+                return ResourceManager.GetString("str3836", resourceCulture);
             }
         }
         
         internal static string str3837 {
             get {
-                string varstr3837 = ResourceManager.GetString("str3837", resourceCulture);
-                return varstr3837;
+                return ResourceManager.GetString("str3837", resourceCulture);
             }
         }
         
         internal static string str3838 {
             get {
-                string varstr3838 = ResourceManager.GetString("str3838", resourceCulture);
-                return varstr3838;
+                return ResourceManager.GetString("str3838", resourceCulture);
             }
         }
         
         internal static string str3839 {
             get {
-                string varstr3839 = ResourceManager.GetString("str3839", resourceCulture);
-                return varstr3839;
+                return ResourceManager.GetString("str3839", resourceCulture);
             }
         }
         
         internal static string str384 {
             get {
-                string varstr384 = ResourceManager.GetString("str384", resourceCulture);
-                return varstr384;
+                return ResourceManager.GetString("str384", resourceCulture);
             }
         }
         
         internal static string str3840 {
             get {
-                string varstr3840 = ResourceManager.GetString("str3840", resourceCulture);
-                return varstr3840;
+                return ResourceManager.GetString("str3840", resourceCulture);
             }
         }
         
         internal static string str3841 {
             get {
-                string varstr3841 = ResourceManager.GetString("str3841", resourceCulture);
-                return varstr3841;
+                return ResourceManager.GetString("str3841", resourceCulture);
             }
         }
         
         internal static string str3842 {
             get {
-                string varstr3842 = ResourceManager.GetString("str3842", resourceCulture);
-                return varstr3842;
+                return ResourceManager.GetString("str3842", resourceCulture);
             }
         }
         
         internal static string str3843 {
             get {
-                string varstr3843 = ResourceManager.GetString("str3843", resourceCulture);
-                return varstr3843;
+                return ResourceManager.GetString("str3843", resourceCulture);
             }
         }
         
         internal static string str3844 {
             get {
-                string varstr3844 = ResourceManager.GetString("str3844", resourceCulture);
-                return varstr3844;
+                return ResourceManager.GetString("str3844", resourceCulture);
             }
         }
         
         internal static string str3845 {
             get {
-                string varstr3845 = ResourceManager.GetString("str3845", resourceCulture);
-                return varstr3845;
+                return ResourceManager.GetString("str3845", resourceCulture);
             }
         }
         
         internal static string str3846 {
             get {
-                string varstr3846 = ResourceManager.GetString("str3846", resourceCulture);
-                return varstr3846;
+                return ResourceManager.GetString("str3846", resourceCulture);
             }
         }
         
         internal static string str3847 {
             get {
-                string varstr3847 = ResourceManager.GetString("str3847", resourceCulture);
-                return varstr3847;
+                return ResourceManager.GetString("str3847", resourceCulture);
             }
         }
         
         internal static string str3848 {
             get {
-                string varstr3848 = ResourceManager.GetString("str3848", resourceCulture);
-                return varstr3848;
+                return ResourceManager.GetString("str3848", resourceCulture);
             }
         }
         
         internal static string str3849 {
             get {
-                string varstr3849 = ResourceManager.GetString("str3849", resourceCulture);
-                return varstr3849;
+                return ResourceManager.GetString("str3849", resourceCulture);
             }
         }
         
         internal static string str385 {
             get {
-                string varstr385 = ResourceManager.GetString("str385", resourceCulture);
-                return varstr385;
+                return ResourceManager.GetString("str385", resourceCulture);
             }
         }
         
         internal static string str3850 {
             get {
-                string varstr3850 = ResourceManager.GetString("str3850", resourceCulture);
-                return varstr3850;
+                return ResourceManager.GetString("str3850", resourceCulture);
             }
         }
         
         internal static string str3851 {
             get {
-                string varstr3851 = ResourceManager.GetString("str3851", resourceCulture);
-                return varstr3851;
+                return ResourceManager.GetString("str3851", resourceCulture);
             }
         }
         
         internal static string str3852 {
             get {
-                string varstr3852 = ResourceManager.GetString("str3852", resourceCulture);
-                return varstr3852;
+                return ResourceManager.GetString("str3852", resourceCulture);
             }
         }
         
         internal static string str3853 {
             get {
-                string varstr3853 = ResourceManager.GetString("str3853", resourceCulture);
-                return varstr3853;
+                return ResourceManager.GetString("str3853", resourceCulture);
             }
         }
         
         internal static string str3854 {
             get {
-                string varstr3854 = ResourceManager.GetString("str3854", resourceCulture);
-                return varstr3854;
+                return ResourceManager.GetString("str3854", resourceCulture);
             }
         }
         
         internal static string str3855 {
             get {
-                string varstr3855 = ResourceManager.GetString("str3855", resourceCulture);
-                return varstr3855;
+                return ResourceManager.GetString("str3855", resourceCulture);
             }
         }
         
         internal static string str3856 {
             get {
-                string varstr3856 = ResourceManager.GetString("str3856", resourceCulture);
-                return varstr3856;
+                return ResourceManager.GetString("str3856", resourceCulture);
             }
         }
         
         internal static string str3857 {
             get {
-                string varstr3857 = ResourceManager.GetString("str3857", resourceCulture);
-                return varstr3857;
+                return ResourceManager.GetString("str3857", resourceCulture);
             }
         }
         
         internal static string str3858 {
             get {
-                string varstr3858 = ResourceManager.GetString("str3858", resourceCulture);
-                return varstr3858;
+                return ResourceManager.GetString("str3858", resourceCulture);
             }
         }
         
         internal static string str3859 {
             get {
-                string varstr3859 = ResourceManager.GetString("str3859", resourceCulture);
-                return varstr3859;
+                return ResourceManager.GetString("str3859", resourceCulture);
             }
         }
         
         internal static string str386 {
             get {
-                string varstr386 = ResourceManager.GetString("str386", resourceCulture);
-                return varstr386;
+                return ResourceManager.GetString("str386", resourceCulture);
             }
         }
         
         internal static string str3860 {
             get {
-                string varstr3860 = ResourceManager.GetString("str3860", resourceCulture);
-                return varstr3860;
+                return ResourceManager.GetString("str3860", resourceCulture);
             }
         }
         
         internal static string str3861 {
             get {
-                string varstr3861 = ResourceManager.GetString("str3861", resourceCulture);
-                return varstr3861;
+                return ResourceManager.GetString("str3861", resourceCulture);
             }
         }
         
         internal static string str3862 {
             get {
-                string varstr3862 = ResourceManager.GetString("str3862", resourceCulture);
-                return varstr3862;
+                return ResourceManager.GetString("str3862", resourceCulture);
             }
         }
         
         internal static string str3863 {
             get {
-                string varstr3863 = ResourceManager.GetString("str3863", resourceCulture);
-                return varstr3863;
+                return ResourceManager.GetString("str3863", resourceCulture);
             }
         }
         
         internal static string str3864 {
             get {
-                string varstr3864 = ResourceManager.GetString("str3864", resourceCulture);
-                return varstr3864;
+                return ResourceManager.GetString("str3864", resourceCulture);
             }
         }
         
         internal static string str3865 {
             get {
-                string varstr3865 = ResourceManager.GetString("str3865", resourceCulture);
-                return varstr3865;
+                return ResourceManager.GetString("str3865", resourceCulture);
             }
         }
         
         internal static string str3866 {
             get {
-                string varstr3866 = ResourceManager.GetString("str3866", resourceCulture);
-                return varstr3866;
+                return ResourceManager.GetString("str3866", resourceCulture);
             }
         }
         
         internal static string str3867 {
             get {
-                string varstr3867 = ResourceManager.GetString("str3867", resourceCulture);
-                return varstr3867;
+                return ResourceManager.GetString("str3867", resourceCulture);
             }
         }
         
         internal static string str3868 {
             get {
-                string varstr3868 = ResourceManager.GetString("str3868", resourceCulture);
-                return varstr3868;
+                return ResourceManager.GetString("str3868", resourceCulture);
             }
         }
         
         internal static string str3869 {
             get {
-                string varstr3869 = ResourceManager.GetString("str3869", resourceCulture);
-                return varstr3869;
+                return ResourceManager.GetString("str3869", resourceCulture);
             }
         }
         
         internal static string str387 {
             get {
-                string varstr387 = ResourceManager.GetString("str387", resourceCulture);
-                return varstr387;
+                return ResourceManager.GetString("str387", resourceCulture);
             }
         }
         
         internal static string str3870 {
             get {
-                string varstr3870 = ResourceManager.GetString("str3870", resourceCulture);
-                return varstr3870;
+                return ResourceManager.GetString("str3870", resourceCulture);
             }
         }
         
         internal static string str3871 {
             get {
-                string varstr3871 = ResourceManager.GetString("str3871", resourceCulture);
-                return varstr3871;
+                return ResourceManager.GetString("str3871", resourceCulture);
             }
         }
         
         internal static string str3872 {
             get {
-                string varstr3872 = ResourceManager.GetString("str3872", resourceCulture);
-                return varstr3872;
+                return ResourceManager.GetString("str3872", resourceCulture);
             }
         }
         
         internal static string str3873 {
             get {
-                string varstr3873 = ResourceManager.GetString("str3873", resourceCulture);
-                return varstr3873;
+                return ResourceManager.GetString("str3873", resourceCulture);
             }
         }
         
         internal static string str3874 {
             get {
-                string varstr3874 = ResourceManager.GetString("str3874", resourceCulture);
-                return varstr3874;
+                return ResourceManager.GetString("str3874", resourceCulture);
             }
         }
         
         internal static string str3875 {
             get {
-                string varstr3875 = ResourceManager.GetString("str3875", resourceCulture);
-                return varstr3875;
+                return ResourceManager.GetString("str3875", resourceCulture);
             }
         }
         
         internal static string str3876 {
             get {
-                string varstr3876 = ResourceManager.GetString("str3876", resourceCulture);
-                return varstr3876;
+                return ResourceManager.GetString("str3876", resourceCulture);
             }
         }
         
         internal static string str3877 {
             get {
-                string varstr3877 = ResourceManager.GetString("str3877", resourceCulture);
-                return varstr3877;
+                return ResourceManager.GetString("str3877", resourceCulture);
             }
         }
         
         internal static string str3878 {
             get {
-                string varstr3878 = ResourceManager.GetString("str3878", resourceCulture);
-                return varstr3878;
+                return ResourceManager.GetString("str3878", resourceCulture);
             }
         }
         
         internal static string str3879 {
             get {
-                string varstr3879 = ResourceManager.GetString("str3879", resourceCulture);
-                return varstr3879;
+                return ResourceManager.GetString("str3879", resourceCulture);
             }
         }
         
         internal static string str388 {
             get {
-                string varstr388 = ResourceManager.GetString("str388", resourceCulture);
-                return varstr388;
+                return ResourceManager.GetString("str388", resourceCulture);
             }
         }
         
         internal static string str3880 {
             get {
-                string varstr3880 = ResourceManager.GetString("str3880", resourceCulture);
-                return varstr3880;
+                return ResourceManager.GetString("str3880", resourceCulture);
             }
         }
         
         internal static string str3881 {
             get {
-                string varstr3881 = ResourceManager.GetString("str3881", resourceCulture);
-                return varstr3881;
+                return ResourceManager.GetString("str3881", resourceCulture);
             }
         }
         
         internal static string str3882 {
             get {
-                string varstr3882 = ResourceManager.GetString("str3882", resourceCulture);
-                return varstr3882;
+                return ResourceManager.GetString("str3882", resourceCulture);
             }
         }
         
         internal static string str3883 {
             get {
-                string varstr3883 = ResourceManager.GetString("str3883", resourceCulture);
-                return varstr3883;
+                return ResourceManager.GetString("str3883", resourceCulture);
             }
         }
         
         internal static string str3884 {
             get {
-                string varstr3884 = ResourceManager.GetString("str3884", resourceCulture);
-                return varstr3884;
+                return ResourceManager.GetString("str3884", resourceCulture);
             }
         }
         
         internal static string str3885 {
             get {
-                string varstr3885 = ResourceManager.GetString("str3885", resourceCulture);
-                return varstr3885;
+                return ResourceManager.GetString("str3885", resourceCulture);
             }
         }
         
         internal static string str3886 {
             get {
-                string varstr3886 = ResourceManager.GetString("str3886", resourceCulture);
-                return varstr3886;
+                return ResourceManager.GetString("str3886", resourceCulture);
             }
         }
         
         internal static string str3887 {
             get {
-                string varstr3887 = ResourceManager.GetString("str3887", resourceCulture);
-                return varstr3887;
+                return ResourceManager.GetString("str3887", resourceCulture);
             }
         }
         
         internal static string str3888 {
             get {
-                string varstr3888 = ResourceManager.GetString("str3888", resourceCulture);
-                return varstr3888;
+                return ResourceManager.GetString("str3888", resourceCulture);
             }
         }
     }

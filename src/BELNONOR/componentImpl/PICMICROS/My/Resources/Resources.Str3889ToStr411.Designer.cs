@@ -6,8 +6,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3889", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3889", resourceCulture);
             }
         }
 
@@ -15,8 +14,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str389", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str389", resourceCulture);
             }
         }
 
@@ -24,8 +22,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3890", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3890", resourceCulture);
             }
         }
 
@@ -33,8 +30,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3891", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3891", resourceCulture);
             }
         }
 
@@ -42,8 +38,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3892", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3892", resourceCulture);
             }
         }
 
@@ -51,8 +46,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3893", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3893", resourceCulture);
             }
         }
 
@@ -60,8 +54,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3894", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3894", resourceCulture);
             }
         }
 
@@ -69,8 +62,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3895", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3895", resourceCulture);
             }
         }
 
@@ -78,8 +70,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3896", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3896", resourceCulture);
             }
         }
 
@@ -87,8 +78,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3897", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3897", resourceCulture);
             }
         }
 
@@ -96,8 +86,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3898", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3898", resourceCulture);
             }
         }
 
@@ -105,8 +94,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3899", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3899", resourceCulture);
             }
         }
 
@@ -114,8 +102,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str39", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str39", resourceCulture);
             }
         }
 
@@ -123,8 +110,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str390", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str390", resourceCulture);
             }
         }
 
@@ -132,8 +118,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3900", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3900", resourceCulture);
             }
         }
 
@@ -141,8 +126,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3901", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3901", resourceCulture);
             }
         }
 
@@ -150,8 +134,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3902", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3902", resourceCulture);
             }
         }
 
@@ -159,8 +142,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3903", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3903", resourceCulture);
             }
         }
 
@@ -168,8 +150,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3904", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3904", resourceCulture);
             }
         }
 
@@ -177,8 +158,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3905", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3905", resourceCulture);
             }
         }
 
@@ -186,8 +166,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3906", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3906", resourceCulture);
             }
         }
 
@@ -195,8 +174,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3907", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3907", resourceCulture);
             }
         }
 
@@ -204,8 +182,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3908", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3908", resourceCulture);
             }
         }
 
@@ -213,8 +190,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3909", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3909", resourceCulture);
             }
         }
 
@@ -222,8 +198,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str391", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str391", resourceCulture);
             }
         }
 
@@ -231,8 +206,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3910", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3910", resourceCulture);
             }
         }
 
@@ -240,8 +214,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3911", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3911", resourceCulture);
             }
         }
 
@@ -249,8 +222,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3912", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3912", resourceCulture);
             }
         }
 
@@ -258,8 +230,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3913", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3913", resourceCulture);
             }
         }
 
@@ -267,8 +238,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3914", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3914", resourceCulture);
             }
         }
 
@@ -276,8 +246,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3915", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3915", resourceCulture);
             }
         }
 
@@ -285,8 +254,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3916", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3916", resourceCulture);
             }
         }
 
@@ -294,8 +262,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3917", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3917", resourceCulture);
             }
         }
 
@@ -303,8 +270,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3918", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3918", resourceCulture);
             }
         }
 
@@ -312,8 +278,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3919", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3919", resourceCulture);
             }
         }
 
@@ -321,8 +286,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str392", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str392", resourceCulture);
             }
         }
 
@@ -330,8 +294,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3920", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3920", resourceCulture);
             }
         }
 
@@ -339,8 +302,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3921", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3921", resourceCulture);
             }
         }
 
@@ -348,8 +310,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3922", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3922", resourceCulture);
             }
         }
 
@@ -357,8 +318,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3923", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3923", resourceCulture);
             }
         }
 
@@ -366,8 +326,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3924", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3924", resourceCulture);
             }
         }
 
@@ -375,8 +334,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3925", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3925", resourceCulture);
             }
         }
 
@@ -384,8 +342,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3926", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3926", resourceCulture);
             }
         }
 
@@ -393,8 +350,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3927", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3927", resourceCulture);
             }
         }
 
@@ -402,8 +358,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3928", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3928", resourceCulture);
             }
         }
 
@@ -411,8 +366,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3929", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3929", resourceCulture);
             }
         }
 
@@ -420,8 +374,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str393", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str393", resourceCulture);
             }
         }
 
@@ -429,8 +382,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3930", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3930", resourceCulture);
             }
         }
 
@@ -438,8 +390,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3931", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3931", resourceCulture);
             }
         }
 
@@ -447,8 +398,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3932", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3932", resourceCulture);
             }
         }
 
@@ -456,8 +406,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3933", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3933", resourceCulture);
             }
         }
 
@@ -465,8 +414,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3934", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3934", resourceCulture);
             }
         }
 
@@ -474,8 +422,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3935", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3935", resourceCulture);
             }
         }
 
@@ -483,8 +430,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3936", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3936", resourceCulture);
             }
         }
 
@@ -492,8 +438,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3937", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3937", resourceCulture);
             }
         }
 
@@ -501,8 +446,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3938", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3938", resourceCulture);
             }
         }
 
@@ -510,8 +454,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3939", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3939", resourceCulture);
             }
         }
 
@@ -519,8 +462,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str394", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str394", resourceCulture);
             }
         }
 
@@ -528,8 +470,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3940", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3940", resourceCulture);
             }
         }
 
@@ -537,8 +478,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3941", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3941", resourceCulture);
             }
         }
 
@@ -546,8 +486,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3942", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3942", resourceCulture);
             }
         }
 
@@ -555,8 +494,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3943", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3943", resourceCulture);
             }
         }
 
@@ -564,8 +502,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3944", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3944", resourceCulture);
             }
         }
 
@@ -573,8 +510,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3945", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3945", resourceCulture);
             }
         }
 
@@ -582,8 +518,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3946", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3946", resourceCulture);
             }
         }
 
@@ -591,8 +526,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3947", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3947", resourceCulture);
             }
         }
 
@@ -600,8 +534,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3948", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3948", resourceCulture);
             }
         }
 
@@ -609,8 +542,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3949", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3949", resourceCulture);
             }
         }
 
@@ -618,8 +550,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str395", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str395", resourceCulture);
             }
         }
 
@@ -627,8 +558,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3950", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3950", resourceCulture);
             }
         }
 
@@ -636,8 +566,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3951", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3951", resourceCulture);
             }
         }
 
@@ -645,8 +574,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3952", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3952", resourceCulture);
             }
         }
 
@@ -654,8 +582,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3953", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3953", resourceCulture);
             }
         }
 
@@ -663,8 +590,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3954", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3954", resourceCulture);
             }
         }
 
@@ -672,8 +598,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3955", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3955", resourceCulture);
             }
         }
 
@@ -681,8 +606,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3956", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3956", resourceCulture);
             }
         }
 
@@ -690,8 +614,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3957", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3957", resourceCulture);
             }
         }
 
@@ -699,8 +622,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3958", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3958", resourceCulture);
             }
         }
 
@@ -708,8 +630,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3959", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3959", resourceCulture);
             }
         }
 
@@ -717,8 +638,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str396", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str396", resourceCulture);
             }
         }
 
@@ -726,8 +646,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3960", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3960", resourceCulture);
             }
         }
 
@@ -735,8 +654,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3961", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3961", resourceCulture);
             }
         }
 
@@ -744,8 +662,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3962", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3962", resourceCulture);
             }
         }
 
@@ -753,8 +670,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3963", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3963", resourceCulture);
             }
         }
 
@@ -762,8 +678,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3964", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3964", resourceCulture);
             }
         }
 
@@ -771,8 +686,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3965", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3965", resourceCulture);
             }
         }
 
@@ -780,8 +694,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3966", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3966", resourceCulture);
             }
         }
 
@@ -789,8 +702,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3967", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3967", resourceCulture);
             }
         }
 
@@ -798,8 +710,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3968", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3968", resourceCulture);
             }
         }
 
@@ -807,8 +718,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3969", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3969", resourceCulture);
             }
         }
 
@@ -816,8 +726,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str397", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str397", resourceCulture);
             }
         }
 
@@ -825,8 +734,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3970", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3970", resourceCulture);
             }
         }
 
@@ -834,8 +742,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3971", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3971", resourceCulture);
             }
         }
 
@@ -843,8 +750,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3972", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3972", resourceCulture);
             }
         }
 
@@ -852,8 +758,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3973", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3973", resourceCulture);
             }
         }
 
@@ -861,8 +766,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3974", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3974", resourceCulture);
             }
         }
 
@@ -870,8 +774,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3975", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3975", resourceCulture);
             }
         }
 
@@ -879,8 +782,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3976", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3976", resourceCulture);
             }
         }
 
@@ -888,8 +790,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3977", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3977", resourceCulture);
             }
         }
 
@@ -897,8 +798,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3978", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3978", resourceCulture);
             }
         }
 
@@ -906,8 +806,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3979", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3979", resourceCulture);
             }
         }
 
@@ -915,8 +814,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str398", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str398", resourceCulture);
             }
         }
 
@@ -924,8 +822,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3980", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3980", resourceCulture);
             }
         }
 
@@ -933,8 +830,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3981", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3981", resourceCulture);
             }
         }
 
@@ -942,8 +838,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3982", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3982", resourceCulture);
             }
         }
 
@@ -951,8 +846,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3983", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3983", resourceCulture);
             }
         }
 
@@ -960,8 +854,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3984", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3984", resourceCulture);
             }
         }
 
@@ -969,8 +862,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3985", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3985", resourceCulture);
             }
         }
 
@@ -978,8 +870,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3986", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3986", resourceCulture);
             }
         }
 
@@ -987,8 +878,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3987", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3987", resourceCulture);
             }
         }
 
@@ -996,8 +886,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3988", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3988", resourceCulture);
             }
         }
 
@@ -1005,8 +894,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3989", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3989", resourceCulture);
             }
         }
 
@@ -1014,8 +902,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str399", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str399", resourceCulture);
             }
         }
 
@@ -1023,8 +910,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3990", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3990", resourceCulture);
             }
         }
 
@@ -1032,8 +918,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3991", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3991", resourceCulture);
             }
         }
 
@@ -1041,8 +926,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3992", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3992", resourceCulture);
             }
         }
 
@@ -1050,8 +934,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3993", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3993", resourceCulture);
             }
         }
 
@@ -1059,8 +942,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3994", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3994", resourceCulture);
             }
         }
 
@@ -1068,8 +950,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3995", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3995", resourceCulture);
             }
         }
 
@@ -1077,8 +958,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3996", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3996", resourceCulture);
             }
         }
 
@@ -1086,8 +966,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3997", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3997", resourceCulture);
             }
         }
 
@@ -1095,8 +974,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3998", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3998", resourceCulture);
             }
         }
 
@@ -1104,8 +982,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str3999", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str3999", resourceCulture);
             }
         }
 
@@ -1113,8 +990,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4", resourceCulture);
             }
         }
 
@@ -1122,8 +998,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str40", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str40", resourceCulture);
             }
         }
 
@@ -1131,8 +1006,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str400", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str400", resourceCulture);
             }
         }
 
@@ -1140,8 +1014,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4000", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4000", resourceCulture);
             }
         }
 
@@ -1149,8 +1022,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4001", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4001", resourceCulture);
             }
         }
 
@@ -1158,8 +1030,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4002", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4002", resourceCulture);
             }
         }
 
@@ -1167,8 +1038,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4003", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4003", resourceCulture);
             }
         }
 
@@ -1176,8 +1046,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4004", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4004", resourceCulture);
             }
         }
 
@@ -1185,8 +1054,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4005", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4005", resourceCulture);
             }
         }
 
@@ -1194,8 +1062,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4006", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4006", resourceCulture);
             }
         }
 
@@ -1203,8 +1070,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4007", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4007", resourceCulture);
             }
         }
 
@@ -1212,8 +1078,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4008", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4008", resourceCulture);
             }
         }
 
@@ -1221,8 +1086,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4009", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4009", resourceCulture);
             }
         }
 
@@ -1230,8 +1094,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str401", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str401", resourceCulture);
             }
         }
 
@@ -1239,8 +1102,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4010", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4010", resourceCulture);
             }
         }
 
@@ -1248,8 +1110,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4011", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4011", resourceCulture);
             }
         }
 
@@ -1257,8 +1118,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4012", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4012", resourceCulture);
             }
         }
 
@@ -1266,8 +1126,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4013", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4013", resourceCulture);
             }
         }
 
@@ -1275,8 +1134,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4014", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4014", resourceCulture);
             }
         }
 
@@ -1284,8 +1142,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4015", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4015", resourceCulture);
             }
         }
 
@@ -1293,8 +1150,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4016", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4016", resourceCulture);
             }
         }
 
@@ -1302,8 +1158,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4017", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4017", resourceCulture);
             }
         }
 
@@ -1311,8 +1166,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4018", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4018", resourceCulture);
             }
         }
 
@@ -1320,8 +1174,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4019", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4019", resourceCulture);
             }
         }
 
@@ -1329,8 +1182,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str402", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str402", resourceCulture);
             }
         }
 
@@ -1338,8 +1190,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4020", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4020", resourceCulture);
             }
         }
 
@@ -1347,8 +1198,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4021", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4021", resourceCulture);
             }
         }
 
@@ -1356,8 +1206,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4022", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4022", resourceCulture);
             }
         }
 
@@ -1365,8 +1214,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4023", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4023", resourceCulture);
             }
         }
 
@@ -1374,8 +1222,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4024", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4024", resourceCulture);
             }
         }
 
@@ -1383,8 +1230,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4025", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4025", resourceCulture);
             }
         }
 
@@ -1392,8 +1238,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4026", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4026", resourceCulture);
             }
         }
 
@@ -1401,8 +1246,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4027", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4027", resourceCulture);
             }
         }
 
@@ -1410,8 +1254,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4028", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4028", resourceCulture);
             }
         }
 
@@ -1419,8 +1262,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4029", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4029", resourceCulture);
             }
         }
 
@@ -1428,8 +1270,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str403", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str403", resourceCulture);
             }
         }
 
@@ -1437,8 +1278,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4030", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4030", resourceCulture);
             }
         }
 
@@ -1446,8 +1286,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4031", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4031", resourceCulture);
             }
         }
 
@@ -1455,8 +1294,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4032", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4032", resourceCulture);
             }
         }
 
@@ -1464,8 +1302,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4033", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4033", resourceCulture);
             }
         }
 
@@ -1473,8 +1310,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4034", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4034", resourceCulture);
             }
         }
 
@@ -1482,8 +1318,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4035", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4035", resourceCulture);
             }
         }
 
@@ -1491,8 +1326,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4036", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4036", resourceCulture);
             }
         }
 
@@ -1500,8 +1334,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4037", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4037", resourceCulture);
             }
         }
 
@@ -1509,8 +1342,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4038", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4038", resourceCulture);
             }
         }
 
@@ -1518,8 +1350,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4039", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4039", resourceCulture);
             }
         }
 
@@ -1527,8 +1358,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str404", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str404", resourceCulture);
             }
         }
 
@@ -1536,8 +1366,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4040", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4040", resourceCulture);
             }
         }
 
@@ -1545,8 +1374,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4041", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4041", resourceCulture);
             }
         }
 
@@ -1554,8 +1382,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4042", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4042", resourceCulture);
             }
         }
 
@@ -1563,8 +1390,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4043", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4043", resourceCulture);
             }
         }
 
@@ -1572,8 +1398,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4044", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4044", resourceCulture);
             }
         }
 
@@ -1581,8 +1406,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4045", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4045", resourceCulture);
             }
         }
 
@@ -1590,8 +1414,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4046", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4046", resourceCulture);
             }
         }
 
@@ -1599,8 +1422,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4047", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4047", resourceCulture);
             }
         }
 
@@ -1608,8 +1430,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4048", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4048", resourceCulture);
             }
         }
 
@@ -1617,8 +1438,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4049", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4049", resourceCulture);
             }
         }
 
@@ -1626,8 +1446,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str405", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str405", resourceCulture);
             }
         }
 
@@ -1635,8 +1454,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4050", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4050", resourceCulture);
             }
         }
 
@@ -1644,8 +1462,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4051", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4051", resourceCulture);
             }
         }
 
@@ -1653,8 +1470,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4052", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4052", resourceCulture);
             }
         }
 
@@ -1662,8 +1478,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4053", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4053", resourceCulture);
             }
         }
 
@@ -1671,8 +1486,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4054", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4054", resourceCulture);
             }
         }
 
@@ -1680,8 +1494,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4055", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4055", resourceCulture);
             }
         }
 
@@ -1689,8 +1502,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4056", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4056", resourceCulture);
             }
         }
 
@@ -1698,8 +1510,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4057", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4057", resourceCulture);
             }
         }
 
@@ -1707,8 +1518,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4058", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4058", resourceCulture);
             }
         }
 
@@ -1716,8 +1526,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4059", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4059", resourceCulture);
             }
         }
 
@@ -1725,8 +1534,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str406", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str406", resourceCulture);
             }
         }
 
@@ -1734,8 +1542,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4060", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4060", resourceCulture);
             }
         }
 
@@ -1743,8 +1550,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4061", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4061", resourceCulture);
             }
         }
 
@@ -1752,8 +1558,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4062", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4062", resourceCulture);
             }
         }
 
@@ -1761,8 +1566,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4063", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4063", resourceCulture);
             }
         }
 
@@ -1770,8 +1574,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4064", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4064", resourceCulture);
             }
         }
 
@@ -1779,8 +1582,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4065", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4065", resourceCulture);
             }
         }
 
@@ -1788,8 +1590,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4066", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4066", resourceCulture);
             }
         }
 
@@ -1797,8 +1598,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4067", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4067", resourceCulture);
             }
         }
 
@@ -1806,8 +1606,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4068", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4068", resourceCulture);
             }
         }
 
@@ -1815,8 +1614,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4069", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4069", resourceCulture);
             }
         }
 
@@ -1824,8 +1622,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str407", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str407", resourceCulture);
             }
         }
 
@@ -1833,8 +1630,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4070", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4070", resourceCulture);
             }
         }
 
@@ -1842,8 +1638,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4071", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4071", resourceCulture);
             }
         }
 
@@ -1851,8 +1646,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4072", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4072", resourceCulture);
             }
         }
 
@@ -1860,8 +1654,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4073", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4073", resourceCulture);
             }
         }
 
@@ -1869,8 +1662,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4074", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4074", resourceCulture);
             }
         }
 
@@ -1878,8 +1670,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4075", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4075", resourceCulture);
             }
         }
 
@@ -1887,8 +1678,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4076", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4076", resourceCulture);
             }
         }
 
@@ -1896,8 +1686,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4077", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4077", resourceCulture);
             }
         }
 
@@ -1905,8 +1694,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4078", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4078", resourceCulture);
             }
         }
 
@@ -1914,8 +1702,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4079", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4079", resourceCulture);
             }
         }
 
@@ -1923,8 +1710,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str408", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str408", resourceCulture);
             }
         }
 
@@ -1932,8 +1718,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4080", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4080", resourceCulture);
             }
         }
 
@@ -1941,8 +1726,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4081", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4081", resourceCulture);
             }
         }
 
@@ -1950,8 +1734,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4082", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4082", resourceCulture);
             }
         }
 
@@ -1959,8 +1742,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4083", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4083", resourceCulture);
             }
         }
 
@@ -1968,8 +1750,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4084", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4084", resourceCulture);
             }
         }
 
@@ -1977,8 +1758,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4085", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4085", resourceCulture);
             }
         }
 
@@ -1986,8 +1766,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4086", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4086", resourceCulture);
             }
         }
 
@@ -1995,8 +1774,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4087", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4087", resourceCulture);
             }
         }
 
@@ -2004,8 +1782,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4088", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4088", resourceCulture);
             }
         }
 
@@ -2013,8 +1790,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4089", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4089", resourceCulture);
             }
         }
 
@@ -2022,8 +1798,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str409", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str409", resourceCulture);
             }
         }
 
@@ -2031,8 +1806,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4090", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4090", resourceCulture);
             }
         }
 
@@ -2040,8 +1814,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4091", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4091", resourceCulture);
             }
         }
 
@@ -2049,8 +1822,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4092", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4092", resourceCulture);
             }
         }
 
@@ -2058,8 +1830,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4093", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4093", resourceCulture);
             }
         }
 
@@ -2067,8 +1838,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4094", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4094", resourceCulture);
             }
         }
 
@@ -2076,8 +1846,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4095", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4095", resourceCulture);
             }
         }
 
@@ -2085,8 +1854,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4096", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4096", resourceCulture);
             }
         }
 
@@ -2094,8 +1862,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4097", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4097", resourceCulture);
             }
         }
 
@@ -2103,8 +1870,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4098", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4098", resourceCulture);
             }
         }
 
@@ -2112,8 +1878,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4099", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4099", resourceCulture);
             }
         }
 
@@ -2121,8 +1886,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str41", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str41", resourceCulture);
             }
         }
 
@@ -2130,8 +1894,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str410", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str410", resourceCulture);
             }
         }
 
@@ -2139,8 +1902,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4100", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4100", resourceCulture);
             }
         }
 
@@ -2148,8 +1910,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4101", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4101", resourceCulture);
             }
         }
 
@@ -2157,8 +1918,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4102", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4102", resourceCulture);
             }
         }
 
@@ -2166,8 +1926,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4103", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4103", resourceCulture);
             }
         }
 
@@ -2175,8 +1934,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4104", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4104", resourceCulture);
             }
         }
 
@@ -2184,8 +1942,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4105", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4105", resourceCulture);
             }
         }
 
@@ -2193,8 +1950,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4106", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4106", resourceCulture);
             }
         }
 
@@ -2202,8 +1958,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4107", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4107", resourceCulture);
             }
         }
 
@@ -2211,8 +1966,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4108", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4108", resourceCulture);
             }
         }
 
@@ -2220,8 +1974,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str4109", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str4109", resourceCulture);
             }
         }
 
@@ -2229,8 +1982,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                string strReturn = ResourceManager.GetString("str411", resourceCulture);
-                return strReturn;
+                return ResourceManager.GetString("str411", resourceCulture);
             }
         }
     }

@@ -9,8 +9,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str851", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str851", resourceCulture);
             }
         }
 
@@ -18,8 +17,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str852", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str852", resourceCulture);
             }
         }
 
@@ -27,8 +25,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str853", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str853", resourceCulture);
             }
         }
 
@@ -36,8 +33,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str854", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str854", resourceCulture);
             }
         }
 
@@ -45,8 +41,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str855", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str855", resourceCulture);
             }
         }
 
@@ -54,8 +49,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str856", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str856", resourceCulture);
             }
         }
 
@@ -63,8 +57,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str857", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str857", resourceCulture);
             }
         }
 
@@ -72,8 +65,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str858", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str858", resourceCulture);
             }
         }
 
@@ -81,8 +73,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str859", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str859", resourceCulture);
             }
         }
 
@@ -90,8 +81,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str86", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str86", resourceCulture);
             }
         }
 
@@ -99,8 +89,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str860", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str860", resourceCulture);
             }
         }
 
@@ -108,8 +97,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str861", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str861", resourceCulture);
             }
         }
 
@@ -117,8 +105,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str862", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str862", resourceCulture);
             }
         }
 
@@ -126,8 +113,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str863", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str863", resourceCulture);
             }
         }
 
@@ -135,8 +121,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str864", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str864", resourceCulture);
             }
         }
 
@@ -144,8 +129,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str865", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str865", resourceCulture);
             }
         }
 
@@ -153,8 +137,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str866", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str866", resourceCulture);
             }
         }
 
@@ -162,8 +145,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str867", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str867", resourceCulture);
             }
         }
 
@@ -171,8 +153,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str868", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str868", resourceCulture);
             }
         }
 
@@ -180,8 +161,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str869", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str869", resourceCulture);
             }
         }
 
@@ -189,8 +169,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str87", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str87", resourceCulture);
             }
         }
 
@@ -198,8 +177,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str870", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str870", resourceCulture);
             }
         }
 
@@ -207,8 +185,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str871", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str871", resourceCulture);
             }
         }
 
@@ -216,8 +193,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str872", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str872", resourceCulture);
             }
         }
 
@@ -225,8 +201,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str873", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str873", resourceCulture);
             }
         }
 
@@ -234,8 +209,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str874", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str874", resourceCulture);
             }
         }
 
@@ -243,8 +217,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str875", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str875", resourceCulture);
             }
         }
 
@@ -252,8 +225,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str876", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str876", resourceCulture);
             }
         }
 
@@ -261,8 +233,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str877", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str877", resourceCulture);
             }
         }
 
@@ -270,8 +241,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str878", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str878", resourceCulture);
             }
         }
 
@@ -279,8 +249,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str879", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str879", resourceCulture);
             }
         }
 
@@ -288,8 +257,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str88", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str88", resourceCulture);
             }
         }
 
@@ -297,8 +265,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str880", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str880", resourceCulture);
             }
         }
 
@@ -306,8 +273,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str881", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str881", resourceCulture);
             }
         }
 
@@ -315,8 +281,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str882", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str882", resourceCulture);
             }
         }
 
@@ -324,8 +289,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str883", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str883", resourceCulture);
             }
         }
 
@@ -333,8 +297,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str884", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str884", resourceCulture);
             }
         }
 
@@ -342,8 +305,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str885", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str885", resourceCulture);
             }
         }
 
@@ -351,8 +313,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str886", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str886", resourceCulture);
             }
         }
 
@@ -360,8 +321,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str887", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str887", resourceCulture);
             }
         }
 
@@ -369,8 +329,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str888", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str888", resourceCulture);
             }
         }
 
@@ -378,8 +337,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str889", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str889", resourceCulture);
             }
         }
 
@@ -387,8 +345,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str89", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str89", resourceCulture);
             }
         }
 
@@ -396,8 +353,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str890", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str890", resourceCulture);
             }
         }
 
@@ -405,8 +361,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str891", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str891", resourceCulture);
             }
         }
 
@@ -414,8 +369,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str892", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str892", resourceCulture);
             }
         }
 
@@ -423,8 +377,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str893", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str893", resourceCulture);
             }
         }
 
@@ -432,8 +385,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str894", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str894", resourceCulture);
             }
         }
 
@@ -441,8 +393,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str895", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str895", resourceCulture);
             }
         }
 
@@ -450,8 +401,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str896", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str896", resourceCulture);
             }
         }
 
@@ -459,8 +409,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str897", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str897", resourceCulture);
             }
         }
 
@@ -468,8 +417,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str898", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str898", resourceCulture);
             }
         }
 
@@ -477,8 +425,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str899", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str899", resourceCulture);
             }
         }
 
@@ -486,8 +433,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str9", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str9", resourceCulture);
             }
         }
 
@@ -495,8 +441,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str90", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str90", resourceCulture);
             }
         }
 
@@ -504,8 +449,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str900", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str900", resourceCulture);
             }
         }
 
@@ -513,8 +457,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str901", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str901", resourceCulture);
             }
         }
 
@@ -522,8 +465,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str902", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str902", resourceCulture);
             }
         }
 
@@ -531,8 +473,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str903", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str903", resourceCulture);
             }
         }
 
@@ -540,8 +481,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str904", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str904", resourceCulture);
             }
         }
 
@@ -549,8 +489,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str905", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str905", resourceCulture);
             }
         }
 
@@ -558,8 +497,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str906", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str906", resourceCulture);
             }
         }
 
@@ -567,8 +505,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str907", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str907", resourceCulture);
             }
         }
 
@@ -576,8 +513,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str908", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str908", resourceCulture);
             }
         }
 
@@ -585,8 +521,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str909", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str909", resourceCulture);
             }
         }
 
@@ -594,8 +529,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str91", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str91", resourceCulture);
             }
         }
 
@@ -603,8 +537,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str910", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str910", resourceCulture);
             }
         }
 
@@ -612,8 +545,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str911", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str911", resourceCulture);
             }
         }
 
@@ -621,8 +553,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str912", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str912", resourceCulture);
             }
         }
 
@@ -630,8 +561,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str913", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str913", resourceCulture);
             }
         }
 
@@ -639,8 +569,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str914", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str914", resourceCulture);
             }
         }
 
@@ -648,8 +577,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str915", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str915", resourceCulture);
             }
         }
 
@@ -657,8 +585,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str916", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str916", resourceCulture);
             }
         }
 
@@ -666,8 +593,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str917", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str917", resourceCulture);
             }
         }
 
@@ -675,8 +601,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str918", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str918", resourceCulture);
             }
         }
 
@@ -684,8 +609,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str919", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str919", resourceCulture);
             }
         }
 
@@ -693,8 +617,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str92", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str92", resourceCulture);
             }
         }
 
@@ -702,8 +625,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str920", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str920", resourceCulture);
             }
         }
 
@@ -711,8 +633,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str921", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str921", resourceCulture);
             }
         }
 
@@ -720,8 +641,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str922", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str922", resourceCulture);
             }
         }
 
@@ -729,8 +649,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str923", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str923", resourceCulture);
             }
         }
 
@@ -738,8 +657,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str924", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str924", resourceCulture);
             }
         }
 
@@ -747,8 +665,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str925", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str925", resourceCulture);
             }
         }
 
@@ -756,8 +673,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str926", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str926", resourceCulture);
             }
         }
 
@@ -765,8 +681,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str927", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str927", resourceCulture);
             }
         }
 
@@ -774,8 +689,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str928", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str928", resourceCulture);
             }
         }
 
@@ -783,8 +697,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str929", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str929", resourceCulture);
             }
         }
 
@@ -792,8 +705,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str93", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str93", resourceCulture);
             }
         }
 
@@ -801,8 +713,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str930", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str930", resourceCulture);
             }
         }
 
@@ -810,8 +721,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str931", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str931", resourceCulture);
             }
         }
 
@@ -819,8 +729,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str932", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str932", resourceCulture);
             }
         }
 
@@ -828,8 +737,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str933", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str933", resourceCulture);
             }
         }
 
@@ -837,8 +745,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str934", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str934", resourceCulture);
             }
         }
 
@@ -846,8 +753,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str935", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str935", resourceCulture);
             }
         }
 
@@ -855,8 +761,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str936", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str936", resourceCulture);
             }
         }
 
@@ -864,8 +769,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str937", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str937", resourceCulture);
             }
         }
 
@@ -873,8 +777,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str938", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str938", resourceCulture);
             }
         }
 
@@ -882,8 +785,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str939", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str939", resourceCulture);
             }
         }
 
@@ -891,8 +793,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str94", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str94", resourceCulture);
             }
         }
 
@@ -900,8 +801,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str940", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str940", resourceCulture);
             }
         }
 
@@ -909,8 +809,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str941", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str941", resourceCulture);
             }
         }
 
@@ -918,8 +817,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str942", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str942", resourceCulture);
             }
         }
 
@@ -927,8 +825,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str943", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str943", resourceCulture);
             }
         }
 
@@ -936,8 +833,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str944", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str944", resourceCulture);
             }
         }
 
@@ -945,8 +841,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str945", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str945", resourceCulture);
             }
         }
 
@@ -954,8 +849,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str946", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str946", resourceCulture);
             }
         }
 
@@ -963,8 +857,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str947", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str947", resourceCulture);
             }
         }
 
@@ -972,8 +865,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str948", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str948", resourceCulture);
             }
         }
 
@@ -981,8 +873,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str949", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str949", resourceCulture);
             }
         }
 
@@ -990,8 +881,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str95", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str95", resourceCulture);
             }
         }
 
@@ -999,8 +889,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str950", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str950", resourceCulture);
             }
         }
 
@@ -1008,8 +897,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str951", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str951", resourceCulture);
             }
         }
 
@@ -1017,8 +905,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str952", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str952", resourceCulture);
             }
         }
 
@@ -1026,8 +913,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str953", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str953", resourceCulture);
             }
         }
 
@@ -1035,8 +921,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str954", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str954", resourceCulture);
             }
         }
 
@@ -1044,8 +929,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str955", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str955", resourceCulture);
             }
         }
 
@@ -1053,8 +937,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str956", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str956", resourceCulture);
             }
         }
 
@@ -1062,8 +945,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str957", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str957", resourceCulture);
             }
         }
 
@@ -1071,8 +953,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str958", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str958", resourceCulture);
             }
         }
 
@@ -1080,8 +961,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str959", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str959", resourceCulture);
             }
         }
 
@@ -1089,8 +969,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str96", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str96", resourceCulture);
             }
         }
 
@@ -1098,8 +977,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str960", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str960", resourceCulture);
             }
         }
 
@@ -1107,8 +985,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str961", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str961", resourceCulture);
             }
         }
 
@@ -1116,8 +993,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str962", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str962", resourceCulture);
             }
         }
 
@@ -1125,8 +1001,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str963", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str963", resourceCulture);
             }
         }
 
@@ -1134,8 +1009,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str964", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str964", resourceCulture);
             }
         }
 
@@ -1143,8 +1017,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str965", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str965", resourceCulture);
             }
         }
 
@@ -1152,8 +1025,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str966", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str966", resourceCulture);
             }
         }
 
@@ -1161,8 +1033,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str967", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str967", resourceCulture);
             }
         }
 
@@ -1170,8 +1041,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str968", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str968", resourceCulture);
             }
         }
 
@@ -1179,8 +1049,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str969", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str969", resourceCulture);
             }
         }
 
@@ -1188,8 +1057,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str97", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str97", resourceCulture);
             }
         }
 
@@ -1197,8 +1065,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str970", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str970", resourceCulture);
             }
         }
 
@@ -1206,8 +1073,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str971", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str971", resourceCulture);
             }
         }
 
@@ -1215,8 +1081,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str972", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str972", resourceCulture);
             }
         }
 
@@ -1224,8 +1089,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str973", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str973", resourceCulture);
             }
         }
 
@@ -1233,8 +1097,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str974", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str974", resourceCulture);
             }
         }
 
@@ -1242,8 +1105,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str975", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str975", resourceCulture);
             }
         }
 
@@ -1251,8 +1113,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str976", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str976", resourceCulture);
             }
         }
 
@@ -1260,8 +1121,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str977", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str977", resourceCulture);
             }
         }
 
@@ -1269,8 +1129,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str978", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str978", resourceCulture);
             }
         }
 
@@ -1278,8 +1137,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str979", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str979", resourceCulture);
             }
         }
 
@@ -1287,8 +1145,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str98", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str98", resourceCulture);
             }
         }
 
@@ -1296,8 +1153,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str980", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str980", resourceCulture);
             }
         }
 
@@ -1305,8 +1161,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str981", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str981", resourceCulture);
             }
         }
 
@@ -1314,8 +1169,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str982", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str982", resourceCulture);
             }
         }
 
@@ -1323,8 +1177,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str983", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str983", resourceCulture);
             }
         }
 
@@ -1332,8 +1185,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str984", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str984", resourceCulture);
             }
         }
 
@@ -1341,8 +1193,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str985", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str985", resourceCulture);
             }
         }
 
@@ -1350,8 +1201,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str986", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str986", resourceCulture);
             }
         }
 
@@ -1359,8 +1209,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str987", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str987", resourceCulture);
             }
         }
 
@@ -1368,8 +1217,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str988", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str988", resourceCulture);
             }
         }
 
@@ -1377,8 +1225,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str989", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str989", resourceCulture);
             }
         }
 
@@ -1386,8 +1233,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str99", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str99", resourceCulture);
             }
         }
 
@@ -1395,8 +1241,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str990", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str990", resourceCulture);
             }
         }
 
@@ -1404,8 +1249,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str991", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str991", resourceCulture);
             }
         }
 
@@ -1413,8 +1257,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str992", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str992", resourceCulture);
             }
         }
 
@@ -1422,8 +1265,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str993", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str993", resourceCulture);
             }
         }
 
@@ -1431,8 +1273,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str994", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str994", resourceCulture);
             }
         }
 
@@ -1440,8 +1281,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str995", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str995", resourceCulture);
             }
         }
 
@@ -1449,8 +1289,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str996", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str996", resourceCulture);
             }
         }
 
@@ -1458,8 +1297,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str997", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str997", resourceCulture);
             }
         }
 
@@ -1467,8 +1305,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str998", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str998", resourceCulture);
             }
         }
 
@@ -1476,8 +1313,7 @@ namespace belnonor.componentImpl.PICMICROS.My.Resources
         {
             get
             {
-                global::System.String temp = ResourceManager.GetString("str999", resourceCulture);
-                return temp;
+                return ResourceManager.GetString("str999", resourceCulture);
             }
         }
     }
