@@ -196,8 +196,8 @@ namespace BELNONOR
 		private void createInstruments()
 		{
 			//Instruments
-            menuAddLogicAnalyser = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Logic Analyser", (Image) BELNONORCore.getEmbeddedBitmap("Tree_LogicAnalyser.bmp"), new System.EventHandler(this.ContextActionAddLogicAnalyser)));
-            menuAddPinTraceLogger = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Pin Trace Logger", (Image) BELNONORCore.getEmbeddedBitmap("Tree_LogicAnalyser.bmp"), new System.EventHandler(this.ContextActionAddPinTraceLogger)));
+            menuAddLogicAnalyser = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Logic Analyser", (Image) BELNONORCore.getEmbeddedBitmap("Tree_LogicAnalyser.bmp"), new System.EventHandler(this.ContextActionAddLogicAnalyser)));
+            menuAddPinTraceLogger = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Pin Trace Logger", (Image) BELNONORCore.getEmbeddedBitmap("Tree_LogicAnalyser.bmp"), new System.EventHandler(this.ContextActionAddPinTraceLogger)));
 		}
         
 		
@@ -205,10 +205,10 @@ namespace BELNONOR
 		{
 			if (BELNONORCore.BELNONORApp.LicenseManager.IsPICMicroLicensed)
 			{
-				menuAddMPASMSourceProject = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add MPASM Source Project", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMProject.bmp"), new System.EventHandler(this.ContextActionAddSourceProject)));
+				menuAddMPASMSourceProject = AddToolstrip(this.myContextMenuStrip.Items.Add("Add MPASM Source Project", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMProject.bmp"), new System.EventHandler(this.ContextActionAddSourceProject)));
 			}
-			menuAddArduinoJavaSourceProject = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Java Source Project", (Image) BELNONORCore.getEmbeddedBitmap("Tree_JavaProject.bmp"), new System.EventHandler(this.ContextActionAddSourceProject)));
-			menuAddArduinoJavaSourceFile = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Java Source File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_JavaSourceFile.bmp"), new System.EventHandler(this.ContextActionAddNewSourceFile)));
+			menuAddArduinoJavaSourceProject = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Java Source Project", (Image) BELNONORCore.getEmbeddedBitmap("Tree_JavaProject.bmp"), new System.EventHandler(this.ContextActionAddSourceProject)));
+			menuAddArduinoJavaSourceFile = AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Java Source File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_JavaSourceFile.bmp"), new System.EventHandler(this.ContextActionAddNewSourceFile)));
 		}
 		
 		
@@ -240,25 +240,25 @@ namespace BELNONOR
 			if (BELNONORCore.BELNONORApp.CurrentPerspective is SolvaRiaPerspective)
 			{
 				allGroups = new List<ToolStripMenuItem>();
-				menuAddExistingProject = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Existing Project", (Image) BELNONORCore.getEmbeddedBitmap("Tree_BELNONORProject.bmp"), new System.EventHandler(this.ContextActionAddExistingProject)));
+				menuAddExistingProject = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Existing Project", (Image) BELNONORCore.getEmbeddedBitmap("Tree_BELNONORProject.bmp"), new System.EventHandler(this.ContextActionAddExistingProject)));
                 createInstruments();
 				
 				createSourceProjects();
 				if (BELNONORCore.BELNONORApp.LicenseManager.IsCDKLicensed)
 				{
-					menuAddPinDiagram = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Pin Diagram Sheet", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Schematic.bmp"), new System.EventHandler(this.ContextActionAddFootprint)));
+					menuAddPinDiagram = AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Pin Diagram Sheet", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Schematic.bmp"), new System.EventHandler(this.ContextActionAddFootprint)));
 				
-					menuPublishComponent = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Publish Component", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Schematic.bmp"), new System.EventHandler(this.ContextActionPublishComponent)));
+					menuPublishComponent = AddToolstrip(this.myContextMenuStrip.Items.Add("Publish Component", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Schematic.bmp"), new System.EventHandler(this.ContextActionPublishComponent)));
 					
 					// The same item is added a second time; the field ends up referring to this
 					// second copy.
-					menuAddPinDiagram = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Pin Diagram Sheet", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Schematic.bmp"), new System.EventHandler(this.ContextActionAddFootprint)));
+					menuAddPinDiagram = AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Pin Diagram Sheet", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Schematic.bmp"), new System.EventHandler(this.ContextActionAddFootprint)));
 				}
 				if (BELNONORCore.BELNONORApp.LicenseManager.IsPICMicroLicensed)
 				{
-					menuAddMPASMNewSourceFile = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Assembler Source File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMSourceFileNew.bmp"), new System.EventHandler(this.ContextActionAddMPASMNewSourceFile)));
-					menuAddMPASMSourceFile = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Assembler Source File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMSourceFile.bmp"), new System.EventHandler(this.ContextActionAddNewSourceFile)));
-					menuAddMPASMListFile = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Debug (.LST) File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMLST.bmp"), new System.EventHandler(this.ContextActionAddNewSourceFile)));
+					menuAddMPASMNewSourceFile = AddToolstrip(this.myContextMenuStrip.Items.Add("Add New Assembler Source File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMSourceFileNew.bmp"), new System.EventHandler(this.ContextActionAddMPASMNewSourceFile)));
+					menuAddMPASMSourceFile = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Assembler Source File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMSourceFile.bmp"), new System.EventHandler(this.ContextActionAddNewSourceFile)));
+					menuAddMPASMListFile = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Debug (.LST) File", (Image) BELNONORCore.getEmbeddedBitmap("Tree_MPASMLST.bmp"), new System.EventHandler(this.ContextActionAddNewSourceFile)));
 				}
 				menuAddBELNONOR = AddToolstrip(this.myContextMenuStrip.Items.Add("Add SolvaRia", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Breadboard.bmp"), new System.EventHandler(this.ContextActionAddBELNONOR)));
 				
@@ -267,19 +267,19 @@ namespace BELNONOR
 				// PIC have own project
 				if (BELNONORCore.BELNONORApp.LicenseManager.IsPICMicroLicensed)
 				{
-					menuAddMicrochipCodeGen = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Microchip Code Generator", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Microchip.bmp"), new System.EventHandler(this.ContextActionAddNewMicrochipCodeGenerator)));
+					menuAddMicrochipCodeGen = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Microchip Code Generator", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Microchip.bmp"), new System.EventHandler(this.ContextActionAddNewMicrochipCodeGenerator)));
 				}
 				if (BELNONORCore.BELNONORApp.LicenseManager.IsANDROIDLicensed)
 				{
-					menuAddAndroidResource = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Android Resource", (Image) BELNONORCore.getEmbeddedBitmap("Tree_AndroidResource.bmp"), new System.EventHandler(this.ContextActionAddNewAndroidResource)));
+					menuAddAndroidResource = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Android Resource", (Image) BELNONORCore.getEmbeddedBitmap("Tree_AndroidResource.bmp"), new System.EventHandler(this.ContextActionAddNewAndroidResource)));
 				}
 				
 				// This item uses the Microchip code generator handler.
-				menuAddArduinoCodeGen = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add Arduino Code Generator", (Image) BELNONORCore.getEmbeddedBitmap("Tree_ARDUINOCodeGen.bmp"), new System.EventHandler(this.ContextActionAddNewMicrochipCodeGenerator)));
+				menuAddArduinoCodeGen = AddToolstrip(this.myContextMenuStrip.Items.Add("Add Arduino Code Generator", (Image) BELNONORCore.getEmbeddedBitmap("Tree_ARDUINOCodeGen.bmp"), new System.EventHandler(this.ContextActionAddNewMicrochipCodeGenerator)));
 				
 				// Add XML document
 				myContextMenuStrip.Items.Add(new ToolStripSeparator());
-				menuAddXMLSourceFile = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Add New XML Source", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Xml.bmp"), new System.EventHandler(this.ContextActionAddXmlSourceFile)));
+				menuAddXMLSourceFile = AddToolstrip(this.myContextMenuStrip.Items.Add("Add New XML Source", (Image) BELNONORCore.getEmbeddedBitmap("Tree_Xml.bmp"), new System.EventHandler(this.ContextActionAddXmlSourceFile)));
 				
 				myContextMenuStrip.Items.Add(new ToolStripSeparator());
 			}			
@@ -287,12 +287,12 @@ namespace BELNONOR
 			
 			
 			myContextMenuStrip.Items.Add(new ToolStripSeparator());
-			menuEditCopy = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Copy", (Image) BELNONORCore.getEmbeddedBitmap("CopyHS.png"), new System.EventHandler(this.ContextActionCopy)));
-			menuEditPaste = (ToolStripItem) AddToolstrip(this.myContextMenuStrip.Items.Add("Paste", (Image) BELNONORCore.getEmbeddedBitmap("PasteHS.png"), new System.EventHandler(this.ContextActionPaste)));
+			menuEditCopy = AddToolstrip(this.myContextMenuStrip.Items.Add("Copy", (Image) BELNONORCore.getEmbeddedBitmap("CopyHS.png"), new System.EventHandler(this.ContextActionCopy)));
+			menuEditPaste = AddToolstrip(this.myContextMenuStrip.Items.Add("Paste", (Image) BELNONORCore.getEmbeddedBitmap("PasteHS.png"), new System.EventHandler(this.ContextActionPaste)));
 			// Not registered in activeToolstrips: Delete keeps whatever visibility the previous
 			// right-click left when no node is hit.
 			menuDelete = myContextMenuStrip.Items.Add("Delete", (Image) BELNONORCore.getEmbeddedBitmap("DeleteHS.png"), new System.EventHandler(this.ContextActionDelete));
-			menuRename = (ToolStripItem) AddToolstrip(myContextMenuStrip.Items.Add("Rename", null, new System.EventHandler(this.ContextActionRename)));
+			menuRename = AddToolstrip(myContextMenuStrip.Items.Add("Rename", null, new System.EventHandler(this.ContextActionRename)));
 			
 			
 			theSolutionTreeView.DoubleClick += showTreNode;
