@@ -584,7 +584,7 @@ namespace BELNONOR
 					foreach (IopenBELNONORXmlNode design in sheets)
 					{
 						// An empty PANE is an empty pane.
-						DesignSheet designSheet = design.FirstChild == null ? null : (DesignSheet) BELNONORCore.BELNONORApp.CurrentSolution.GetNamedDesignSheet(design.FirstChild.Value);
+						DesignSheet designSheet = design.FirstChild == null ? null : BELNONORCore.BELNONORApp.CurrentSolution.GetNamedDesignSheet(design.FirstChild.Value);
 						designList.Add(designSheet);
 						panes--;
 					}

@@ -44,7 +44,7 @@ namespace BELNONOR
                         startNet.Sibling = c;
                     }
 			    } catch (Exception exception) {
-                Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError((Exception)exception);
+                Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(exception);
 				    this.nets.Add(c, Name, null, null);
 				    Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
 			    }

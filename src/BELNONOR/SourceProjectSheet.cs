@@ -2458,7 +2458,7 @@ namespace BELNONOR
 
 		private void AddDesignObjectToToolbar(Core.Properties props)
 		{
-			IopenNorroTo prp = (IopenNorroTo) props;
+			IopenNorroTo prp = props;
 			ListViewItem item = new ListViewItem();
 			item.Tag = props;
 			item.ImageKey = prp.getNamedProperty("Class").Value;

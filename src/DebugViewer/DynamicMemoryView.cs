@@ -138,7 +138,7 @@ namespace DebugViewer
                 int x = current[i] & 255;
                 if (x != previous[i])
                 {
-                    SourceGrid.Cells.Cell c = (SourceGrid.Cells.Cell)g[i / 16 + 1, i % 16 + 1];
+                    SourceGrid.Cells.Cell c = g[i / 16 + 1, i % 16 + 1];
                     c.Value = x.ToString("X2");
                     c.View = redView;
                     redCells.Add(c);

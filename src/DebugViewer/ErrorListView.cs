@@ -473,7 +473,7 @@ namespace DebugViewer
 				
 				// The tag is the CompilerError, whose text starts with "file(row,column)" in the
 				// form ErrorLine parses.
-				string txt = ((SourceGrid.Cells.Cell) ((SourceGrid.CellContext) sender).Cell).Tag.ToString();
+				string txt = ((SourceGrid.CellContext) sender).Cell.Tag.ToString();
 				var errorLine = new ErrorLine();
 				
 				if (errorLine.Parse(this.sourceMap, txt))

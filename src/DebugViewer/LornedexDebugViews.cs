@@ -650,7 +650,7 @@ namespace DebugViewer
         {
 
             SourceGrid.CellContext cellContext = sender == null ? default(SourceGrid.CellContext) : (SourceGrid.CellContext)sender;
-            int n = ((SourceGrid.Cells.Cell)cellContext.Cell).Row.Index;
+            int n = cellContext.Cell.Row.Index;
             selectedFrameId = n;
 
 

@@ -422,7 +422,7 @@ namespace DebugViewer
         /// </summary>
         private void navCloseClicked(object sender,EventArgs e)
         {
-            SourceGrid.Cells.Cell cell=(Cell)((CellContext)sender).Cell;
+            SourceGrid.Cells.Cell cell=((CellContext)sender).Cell;
             XmlNode node=(XmlNode)cell.Tag;
             int index=cell.Row.Index;
             int depth=Convert.ToInt32(ListGrid[index,COL_DEPTH].Value);
@@ -493,7 +493,7 @@ namespace DebugViewer
         }
         private void navOpenClicked(object sender,EventArgs e)
         {
-            SourceGrid.Cells.Cell cell=(Cell)((CellContext)sender).Cell;
+            SourceGrid.Cells.Cell cell=((CellContext)sender).Cell;
             XmlNode node=(XmlNode)cell.Tag;
             int index=cell.Row.Index;
             openObject(index);

@@ -143,11 +143,11 @@ namespace DebugViewer
                     sbyte x = this.current[i];
                     if (x != this.previous[i])
                     {
-                        SourceGrid.Cells.Cell c = (SourceGrid.Cells.Cell)g[row, 1];
+                        SourceGrid.Cells.Cell c = g[row, 1];
                         c.Value = getHex(current[i] & 255, 2);
                         c.View = this.redView;
                         redCells.Add(c);
-                        c = (SourceGrid.Cells.Cell)g[row, 2];
+                        c = g[row, 2];
                         c.Value = current[i] & 255;
                         c.View = this.redView;
                         redCells.Add(c);

@@ -332,11 +332,11 @@ namespace DebugViewer
                     sbyte x = this.current[addr];
                     if (x != this.previous[addr])
                     {
-                        SourceGrid.Cells.Cell c = (SourceGrid.Cells.Cell)g[r, 1];
+                        SourceGrid.Cells.Cell c = g[r, 1];
                         c.Value = getHex(x & 255, 2);
                         c.View = this.redView;
                         redCells.Add(c);
-                        c = (SourceGrid.Cells.Cell)g[r, 2];
+                        c = g[r, 2];
                         c.Value = x & 255;
                         c.View = this.redView;
                         redCells.Add(c);

@@ -343,7 +343,7 @@ namespace ZalraTro
             {
                 if (window.Contains(myscreenRect))
                 {
-                    pickLookup.Add(getObjectKey(), (IDXRenderable)this);
+                    pickLookup.Add(getObjectKey(), this);
                     pickList.Add(this);
                 }
             }

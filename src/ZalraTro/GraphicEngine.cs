@@ -950,7 +950,7 @@ namespace ZalraTro
 			}
 			else
 			{
-                highlightedComponent = (ZalraTro.Interfaces.IDXRenderable)GraphicObjects.getGraphicContainerObject(component);
+                highlightedComponent = GraphicObjects.getGraphicContainerObject(component);
 				if (highlightedComponent != null)
 				{
 					try
@@ -1061,7 +1061,7 @@ namespace ZalraTro
 			{
 				registerDrawingParameter(null);
 			}
-            ZalraTro.Interfaces.IDXRenderable graphicsObject = (ZalraTro.Interfaces.IDXRenderable)this.GraphicObjects.GetGraphicObject(objId);
+            ZalraTro.Interfaces.IDXRenderable graphicsObject = this.GraphicObjects.GetGraphicObject(objId);
             {
                 if (graphicsObject != null)
                 {
@@ -1091,7 +1091,7 @@ namespace ZalraTro
 		{
 			int objId = myRootSVG.appendComponent(component);
 			_newComponent = component;
-			_newComponentRenderable = (ZalraTro.Interfaces.IDXRenderable)GraphicObjects.GetGraphicObject(objId);
+			_newComponentRenderable = GraphicObjects.GetGraphicObject(objId);
 			if (component.name.EndsWith(".BELNONORComponent"))
 			{
 				registerDrawingParameter(null);

@@ -199,7 +199,7 @@ namespace v
                 // Only the values are replaced, and the key set stays the same, so changing
                 // entries while this loop runs keeps the same keys. The comparison with == is by
                 // reference.
-                System.Collections.IEnumerator en = (System.Collections.IEnumerator)new List<String>(fields.Keys).GetEnumerator();
+                System.Collections.IEnumerator en = new List<String>(fields.Keys).GetEnumerator();
                 while (en.MoveNext())
                 {
                     System.String key = (System.String)en.Current;

@@ -335,7 +335,7 @@ namespace BELNONOR.Core
 						// Matches the exact runtime type only, so subclasses are not returned. An
 						// exception can leave results partly filled.
 						if (component.IVBBInterface.GetType() == componentType)
-							results.Add((IDXComponentCallback)component);
+							results.Add(component);
 					}
 					#endregion
 				}

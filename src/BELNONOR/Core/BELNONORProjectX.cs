@@ -22,7 +22,7 @@ namespace BELNONOR.Core
 		/// The project is the top of its own tree, so the element base gets no project and the
 		/// app is set here.
 		/// </summary>
-		public BELNONORProjectX(IVBBApp BELNONORApp, BELNONORSolutionX solution) : base((BELNONORProjectX)null)
+		public BELNONORProjectX(IVBBApp BELNONORApp, BELNONORSolutionX solution) : base(null)
 		{
 			this.BELNONORApp = BELNONORApp;
 			_solution = solution;

@@ -200,7 +200,7 @@ namespace BELNONOR.Core
 					// empty list instead of throwing.
 					foreach (Component c in myComponents.ComponentList) {
 						if (c != null) {
-							clist.Add((IDXComponentCallback)c);
+							clist.Add(c);
 						}
 					}
 					return clist;

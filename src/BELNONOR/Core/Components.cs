@@ -226,7 +226,7 @@ namespace BELNONOR.Core
                     // parts records N undo snapshots. Parts that constructorXML rejects are
                     // skipped without notice.
                     add(b.DesignSheet, c);
-                    result.Add((IDXComponentCallback)c);
+                    result.Add(c);
                 }
             }
             return result;

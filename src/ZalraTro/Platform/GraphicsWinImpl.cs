@@ -75,7 +75,7 @@ namespace ZalraTro.Platform {
                 
                 System.Runtime.InteropServices.Marshal.Copy(pixels, 0, ptr, bytes);
                 img.UnlockBits(bitmapdata);
-                return new BitmapImpl((System.Drawing.Bitmap)(img));
+                return new BitmapImpl(img);
             }
         }
         /// <summary> Gets a platform specific implementation of a static file </summary>

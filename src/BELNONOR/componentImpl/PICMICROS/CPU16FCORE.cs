@@ -117,7 +117,7 @@ namespace belnonor.componentImpl.PICMICROS
             
             // Registers this object so that reads and writes to the addresses from
             // getRegisterAddresses reach the read and write methods below.
-            registerSFR((ISFR)this); // register this object with the base (DebuggableCORE)
+            registerSFR(this); // register this object with the base (DebuggableCORE)
         }
 
 

@@ -437,7 +437,7 @@ namespace belnonor.componentImpl.PICMICROS
                 {
                     if (portInterface.getPin(pins[i]) != null)
                     {
-                        ret[i] = (IOpenBELNONORVoltage)portInterface.getPin(pins[i]);
+                        ret[i] = portInterface.getPin(pins[i]);
                     }
                 }
             }

@@ -158,7 +158,7 @@ namespace belnonor.componentImpl.PICMICROS
             {
                 if (d.PORTA[pinint0] != null)
                 {
-                    ic.INT0Interrupt = new PinInterrupt((DeviceSim)this, d.PORTA[pinint0], ic);
+                    ic.INT0Interrupt = new PinInterrupt(this, d.PORTA[pinint0], ic);
                 }                 
             }
 

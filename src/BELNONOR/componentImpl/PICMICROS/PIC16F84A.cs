@@ -222,7 +222,7 @@ namespace belnonor.componentImpl.PICMICROS
  
             // Locate INTCON register, Address is always 0x0B
             BindINTCON(ic);
-            cpu.registerSFR((ISFR)ic);
+            cpu.registerSFR(ic);
 
             //Locate Debugger
             cpu.Debugger = portInterface.Debugger;

@@ -141,21 +141,21 @@ namespace belnonor.componentImpl.PICMICROS
 			BindINTCON(interrupt);
 			// Binds INTCON to this controller before the peripherals below take its interrupt
 			// callbacks, and registers it so the CPU can reach its registers.
-			cpu.registerSFR((ISFR) interrupt);
+			cpu.registerSFR(interrupt);
 
 			cpu.Debugger = portInterface.Debugger;
 
-			cpu.registerSFR((ISFR) new Port(this, pkg.PORTA, 5, 0x85, 5));
-			cpu.registerSFR((ISFR) new Port(this, pkg.PORTB, 6, 0x86, 6));
+			cpu.registerSFR(new Port(this, pkg.PORTA, 5, 0x85, 5));
+			cpu.registerSFR(new Port(this, pkg.PORTB, 6, 0x86, 6));
 			var portC = new Port(this, pkg.PORTC, 7, 0x87, 7);
-			cpu.registerSFR((ISFR) portC);
-			cpu.registerSFR((ISFR) new Port(this, pkg.PORTD, 8, 0x88, 8));
+			cpu.registerSFR(portC);
+			cpu.registerSFR(new Port(this, pkg.PORTD, 8, 0x88, 8));
 
-			cpu.registerSFR((ISFR) new Timer0Module(this, myTimeStep, pkg.PORTA[4], (InterruptBit)interrupt.Timer0Interrupt, null));
+			cpu.registerSFR(new Timer0Module(this, myTimeStep, pkg.PORTA[4], (InterruptBit)interrupt.Timer0Interrupt, null));
 			// Shares the portC object with the port register, so the serial module and port C act
 			// on the same pins; pin 6 and pin 7 of port C are its two lines.
 			EUSART usartModule = new EUSART(this, portC, 6, ref pkg.PORTC[7], (InterruptBit)interrupt.RC1Interrupt, (InterruptBit)interrupt.TX1Interrupt);
-			cpu.registerSFR((ISFR) usartModule);
+			cpu.registerSFR(usartModule);
 			cpu.setStdOutPeripheral(usartModule);
 
 			// These four addresses must stay equal to those returned by the SFRAddress indexer.
@@ -164,9 +164,9 @@ namespace belnonor.componentImpl.PICMICROS
 			int EEDATA_Address = 0x10C;
 			int EEADR_Address = 0x10D;
 			int[] eepromRegisters = {EECON1_Address, EECON2_Address, EEDATA_Address, EEADR_Address};
-			cpu.registerSFR((ISFR) new EEPROM_16F84(this, ((CPU16FCORE)cpu).EEPROM, (InterruptBit)interrupt.EEPROMInterrupt, eepromRegisters ));
+			cpu.registerSFR(new EEPROM_16F84(this, ((CPU16FCORE)cpu).EEPROM, (InterruptBit)interrupt.EEPROMInterrupt, eepromRegisters ));
 
-			cpu.registerSFR((ISFR) new ADCModule16(this, pkg.ADC, (InterruptBit)interrupt.ADCInterrupt));
+			cpu.registerSFR(new ADCModule16(this, pkg.ADC, (InterruptBit)interrupt.ADCInterrupt));
 
 			IopenBELNONORInterface timer1Owner = this;
 			IOpenBELNONORVoltage timer1Clock = null;
@@ -174,7 +174,7 @@ namespace belnonor.componentImpl.PICMICROS
 			IOpenBELNONORVoltage timer1OscOut = null;
 			// The Timer1 clock and oscillator inputs are passed as null, so this device ties no
 			// external pin to Timer1.
-			cpu.registerSFR((ISFR) new Timer1Module(this, (InterruptBit)interrupt.Timer1Interrupt, ref timer1Owner, ref timer1Clock, ref timer1OscIn, ref timer1OscOut));
+			cpu.registerSFR(new Timer1Module(this, (InterruptBit)interrupt.Timer1Interrupt, ref timer1Owner, ref timer1Clock, ref timer1OscIn, ref timer1OscOut));
 
 			// Change listeners are attached only after every peripheral is registered, and the
 			// reset then puts the whole set into its start state.

@@ -38,7 +38,7 @@ namespace belnonor.componentImpl.PICMICROS
 		{
 			parent = device;
 			cpu = device.getDebuggableCPU();
-			changelistener = (IOpenBELNONORVoltageChangeListener)cpu;
+			changelistener = cpu;
 			clockPeriod = device.timestep;
 		}
 		public virtual bool interruptEnabled

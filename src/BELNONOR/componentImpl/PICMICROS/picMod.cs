@@ -314,13 +314,13 @@ namespace belnonor.componentImpl.PICMICROS
         {
             // The result always has one slot per requested pin and keeps the order of pins. Pins
             // the interface cannot supply stay null.
-            IOpenBELNONORVoltage[] vPort = new IOpenBELNONORVoltage[(Information.UBound((System.Array)pins, 1) + 1)];
+            IOpenBELNONORVoltage[] vPort = new IOpenBELNONORVoltage[(Information.UBound(pins, 1) + 1)];
 
             // With no interface, every slot of the array stays null.
             if ((portInterface != null))
             {
 
-                Int32 upperBound = Information.UBound((System.Array)pins, 1);
+                Int32 upperBound = Information.UBound(pins, 1);
                 for (short ii = 0; ii <= upperBound; ii = (short)(ii + 1))
                 {
                     if ((portInterface.getPin(Conversions.ToInteger(pins[ii])) != null))

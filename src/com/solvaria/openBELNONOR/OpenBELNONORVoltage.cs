@@ -506,7 +506,7 @@ namespace com.solvaria.openBELNONOR
 
         private IopenBELNONORInterface IOpenBELNONORVoltage_getVoltageSink(int SinkId)
         {
-            return (IopenBELNONORInterface)myVoltageSinks[SinkId];
+            return myVoltageSinks[SinkId];
         }
         IopenBELNONORInterface IOpenBELNONORVoltage.getVoltageSink(int SinkId)
         {

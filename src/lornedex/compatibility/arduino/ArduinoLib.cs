@@ -276,7 +276,7 @@ namespace lornedex.compatibility.arduino
 		/// </summary>
 		public virtual void  delay(long delay)
 		{
-			((LornedexRunnable) parent).delay(delay);
+			parent.delay(delay);
 		}
 		
 		public virtual void  delayMicroseconds(long delay)

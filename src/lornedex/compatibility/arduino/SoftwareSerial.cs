@@ -35,7 +35,7 @@ namespace lornedex.compatibility.arduino
 		{
 			this.factory = factory;
 			theTime = time;
-			io = (IPortIO) port;
+			io = port;
 			
 			// Only the first port is used, and io must really be a PortIOImplementation or the
 			// cast throws.

@@ -179,17 +179,17 @@ namespace solvaria.alriTor.boards
         public void write(int s)
         {
             _writeBuffer[0] = (byte)s;
-            ((solvaria.alriTor.text.PrintFormatter)Serial).write(_writeBuffer, 1);
+            Serial.write(_writeBuffer, 1);
         }
         public void write(byte s)
         {
             _writeBuffer[0] = (byte)s;
-            ((solvaria.alriTor.text.PrintFormatter)Serial).write(_writeBuffer, 1);
+            Serial.write(_writeBuffer, 1);
         }
         public void write(SByte s)
         {
             _writeBuffer[0] = (byte)s;
-            ((solvaria.alriTor.text.PrintFormatter)Serial).write(_writeBuffer, 1);
+            Serial.write(_writeBuffer, 1);
         }
         public void println(char s)
         {
@@ -335,10 +335,10 @@ namespace solvaria.alriTor.boards
                 p.setTime(theTime);
 
                 // Serial depends on theTime, so theTime must be created first.
-                Serial = new Serial((ISleepController)this, this.listener, factory, theTime, 0);
+                Serial = new Serial(this, this.listener, factory, theTime, 0);
 
                 // Serial1 is the same object as Serial, not a second port.
-                Serial1 = (Serial)Serial;
+                Serial1 = Serial;
 
                 servoController = factory.createMultiServoController(2);
 

@@ -139,7 +139,7 @@ namespace com.solvaria.openBELNONOR.svg
 
 		public IopenBELNONORList getIList()
 		{
-			return (IopenBELNONORList)this;
+			return this;
 		}
 
 		private string noNullValue(IopenBELNONORXmlNode v)

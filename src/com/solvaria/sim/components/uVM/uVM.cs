@@ -916,7 +916,7 @@ namespace com.solvaria.sim.components.uVM{
 		public virtual com.lornedex.apt.SerialPort createSerialPort(SerialPortListener listener,
 			int priority, int implementation) {
 			return ((implementation & MASK_BIT_12) != 0
-				? new HardwareUARTImpl((ISleepController)Runnable, this, listener,SerialPortImpl.getComPort(implementation),
+				? new HardwareUARTImpl(Runnable, this, listener,SerialPortImpl.getComPort(implementation),
 				SerialPortImpl.getBaudRate(implementation), priority)
 				: null);
 		}
@@ -927,7 +927,7 @@ namespace com.solvaria.sim.components.uVM{
 			if (baud == -99) {
 				return _coprocessor.CreateVirtualSerialPort();
 			}
-			return new HardwareUARTImpl((ISleepController)Runnable, this, uart, baud);
+			return new HardwareUARTImpl(Runnable, this, uart, baud);
 		}
 
 
