@@ -432,7 +432,7 @@ namespace v
                     return (System.Boolean)false;
 
                 case 'D':
-                    return (System.Double)(System.Double)0;
+                    return (System.Double)0;
 
                 case 'L':
                 case 'T':
@@ -441,7 +441,7 @@ namespace v
                     return null;
 
                 case 'F':
-                    return (System.Single)(System.Single)0;
+                    return (System.Single)0;
 
                 case 'B':
                     return (System.SByte)0;

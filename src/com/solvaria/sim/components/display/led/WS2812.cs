@@ -248,9 +248,9 @@ namespace com.solvaria.sim.components.display.led
                     int r, gg, b;
                     // The colour is packed as 0xRRGGBB in the low 24 bits. For example, 0xFF8000
                     // gives r = 255, gg = 128 and b = 0. Anything above bit 23 is masked off.
-                    r = unchecked((int)(Int64)(myColor >> 16)) & 0xFF;
-                    gg = unchecked((int)(Int64)(myColor >> 8)) & 0xFF;
-                    b = unchecked((int)(Int64)(myColor)) & 0xFF;
+                    r = unchecked((int)(myColor >> 16)) & 0xFF;
+                    gg = unchecked((int)(myColor >> 8)) & 0xFF;
+                    b = unchecked((int)myColor) & 0xFF;
 
                     // The same colour is used at three alpha levels (64, 192 and 255) to draw a
                     // faint halo, a body and a bright core.
