@@ -22,10 +22,10 @@ namespace BELNONOR.Tests
         static BreadboardSheetWindowsDesktop AddBreadboard(BELNONORApplication app, string name)
         {
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
-            dsx.defaultName = name;
-            dsx.AddBreadboard();
-            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
+            dlg.defaultName = name;
+            dlg.AddBreadboard();
+            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dlg.defaultName), null);
             var sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + name);
             app.SelectDesignSheet(sheet);
             return sheet;

@@ -24,11 +24,11 @@ namespace BELNONOR.Tests
 
             // Add > SolvaRia on the project, as AddNewBELNONORSheet does once its dialog is confirmed.
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
-            AddNewItem dsx = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
-            dsx.defaultName = "Breadboard1.BELNONOR";
-            dsx.AddBreadboard();
-            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dsx.defaultName), null);
-            BreadboardSheetWindowsDesktop sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dsx.defaultName);
+            AddNewItem dlg = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
+            dlg.defaultName = "Breadboard1.BELNONOR";
+            dlg.AddBreadboard();
+            prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dlg.defaultName), null);
+            BreadboardSheetWindowsDesktop sheet = (BreadboardSheetWindowsDesktop)prj.GetNamedDesignSheet("[" + prj.DisplayName + "]" + dlg.defaultName);
             app.SelectDesignSheet(sheet);
 
             // Two parts from the toolbox, each put down with a click, then wired.
@@ -151,10 +151,10 @@ namespace BELNONOR.Tests
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
             foreach (string name in new[] { "Breadboard1.BELNONOR", "Breadboard2.BELNONOR" })
             {
-                AddNewItem dsx = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
-                dsx.defaultName = name;
-                dsx.AddBreadboard();
-                prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dsx.defaultName), null);
+                AddNewItem dlg = new AddNewItem((BELNONORSolution)app.CurrentSolution, prj);
+                dlg.defaultName = name;
+                dlg.AddBreadboard();
+                prj.AddDesign(app.CurrentSolution, prj, new Uri(app.CurrentSolution.SolutionDirectory, dlg.defaultName), null);
             }
             app.SaveAll();
             TreeView tree = ((BELNONORSolution)app.CurrentSolution).getControl().Controls.OfType<TreeView>().Single();
