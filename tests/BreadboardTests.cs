@@ -213,5 +213,20 @@ namespace BELNONOR.Tests
             Assert.True(reached >= 0.3, "the simulation reached " + reached + " s");
             Assert.Equal(5.0, level);
         }
+
+        /// <summary>
+        /// A net joining the full breadboard's pin 40 (the last of its first pin range) to pin 77
+        /// (the first of its second) lists two terminals, 31 and 32.
+        /// </summary>
+        [Fact]
+        public void TheFullBreadboardGivesTheEndsOfItsTwoPinRangesTwoTerminals()
+        {
+            var net = new System.Xml.XmlDocument();
+            net.LoadXml("<net><node componentId=\"3\" pin=\"40\"/><node componentId=\"3\" pin=\"77\"/></net>");
+
+            string allocated = new BreadboardFull().AllocateNet(net.DocumentElement, 3, null, null);
+
+            Assert.Equal("<NET netId=\"0\" pinIds=\"31,32,\"/>\r\n", allocated);
+        }
     }
 }

@@ -50,8 +50,7 @@ namespace BELNONOR
 							vdd = true;
 							break;
 						default:
-							// Pins 10 to 40 become 1 to 31 and 77 to 107 become 31 to 61, so board
-							// pin 40 and 77 both map to 31.
+							// Pins 10 to 40 become 1 to 31 and 77 to 107 become 32 to 62.
 							if (pinId >= 10 && pinId <= 40)
 							{
 								pins = pins + Conversions.ToString(pinId - 9) + ",";
@@ -61,7 +60,7 @@ namespace BELNONOR
 							{
 								if (pinId >= 77 && pinId <= 107)
 								{
-									pins = pins + Conversions.ToString(pinId - 46) + ",";
+									pins = pins + Conversions.ToString(pinId - 45) + ",";
 									numTerminals = numTerminals + 1;
 								}
 							}
