@@ -93,6 +93,29 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// A sheet with its own step-over and step-out, as a source sheet has.
+        /// </summary>
+        class Stepping : BreadboardQuery
+        {
+            public string Stepped;
+            public Stepping() : base(null, null) { }
+            public override void stepOver() { Stepped = "over"; }
+            public override void stepOut() { Stepped = "out"; }
+        }
+
+        [Fact]
+        public void TheDebugControllerStepsOverAndOutOfASheetAsAsked()
+        {
+            Stepping sheet = new Stepping();
+            IDebugController debugger = sheet;
+
+            debugger.stepOver();
+            Assert.Equal("over", sheet.Stepped);
+            debugger.stepOut();
+            Assert.Equal("out", sheet.Stepped);
+        }
+
+        /// <summary>
         /// A property added under a name already present takes the old one's place; the name does
         /// not go away.
         /// </summary>

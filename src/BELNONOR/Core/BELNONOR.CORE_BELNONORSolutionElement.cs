@@ -51,12 +51,9 @@ namespace BELNONOR.Core
 		{
 
 		}
-		/// <summary>
-		/// Through the interface, stepOut runs stepOver and stepOver runs stepOut.
-		/// </summary>
 		void IDebugController.stepOut()
 		{
-			this.stepOver();
+			this.stepOut();
 		}
 		public virtual void stepOut()
 		{
@@ -64,7 +61,7 @@ namespace BELNONOR.Core
 		}
 		void IDebugController.stepOver()
 		{
-			this.stepOut();
+			this.stepOver();
 		}
 		public virtual void run()
 		{
