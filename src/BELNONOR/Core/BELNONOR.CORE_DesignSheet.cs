@@ -41,7 +41,7 @@ namespace BELNONOR.Core
 		public const String DESIGN_SHEET_TYPE_VIRTUAL_LAB_INSTRUMENT = "Instrument";
 		public const String DESIGN_SHEET_TYPE_VIRTUAL_LOGGER = "Logger";
 		public const String DESIGN_SHEET_TYPE_VIRTUAL_LCD = "LCD";
-		public const String DESIGN_SHEET_TYPE_VIRTUAL_VGA = "LCD";
+		public const String DESIGN_SHEET_TYPE_VIRTUAL_VGA = "VGA";
 
 		protected BreadBoard bdg;
 		protected Properties ptySheetProperties;
