@@ -433,5 +433,43 @@ namespace BELNONOR.Tests
             using (var bmp = sheet.Picture())
                 Assert.Equal(System.Drawing.Color.FromArgb(0, 0, 0).ToArgb(), bmp.GetPixel(200, 145).ToArgb());
         }
+
+        /// <summary>
+        /// The bytes a device sends the T6963 shield's proxy, in the order they arrived.
+        /// </summary>
+        class Fifo : com.solvaria.interfaces.IFifoStream
+        {
+            public readonly Queue<byte> Bytes = new Queue<byte>();
+            public byte Pop() => Bytes.Dequeue();
+            public int Peek() => throw new NotSupportedException();
+            public int Peek(int n) => throw new NotSupportedException();
+            public void Skip(int n) => throw new NotSupportedException();
+            public int Available() => throw new NotSupportedException();
+            public int Read(byte[] readInto, int offset, int len) => throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A T6963 graphic LCD on the shield, written through its proxy: framed commands (marker
+        /// 0x62, length with the command flag 0x80) auto write 64 data bytes 0xFF from address 0
+        /// and set the address pointer home, which redraws the screen: its top rows show black.
+        /// </summary>
+        [Fact]
+        public void TheT6963ShieldTakesTheCommandsADeviceSends()
+        {
+            var sheet = new Sheet();
+            var lcd = new com.solvaria.sim.components.display.lcd.T6963();
+            new Placed(sheet, lcd, 0, 100, 100);
+            var proxy = new BELNONOR.Core.CDK.T6963Proxy(null, null, 1, new com.solvaria.sim.components.shields.VZ_T6963(lcd));
+            sheet.Picture().Dispose();          // the first paint
+            var fifo = new Fifo();
+            // Auto write, 0xFF 64 times, auto reset, data 0 twice, address pointer.
+            foreach (byte b in new byte[] { 0x62, 0x81, 0xB0, 0x62, 0x40, 0xFF, 0x62, 0x81, 0xB2, 0x62, 0x02, 0x00, 0x62, 0x81, 0x24 })
+                fifo.Bytes.Enqueue(b);
+
+            proxy.HandleResponse(fifo, fifo.Bytes.Count);
+
+            using (var bmp = sheet.Picture())
+                Assert.Equal(System.Drawing.Color.FromArgb(0, 0, 0).ToArgb(), bmp.GetPixel(200, 145).ToArgb());
+        }
     }
 }

@@ -74,13 +74,17 @@ namespace BELNONOR.Core.CDK
 
                     case 2:
                         // Only one payload byte is consumed per frame, and it is repeated runLen
-                        // times. Command frames (flag 1) deliver nothing.
+                        // times, as data, or as a command for command frames (flag 1).
                         while (runLen > 0)
                         {
                             // got marker now get the rest of the command
                             if (CommandData == 0)// something other than a command
                             {
                                 lcd.DataCommand(packet);
+                            }
+                            else
+                            {
+                                lcd.RegisterCommand(null, packet);
                             }
                             runLen--;
                         }
