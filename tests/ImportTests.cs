@@ -100,6 +100,21 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// The local Fritzing import scales a drawing whose root has a plain width and no viewBox
+        /// by its default factor.
+        /// </summary>
+        [Fact]
+        public void AFritzingDrawingWithoutAViewBoxTakesTheDefaultScale()
+        {
+            var svg = new System.Xml.XmlDocument();
+            svg.LoadXml("<svg width=\"40\" height=\"60\"><rect id=\"connector0pin\" x=\"10\" y=\"40\" width=\"4\" height=\"10\"/></svg>");
+            var importer = new OpenBELNONOR.Platform.Windows.Fritzing.FritzingImporterServiceImpl();
+            MethodInfo scale = importer.GetType().GetMethod("ScaleHeader", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(System.Xml.XmlDocument) }, null);
+
+            Assert.Equal(1.55552, scale.Invoke(importer, new object[] { svg }));
+        }
+
+        /// <summary>
         /// A source sheet of an Arduino and of a DROIDINO sketch, each with a sketch open: a click
         /// on the template entry of the sheet's snippet toolbox puts the template into the editor.
         /// </summary>

@@ -159,9 +159,9 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
        /// </summary>
        private double ScaleHeader(XmlDocument svg)
        {
-           string width = svg.DocumentElement.Attributes.GetNamedItem("width").Value;
-           string height = svg.DocumentElement.Attributes.GetNamedItem("height").Value;
-           string viewBox = svg.DocumentElement.Attributes.GetNamedItem("viewBox").Value;
+           string width = svg.DocumentElement.Attributes.GetNamedItem("width")?.Value;
+           string height = svg.DocumentElement.Attributes.GetNamedItem("height")?.Value;
+           string viewBox = svg.DocumentElement.Attributes.GetNamedItem("viewBox")?.Value;
            double scaleFactor = 0;
            if (isIllustrator)
            {
