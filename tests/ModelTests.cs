@@ -1,5 +1,7 @@
 using System.IO;
+using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR;
+using com.solvaria.openBELNONOR.common;
 using Xunit;
 
 // The drawing engine fills shared tables without a lock, as the program does on its one UI thread:
@@ -87,6 +89,17 @@ namespace BELNONOR.Tests
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
+        }
+
+        /// <summary>
+        /// A library that Libraries names lists its parts from the same document Component reads.
+        /// </summary>
+        [Fact]
+        public void ALibraryListsThePartsOfItsPinDefinitions()
+        {
+            IopenBELNONORXmlNodeList parts = PinDef.Library(new Toolkit(), "74XX");
+
+            Assert.Contains(parts, n => n.Attributes.GetNamedItem("name").Value == "7400");
         }
     }
 }

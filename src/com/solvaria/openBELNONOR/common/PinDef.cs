@@ -17,7 +17,7 @@ namespace com.solvaria.openBELNONOR.common
 
 		public static IopenBELNONORXmlNodeList Library(IPlatformToolkit platform, string library)
 		{
-			IopenBELNONORXmlDocument doc = platform.CreateXmlDocument("lib." + library + ".xml");
+			IopenBELNONORXmlDocument doc = platform.CreateXmlDocument("lib_" + library + ".xml");
 			return doc.SelectNodes("//COMPONENT");
 		}
 
