@@ -2,6 +2,7 @@ using System.IO;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR;
 using com.solvaria.openBELNONOR.common;
+using com.solvaria.openBELNONOR.xml;
 using Xunit;
 
 // The drawing engine fills shared tables without a lock, as the program does on its one UI thread:
@@ -100,6 +101,18 @@ namespace BELNONOR.Tests
             IopenBELNONORXmlNodeList parts = PinDef.Library(new Toolkit(), "74XX");
 
             Assert.Contains(parts, n => n.Attributes.GetNamedItem("name").Value == "7400");
+        }
+
+        /// <summary>
+        /// A node that is not an element, such as text, has no attributes to list.
+        /// </summary>
+        [Fact]
+        public void ATextNodeListsNoAttributes()
+        {
+            IopenBELNONORXmlDocument doc = new OpenBELNONORXmlDocument();
+            doc.LoadXml("<PIN no='1'>RB0</PIN>");
+
+            Assert.Empty(doc.DocumentElement.FirstChild.Attributes);
         }
     }
 }

@@ -17,11 +17,11 @@ namespace com.solvaria.openBELNONOR.xml
         public OpenBELNONORAttributes(XmlAttributeCollection attributes)
         {
             this.attributes = attributes;
-            // With null attributes the list stays null, so enumerating throws while GetNamedItem
-            // returns null.
+            // With null attributes the list stays empty, so enumerating yields nothing while
+            // GetNamedItem returns null.
+            list = new List<IopenBELNONORXmlNode>();
             if (attributes != null)
             {
-                list = new List<IopenBELNONORXmlNode>();
                 foreach (XmlNode n in attributes)
                     list.Add(new OpenBELNONORXmlNode(n));
             }
