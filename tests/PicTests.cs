@@ -93,7 +93,7 @@ namespace BELNONOR.Tests
             public IopenBELNONORPortInterface Pins;
             public Debugger Debugger = new Debugger();
 
-            public Rig(string device, int pinCount, string source = "blink", string debugPort = null)
+            public Rig(string device, int pinCount, string source = "blink", string debugPort = null, string eeprom = null)
             {
                 var model = new OpenBELNONORModel(null, 2, null, Debugger, null);
                 model.Resolve(OwnNets(pinCount));
@@ -102,6 +102,8 @@ namespace BELNONOR.Tests
                 props.getNamedProperty("Project").Value = source;
                 if (debugPort != null)
                     props.getNamedProperty("MPLABX Port").Value = debugPort;
+                if (eeprom != null)
+                    props.getNamedProperty("EEPROM").Value = eeprom;
                 Device.GetType().GetMethod("setProperties").Invoke(Device, new object[] { props });
                 Pins = model.getComponentPins(1, Device, pinCount);
                 Device.wirePins(Pins, new OpenBELNONORWiringErrors());
@@ -454,6 +456,22 @@ namespace BELNONOR.Tests
             {
                 pic.Device.Dipose();
             }
+        }
+
+        /// <summary>
+        /// With no solution folder, an EEPROM property naming a file by its full path fills the
+        /// EEPROM from that file, one value per line.
+        /// </summary>
+        [Fact]
+        public void AnEepromFileNamedByItsFullPathFillsTheEepromWithoutASolutionFolder()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "belnonor-eeprom-" + Guid.NewGuid().ToString("N") + ".mch");
+            File.WriteAllText(file, "12\r\n34\r\n");
+            var pic = new Rig("PIC16F84A", 18, eeprom: file);
+
+            var data = new int[2];
+            pic.Cpu.readEEPROM(data, 0, 2);
+            Assert.Equal(new[] { 0x12, 0x34 }, data);
         }
 
         /// <summary>

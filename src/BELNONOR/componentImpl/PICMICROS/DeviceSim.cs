@@ -624,13 +624,13 @@ namespace belnonor.componentImpl.PICMICROS
 
                 var solutionDir = solutionInfo.SolutionDirectory;
 
-                // With no solution directory this resolves the firmware filename, not the EEPROM
-                // value; a failure to parse falls through to the empty result.
+                // With no solution directory the EEPROM value is taken as an absolute URI; a
+                // failure to parse falls through to the empty result.
                 if (solutionDir == null)
                 {
                     try
                     {
-                        var mpabfile = new Uri(myMPLABFilename);
+                        var mpabfile = new Uri(x);
                         return mpabfile.LocalPath;
                     }
                     catch (Exception ex)
