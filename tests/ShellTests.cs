@@ -372,6 +372,20 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void APerspectivesSavedSettingsAreLoadedAgain()
+        {
+            BELNONORApplication app = Shell.Start();
+            Func<Properties> defaults = () => new Properties(app, "<properties><property><name>Speed</name><value>1</value></property></properties>", app.PlatformToolkit);
+            BELNONORPerspective perspective = app.CurrentPerspective;
+            perspective.setProperties(defaults(), app.PlatformToolkit);
+            perspective.Properties.getNamedProperty("Speed").Value = "5";
+            perspective.save();
+            Properties loaded = defaults();
+            perspective.setProperties(loaded, app.PlatformToolkit);
+            Assert.Equal("5", loaded.getNamedProperty("Speed").Value);
+        }
+
+        [Fact]
         public void MemoDataGoesToTheEntriesReadFromTheMemo()
         {
             // A list already holding "A" reads "B" with data 5 and 7, from a memo with a count

@@ -188,8 +188,8 @@ namespace BELNONOR
 
         public void save()
         {
-            // Saves under the "properties" key, while setProperties reads the "configuration" key.
-            Interaction.SaveSetting("BELNONOR.NET", "Perspectives", this.Name + "properties", this.theProperties.xml(0));
+            // Saves under the "configuration" key, which setProperties reads.
+            Interaction.SaveSetting("BELNONOR.NET", "Perspectives", this.Name + "configuration", this.theProperties.xml(0));
         }
 
         public com.solvaria.interfaces.IopenNorroTo Properties
