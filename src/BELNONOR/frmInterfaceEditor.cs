@@ -378,7 +378,7 @@ namespace BELNONOR
         /// Locations are relative to each parent. Frame2's children sit inside Frame2, which is at
         /// (4,216) inside Frame1. In the preview, Shape1 is a bordered light-green box at (300,20),
         /// 241 by 305. Picture1 is a 45 by 2 black line at (256,40) that reaches one pixel into it.
-        /// Controls added earlier are drawn on top, so adding Shape1 before Picture1 and Label2
+        /// Controls added earlier are drawn on top, so adding Shape1 before Picture1, Label2 and Label3
         /// would cover them. The SetIndex calls must stay between BeginInit and EndInit.
         /// </summary>
         [DebuggerStepThrough()]
@@ -736,8 +736,8 @@ namespace BELNONOR
             this.Controls.Add(this.Frame1);
             this.Controls.Add(this.Picture1);
             this.Controls.Add(this.Label2);
-            this.Controls.Add(this.Shape1);
             this.Controls.Add(this.Label3);
+            this.Controls.Add(this.Shape1);
             this.Controls.Add(this.Label1);
             this.Frame1.Controls.Add(this.Combo2);
             this.Frame1.Controls.Add(this.Combo1);
