@@ -193,12 +193,16 @@ namespace BELNONOR.Tests
 
             Assert.Equal(new object[] { "TimeStamp", "T", "S" }, Enumerable.Range(0, 3).Select(c => grid[0, c].Value));
             var rows = Enumerable.Range(1, grid.RowsCount - 1).Reverse()
-                .Select(r => new { Time = double.Parse(((string)grid[r, 0].Value).Split(' ')[0]), T = (string)grid[r, 1].Value, S = (string)grid[r, 2].Value })
+                .Select(r => new { Time = double.Parse(((string)grid[r, 0].Value).Split(' ')[0]), Dt = double.Parse(((string)grid[r, 0].Value).Split('(', ')')[1]), T = (string)grid[r, 1].Value, S = (string)grid[r, 2].Value })
                 .ToList();
             Assert.True(rows.Count > 100, "rows: " + rows.Count);
-            // Each row is later than the one below it; the 555's edges come two a period.
+            // Each row is later than the one below it, its dt the time between them; the 555's
+            // edges come two a period.
             for (int i = 1; i < rows.Count; i++)
+            {
                 Assert.True(rows[i].Time > rows[i - 1].Time);
+                Assert.Equal(rows[i - 1].Time - rows[i].Time, rows[i].Dt, 9);
+            }
             var flips = Enumerable.Range(1, rows.Count - 1).Where(i => rows[i].T != rows[i - 1].T).ToList();
             int edges = flips.Count(i => rows[i].Time > clicks[0] && rows[i].Time <= clicks[1]);
             Assert.InRange((double)edges, 2 * (clicks[1] - clicks[0]) / (High + Low) - 2, 2 * (clicks[1] - clicks[0]) / (High + Low) + 2);

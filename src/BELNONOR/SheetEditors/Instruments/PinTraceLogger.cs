@@ -234,7 +234,8 @@ namespace BELNONOR.SheetEditors.Instruments
                 g.Invoke(X, v);
                 return;
             }
-            double t = 0;
+            // The previous row's time, carried over from the last batch; 0 before the first row.
+            double t = Math.Max(currentTime, 0);
             lock (updateQueue)
             {
                 try
@@ -255,8 +256,8 @@ namespace BELNONOR.SheetEditors.Instruments
                             g.Rows.Remove(1);
                         }
                         g.Rows.Insert(1);
-                        // dt is measured against the previously drained entry; for the first entry
-                        // in a batch t is 0, so dt is the negative timestamp.
+                        // dt is measured against the previous row, also for the first entry in a
+                        // batch.
                         g[1, 0] = new SourceGrid.Cells.Cell(cur.ToString() + " dt(" + (t - cur).ToString() + ")");
                         t = cur;
 
