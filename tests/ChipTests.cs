@@ -252,6 +252,21 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void Cmos4511WithAnUnwiredSegmentStillDecodesOntoTheOthers()
+        {
+            // LT=3, BI=4, LE=5, A=7, B=1, C=2, D=6; segments a..f = 13, 12, 11, 10, 9, 15; g=14 is not wired.
+            var bench = new Bench(new CMOS4000.CMOS4511(null), new[] { 3, 4, 5, 7, 1, 2, 6 }, new[] { 13, 12, 11, 10, 9, 15 });
+            bench.Set(3, true);
+            bench.Set(4, true);
+            bench.Set(7, true);
+            bench.Set(2, true);
+            bench.Settle();
+
+            // 5 lights a, c, d, f (and g).
+            Assert.Equal(new[] { true, false, true, true, false, true }, new[] { 13, 12, 11, 10, 9, 15 }.Select(bench.Get));
+        }
+
+        [Fact]
         public void Cmos4094OutputEnableFloatsAndRestoresTheLatchedOutputs()
         {
             // STR=1, D=2, CP=3, OE=15; Q1=4, Q2=5.

@@ -53,8 +53,8 @@ namespace CMOS4000 {
 		
 		
 		public override void  DoWirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors) {
-			// All seven inputs must be wired. Outputs are optional when registered, yet
-			// decode7Segment writes to every output without a null check.
+			// All seven inputs must be wired. Outputs are optional, and decode7Segment sets
+			// only the wired ones.
 			if (portInterface.isAWiredPin(CMOS4511_LT) && portInterface.isAWiredPin(CMOS4511_BI) && portInterface.isAWiredPin(CMOS4511_EL) && portInterface.isAWiredPin(CMOS4511_DA) && portInterface.isAWiredPin(CMOS4511_DB) && portInterface.isAWiredPin(CMOS4511_DC) && portInterface.isAWiredPin(CMOS4511_DD))
 			{
 				
@@ -169,94 +169,94 @@ namespace CMOS4000 {
 			// lamps are on if the bit is high
 			switch (value_Renamed) {
 				
-				case 0:  OA.setHigh();
-					OB.setHigh();
-					OC.setHigh();
-					OD.setHigh();
-					OE.setHigh();
-					OF.setHigh();
-					OG.setLow();
+				case 0:  if (OA != null) OA.setHigh();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setHigh();
+					if (OE != null) OE.setHigh();
+					if (OF != null) OF.setHigh();
+					if (OG != null) OG.setLow();
 					break;
-				case 1:  OA.setLow();
-					OB.setHigh();
-					OC.setHigh();
-					OD.setLow();
-					OE.setLow();
-					OF.setLow();
-					OG.setLow();
+				case 1:  if (OA != null) OA.setLow();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setLow();
+					if (OE != null) OE.setLow();
+					if (OF != null) OF.setLow();
+					if (OG != null) OG.setLow();
 					break;
-				case 2:  OA.setHigh();
-					OB.setHigh();
-					OC.setLow();
-					OD.setHigh();
-					OE.setHigh();
-					OF.setLow();
-					OG.setHigh();
+				case 2:  if (OA != null) OA.setHigh();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setLow();
+					if (OD != null) OD.setHigh();
+					if (OE != null) OE.setHigh();
+					if (OF != null) OF.setLow();
+					if (OG != null) OG.setHigh();
 					break;
-				case 3:  OA.setHigh();
-					OB.setHigh();
-					OC.setHigh();
-					OD.setHigh();
-					OE.setLow();
-					OF.setLow();
-					OG.setHigh();
+				case 3:  if (OA != null) OA.setHigh();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setHigh();
+					if (OE != null) OE.setLow();
+					if (OF != null) OF.setLow();
+					if (OG != null) OG.setHigh();
 					break;
-				case 4:  OA.setLow();
-					OB.setHigh();
-					OC.setHigh();
-					OD.setLow();
-					OE.setLow();
-					OF.setHigh();
-					OG.setHigh();
+				case 4:  if (OA != null) OA.setLow();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setLow();
+					if (OE != null) OE.setLow();
+					if (OF != null) OF.setHigh();
+					if (OG != null) OG.setHigh();
 					break;
-				case 5:  OA.setHigh();
-					OB.setLow();
-					OC.setHigh();
-					OD.setHigh();
-					OE.setLow();
-					OF.setHigh();
-					OG.setHigh();
+				case 5:  if (OA != null) OA.setHigh();
+					if (OB != null) OB.setLow();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setHigh();
+					if (OE != null) OE.setLow();
+					if (OF != null) OF.setHigh();
+					if (OG != null) OG.setHigh();
 					break;
-				case 6:  OA.setLow();
-					OB.setLow();
-					OC.setHigh();
-					OD.setHigh();
-					OE.setHigh();
-					OF.setHigh();
-					OG.setHigh();
+				case 6:  if (OA != null) OA.setLow();
+					if (OB != null) OB.setLow();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setHigh();
+					if (OE != null) OE.setHigh();
+					if (OF != null) OF.setHigh();
+					if (OG != null) OG.setHigh();
 					break;
-				case 7:  OA.setHigh();
-					OB.setHigh();
-					OC.setHigh();
-					OD.setLow();
-					OE.setLow();
-					OF.setLow();
-					OG.setLow();
+				case 7:  if (OA != null) OA.setHigh();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setLow();
+					if (OE != null) OE.setLow();
+					if (OF != null) OF.setLow();
+					if (OG != null) OG.setLow();
 					break;
-				case 8:  OA.setHigh();
-					OB.setHigh();
-					OC.setHigh();
-					OD.setHigh();
-					OE.setHigh();
-					OF.setHigh();
-					OG.setHigh();
+				case 8:  if (OA != null) OA.setHigh();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setHigh();
+					if (OE != null) OE.setHigh();
+					if (OF != null) OF.setHigh();
+					if (OG != null) OG.setHigh();
 					break;
-				case 9:  OA.setHigh();
-					OB.setHigh();
-					OC.setHigh();
-					OD.setLow();
-					OE.setLow();
-					OF.setHigh();
-					OG.setHigh();
+				case 9:  if (OA != null) OA.setHigh();
+					if (OB != null) OB.setHigh();
+					if (OC != null) OC.setHigh();
+					if (OD != null) OD.setLow();
+					if (OE != null) OE.setLow();
+					if (OF != null) OF.setHigh();
+					if (OG != null) OG.setHigh();
 					break;
 				// blanking
-				default:  OA.setLow();
-					OB.setLow();
-					OC.setLow();
-					OD.setLow();
-					OE.setLow();
-					OF.setLow();
-					OG.setLow();
+				default:  if (OA != null) OA.setLow();
+					if (OB != null) OB.setLow();
+					if (OC != null) OC.setLow();
+					if (OD != null) OD.setLow();
+					if (OE != null) OE.setLow();
+					if (OF != null) OF.setLow();
+					if (OG != null) OG.setLow();
 					break;
 				
 			}
