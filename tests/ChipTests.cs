@@ -267,6 +267,21 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void Cmos4539HalfAWorksWithOnlyItsOwnEnableWired()
+        {
+            // Half A: EA=1, S0=14, S1=2, I0A..I3A = 6, 5, 4, 3 -> OA=7; EB=15 and half B are not wired.
+            var bench = new Bench(new CMOS4000.CMOS4539(null), new[] { 1, 14, 2, 6, 5, 4, 3 }, new[] { 7 });
+            bench.Set(5, true);
+            bench.Set(14, true);
+            bench.Settle();
+            Assert.True(bench.Get(7));
+
+            bench.Set(1, true);
+            bench.Settle();
+            Assert.False(bench.Get(7));
+        }
+
+        [Fact]
         public void Cmos4094OutputEnableFloatsAndRestoresTheLatchedOutputs()
         {
             // STR=1, D=2, CP=3, OE=15; Q1=4, Q2=5.

@@ -91,12 +91,11 @@ namespace CMOS4000
                                    OB
                                }, 0.0);
 
-            // Each half needs both enables and both selects in its own check, so either half can
+            // Each half needs its own enable and both selects in its own check, so either half can
             // work alone while the other half's pins are unwired.
             isAWired = !AnyNull(new IOpenBELNONORVoltage[]
                                     {
                                         EA,
-                                        EB,
                                         S0,
                                         S1,
                                         I0A,
@@ -107,7 +106,6 @@ namespace CMOS4000
                                     });
             isBWired = !AnyNull(new IOpenBELNONORVoltage[]
                                     {
-                                        EA,
                                         EB,
                                         S0,
                                         S1,
