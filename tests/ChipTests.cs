@@ -141,6 +141,25 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void Ttl7490CountsAnEdgeOnceWhenItsFirstStepSweepsItToo()
+        {
+            // Wired as above. The run loop steps the chip before it sweeps the nets; the chip's
+            // first sweep comes from that step, here just as INA falls for the second count.
+            var chip = new TTL74XX.TTL7490();
+            var bench = new Bench(chip, new[] { 14, 2, 3, 6, 7 }, new[] { 12, 9, 8, 11 }, 12, 1);
+            bench.Pulse(14);
+            bench.Set(14, true);
+            bench.Settle();
+            bench.Set(14, false);
+            // The bench swept at 2, 3, 4 and 5 and sweeps next at 6, the run's time after this step.
+            Assert.Throws<com.solvaria.exceptions.OpenBELNONORIllegalStepException>(() => chip.step(6, new OpenBELNONORStepInfoImpl()));
+            bench.Settle();
+
+            Assert.False(bench.Get(12));
+            Assert.True(bench.Get(9));
+        }
+
+        [Fact]
         public void Cmos4070IsAnExclusiveOrOnEachGate()
         {
             var bench = new Bench(new CMOS4000.CMOS4070(null), new[] { 1, 2, 5, 6, 8, 9, 12, 13 }, new[] { 3, 4, 10, 11 });

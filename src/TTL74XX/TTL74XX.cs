@@ -10,15 +10,18 @@ namespace TTL74XX
     public class TTL74XX : OpenBELNONORComponent
     {
         private double delay = 1 / 1000.0;
+        private double time = 0.0;
         public override double step(double elapsed, com.solvaria.interfaces.IopenBELNONORStepInfo info)
         {
             // The first sweep waits 1 ms of simulated time; the return value tells the runner how
             // long until the next step.
             delay -= elapsed;
+            time += elapsed;
             if (delay <= 0.0)
             {
-                // Chips here ignore elapsed time, so 0 is passed.
-                sweepPins(0.0);
+                // The run's time so far, the time the run loop's sweep after this step passes, so
+                // a chip that counts an edge once per time (7490) sees both sweeps as one.
+                sweepPins(time);
 
                 //We never sweep, therefore, tell the runner that it can sleep until a pin interrupt happens.
                 info.notifyNeverChanges();
@@ -28,8 +31,10 @@ namespace TTL74XX
 
         public override void ripUp()
         {
-            // Re-arms the startup delay so the chip sweeps again after being rewired.
+            // Re-arms the startup delay so the chip sweeps again after being rewired, and the
+            // run's time starts again from 0.
             delay = 1 / 1000.0;
+            time = 0.0;
         }
 
         public override void initSVGRenderer()
