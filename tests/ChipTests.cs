@@ -138,6 +138,12 @@ namespace BELNONOR.Tests
             bench.Set(3, true);
             bench.Settle();
             Assert.Equal(0, count());
+
+            // Both resets: set-to-9 wins over reset to zero.
+            bench.Set(6, true);
+            bench.Set(7, true);
+            bench.Settle();
+            Assert.Equal(9, count());
         }
 
         [Fact]

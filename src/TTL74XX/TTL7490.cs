@@ -124,9 +124,9 @@ namespace TTL74XX
 		
 		public override void sweepPins(double elapsedTime) {
 			if(isWired) {
-				// Reset to zero takes priority over set-to-9. Both pins of a pair must be high to
+				// Set-to-9 takes priority over reset to zero. Both pins of a pair must be high to
 				// act, and either reset blocks counting for this sweep.
-				if(R01.isHigh() && R02.isHigh()) {
+				if(R01.isHigh() && R02.isHigh() && !(R91.isHigh() && R92.isHigh())) {
 					counterA=0;
 					counterB=0;
 				} else if(R91.isHigh() && R92.isHigh()) {
