@@ -14,7 +14,7 @@ namespace BELNONOR.CLOUD.Azure
         public DateTime SubscriptionEnds { get; set; }
 	    public static LogonAPI Logon(String username, string password)
         {
-			string r = AzureAPI.InvokeGET("Logon?email=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? ""));
+			string r = AzureAPI.InvokePOST("Logon", JsonConvert.SerializeObject(new { email = username ?? "", password = password ?? "" }));
 			if (r != null)
 			{
 				LogonAPI l = JsonConvert.DeserializeObject<LogonAPI>(r);
