@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using BELNONOR.Core;
 using com.solvaria.interfaces;
@@ -236,6 +239,51 @@ namespace BELNONOR.Tests
             width.Value = "4.0";
             pipe.propertyChanged();
             Assert.Equal("4", width.Value);
+        }
+
+        /// <summary>
+        /// Runs the test with the user profile, which holds the user components folder, in a new
+        /// folder.
+        /// </summary>
+        static void WithNewProfile(Action test)
+        {
+            string profile = Environment.GetEnvironmentVariable("USERPROFILE");
+            Environment.SetEnvironmentVariable("USERPROFILE", Shell.NewFolder());
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("USERPROFILE", profile);
+            }
+        }
+
+        /// <summary>
+        /// A part file of the user components folder, as the program reads it: a gzipped list of
+        /// format, type, name, description, icon, then the SVG and the XML given.
+        /// </summary>
+        static void WriteComponentFile(IVBBApp app, string name, params object[] svgAndXml)
+        {
+            var list = new ArrayList { "1", "Breadboard", name, "", "" };
+            list.AddRange(svgAndXml);
+            using (var file = new Ionic.Zlib.GZipStream(File.Create(app.Options.UserComponentsDirectory + name), Ionic.Zlib.CompressionMode.Compress))
+                new BinaryFormatter().Serialize(file, list);
+        }
+
+        [Fact]
+        public void AUserPartFileGivesItsDefinitionAndOneHoldingAnotherKindOfObjectIsRefused()
+        {
+            BELNONORApplication app = Shell.Start();
+            var references = new ReferenceManager(app);
+            WithNewProfile(() =>
+            {
+                WriteComponentFile(app, "Lamp.BELNONORComponent", "<g/>", "<lamp/>");
+                WriteComponentFile(app, "Odd.BELNONORComponent", "<g/>", new Hashtable());
+
+                Assert.Equal("<lamp/>", references.GetDefinition("Lamp.BELNONORComponent", false));
+                Assert.Throws<SerializationException>(() => references.GetReference("Odd.BELNONORComponent"));
+            });
         }
     }
 }

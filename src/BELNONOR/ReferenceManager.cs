@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using Ionic.Zlib;
@@ -18,6 +19,21 @@ public class ReferenceManager : ReferenceManagerX
 
     public ReferenceManager(IVBBApp BELNONORApp) : base(BELNONORApp)
     {
+    }
+
+    /// <summary>
+    /// A component file is an ArrayList of strings and numbers; any other type named in the
+    /// stream throws instead of being built.
+    /// </summary>
+    private sealed class ComponentFileBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = typeof(object).Assembly.GetType(typeName, false);
+            if (type == null || !(type == typeof(ArrayList) || type == typeof(string) || type.IsPrimitive))
+                throw new SerializationException("Type not allowed in a component file: " + typeName);
+            return type;
+        }
     }
 
     override public void AppendBELNONORLibs(List<IopenBELNONORXmlDocument> xmllib)
@@ -65,7 +81,7 @@ public class ReferenceManager : ReferenceManagerX
 
         MemoryStream input = new MemoryStream(bytes);
         GZipStream inputz = new GZipStream(input, Ionic.Zlib.CompressionMode.Decompress);
-        ArrayList o = (ArrayList)new BinaryFormatter().Deserialize(inputz);
+        ArrayList o = (ArrayList)new BinaryFormatter { Binder = new ComponentFileBinder() }.Deserialize(inputz);
 
         List<Object> rnew = new List<Object>();
 
@@ -94,7 +110,7 @@ public class ReferenceManager : ReferenceManagerX
 
         FileStream file = new FileStream((Conversions.ToString(Operators.AddObject(Operators.AddObject(o, name), ".BELNONORComponent"))), FileMode.Open);
         GZipStream inputz = new GZipStream(file, CompressionMode.Decompress);
-        ArrayList cmpArray = (ArrayList)new BinaryFormatter().Deserialize(inputz);
+        ArrayList cmpArray = (ArrayList)new BinaryFormatter { Binder = new ComponentFileBinder() }.Deserialize(inputz);
         file.Close();
 
         String svg = Conversions.ToString(cmpArray[5]);
