@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using BELNONOR.Core;
+using BELNONOR.Core.References;
 using com.solvaria.interfaces;
 using com.solvaria.openBELNONOR;
 using com.solvaria.parameters;
@@ -283,6 +284,33 @@ namespace BELNONOR.Tests
 
                 Assert.Equal("<lamp/>", references.GetDefinition("Lamp.BELNONORComponent", false));
                 Assert.Throws<SerializationException>(() => references.GetReference("Odd.BELNONORComponent"));
+            });
+        }
+
+        /// <summary>
+        /// A plug-in's part; the test assembly, copied to the user components folder, is the plug-in.
+        /// </summary>
+        public class Plug : com.solvaria.sim.OpenBELNONORComponent { }
+
+        /// <summary>
+        /// A part whose properties name its plug-in by the path on another machine: the plug-in
+        /// is taken by its file name from the user components folder.
+        /// </summary>
+        [Fact]
+        public void APlugInPartIsMadeFromThePlugInInTheUserComponentsFolder()
+        {
+            BELNONORApplication app = Shell.Start();
+            WithNewProfile(() =>
+            {
+                File.Copy(typeof(Plug).Assembly.Location, app.Options.UserComponentsDirectory + "Plug.dll");
+                IopenNorroTo props = new Properties(app);
+                IopenBELNONORProperty assembly = props.createProperty("assembly");
+                assembly.Value = @"C:\Users\Ann\My BELNONOR Components\Plug.dll";
+                props.add(assembly);
+
+                IopenBELNONORInterface part = new ReferenceClass(app, typeof(Plug).FullName).CreateInstance(props, null, null, null);
+
+                Assert.Equal(typeof(Plug).FullName, part?.GetType().FullName);
             });
         }
     }

@@ -145,7 +145,7 @@ namespace BELNONOR.Core.References
             {
                 if (p != null && p.getNamedProperty("assembly") != null)
                 {
-                    //For loading a plugin from someone elses project
+                    //For loading a plugin from someone elses project: by its file name, from the user components folder
                     string assembly = p.getNamedProperty("assembly").Value;
 
                     Assembly a;
@@ -155,7 +155,7 @@ namespace BELNONOR.Core.References
                     }
                     else
                     {
-                        a = System.Reflection.Assembly.LoadFile(assembly);
+                        a = System.Reflection.Assembly.LoadFile(BELNONORApp.Options.UserComponentsDirectory + BELNONORCore.removePath(ref assembly));
                         assemblies.Add(assembly, a);
                     }
                     t = a.GetType(componentAssembly);
