@@ -571,10 +571,17 @@ namespace BELNONOR
 			opts.PortName = this.BootloaderCOM;
 
 			var programmer = new ArduinoUploader.ArduinoSketchUploader(opts, _programmerFlyout, BootloaderBaud);
-			programmer.UploadSketch(sketch);
+			try
+			{
+				programmer.UploadSketch(sketch);
+			}
+			catch (Exception ex)
+			{
+				DebugMessages.AppendError(ex.Message);
+			}
 
-			// Runs on the worker thread once the upload returns, so the toolbar leaves its
-			// connected state.
+			// Runs on the worker thread once the upload returns or fails, so the toolbar leaves its
+			// connected state; the toolbar and the message list pass the call to the UI thread.
 			Solution.DebugToolbar.notifyConnectionExited();
 		}
 		// ********************************************************************
