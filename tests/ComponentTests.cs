@@ -274,6 +274,41 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void AQuadratureEncoderAtFullSpeedGivesMaxPulsesASecond()
+        {
+            // Speed 0.9 (with the encoder's 0.1 offset, 1) and Max 100: 100 pulses a second on Q1.
+            var props = new OpenNorroTo();
+            string[] settings = { "PinQ1", "1", "PinQ2", "2", "Max", "100", "Speed", "0.9", "Direction", "1" };
+            for (int i = 0; i < settings.Length; i += 2)
+            {
+                IopenBELNONORProperty p = props.createProperty(settings[i]);
+                p.Value = settings[i + 1];
+                props.Add(p);
+            }
+            var part = new com.solvaria.openBELNONOR.cdk.BreadboardComponent("Encoder", null);
+            var encoder = new com.solvaria.openBELNONOR.cdk.FunctionGenerators.QuadratureEncoder(part, props);
+            var model = new OpenBELNONORModel(new Board(), 3);
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "Q1", "Q1" });
+            model.addLinks(new[] { 0, 2 }, new[] { 2, 1 }, new[] { "Q2", "Q2" });
+            encoder.wirePins(model.getComponentPins(0, part, 2), new OpenBELNONORWiringErrors(), part, null, props);
+            IOpenBELNONORVoltage q1 = model.GetNet(1, 1);
+            encoder.sweepPins(0);
+
+            // Stepped as the model steps the part, each step as long as the encoder asks.
+            var rises = new List<double>();
+            double t = 0, next = 0;
+            bool was = false;
+            while (rises.Count < 3)
+            {
+                t += next;
+                next = encoder.step(next, null);
+                if (q1.BooleanVoltage && !was) rises.Add(t);
+                was = q1.BooleanVoltage;
+            }
+            Assert.Equal(0.01, rises[2] - rises[1], 6);
+        }
+
+        [Fact]
         public void AStepperTurnsOneStepPerCoilPhaseAndReportsItsPosition()
         {
             var sheet = new Sheet();

@@ -113,7 +113,7 @@ namespace com.solvaria.openBELNONOR.cdk.FunctionGenerators
                         break;
                 }
 
-                steptime = quadPeriod / 2;
+                steptime = quadPeriod;
 
             }
 
@@ -138,8 +138,8 @@ namespace com.solvaria.openBELNONOR.cdk.FunctionGenerators
             double directionFactor = direction.evaluate(elapsedTime);
 
             double m = max.evaluate(elapsedTime);
-            // Four edges make one cycle, so the wait per state is quadPeriod / 2, giving two edges
-            // per cycle. With sp 1.1 and m 100, quadPeriod is 1/440.
+            // Four edges make one cycle, so the wait per state, quadPeriod, is a quarter of a
+            // cycle. With sp 1.1 and m 100, quadPeriod is 1/440.
             quadPeriod = 1 / (4 * sp * m);
 
             // Only a positive direction value counts as forward; zero runs backward.
