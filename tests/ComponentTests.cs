@@ -273,6 +273,58 @@ namespace BELNONOR.Tests
             Assert.Equal(Math.Log(2) * 10e-6 * 10e3, l[2].Key - l[1].Key, 4);            // low: ln2 C R2
         }
 
+        // A passive the user changes while the run goes on (as the sheet's pot tells its listeners).
+        class LiveValue : IRuntimeProperty
+        {
+            readonly List<IRuntimePropertyChangedListener> listeners = new List<IRuntimePropertyChangedListener>();
+            public LiveValue(string value) { Value = value; }
+            public string Value { get; private set; }
+            public void AddListener(IRuntimePropertyChangedListener listener) => listeners.Add(listener);
+            public void Set(string value)
+            {
+                Value = value;
+                foreach (var listener in listeners) listener.RuntimePropertyChanged(this, 0);
+            }
+        }
+
+        [Fact]
+        public void A555TakesANewCapacitorValueWhileItRuns()
+        {
+            var sheet = new Sheet();
+            var timer = new Placed(sheet, new NE555(), 1, 100, 100, "C", "C1", "R1-ASTABLE", "R1", "R2-ASTABLE", "R2");
+            var c = new LiveValue("10u");
+            var passives = new Dictionary<string, IRuntimeProperty>
+            {
+                { "C1", c },
+                { "R1", new OpenBELNONORRuntimeProperty("10k") },
+                { "R2", new OpenBELNONORRuntimeProperty("10k") },
+            };
+            var model = new OpenBELNONORModel(new Board(), 2, null, null, passives);
+            var scope = new Recorder();
+            model.addLinks(new[] { 1, 0 }, new[] { 3, 1 }, new[] { "OUT", "OUT" });
+            var errors = new OpenBELNONORWiringErrors();
+            scope.wirePins(model.getComponentPins(0, scope, 1), errors);
+            timer.Part.wirePins(model.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
+
+            int n;
+            model.startSim();
+            try
+            {
+                Assert.True(WaitFor(() => { lock (scope.Levels) return scope.Levels.Count >= 2; }));
+                c.Set("20u");
+                lock (scope.Levels) n = scope.Levels.Count;
+                Assert.True(WaitFor(() => { lock (scope.Levels) return scope.Levels.Count >= n + 3; }));
+            }
+            finally
+            {
+                model.stopSim();
+            }
+            // The level from toggle n + 1 on, set after the change, lasts as the new 20 µF gives.
+            var l = scope.Levels;
+            double expected = Math.Log(2) * 20e-6 * (l[n + 1].Value ? 10e3 + 10e3 : 10e3);
+            Assert.Equal(expected, l[n + 2].Key - l[n + 1].Key, 4);
+        }
+
         [Fact]
         public void AQuadratureEncoderAtFullSpeedGivesMaxPulsesASecond()
         {

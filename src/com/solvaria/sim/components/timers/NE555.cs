@@ -114,7 +114,9 @@ namespace com.solvaria.sim.components.timers
 			r1val = portInterface.RuntimeProperty(ptyR1.Value);
 			r2val = portInterface.RuntimeProperty(ptyR2.Value);
 			
-			// Only R1 and R2 get listeners, so later changes to C or R are not recomputed.
+			// Every value gets a listener, so a later change to any of them is recomputed.
+			cval.AddListener(this);
+			rval.AddListener(this);
 			r1val.AddListener(this);
 			r2val.AddListener(this);
 
