@@ -238,25 +238,32 @@ namespace BELNONOR.Tests
             }
         }
 
-        [Fact]
-        public void A555InAstableModeOscillatesWithTheTimesItsResistorsAndCapacitorGive()
+        // An astable 555 with R1 = R2 = 10k and the capacitor c, its output on a recorder.
+        static OpenBELNONORModel Astable555(IRuntimeProperty c, Recorder scope)
         {
             var sheet = new Sheet();
             // C, R1 and R2 name the sheet's passives, whose values the sheet hands the model.
             var timer = new Placed(sheet, new NE555(), 1, 100, 100, "C", "C1", "R1-ASTABLE", "R1", "R2-ASTABLE", "R2");
             var passives = new Dictionary<string, IRuntimeProperty>
             {
-                { "C1", new OpenBELNONORRuntimeProperty("10u") },
+                { "C1", c },
                 { "R1", new OpenBELNONORRuntimeProperty("10k") },
                 { "R2", new OpenBELNONORRuntimeProperty("10k") },
             };
             var model = new OpenBELNONORModel(new Board(), 2, null, null, passives);
-            var scope = new Recorder();
             // The listener comes first, as sinks are wired before the source that drives them.
             model.addLinks(new[] { 1, 0 }, new[] { 3, 1 }, new[] { "OUT", "OUT" });
             var errors = new OpenBELNONORWiringErrors();
             scope.wirePins(model.getComponentPins(0, scope, 1), errors);
             timer.Part.wirePins(model.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
+            return model;
+        }
+
+        [Fact]
+        public void A555InAstableModeOscillatesWithTheTimesItsResistorsAndCapacitorGive()
+        {
+            var scope = new Recorder();
+            var model = Astable555(new OpenBELNONORRuntimeProperty("10u"), scope);
 
             model.startSim();
             try
@@ -290,21 +297,9 @@ namespace BELNONOR.Tests
         [Fact]
         public void A555TakesANewCapacitorValueWhileItRuns()
         {
-            var sheet = new Sheet();
-            var timer = new Placed(sheet, new NE555(), 1, 100, 100, "C", "C1", "R1-ASTABLE", "R1", "R2-ASTABLE", "R2");
             var c = new LiveValue("10u");
-            var passives = new Dictionary<string, IRuntimeProperty>
-            {
-                { "C1", c },
-                { "R1", new OpenBELNONORRuntimeProperty("10k") },
-                { "R2", new OpenBELNONORRuntimeProperty("10k") },
-            };
-            var model = new OpenBELNONORModel(new Board(), 2, null, null, passives);
             var scope = new Recorder();
-            model.addLinks(new[] { 1, 0 }, new[] { 3, 1 }, new[] { "OUT", "OUT" });
-            var errors = new OpenBELNONORWiringErrors();
-            scope.wirePins(model.getComponentPins(0, scope, 1), errors);
-            timer.Part.wirePins(model.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
+            var model = Astable555(c, scope);
 
             int n;
             model.startSim();
