@@ -415,6 +415,23 @@ namespace BELNONOR.Tests
                 Assert.InRange(at[i] - at[i - 1], 90, 110);
         }
 
+        // A program of the board's own, run as a .NET class rather than a Java sketch.
+        public class Started : lornedex.LornedexRunnable
+        {
+            public static readonly ManualResetEvent Ran = new ManualResetEvent(false);
+            public override void Run() { Ran.Set(); }
+        }
+
+        [Fact]
+        public void TheBoardsDefaultClassStartsOnItsFirstStep()
+        {
+            var bench = new UnoBench(new Console());
+            bench.Board.updateDefaultRunnable(typeof(Started).AssemblyQualifiedName);
+            bench.Step();
+            Assert.IsType<Started>(bench.Board.Runnable);
+            Assert.True(Started.Ran.WaitOne(5000));
+        }
+
         // The debug views' side of the debugger: records each halt.
         class Halts : IDebugger
         {

@@ -319,6 +319,9 @@ namespace com.solvaria.sim.components.uVM{
 				}
 				_coprocessorRunning = false;
 			}
+			if (runnable_ != null) {
+				runnable_._running = false;
+			}
 			_prop = null;
 			ioInitialised = false;
 			DisposePeripherals ();
@@ -770,6 +773,8 @@ namespace com.solvaria.sim.components.uVM{
 					myRunnable = (LornedexRunnable)(Activator.CreateInstance(Type.GetType(className)));
 				}
 				if (myRunnable != null) {
+					myRunnable.setPeripheralFactory(this, myRunnable, myListener);
+					new Thread(new ThreadStart(myRunnable.Run)) { IsBackground = true }.Start();
 					myLoadedFilename = filename;
 				}
 			} catch (System.Exception) {
