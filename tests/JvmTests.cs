@@ -379,6 +379,12 @@ namespace BELNONOR.Tests
             {
                 return pins.getPin(pin).BooleanVoltage;
             }
+
+            // The bench's own node at header pin k, to drive it as another part would.
+            public IOpenBELNONORVoltage Pin(int pin)
+            {
+                return pins.getPin(pin);
+            }
         }
 
         [Fact]
@@ -430,6 +436,31 @@ namespace BELNONOR.Tests
             bench.Step();
             Assert.IsType<Started>(bench.Board.Runnable);
             Assert.True(Started.Ran.WaitOne(5000));
+        }
+
+        // A sketch's pulse listener: the length of the pulse it was handed.
+        class Pulses : PulseListener
+        {
+            public long Micros;
+            public readonly ManualResetEvent Arrived = new ManualResetEvent(false);
+            public void pulseArrived(PulseEvent e) { Micros = e.DurationMicroSeconds; Arrived.Set(); }
+        }
+
+        [Fact]
+        public void APulseMonitorHandsTheLengthOfAHighPulseToItsListener()
+        {
+            var bench = new UnoBench(new Console(), 3); // header pin 3 is D2, capture unit 2's pin
+            bench.Pin(3).RegisterAsVoltageSource(bench, 0);
+            bench.Step();
+            var pulses = new Pulses();
+            bench.Board.createPulseMonitor(pulses, PulseMonitor.IMPLEMENTATION_CCP2, 0L, 0).start();
+            bench.Pin(3).BooleanVoltage = true;
+            for (int ms = 0; ms < 10; ms++)
+                bench.Step();
+            bench.Pin(3).BooleanVoltage = false;
+            bench.Step();
+            Assert.True(pulses.Arrived.WaitOne(5000));
+            Assert.InRange(pulses.Micros, 9000, 11000);
         }
 
         // The debug views' side of the debugger: records each halt.

@@ -88,6 +88,14 @@ public class PulseMonitorImpl : com.lornedex.apt.PulseMonitor, IPeripheral
 						mySampling = false;
 						// Measures a single pulse, so start must be called again for the next one.
 						myStarted = false;
+						// Handed over on a thread of its own, as APTEvent hands a serial event, so the
+						// listener never runs inside the simulation's sweep.
+						com.lornedex.apt.PulseListener listener = myListener;
+						if (listener != null)
+						{
+							com.lornedex.apt.PulseEvent pulse = new com.lornedex.apt.PulseEvent(this, res, count);
+							new System.Threading.Thread(() => listener.pulseArrived(pulse)) { IsBackground = true }.Start();
+						}
 					}
 				}
 				else
