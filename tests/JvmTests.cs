@@ -446,18 +446,20 @@ namespace BELNONOR.Tests
             public void pulseArrived(PulseEvent e) { Micros = e.DurationMicroSeconds; Arrived.Set(); }
         }
 
-        [Fact]
-        public void APulseMonitorHandsTheLengthOfAHighPulseToItsListener()
+        [Theory]
+        [InlineData(PulseMonitor.MONITOR_HIGH_PULSE, true)]
+        [InlineData(PulseMonitor.MONITOR_LOW_PULSE, false)]
+        public void APulseMonitorHandsTheLengthOfAPulseToItsListener(int kind, bool level)
         {
             var bench = new UnoBench(new Console(), 3); // header pin 3 is D2, capture unit 2's pin
-            bench.Pin(3).RegisterAsVoltageSource(bench, 0);
+            bench.Pin(3).RegisterAsVoltageSource(bench, level ? 0 : 1);
             bench.Step();
             var pulses = new Pulses();
-            bench.Board.createPulseMonitor(pulses, PulseMonitor.IMPLEMENTATION_CCP2, 0L, 0).start();
-            bench.Pin(3).BooleanVoltage = true;
+            bench.Board.createPulseMonitor(pulses, PulseMonitor.IMPLEMENTATION_CCP2 | kind, 0L, 0).start();
+            bench.Pin(3).BooleanVoltage = level;
             for (int ms = 0; ms < 10; ms++)
                 bench.Step();
-            bench.Pin(3).BooleanVoltage = false;
+            bench.Pin(3).BooleanVoltage = !level;
             bench.Step();
             Assert.True(pulses.Arrived.WaitOne(5000));
             Assert.InRange(pulses.Micros, 9000, 11000);

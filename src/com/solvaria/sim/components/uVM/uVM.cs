@@ -887,7 +887,7 @@ namespace com.solvaria.sim.components.uVM{
 			}
 			com.solvaria.sim.components.uVM.aptImpls.PulseMonitorImpl ret
 				= new com.solvaria.sim.components.uVM.aptImpls.PulseMonitorImpl(getEventListener(), this,myIOPins[Footprint.CCP(implementation)],listener,
-					((Implementation & 0) == 0), priority);
+					((Implementation & PulseMonitor.MONITOR_LOW_PULSE) == 0), priority);
 			AddPeripheral(ret);
 			return ret;
 		}
