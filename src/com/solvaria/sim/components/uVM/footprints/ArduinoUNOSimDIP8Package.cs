@@ -5,12 +5,13 @@ using com.solvaria.openBELNONOR.svg;
 namespace com.solvaria.sim.components.uVM.footprints
 {
     /// <summary>
-    /// The name equals ArduinoUNOEmDIP8Package's, so PackageName alone cannot tell these two apart.
+    /// Named as the simulator's Package property offers it (DeviceSim.PACKAGE_DIP_8), apart from
+    /// ArduinoUNOEmDIP8Package's "ArduinoJVM DIP8".
     /// </summary>
     [ComVisible(true)]
     public class ArduinoUNOSimDIP8Package : PackagePinout
     {
-        public const string PACKAGE_DIP_8 = "ArduinoJVM DIP8";
+        public const string PACKAGE_DIP_8 = "ArduinoSim DIP8";
 
         public ArduinoUNOSimDIP8Package(IVBBApp app)
             : base(app, "PACKAGE_ATMEGA_SIM_DIP8.XML", "ATtiny")
