@@ -212,6 +212,21 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void AnExceptionGoesToTheCatchBlockOfItsTypeAndPassesFinallyToTheCaller()
+        {
+            JVMRunner jvm = Run("Catches",
+                "static int trace; static int zero;\n" +
+                "static void guarded() { try { throw new Oops(); } catch (Alarm e) { trace += 1; } finally { trace += 10; } }\n" +
+                "public void setup() {\n" +
+                "  try { trace += 10 / zero; } catch (Oops e) { trace += 2; } catch (ArithmeticException e) { trace += 300; }\n" +
+                "  try { guarded(); } catch (Alarm e) { trace += 3; } catch (RuntimeException e) { trace += 4000; }\n" +
+                "  done = 1;\n" +
+                "}",
+                "class Oops extends RuntimeException { }\nclass Alarm extends RuntimeException { }\n");
+            Assert.Equal(300 + 10 + 4000, jvm.getStaticField("Catches.trace"));
+        }
+
+        [Fact]
         public void CallsIntoTheSketchApiReturnItsResults()
         {
             JVMRunner jvm = Run("Api",

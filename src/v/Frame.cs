@@ -1885,12 +1885,16 @@ namespace v {
                         // pcMap turns the instruction index of the faulting instruction (i - 1)
                         // into its bytecode offset, which is what the exception table ranges use.
                         // Both ends of a range count as covered. The first covering entry in table
-                        // order is taken.
+                        // order whose catch type takes the exception is taken; a finally entry
+                        // (catch type 0, no name) takes any.
                         int pc = pcMap[i - 1];
                         for ( int j = 0 ; j < exceptions.Length ; j++ ) {
                             c.CodeException handler = exceptions[j];
                             if (pc >= handler.StartPC && pc <= handler.EndPC) {
                                 String exceptionName = cgen.ConstantPool.getConstantString(handler.CatchType, 7);
+                                if (exceptionName != null && !isCaughtBy(ex, exceptionName)) {
+                                    continue;
+                                }
                                 // The exception object is pushed so the handler's first store
                                 // instruction can pick it up.
                                 stack[stackPointer++] = ex;
@@ -1915,6 +1919,25 @@ namespace v {
                 throw new System.Exception("Unexpected Runtime Exception " + iex.ToString());
             }
             return retVal;
+        }
+        /// <summary>
+        /// Whether a catch clause of catchType takes the exception: its class or a superclass,
+        /// walked through the sketch's classes and then the .NET classes that stand for Java's. A
+        /// Throwable or an Exception takes any, and a RuntimeException also those the JVM raises
+        /// itself (ArithmeticException, IndexOutOfBoundsException).
+        /// </summary>
+        private bool isCaughtBy(v.exceptions.LornedexException ex, String catchType) {
+            String wanted = catchType.Replace('/', '.');
+            if (wanted.Equals("java.lang.Throwable") || wanted.Equals("java.lang.Exception") || ( wanted.Equals("java.lang.RuntimeException") && !( ex is v.exceptions.ThrownException ) )) {
+                return true;
+            }
+            String name = ex.getJavaException().Replace('/', '.');
+            while (name != null && !name.Equals(wanted)) {
+                c.JavaClass def = runner.getClassDef(name);
+                Type type = def == null ? Type.GetType(name) : null;
+                name = def != null ? def.SuperclassName : ( type != null && type.BaseType != null ? type.BaseType.FullName : null );
+            }
+            return name != null;
         }
         private Object[] popParameters(Type[] invParams) {
             int length = invParams.Length;
