@@ -191,6 +191,15 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void MakingAnInstanceLeavesTheStaticFieldsOfItsClassAsTheyAre()
+        {
+            JVMRunner jvm = Run("Made",
+                "public void setup() { Tally.n = 5; new Tally(); new Tally(); done = 1; }",
+                "class Tally { static int n; }\n");
+            Assert.Equal(5, jvm.getStaticField("Tally.n"));
+        }
+
+        [Fact]
         public void ExceptionsReachTheHandlerOfTheirCallerAndFinallyRuns()
         {
             // Thrown in a called static method, passed through a finally block (Janino writes it

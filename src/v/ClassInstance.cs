@@ -398,11 +398,13 @@ namespace v
             {
                 c.Field fld = flds[i];
                 // Static fields go into the runner's shared store, keyed by className plus the
-                // field name. className is always the runtime class, even when the field is
-                // declared in a superclass.
+                // field name, and get their default value only while the store has none, so a
+                // new instance leaves a value already set. className is always the runtime class,
+                // even when the field is declared in a superclass.
                 if (fld.isStatic())
                 {
-                    runner.putStaticField(className + "." + fld.Name, getFieldInitialValue(fld.Signature));
+                    if (runner.getStaticField(className + "." + fld.Name) == null)
+                        runner.putStaticField(className + "." + fld.Name, getFieldInitialValue(fld.Signature));
                 }
                 else
                     if (!fields.ContainsKey(fld.Name))
