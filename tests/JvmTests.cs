@@ -746,6 +746,15 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void TheHeapDumpKeepsItsArraysWhenItHoldsAString()
+        {
+            var heap = new HeapBuilder();
+            heap.addObject(new[] { 4, 2 });
+            heap.addObject("text");
+            Assert.Contains("<int index=\"1\" >2</int>", heap.Xml);
+        }
+
+        [Fact]
         public void StringsMadeFromBytesInALoopLeaveNothingBehindOnTheStack()
         {
             // Each new String(bytes) takes the place of its NEW: 200 of them overflow the
