@@ -294,14 +294,14 @@ namespace v
 			HeapBuilder heap = new HeapBuilder();
 			string threadsXml = "<THREADS>\r\n";
 
-			lock (_threadFrames)
+			lock (this)
 			{
 				threadsXml += "<THREAD>\r\n";
 
 				int size = _threadFrames.Count;
 				// Each frame is dequeued and then enqueued again, so after one full pass the order
-				// is unchanged. This lock is on the queue itself, while the scheduler locks on
-				// this, so the two do not exclude each other.
+				// is unchanged. The lock is the scheduler's, so no thread is rotated, added or
+				// removed meanwhile.
 				for (int j = 0; j < size; ++j)
 				{
 					Frame frame = _threadFrames.Dequeue();
