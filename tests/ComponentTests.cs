@@ -321,6 +321,35 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void A555MonostableWithItsOutputUnwiredTakesATriggerAndSteps()
+        {
+            var sheet = new Sheet();
+            var timer = new Placed(sheet, new NE555(), 1, 100, 100, "C", "C1", "R-MONOSTABLE", "R1");
+            var passives = new Dictionary<string, IRuntimeProperty>
+            {
+                { "C1", new OpenBELNONORRuntimeProperty("10u") },
+                { "R1", new OpenBELNONORRuntimeProperty("10k") },
+            };
+            var model = new OpenBELNONORModel(new Board(), 2, null, null, passives);
+            // Only TRIG is wired, to a source of the test's own; OUT is left open.
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 2 }, new[] { "TRIG", "TRIG" });
+            var trig = new Source();
+            var errors = new OpenBELNONORWiringErrors();
+            trig.wirePins(model.getComponentPins(0, trig, 1), errors);
+            timer.Part.wirePins(model.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
+            var schedule = model.getScheduler;
+            double t = 0;
+            Action settle = () => { t += 0.001; schedule.initStep(); schedule.Sweep(t); };
+
+            trig.Pin.BooleanVoltage = true;
+            settle();
+            trig.Pin.BooleanVoltage = false;   // a falling edge triggers
+            settle();
+            // With no output to drive, the step tells the run loop the part never changes.
+            Assert.Throws<com.solvaria.exceptions.OpenBELNONORIllegalStepException>(() => timer.Part.step(0.001, new OpenBELNONORStepInfoImpl()));
+        }
+
+        [Fact]
         public void AQuadratureEncoderAtFullSpeedGivesMaxPulsesASecond()
         {
             // Speed 0.9 (with the encoder's 0.1 offset, 1) and Max 100: 100 pulses a second on Q1.

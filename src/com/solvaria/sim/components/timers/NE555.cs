@@ -62,9 +62,9 @@ namespace com.solvaria.sim.components.timers
                     // MaxValue keeps the output low after the pulse until the next trigger.
                     myLowPeriod = Double.MaxValue;
 
-                    // Without a trigger pin the monostable is never armed and myIsWired is left
-                    // unchanged.
-                    if (myTriggerPin != null)
+                    // Without a trigger pin or an output pin the monostable is never armed and
+                    // myIsWired is left unchanged.
+                    if (myTriggerPin != null && myOutputPin != null)
                     { 
 					    myTriggerPin.RegisterAsVoltageSink(this);
 						isMonoMode = true;
@@ -94,6 +94,7 @@ namespace com.solvaria.sim.components.timers
 		public override void  wirePins(IopenBELNONORPortInterface portInterface, IopenBELNONORWiringErrors errors)
 		{
             isMonoMode = false;
+            myIsWired = false;
 			myOutputPin = portInterface.getPin(3);
 			myTriggerPin = portInterface.getPin(2);
 			
