@@ -644,6 +644,30 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void ALadderOnDelayTimerTurnsItsOutputOnAfterItsPeriod()
+        {
+            // The rung, a normally closed contact on the open input D12, goes through a 50 ms
+            // on-delay onto D13.
+            var console = new Console();
+            var bench = new UnoBench(console, 13, 14);
+            JVMRunner jvm = Load("OnDelay", "import lornedex.compatibility.arduino.*;\n" +
+                "public class OnDelay extends Arduino {\n  long timer0 = 0;\n" +
+                "  public void setup() { pinMode(12, INPUT); pinMode(13, OUTPUT); }\n" +
+                "  public void loop() { inNot(12); timerOn(timer0, 50); out(13); delay(1); }\n}\n", console);
+            jvm.getDebuggerInstance(bench.Board, null, null);
+            jvm.Start();
+            int ms = 0;
+            for (; ms < 1000 && !bench.Get(14); ms++)
+            {
+                bench.Step();
+                Thread.Sleep(1);
+            }
+            jvm.stopSim();
+            Assert.True(bench.Get(14), console.Text);
+            Assert.True(ms >= 40, "on after " + ms + " ms");
+        }
+
+        [Fact]
         public void MegaAndNanoBoardsDriveTheHeaderPinsOfTheirOwnPinDescriptions()
         {
             var console = new Console();

@@ -140,6 +140,7 @@ namespace lornedex.compatibility.arduino {
       private static List<Object> configHints;
       private String root;
       private int scanValue;
+      private Dictionary<long, long> timerStarts = new Dictionary<long, long>();
       public int EOL_ = 0;
       public Arduino()
      : base() {
@@ -1255,21 +1256,25 @@ public override void Run() {
  }
 
  /// <summary>
- /// Rung low resets the state. The first high rung records the start time. The output goes to 1
- /// only once more than timerPeriod ms have passed since then.
+ /// timerState names the timer: a sketch's long cannot be written back, so its start time is kept
+ /// in timerStarts under that name. Rung low resets it. The first high rung records the start
+ /// time. The output goes to 1 only once more than timerPeriod ms have passed since then.
  /// </summary>
  public int timerOn (long timerState, long timerPeriod)
  {
+    long start;
+    timerStarts.TryGetValue (timerState, out start);
     if (scanValue == 0) {
-        timerState = 0;
-    } else if (timerState == 0) {
-        timerState = millis ();
+        start = 0;
+    } else if (start == 0) {
+        start = millis ();
         scanValue = 0;
-    } else if (millis () > (timerState + timerPeriod)) {
+    } else if (millis () > (start + timerPeriod)) {
         scanValue = 1;
     } else {
         scanValue = 0;
     }
+    timerStarts[timerState] = start;
     return scanValue;
  }
 
