@@ -668,6 +668,31 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void ALadderOffDelayTimerHoldsItsOutputOnForItsPeriodAfterTheRungDrops()
+        {
+            // The rung is high for the first 30 ms (a normally closed contact on the open D12),
+            // then low (a normally open one); a 50 ms off-delay drives D13.
+            var console = new Console();
+            var bench = new UnoBench(console, 13, 14);
+            JVMRunner jvm = Load("OffDelay", "import lornedex.compatibility.arduino.*;\n" +
+                "public class OffDelay extends Arduino {\n  long timer0 = 0;\n" +
+                "  public void setup() { pinMode(12, INPUT); pinMode(13, OUTPUT); }\n" +
+                "  public void loop() { if (millis() < 30) inNot(12); else in(12); timerOff(timer0, 50); out(13); delay(1); }\n}\n", console);
+            jvm.getDebuggerInstance(bench.Board, null, null);
+            jvm.Start();
+            int lastHigh = -1;
+            for (int ms = 0; ms < 200; ms++)
+            {
+                bench.Step();
+                Thread.Sleep(1);
+                if (bench.Get(14))
+                    lastHigh = ms;
+            }
+            jvm.stopSim();
+            Assert.InRange(lastHigh, 55, 150);
+        }
+
+        [Fact]
         public void MegaAndNanoBoardsDriveTheHeaderPinsOfTheirOwnPinDescriptions()
         {
             var console = new Console();

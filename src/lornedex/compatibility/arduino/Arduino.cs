@@ -1279,21 +1279,23 @@ public override void Run() {
  }
 
  /// <summary>
- /// While the rung is high the start time is refreshed. After it drops, the output stays 1 until
- /// timerPeriod ms have passed.
+ /// timerState names the timer, as in timerOn. While the rung is high the start time is refreshed.
+ /// After it drops, the output stays 1 until timerPeriod ms have passed.
  /// </summary>
  public int timerOff (long timerState, long timerPeriod)
  {
+    long start;
+    timerStarts.TryGetValue (timerState, out start);
     if (scanValue == 0) {
-        if (timerState == 0) {
+        if (start == 0) {
             //Do nothing
-        } else if (millis () > (timerState + timerPeriod)) {
+        } else if (millis () > (start + timerPeriod)) {
             scanValue = 0;
         } else {
             scanValue = 1;
         }
     } else {
-        timerState = millis ();
+        timerStarts[timerState] = millis ();
     }
     return scanValue;
  }
