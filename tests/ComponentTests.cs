@@ -350,6 +350,28 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void APwmToAnalogConverterKeepsItsOutputAtZeroBeforeAFullPeriod()
+        {
+            var model = new OpenBELNONORModel(new Board(), 3);
+            var converter = new com.solvaria.sim.components.D2A.PWM2Analog();
+            var input = new Source();
+            var scope = new Recorder();
+            model.addLinks(new[] { 0, 1 }, new[] { 1, 1 }, new[] { "IN", "IN" });
+            model.addLinks(new[] { 0, 2 }, new[] { 2, 1 }, new[] { "OUT", "OUT" });
+            var errors = new OpenBELNONORWiringErrors();
+            scope.wirePins(model.getComponentPins(2, scope, 1), errors);
+            converter.wirePins(model.getComponentPins(0, converter, converter.PinCount), errors);
+            input.wirePins(model.getComponentPins(1, input, 1), errors);
+            var schedule = model.getScheduler;
+
+            // The input is high from the start: no edge yet, so no period is known.
+            input.Pin.BooleanVoltage = true;
+            schedule.initStep();
+            schedule.Sweep(0.001);
+            Assert.Equal(0.0, scope.Pin.Voltage);
+        }
+
+        [Fact]
         public void AQuadratureEncoderAtFullSpeedGivesMaxPulsesASecond()
         {
             // Speed 0.9 (with the encoder's 0.1 offset, 1) and Max 100: 100 pulses a second on Q1.

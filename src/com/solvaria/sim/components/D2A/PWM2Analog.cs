@@ -83,10 +83,11 @@ namespace com.solvaria.sim.components.D2A
             }
 
             // Output is the stored low share of one cycle, e.g. low 3 and high 1 gives 0.75.
-            // Before both edges are seen the sum is zero and the result is NaN.
+            // Before both edges are seen the sum is zero and the result is NaN, which is not
+            // written: the output keeps the 0 it starts at.
             double v = currentLowPeriod / (currentHighPeriod + currentLowPeriod);
             // Write only on change, so an unchanged duty does not drive the output again.
-            if (v != vPrev)
+            if (v != vPrev && !double.IsNaN(v))
             {
                 myOutputPin.Voltage = v;
                 vPrev = v;
