@@ -173,6 +173,24 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void AWordThatCannotBeDecodedStopsTheCpuThere()
+        {
+            BoardCrystal.Instance().halt(false);
+            try
+            {
+                // 0x0001 is no AVR instruction: the first halts the board, the second is not decoded.
+                var avr = new Avr(0x0001, 0x0001, LDI(16, 0x55));
+                avr.Tick(10);
+                Assert.Equal(1, avr.Cpu.getPC());
+                Assert.Equal(0, avr.Mem[16]);
+            }
+            finally
+            {
+                BoardCrystal.Instance().halt(false);
+            }
+        }
+
+        [Fact]
         public void StackCarriesPushPopAndCallReturn()
         {
             var avr = new Avr(

@@ -147,6 +147,10 @@ namespace ATMega
                     {
                         word = memory[PC];   // Read instruction
                         instruction = builder[word];
+                        // A word the builder cannot decode while the board is halted gives null;
+                        // the CPU then stays at that word.
+                        if (instruction == null)
+                            return;
                         instruction.SetDeviceManager(deviceManager);
                         instruction.Initialise();
                         // If 32bit
