@@ -14,8 +14,8 @@ namespace BELNONOR.Tests
         // A debuggee with a RAM the test sets; only the members the views call answer.
         class RamDebugee : RealProxy
         {
-            public readonly int[] Ram = new int[40];
-            public RamDebugee() : base(typeof(IDebugee)) { }
+            public readonly int[] Ram;
+            public RamDebugee(int size = 40) : base(typeof(IDebugee)) { Ram = new int[size]; }
             public IDebugee Debugee { get { return (IDebugee)GetTransparentProxy(); } }
 
             public override IMessage Invoke(IMessage msg)
@@ -25,6 +25,11 @@ namespace BELNONOR.Tests
                 {
                     case "get_RamSize":
                         return new ReturnMessage(Ram.Length, null, 0, call.LogicalCallContext, call);
+                    case "getRAM" when call.Args[2] is sbyte[] bytes:
+                        // As the PIC core reads: addresses past the RAM read 0.
+                        for (int i = 0, start = (int)call.Args[0]; i < (int)call.Args[1]; i++)
+                            bytes[i] = (sbyte)(start + i < Ram.Length ? Ram[start + i] : 0);
+                        return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
                     case "getRAM":
                         var into = (int[])call.Args[0];
                         Array.Copy(Ram, (int)call.Args[1], into, 0, (int)call.Args[2]);
@@ -96,6 +101,25 @@ namespace BELNONOR.Tests
             Assert.Equal("07", g[3, 8].Value);
             Assert.Equal("A5", g[2, 4].Value);
             Assert.Equal(System.Drawing.Color.Black, ((SourceGrid.Cells.Views.Cell)g[2, 4].View).ForeColor);
+        }
+
+        [Fact]
+        public void AWatchShowsTheValueOfASymbolPastTheFirst64Bytes()
+        {
+            var debugee = new RamDebugee(256);
+            var view = new WatchMemoryView(debugee.Debugee, new System.Collections.Hashtable { { "count", 0xA0 } }, null);
+            var tab = (TabPage)view.createTab();
+            var tools = (Panel)tab.Controls[1];
+            foreach (Control c in tools.Controls)
+                if (c is ComboBox) ((ComboBox)c).SelectedItem = "count";
+            foreach (Control c in tools.Controls)
+                if (c.Text == "Add Symbol") ((Button)c).PerformClick();
+            debugee.Ram[0xA0] = 0x2A;
+
+            view.refreshView(true);
+            var g = (SourceGrid.Grid)((Panel)tab.Controls[0]).Controls[0];
+            Assert.Equal("count", g[1, 3].Value);
+            Assert.Equal("2A", g[1, 1].Value);
         }
 
         [Fact]

@@ -308,9 +308,9 @@ namespace DebugViewer
         {
             try
             {
-                // Only addresses 0 to 63 are read fresh. Any watched symbol above 63 is compared
-                // against buffer contents that never change here.
-                this.debugee.getRAM(0, 64, this.current);
+                // Every address the buffer holds is read fresh, so a watched symbol at any address
+                // shows its current value.
+                this.debugee.getRAM(0, this.current.Length, this.current);
                 // Cells marked red on the last refresh go back to black, so red shows only what
                 // changed in the latest step.
                 foreach (SourceGrid.Cells.Cell cc in this.redCells)
