@@ -237,6 +237,29 @@ namespace BELNONOR.Tests
             Assert.Equal("Hi", Encoding.ASCII.GetString(line, 0, n));
         }
 
+        [Fact]
+        public void CoprocessorOnABootloaderDeviceWithAPlainSerialPortStillSteps()
+        {
+            // The firmware names a BelnonorIO device while its Bootloader COM names an OS serial
+            // port: no bootloader is built, and the board steps and stops as one without it.
+            var solution = new Solution("belnonor-avr-");
+            IopenNorroTo props = new OpenNorroTo();
+            IopenBELNONORProperty port = props.createProperty("Bootloader COM");
+            port.Value = "/dev/ttyS0";
+            props.add(port);
+            var uno = new ATMega328Uno(null, props, null, solution);
+            uno.ConfigureAsCoprocessor();
+            uno.Firmware = "BelnonorIO:BelnonorIO";
+            var model = new OpenBELNONORModel(new Board(), 1, null, null, new Dictionary<string, IRuntimeProperty>());
+            uno.wirePins(model.getComponentPins(0, uno, uno.PinCount), new WiringErrors());
+
+            var info = new OpenBELNONORStepInfoImpl();
+            info.ForecastTimeStep = 1e-4;
+            uno.step(info.ForecastTimeStep, info);
+            uno.ripUp();
+            Assert.Equal(1e-4, info.ActualElapsedTime);
+        }
+
         /// <summary>
         /// A Java blink sketch on an Uno placed on a sheet and left at its default AVR App, the
         /// Arduino IDE's monitor, with no exported HEX: Run past its checks, then what

@@ -1144,7 +1144,7 @@ namespace ATMegaBELNONOR
                 else if (this._coprocessorHex.StartsWith("BelnonorIO:"))
                 {
                     hexFile = this.CheckBootloader(initial);
-                    _monitoringBootloader = true;
+                    _monitoringBootloader = _bootloader != null;
                 }
             }
 
@@ -1322,8 +1322,7 @@ namespace ATMegaBELNONOR
                 Reload(null, false);
             }
 
-            // _bootloader is only created when CheckBootloader runs with initial set and the
-            // setting starts with "BelnonorIO:", which is the same branch that sets this flag.
+            // The flag is set only once CheckBootloader has built _bootloader.
             if(_monitoringBootloader && this._bootloader.UpdateAvailable()){
                     Reload(null, false);
             }
