@@ -980,7 +980,7 @@ namespace ATMegaBELNONOR
                 {
                     return null;
                 }
-                hw = hw.Substring(6);
+                hw = hw.Substring(11);
                 _bootloader = new ArduinoBootloader(new HEXDecoderService(), hw, _frameRX, _frameTX, this, Baud);
                 _bootloader.VirtualUart = usart1;
 
