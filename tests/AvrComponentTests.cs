@@ -59,13 +59,15 @@ namespace BELNONOR.Tests
 
             public Breadboard(string hex, params int[][] nets) : this(false, hex, nets) { }
 
-            public Breadboard(bool uno, string hex, params int[][] nets)
+            public Breadboard(bool uno, string hex, params int[][] nets) : this(uno ? typeof(ATMega328Uno) : typeof(ATMega328), hex, nets) { }
+
+            public Breadboard(Type avr, string hex, params int[][] nets)
             {
                 Solution.WriteFile("program.hex", hex);
                 Sheet = new Sheet(Solution.Toolkit);
 
-                var avrPart = new Placed(0, uno ? "ATMegaBELNONOR.ATMega328Uno" : "ATMegaBELNONOR.ATMega328", Sheet, Solution.Toolkit);
-                Avr = uno ? (DeviceSim)new ATMega328Uno(AvrProperties, avrPart.Svg, Solution) : new ATMega328(AvrProperties, avrPart.Svg, Solution);
+                var avrPart = new Placed(0, avr.FullName, Sheet, Solution.Toolkit);
+                Avr = (DeviceSim)Activator.CreateInstance(avr, AvrProperties, avrPart.Svg, Solution);
                 avrPart.Part = Avr;
                 Avr.BELNONORComponent = avrPart;
                 AvrProperties.getNamedProperty("Filename").Value = "program.hex";
@@ -158,6 +160,23 @@ namespace BELNONOR.Tests
             });
 
             Assert.Empty(bb.Errors.Warnings);
+            Assert.True(highs > 3 && lows > 3, "LED pin high " + highs + " times, low " + lows + " times");
+        }
+
+        [Fact]
+        public void HexProgramBlinksTheLedOnAnATtiny85()
+        {
+            // PB5 is the 8-pin DIP's pin 1.
+            var bb = new Breadboard(typeof(ATtiny85), Blink, new[] { 0, 1, 1, 1 });
+            IOpenBELNONORVoltage anode = bb.LedPins.getPin(1);
+            int highs = 0, lows = 0;
+
+            bb.Run(() =>
+            {
+                if (anode.Voltage == 1.0) highs++; else if (anode.Voltage == 0.0) lows++;
+                return highs > 3 && lows > 3;
+            });
+
             Assert.True(highs > 3 && lows > 3, "LED pin high " + highs + " times, low " + lows + " times");
         }
 

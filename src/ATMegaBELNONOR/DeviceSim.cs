@@ -847,9 +847,9 @@ namespace ATMegaBELNONOR
             SetClockSpeed();
             LoadEEPROM();
             baudSet = false;
-            // Indexed by emulator pin number from package.MapPin, not by package pin. Index 0 is
-            // left empty.
-            this.belnonorPins = new IOpenBELNONORVoltage[(this.PinCount) + 1];
+            // Indexed by emulator pin number from package.MapPin, not by package pin, so it is
+            // sized for the emulator's pins. Index 0 is left empty.
+            this.belnonorPins = new IOpenBELNONORVoltage[ATMegaPins.PIN_COUNT + 1];
             for (int i = 1; i <= this.PinCount; i++)
             {
                 IOpenBELNONORVoltage pin = portInterface.getPin(i);
@@ -919,8 +919,8 @@ namespace ATMegaBELNONOR
 
         private  void ResetPins()
         {
-            // Pin 0 is always empty, so starting at 0 leaves out the last emulator pin, PinCount.
-            for (int i = 0; i < this.PinCount; i++)
+            // Pin 0 is always empty; every emulator pin up to PIN_COUNT is walked.
+            for (int i = 0; i < belnonorPins.Length; i++)
             {
                 IOpenBELNONORVoltage pin = belnonorPins[i];
              
@@ -1375,8 +1375,8 @@ namespace ATMegaBELNONOR
                 uart1.sweepPins(elapsedTime);
             }
             // Circuit voltages flow into the emulator only for pins in sink mode. Like ResetPins,
-            // it skips index PinCount.
-            for (int i = 0; i < this.PinCount; i++)
+            // it walks every emulator pin.
+            for (int i = 0; i < belnonorPins.Length; i++)
             {
                 IOpenBELNONORVoltage pin = belnonorPins[i];
                 if (pin != null)
