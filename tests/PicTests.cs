@@ -247,6 +247,17 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void The16F877ACommonRamIsTheSameInEveryBank()
+        {
+            var pic = new Rig("PIC16F877A", 40);
+            // 0x7D written in bank 1 (0xFD) is read back in bank 0.
+            pic.Load(BSF(STATUS, 5), MOVLW(0x5A), MOVWF(0x7D), BCF(STATUS, 5), GOTO(4));
+
+            pic.Step(4);
+            Assert.Equal(0x5A, pic.Cpu.getRAM(0x7D));
+        }
+
+        [Fact]
         public void SkipsJumpOverTheNextInstructionOnlyWhenTheTestHolds()
         {
             var pic = new Rig("PIC16F84A", 18);

@@ -38,24 +38,24 @@ namespace belnonor.componentImpl.PICMICROS
 
 		private int[] getMemoryMap()
 		{
-			int[] mem = new int[257];
+			int[] mem = new int[513];
             int i = 0;
 			do
 			{
-				mem[i] = -1;
+				mem[i] = i;
 				i = checked(i + 1);
-			} while (i <= 256);
-			i = 0;
+			} while (i <= 512);
+			i = 0x70;
 			do
 			{
-				mem[i] = i;
-
-				//bank 1
+				//banks 1 to 3 show the common RAM 0x70-0x7F of bank 0
 				mem[checked(i + 128)] = i;
+				mem[checked(i + 256)] = i;
+				mem[checked(i + 384)] = i;
 				i = checked(i + 1);
-			} while (i <= 79);
+			} while (i <= 0x7F);
 
-			return null;
+			return mem;
 
 		}
 
