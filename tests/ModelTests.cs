@@ -62,6 +62,38 @@ namespace BELNONOR.Tests
             Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(model.generateNetlist(), "<PIN ").Count);
         }
 
+        // A part that holds the run thread at its first question until the test lets it go.
+        class Held : com.solvaria.sim.OpenBELNONORComponent
+        {
+            public readonly System.Threading.ManualResetEvent Go = new System.Threading.ManualResetEvent(false);
+            readonly System.Threading.Thread owner = System.Threading.Thread.CurrentThread;
+            public override bool IsSchematic { get { if (System.Threading.Thread.CurrentThread != owner) Go.WaitOne(); return false; } }
+        }
+
+        /// <summary>
+        /// A stop that comes before the run thread has got going still ends the run: no frames are
+        /// drawn after it.
+        /// </summary>
+        [Fact]
+        public void AStopBeforeTheRunGetsGoingEndsTheRun()
+        {
+            int frames = 0;
+            var model = new OpenBELNONORModel(new Board { OnFrame = () => frames++ }, 1);
+            var part = new Held();
+            model.getComponentPins(0, part, 0);
+
+            model.startSim();
+            model.stopSim();
+            part.Go.Set();
+            System.Threading.Thread.Sleep(500);
+            int seen = frames;
+            System.Threading.Thread.Sleep(500);
+            int later = frames;
+            model.stopSim();
+
+            Assert.Equal(seen, later);
+        }
+
         /// <summary>
         /// Where the decimal separator is a comma, a part's pin at a fractional place in its
         /// drawing (SVG numbers use a point) still sits there: a link to it ends at that place.

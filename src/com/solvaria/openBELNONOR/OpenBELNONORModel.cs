@@ -296,6 +296,8 @@ namespace com.solvaria.openBELNONOR
 			//Create a new thread for the model to run in
 			runLoop = new Thread(new
 				ThreadStart(this.run));
+			// Set before the thread starts, so a stopSim that comes first is not undone by it.
+			running = true;
 			runLoop.Start();
 
 		}
@@ -374,8 +376,6 @@ namespace com.solvaria.openBELNONOR
 
 			schedule.initStep();
 
-
-			running = true;
 
 			var graphicClock = Stopwatch.StartNew();
 			var updateClock = Stopwatch.StartNew();
