@@ -115,6 +115,25 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// A drawing whose width is in millimetres scales as the same drawing with its width in
+        /// inches.
+        /// </summary>
+        [Fact]
+        public void AFritzingDrawingInMillimetresScalesAsInInches()
+        {
+            var importer = new OpenBELNONOR.Platform.Windows.Fritzing.FritzingImporterServiceImpl();
+            MethodInfo scale = importer.GetType().GetMethod("ScaleHeader", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(System.Xml.XmlDocument) }, null);
+            Func<string, double> scaleOf = width =>
+            {
+                var svg = new System.Xml.XmlDocument();
+                svg.LoadXml("<svg width=\"" + width + "\" height=\"1in\" viewBox=\"0 0 70 35\"/>");
+                return (double)scale.Invoke(importer, new object[] { svg });
+            };
+
+            Assert.Equal(scaleOf("2in"), scaleOf("50.8mm"), 6);
+        }
+
+        /// <summary>
         /// A source sheet of an Arduino and of a DROIDINO sketch, each with a sketch open: a click
         /// on the template entry of the sheet's snippet toolbox puts the template into the editor.
         /// </summary>

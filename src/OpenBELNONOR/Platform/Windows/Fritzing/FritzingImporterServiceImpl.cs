@@ -186,7 +186,10 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
            }
            else if (width.EndsWith("mm"))
            {
-
+               // 25.4 mm to the inch, at the 140 units per inch of the "in" case.
+               string[] bits = viewBox.Split(' ');
+               double inWidth = double.Parse(bits[2]);
+               scaleFactor = double.Parse(width.Substring(0, width.Length - 2)) / 25.4 * 140 / inWidth;
            }
            else
            {
@@ -236,7 +239,10 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
             }
             else if (width.EndsWith("mm"))
             {
-
+                // 25.4 mm to the inch, at the 140 units per inch of the "in" case.
+                string[] bits = viewBox.Split(' ');
+                double inWidth = double.Parse(bits[2]);
+                scaleFactor = double.Parse(width.Substring(0, width.Length - 2)) / 25.4 * 140 / inWidth;
             }
             else
             {
