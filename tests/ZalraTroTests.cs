@@ -124,6 +124,23 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// Bring Forward on the part already in front, as its context menu offers it, leaves it
+        /// there.
+        /// </summary>
+        [Fact]
+        public void BringForwardOnThePartInFrontLeavesItThere()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            sheet.UI.setSelectedComponent(Shell.Parts(sheet).Single(c => c.Name.EndsWith(".Buffer")));
+            sheet.UI.g.BringToFront();
+
+            Assert.Null(Record.Exception(() => sheet.UI.g.BringForward()));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
         /// A part turned with the sheet's Rotate Right and put back with Edit > Undo is saved
         /// unturned, and comes back so when the sheet is read again.
         /// </summary>

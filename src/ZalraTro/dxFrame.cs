@@ -440,16 +440,19 @@ namespace ZalraTro
             _Renderables = renderables;
         }
         /// <summary>
-        /// Moving the last element is a no-op. After removal, idx+1 equals Count and Insert appends
-        /// it back at the end.
+        /// Moving the last element is a no-op.
         /// </summary>
         public void BringForward(dxoFrameInstance o)
         {
             if (_Renderables.Contains(o))
             {
                 int idx = _Renderables.IndexOf(o);
-                _Renderables.Remove(o);
-                _Renderables.Insert(idx + 1, o);
+                // The last element is skipped, because Insert past the end would throw.
+                if (idx != _Renderables.Count - 1)
+                {
+                    _Renderables.Remove(o);
+                    _Renderables.Insert(idx + 1, o);
+                }
 
             }
         }
