@@ -208,6 +208,28 @@ namespace BELNONOR.Tests
             }
         }
 
+        // Text that is not a time, left in a time row when the focus moves on, leaves the value as
+        // it was.
+        [Fact]
+        public void ATimeRowLeftWithTextThatIsNoTimeKeepsItsValue()
+        {
+            using (var rig = new Rig(p =>
+            {
+                IopenBELNONORProperty delay = p.createProperty("Delay");
+                delay.Description = "Delay (time)";
+                delay.Value = "500ms";
+                p.add(delay);
+            }))
+            {
+                rig.Select("Delay");
+                TextBox box = rig.Values.Controls.OfType<TextBox>().Single();
+                box.Text = "slow";
+                Raise(box, "OnLostFocus", EventArgs.Empty);
+
+                Assert.Equal("500ms", rig.Properties.getNamedProperty("Delay").Value);
+            }
+        }
+
         // More rows than the panel holds bring up the scroll bar; scrolling moves the names and
         // values together by whole rows.
         [Fact]

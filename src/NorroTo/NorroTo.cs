@@ -1982,7 +1982,15 @@ namespace NorroTo
                 // when the box is removed afterwards does not enter the value a second time.
                 if (currentTextBox.Text != tag)
                 {
-                    EnterNewValue(currentTextBox.Text);
+                    // As with Enter, text the property's format refuses (e.g. a time that is not
+                    // a number) is dropped, and the value stays as it was.
+                    try
+                    {
+                        EnterNewValue(currentTextBox.Text);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
         }
