@@ -399,9 +399,10 @@ namespace BELNONOR
         private void stopThread()
         {
             BELNONORCore.BELNONORApp.MainForm.StopSim();
-            // The running solution's display name must parse as an integer level; a non-numeric
-            // name throws here on the worker thread.
-            int num = Conversions.ToInteger(BELNONORCore.BELNONORApp.CurrentSolution.DisplayName);
+            // The running solution's display name is its level when it is a whole number; any
+            // other name leaves 0, which is no level.
+            int num;
+            int.TryParse(BELNONORCore.BELNONORApp.CurrentSolution.DisplayName, out num);
             // A level is unlocked only when the mission succeeded, the solution played is the
             // highest unlocked level, and that level is below MAX_LEVEL, so replaying an earlier
             // level never advances progress and the count stops at 10.
