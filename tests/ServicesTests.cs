@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using AppEngine;
 using BELNONOR.Core;
@@ -121,6 +122,26 @@ namespace BELNONOR.Tests
             Assert.Equal(second, errors[0].File);
             Assert.Equal(4, errors[0].Line);
             Assert.Contains("undefinedCall", errors[0].Description);
+        }
+
+        [Fact]
+        public void AnUnreachableCloudCompilerIsReportedAsUnreachable()
+        {
+            string file = WriteSource("Blink.java", "public class Blink {\n}\n");
+            FieldInfo host = typeof(ServiceHost).GetField("_host", BindingFlags.NonPublic | BindingFlags.Static);
+            string before = ServiceHost.Host;
+            host.SetValue(null, "http://127.0.0.1:1");
+            try
+            {
+                var service = new JavaCompilerService();
+
+                Assert.Equal(JavaCompilerService.RESPONSE_UNREACHABLE, service.CompileBinary(new List<string> { file }, Unlicensed.Token, Unlicensed.LicensesCSV));
+                Assert.NotNull(service.CompilerErrors);
+            }
+            finally
+            {
+                host.SetValue(null, before);
+            }
         }
 
         [Fact]

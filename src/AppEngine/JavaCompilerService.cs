@@ -360,7 +360,9 @@ namespace AppEngine
 			}
 			catch (Exception e)
 			{
-				return JavaCompilerService.RESPONSE_COMPILE_ERRORS;
+				errorMessages = e.Message;
+				reponseCode_ = JavaCompilerService.RESPONSE_UNREACHABLE;
+				return reponseCode_;
 			}
 			
 			GZipStream gzipstream = new GZipStream(new MemoryStream(comp_data), CompressionMode.Decompress);
