@@ -215,6 +215,32 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// A run whose build fails (the net mapping service unreachable) leaves the sheet's static
+        /// analysis working afterwards.
+        /// </summary>
+        [Fact]
+        public void AFailedRuntimeBuildLeavesTheStaticAnalysisWorking()
+        {
+            BELNONORApplication app = Shell.Start();
+            BreadboardSheetWindowsDesktop sheet = Shell.OpenGates(app);
+            FieldInfo host = typeof(AppEngine.ServiceHost).GetField("_host", BindingFlags.NonPublic | BindingFlags.Static);
+            string before = AppEngine.ServiceHost.Host;
+            host.SetValue(null, "http://127.0.0.1:1");
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => sheet.BuildRuntime(new BuildInfo(app, BuildChoices.STANDARD)));
+            }
+            finally
+            {
+                host.SetValue(null, before);
+            }
+
+            Assert.NotNull(sheet.StaticAnalysis(sheet.Breadboard, null));
+            app.SaveAll();
+            app.CloseSolution();
+        }
+
+        /// <summary>
         /// A net joining the full breadboard's pin 40 (the last of its first pin range) to pin 77
         /// (the first of its second) lists two terminals, 31 and 32.
         /// </summary>

@@ -1144,109 +1144,114 @@ namespace BELNONOR.Core
         {
             // This flag makes StaticAnalysis return null while the runtime model is being built.
             // Without it, a redraw could start a static walk halfway through the build. It is
-            // cleared only at the end of this method, so an exception thrown during the build
-            // leaves it set.
+            // cleared when this method ends, also when the build throws.
             _buildingRuntime = true;
-            int componentIndex = 0;
-            System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
-            //  hook variables
-            Components comp = bb.Components;
+            try
+            {
+                int componentIndex = 0;
+                System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+                //  hook variables
+                Components comp = bb.Components;
 
-			Dictionary<string, IRuntimeProperty> properties = new Dictionary<string, IRuntimeProperty>();
-			if (!errors.IsStaticAnalysis)
-			{
-				// Sends a list of all property names of Type = "Resistor" that show up in the .belnonor file.
-				// These are what can be controlled as "Runtime Methods" in the .coo file
-				properties = BELNONORApp.RuntimeProperties;
+				Dictionary<string, IRuntimeProperty> properties = new Dictionary<string, IRuntimeProperty>();
+				if (!errors.IsStaticAnalysis)
+				{
+					// Sends a list of all property names of Type = "Resistor" that show up in the .belnonor file.
+					// These are what can be controlled as "Runtime Methods" in the .coo file
+					properties = BELNONORApp.RuntimeProperties;
 
-				AppendPassiveValues(properties);
+					AppendPassiveValues(properties);
 
-			}
+				}
 
 
-			// The component ids must be assigned before ResolveOpenBELNONOR is called below. The
-			// resolved nets and the wireComponent calls both use each component's position in
-			// ComponentList as its index.
-			_OpenBELNONOR = new OpenBELNONORModel(g, comp.Count, status, debugger, properties);
+				// The component ids must be assigned before ResolveOpenBELNONOR is called below. The
+				// resolved nets and the wireComponent calls both use each component's position in
+				// ComponentList as its index.
+				_OpenBELNONOR = new OpenBELNONORModel(g, comp.Count, status, debugger, properties);
             
-			// index the components
-			foreach (Component component in comp.ComponentList)
-			{
-				component.componentid = componentIndex++;
-			}
+				// index the components
+				foreach (Component component in comp.ComponentList)
+				{
+					component.componentid = componentIndex++;
+				}
 
-            // ask the breadboard for it's nets
-            byte[] net_timestamp = bb.dx.ResolveOpenBELNONOR(true);
+                // ask the breadboard for it's nets
+                byte[] net_timestamp = bb.dx.ResolveOpenBELNONOR(true);
 
-            // The resolved net data is sent to the remote mapping service together with the app
-            // token, licenses and access token. The byte model it returns is what _OpenBELNONOR
-            // resolves its nets from. A failed web call propagates out of this method.
-            AppEngine.OpenBELNONORService runtimeService = new AppEngine.OpenBELNONORService();
-            byte[] model = runtimeService.MapOpenBELNONOR(net_timestamp, info.AppInfo.Token, info.AppInfo.Licenses, info.AppInfo.AccessToken);
-            _OpenBELNONOR.Resolve(model);
-            bb.dx.OpenBELNONORModel = _OpenBELNONOR;
+                // The resolved net data is sent to the remote mapping service together with the app
+                // token, licenses and access token. The byte model it returns is what _OpenBELNONOR
+                // resolves its nets from. A failed web call propagates out of this method.
+                AppEngine.OpenBELNONORService runtimeService = new AppEngine.OpenBELNONORService();
+                byte[] model = runtimeService.MapOpenBELNONOR(net_timestamp, info.AppInfo.Token, info.AppInfo.Licenses, info.AppInfo.AccessToken);
+                _OpenBELNONOR.Resolve(model);
+                bb.dx.OpenBELNONORModel = _OpenBELNONOR;
             
-			Queue<int> handlerqueue = new Queue<int>();
-            Queue<int> firmataqueue = new Queue<int>();
-			// Build in order
-			componentIndex = 0;
+				Queue<int> handlerqueue = new Queue<int>();
+                Queue<int> firmataqueue = new Queue<int>();
+				// Build in order
+				componentIndex = 0;
 
-			// Wiring happens in three stages. First, plain components are wired immediately. Next
-			// come the Firmata host, microcontroller boards and touch logic controllers from
-			// handlerqueue. Last come Firmata clients and shields from firmataqueue. The later
-			// groups therefore see the nets and pins that the earlier groups have already wired.
-			// componentIndex is increased for every component, queued or not, so the queued
-			// indexes still match the ids assigned above.
-			foreach (Component component in bb.Components.ComponentList)
-			{
-                switch (component.Name)
-                {
-                    case "BELNONOR.FirmataHost":
-                        handlerqueue.Enqueue(componentIndex);
-                        break;
-                    case "BELNONOR.CDK.InfinityShield":
-                    case "BELNONOR.CDK.ICEShield":
-                        {
-                            firmataqueue.Enqueue(componentIndex);
-                        }
-                        break;
-                    case "BELNONOR.FirmataClient":
-                        firmataqueue.Enqueue(componentIndex);
-                        break;
-                    case "com.solvaria.sim.components.uVM.containers.V18OBoard":
-                    case "com.solvaria.sim.components.uVM.containers.ArduinoStandard":
-                    case "com.solvaria.sim.components.tlc.TouchLogicController":
-                        {
+				// Wiring happens in three stages. First, plain components are wired immediately. Next
+				// come the Firmata host, microcontroller boards and touch logic controllers from
+				// handlerqueue. Last come Firmata clients and shields from firmataqueue. The later
+				// groups therefore see the nets and pins that the earlier groups have already wired.
+				// componentIndex is increased for every component, queued or not, so the queued
+				// indexes still match the ids assigned above.
+				foreach (Component component in bb.Components.ComponentList)
+				{
+                    switch (component.Name)
+                    {
+                        case "BELNONOR.FirmataHost":
                             handlerqueue.Enqueue(componentIndex);
-                        }
-                       break;
-                    default:
-                        wireComponent(bb, _OpenBELNONOR, componentIndex, errors);
-                        break;
+                            break;
+                        case "BELNONOR.CDK.InfinityShield":
+                        case "BELNONOR.CDK.ICEShield":
+                            {
+                                firmataqueue.Enqueue(componentIndex);
+                            }
+                            break;
+                        case "BELNONOR.FirmataClient":
+                            firmataqueue.Enqueue(componentIndex);
+                            break;
+                        case "com.solvaria.sim.components.uVM.containers.V18OBoard":
+                        case "com.solvaria.sim.components.uVM.containers.ArduinoStandard":
+                        case "com.solvaria.sim.components.tlc.TouchLogicController":
+                            {
+                                handlerqueue.Enqueue(componentIndex);
+                            }
+                           break;
+                        default:
+                            wireComponent(bb, _OpenBELNONOR, componentIndex, errors);
+                            break;
+                    }
+                    componentIndex++;
                 }
-                componentIndex++;
-            }
-            while (handlerqueue.Count > 0)
-            {
-                int index = handlerqueue.Dequeue();
-                wireComponent(bb, _OpenBELNONOR, index, errors);
-            }
-            while (firmataqueue.Count > 0)
-            {
-                int index = firmataqueue.Dequeue();
-                wireComponent(bb, _OpenBELNONOR, index, errors);
-            }
+                while (handlerqueue.Count > 0)
+                {
+                    int index = handlerqueue.Dequeue();
+                    wireComponent(bb, _OpenBELNONOR, index, errors);
+                }
+                while (firmataqueue.Count > 0)
+                {
+                    int index = firmataqueue.Dequeue();
+                    wireComponent(bb, _OpenBELNONOR, index, errors);
+                }
 
-			// index the nets
-			int index2 = 0;
-			foreach (IOpenBELNONORVoltage v in _OpenBELNONOR.VoltageNodes)
-			{
-				v.NetIndex = index2++;
-			}
+				// index the nets
+				int index2 = 0;
+				foreach (IOpenBELNONORVoltage v in _OpenBELNONOR.VoltageNodes)
+				{
+					v.NetIndex = index2++;
+				}
 
-            sw.Stop();
-			_buildingRuntime = false;
-			return _OpenBELNONOR;
+                sw.Stop();
+				return _OpenBELNONOR;
+            }
+            finally
+            {
+                _buildingRuntime = false;
+            }
         }
 
         public virtual string getPinDiagramSVG(Dictionary<IDXComponentCallback, IDXComponentCallback> frame, double scale, com.solvaria.interfaces.IPoint origin)
