@@ -153,6 +153,28 @@ namespace BELNONOR.Tests
 
 
         [Fact]
+        public void TheCloudCompilersErrorsAreListed()
+        {
+            BELNONORApplication app = Shell.Start();
+            Shell.NewArduinoSimSolution(app, "Cloudy");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            SourceProjectSheet sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "Java");
+            prj.AddDesign(sheet);
+            app.SelectDesignSheet(sheet, null, true);
+            sheet.addSourceFile("Blink.java");
+            Shell.Find<BELNONOREditor>(sheet.getEditor()).SourceText = Sketch;
+            app.SaveAll();
+            string file = new Uri(app.CurrentSolution.SolutionDirectory, "Blink.java").LocalPath;
+
+            // The stand-in's cloud compiler answers "compiler errors".
+            Assert.False(sheet.programDevice(null, new List<string> { file }, new BuildInfo(app, BuildChoices.STANDARD)));
+            SourceGrid.Grid list = Shell.Find<SourceGrid.Grid>((Control)sheet.DebugMessages.createTab());
+            Assert.Contains("Error messages", list[1, 1].Value.ToString());
+            app.CloseSolution();
+        }
+
+
+        [Fact]
         public void AJavaSheetIsSavedReopenedAndItsCompileErrorMarksTheLine()
         {
             BELNONORApplication app = Shell.Start();

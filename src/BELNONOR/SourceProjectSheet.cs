@@ -1516,13 +1516,16 @@ namespace BELNONOR
 
 			BELNONORCore.BELNONORApp.MainForm.UpdateStatusLabel("Cloud Compiling..");
 
+			List<string> targetBinaryFiles = new List<string>();
+			var jitFiles = new Microsoft.VisualBasic.Collection();
+			createTargetJavaClassNames(files, targetBinaryFiles, jitFiles);
 			int status = appEngine.CompileBinary(files, BELNONORApp.Token, BELNONORApp.Licenses);
 			// Status 1 is success, 2 means compiler errors, 3 means unlicensed; any other value is
 			// reported as an unknown error.
 			if (status == 2)
 			{
 				BELNONORCore.BELNONORApp.MainForm.UpdateStatusLabel("Compiler Errors");
-				showErrors(new List<string>(), new Microsoft.VisualBasic.Collection(), appEngine.CompilerErrors, info, appEngine.SourceMap);
+				showErrors(targetBinaryFiles, jitFiles, appEngine.CompilerErrors, info, appEngine.SourceMap);
 				return false;
 			}
 			else if (status == 3)
