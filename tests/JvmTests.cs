@@ -643,6 +643,19 @@ namespace BELNONOR.Tests
             Assert.Equal(1, jvm.getStaticField("Player.done"));
         }
 
+        // A ladder sketch started on the bench's Uno: D12 an open input, the rung's result goes
+        // out on D13 each scan, one scan a millisecond.
+        static JVMRunner StartLadder(string name, string rung, Console console, UnoBench bench)
+        {
+            JVMRunner jvm = Load(name, "import lornedex.compatibility.arduino.*;\n" +
+                "public class " + name + " extends Arduino {\n  long timer0 = 0;\n" +
+                "  public void setup() { pinMode(12, INPUT); pinMode(13, OUTPUT); }\n" +
+                "  public void loop() { " + rung + " out(13); delay(1); }\n}\n", console);
+            jvm.getDebuggerInstance(bench.Board, null, null);
+            jvm.Start();
+            return jvm;
+        }
+
         [Fact]
         public void ALadderOnDelayTimerTurnsItsOutputOnAfterItsPeriod()
         {
@@ -650,12 +663,7 @@ namespace BELNONOR.Tests
             // on-delay onto D13.
             var console = new Console();
             var bench = new UnoBench(console, 13, 14);
-            JVMRunner jvm = Load("OnDelay", "import lornedex.compatibility.arduino.*;\n" +
-                "public class OnDelay extends Arduino {\n  long timer0 = 0;\n" +
-                "  public void setup() { pinMode(12, INPUT); pinMode(13, OUTPUT); }\n" +
-                "  public void loop() { inNot(12); timerOn(timer0, 50); out(13); delay(1); }\n}\n", console);
-            jvm.getDebuggerInstance(bench.Board, null, null);
-            jvm.Start();
+            JVMRunner jvm = StartLadder("OnDelay", "inNot(12); timerOn(timer0, 50);", console, bench);
             int ms = 0;
             for (; ms < 1000 && !bench.Get(14); ms++)
             {
@@ -674,12 +682,7 @@ namespace BELNONOR.Tests
             // then low (a normally open one); a 50 ms off-delay drives D13.
             var console = new Console();
             var bench = new UnoBench(console, 13, 14);
-            JVMRunner jvm = Load("OffDelay", "import lornedex.compatibility.arduino.*;\n" +
-                "public class OffDelay extends Arduino {\n  long timer0 = 0;\n" +
-                "  public void setup() { pinMode(12, INPUT); pinMode(13, OUTPUT); }\n" +
-                "  public void loop() { if (millis() < 30) inNot(12); else in(12); timerOff(timer0, 50); out(13); delay(1); }\n}\n", console);
-            jvm.getDebuggerInstance(bench.Board, null, null);
-            jvm.Start();
+            JVMRunner jvm = StartLadder("OffDelay", "if (millis() < 30) inNot(12); else in(12); timerOff(timer0, 50);", console, bench);
             int lastHigh = -1;
             for (int ms = 0; ms < 200; ms++)
             {
