@@ -156,12 +156,7 @@ namespace BELNONOR.Tests
         public void TheCloudCompilersErrorsAreListed()
         {
             BELNONORApplication app = Shell.Start();
-            Shell.NewArduinoSimSolution(app, "Cloudy");
-            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
-            SourceProjectSheet sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "Java");
-            prj.AddDesign(sheet);
-            app.SelectDesignSheet(sheet, null, true);
-            sheet.addSourceFile("Blink.java");
+            SourceProjectSheet sheet = Shell.NewSourceSheet(app, "Cloudy", "Java", "Blink.java");
             Shell.Find<BELNONOREditor>(sheet.getEditor()).SourceText = Sketch;
             app.SaveAll();
             string file = new Uri(app.CurrentSolution.SolutionDirectory, "Blink.java").LocalPath;
@@ -178,14 +173,9 @@ namespace BELNONOR.Tests
         public void AJavaSheetIsSavedReopenedAndItsCompileErrorMarksTheLine()
         {
             BELNONORApplication app = Shell.Start();
-            Shell.NewArduinoSimSolution(app, "Blinky");
-
+            SourceProjectSheet sheet = Shell.NewSourceSheet(app, "Blinky", "Java", "Blink.java");
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
             Uri file = new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC");
-            SourceProjectSheet sheet = new SourceProjectSheet(prj, file, "Java");
-            prj.AddDesign(sheet);
-            app.SelectDesignSheet(sheet, null, true);
-            sheet.addSourceFile("Blink.java");
             Shell.Find<BELNONOREditor>(sheet.getEditor()).SourceText = Sketch;
             app.SaveAll();
 

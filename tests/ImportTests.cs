@@ -143,12 +143,7 @@ namespace BELNONOR.Tests
         public void ASnippetEntryOfTheSourceSheetsToolboxInsertsItsTextIntoTheEditor(string language, string snippet, string inserted)
         {
             BELNONORApplication app = Shell.Start();
-            Shell.NewArduinoSimSolution(app, "Snippets");
-            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
-            SourceProjectSheet sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), language);
-            prj.AddDesign(sheet);
-            app.SelectDesignSheet(sheet, null, true);
-            sheet.addSourceFile("Blink.java");
+            SourceProjectSheet sheet = Shell.NewSourceSheet(app, "Snippets", language, "Blink.java");
             // A click into the sketch selects its editor for the snippets.
             typeof(Control).GetMethod("OnGotFocus", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(Shell.Find<BELNONOR.Languages.AnyEditor.BELNONOREditor>(sheet.getEditor()).Editor, new object[] { EventArgs.Empty });

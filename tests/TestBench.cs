@@ -472,6 +472,21 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// A new Arduino Simulation solution whose project gets a source project sheet of the
+        /// language, shown in the editors panel, with one new source file.
+        /// </summary>
+        public static SourceProjectSheet NewSourceSheet(BELNONORApplication app, string name, string language, string sourceFile)
+        {
+            NewArduinoSimSolution(app, name);
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            var sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), language);
+            prj.AddDesign(sheet);
+            app.SelectDesignSheet(sheet, null, true);
+            sheet.addSourceFile(sourceFile);
+            return sheet;
+        }
+
+        /// <summary>
         /// A breadboard sheet as BreadBoard.getXML writes it: VDD feeds a buffer's input, the
         /// buffer's output an inverter's input (the inverter is U1 in the BOM). The parts are
         /// wired in this order at run time: each source comes after the sinks it drives, so its

@@ -53,12 +53,8 @@ namespace BELNONOR.Tests
         public void AnAsmSourceBuildsThroughTheMpasmStandInStepsAndBlinks()
         {
             BELNONORApplication app = Shell.Start();
-            Shell.NewArduinoSimSolution(app, "Blinky");
+            SourceProjectSheet sheet = Shell.NewSourceSheet(app, "Blinky", "MPASM", "Blink.asm");
             BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
-            var sheet = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "MPASM");
-            prj.AddDesign(sheet);
-            app.SelectDesignSheet(sheet, null, true);
-            sheet.addSourceFile("Blink.asm");
             BELNONOREditor editor = Shell.Find<BELNONOREditor>(sheet.getEditor());
             editor.SourceText = Blink.Replace("xorwf PORTB,f", "xorwf PORTX,f").Replace("movwf count", "movwff count");
             app.SaveAll();
