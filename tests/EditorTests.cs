@@ -118,6 +118,16 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void TheCallerLineIsNotHandedToTheDebuggerAsABreakpoint()
+        {
+            var editor = Editor("a\nb\nc\nd");
+            editor.Editor.Source.BookMarks.ToggleBookMark(1, Breakpoint);
+
+            editor.CurrentCaller = 4;
+            Assert.Equal(new[] { 2 }, editor.GetBreakpoints(""));
+        }
+
+        [Fact]
         public void TheAlriTorParserHandsOnItsCompileErrorsWithoutClearingTheList()
         {
             var parser = new AlriTorLanguageParser();

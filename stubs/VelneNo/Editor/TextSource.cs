@@ -17,6 +17,8 @@ namespace VelneNo.Editor.TextSource
     public interface IBookMark
     {
         int Line { get; }
+
+        int Index { get; }
     }
 
     /// <summary>Why the caret moved.</summary>
@@ -150,7 +152,7 @@ namespace VelneNo.Editor.TextSource
         {
             public int Line { get; set; }
 
-            public int Index;
+            public int Index { get; set; }
         }
 
         private readonly SyntaxEdit owner;

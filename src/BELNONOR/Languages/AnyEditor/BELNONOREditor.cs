@@ -199,7 +199,8 @@ namespace BELNONOR.Languages.AnyEditor
 			Microsoft.VisualBasic.Collection collection = new Microsoft.VisualBasic.Collection();
 			foreach (IBookMark bookMark in SyntaxEdit1.Source.BookMarks)
 			{
-				if (bookMark.Line >= 0)
+				// Only breakpoint bookmarks count; the caller-line mark (index 11) is not one.
+				if (bookMark.Line >= 0 && bookMark.Index == 2147483647)
 				{
 					// Bookmark lines are zero-based; the returned breakpoint numbers are
 					// one-based.
