@@ -128,6 +128,30 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void BuildingThenFocusingTheEditorKeepsItsUndoHistory()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "\tmovlw 5\r\n");
+            File.SetLastWriteTime(path, DateTime.Now.AddMinutes(-1));
+            var editor = new BELNONOREditor();
+            editor.Language = new MPASM("");
+            editor.LoadFile(path);
+            var form = new Form();
+            form.Controls.Add(editor);
+            form.Show();
+            Application.DoEvents();
+
+            editor.SourceText = "\tmovlw 7\n";
+            editor.build("", false);
+            editor.Editor.Focus();
+            Application.DoEvents();
+            editor.Undo();
+            Assert.Equal("\tmovlw 5\n", editor.SourceText);
+            form.Close();
+            File.Delete(path);
+        }
+
+        [Fact]
         public void TheAlriTorParserHandsOnItsCompileErrorsWithoutClearingTheList()
         {
             var parser = new AlriTorLanguageParser();

@@ -515,7 +515,7 @@ namespace BELNONOR.Languages.AnyEditor
 			{
 				return null;
 			}
-			SyntaxEdit1.SaveFile(filename);
+			SaveFile();
 			try
 			{
 				string[] filenames = { filename };
