@@ -8,6 +8,7 @@ using BELNONOR.Core;
 using BELNONOR.Languages.AnyEditor;
 using BELNONOR.Languages.MPASM;
 using VelneNo.Syntax;
+using VelneNo.Syntax.Parsers;
 using Xunit;
 
 namespace BELNONOR.Tests
@@ -149,6 +150,39 @@ namespace BELNONOR.Tests
             Assert.Equal("\tmovlw 5\n", editor.SourceText);
             form.Close();
             File.Delete(path);
+        }
+
+        // A node of the preprocessor expression trees a parser hands to NetEvaluator.
+        class Node : ISyntaxNode
+        {
+            public Node(int type, string name, params Node[] children)
+            {
+                NodeType = type;
+                Name = name;
+                foreach (Node child in children)
+                {
+                    child.Parent = this;
+                    ChildList.Add(child);
+                }
+            }
+
+            public string Name { get; }
+            public int NodeType { get; }
+            public ISyntaxNode Parent { get; private set; }
+            public ISyntaxNodes ChildList { get; } = new SyntaxNodes();
+            public int ChildCount => ChildList.Count;
+            public bool HasChildren => ChildList.Count > 0;
+        }
+
+        [Fact]
+        public void DefinedIsTrueForASymbolDefinedAsZero()
+        {
+            var evaluator = new NetEvaluator();
+            evaluator.AddDefine(new Node(NodeTypes.Node, "DEBUG", new Node(NodeTypes.ExpressionN, "0")));
+            Node defined = new Node(NodeTypes.Node, "", new Node(NodeTypes.Node, "defined"),
+                new Node(NodeTypes.Node, "(", new Node(NodeTypes.Node, "", new Node(NodeTypes.ExpressionN, "DEBUG"))));
+
+            Assert.True(evaluator.EvaluateExpression(defined));
         }
 
         [Fact]

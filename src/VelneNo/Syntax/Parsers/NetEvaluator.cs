@@ -688,9 +688,14 @@ namespace VelneNo.Syntax.Parsers
 					if(node.HasChildren) {
 						node = node.ChildList[0];
 						if(node.HasChildren) {
-							// Evaluates the inner name node; for an ExpressionN node this looks up
-							// the define, so an unknown name gives false.
-							return Eval(node.ChildList[0]);
+							// True when a define of the inner name exists, whatever its body (0,
+							// false or none); an unknown name gives false.
+							foreach (ISyntaxNode define in this.defines) {
+								if (define.Name == node.ChildList[0].Name) {
+									return true;
+								}
+							}
+							return false;
 						}
 					}
 				}
