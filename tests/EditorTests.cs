@@ -263,5 +263,22 @@ namespace BELNONOR.Tests
             Assert.Equal(4, editor.CurrentLine);
             app.CloseSolution();
         }
+
+
+        [Fact]
+        public void AClassPathWithAnAmpersandIsSavedAndTheSourcesReopen()
+        {
+            BELNONORApplication app = Shell.Start();
+            SourceProjectSheet sheet = Shell.NewSourceSheet(app, "Amp", "Java", "Blink.java");
+            BELNONORProjectX prj = app.CurrentSolution.StartUpProject;
+            sheet.SheetProperties.getNamedProperty("ClassPath").Value = @"C:\Tom & Jerry\lib.jar;";
+            Shell.Find<BELNONOREditor>(sheet.getEditor()).SourceText = Sketch;
+            app.SaveAll();
+
+            SourceProjectSheet reopened = new SourceProjectSheet(prj, new Uri(app.CurrentSolution.SolutionDirectory, "Source0.SRC"), "Java");
+            Assert.Equal(@"C:\Tom & Jerry\lib.jar;", reopened.ClassPath);
+            Assert.Equal("pinMode(13, OUTPUT)", Shell.Find<BELNONOREditor>(reopened.getEditor()).LineText(4));
+            app.CloseSolution();
+        }
     }
 }

@@ -2574,22 +2574,22 @@ namespace BELNONOR
 		public override string ToXml(bool snapShot)
 		{
 			// The attributes written here are the ones the constructor reads back.
-			string xml = "<SOURCECODE-PROJECT type=\"SourceCode\" name=\"" + this.DisplayName + "\" language=\"" + this.Language + "\" library=\"" + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(this.ptyOpenBELNONORProject) + "\" codegen=\"" + this.LinkedCodeGenerator + "\" devmode=\"" + DebugMode + "\" classpath=\"" + this.ClassPath + "\"" + "  > \r\n";
+			string xml = "<SOURCECODE-PROJECT type=\"SourceCode\" name=\"" + System.Security.SecurityElement.Escape(this.DisplayName) + "\" language=\"" + this.Language + "\" library=\"" + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(this.ptyOpenBELNONORProject) + "\" codegen=\"" + System.Security.SecurityElement.Escape(this.LinkedCodeGenerator) + "\" devmode=\"" + DebugMode + "\" classpath=\"" + System.Security.SecurityElement.Escape(this.ClassPath) + "\"" + "  > \r\n";
 			if (debugPackageSource == null)
 			{
 				xml = xml + "\t<SOURCE-FILES>\r\n";
 				foreach (SourceEditor src in sourceFiles)
 				{
-					// Paths are written relative to the design file, unescaped ("Blink Nine.java"),
-					// which is the form the constructor passes to addSourceFile.
-					xml = xml + "\t\t<SOURCE>" + System.Uri.UnescapeDataString(DesignFile.MakeRelativeUri(src.SourceURI).ToString()) + "</SOURCE>\r\n";
+					// Paths are written relative to the design file, unescaped ("Blink Nine.java") and
+					// XML-escaped, which the constructor reads back as the form it passes to addSourceFile.
+					xml = xml + "\t\t<SOURCE>" + System.Security.SecurityElement.Escape(System.Uri.UnescapeDataString(DesignFile.MakeRelativeUri(src.SourceURI).ToString())) + "</SOURCE>\r\n";
 				}
 				xml = xml + "\t</SOURCE-FILES>\r\n";
 			}
 			else
 			{
 				xml = xml + "\t<SOURCE-FILES>\r\n";
-				xml = xml + "\t\t<SOURCE>" + debugPackageSource + "</SOURCE>\r\n";
+				xml = xml + "\t\t<SOURCE>" + System.Security.SecurityElement.Escape(debugPackageSource) + "</SOURCE>\r\n";
 				xml = xml + "\t</SOURCE-FILES>\r\n";
 			}
 
