@@ -266,6 +266,23 @@ namespace BELNONOR.Tests
 
 
         [Fact]
+        public void TheCallingLineTheDebuggerReportsIsMarkedInItsJavaSource()
+        {
+            BELNONORApplication app = Shell.Start();
+            SourceProjectSheet sheet = Shell.NewSourceSheet(app, "Caller", "Java", "Blink.java");
+            BELNONOREditor editor = Shell.Find<BELNONOREditor>(sheet.getEditor());
+            editor.SourceText = Sketch.Replace("Belnonor4DUO", "BelnonorDUO").Replace("OUTPUT)", "OUTPUT);");
+            app.SaveAll();
+            sheet.handleBuild(null);
+            Assert.NotNull(sheet.getRunnable());
+
+            // As the Call Stack view does for a frame below the top one.
+            sheet.showCallingLine(sheet.DebugProvider.SourceFileFromPC(0), 4);
+            Assert.Equal(4, editor.CurrentCaller);
+            app.CloseSolution();
+        }
+
+        [Fact]
         public void AClassPathWithAnAmpersandIsSavedAndTheSourcesReopen()
         {
             BELNONORApplication app = Shell.Start();

@@ -2683,8 +2683,9 @@ namespace BELNONOR
 			clearAllLineMarkers();
 			if ((thedebugee != null) & (myDebugProvider != null)) // and also a debug viewer
 			{
-				// Keys carry no ".java" suffix here, so it is stripped before the lookup.
-				sourceName = sourceName.Replace(".java", "");
+				// Source files are keyed by bare file name with its extension, so only the directory
+				// is removed before the lookup.
+				sourceName = BELNONORCore.removePath(ref sourceName);
 				debugToolbar.setEnables(2);
 
 				if (sourceFiles.Contains(sourceName))
@@ -2707,6 +2708,7 @@ namespace BELNONOR
 			clearAllLineMarkers();
 			if ((thedebugee != null) & (myDebugProvider != null)) // and also a debug viewer
 			{
+				sourceName = BELNONORCore.removePath(ref sourceName);
 				debugToolbar.setEnables(2);
 
 				if (sourceFiles.Contains(sourceName))
