@@ -157,6 +157,21 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void BooCodeAfterAOneLineOrAnIndentedDocstringIsStillIndentedIntoTheClass()
+        {
+            var info = new SourceInfo { Name = "Blink", Source = new List<string> {
+                "def setup():", "    \"\"\"Blink the LED.\"\"\"", "    pass",
+                "def loop():", "    \"\"\"", "    Toggle it.", "    \"\"\"", "    pass" } };
+
+            typeof(JavaCompilerService).GetMethod("AddAlriTorFramework", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(new JavaCompilerService(), new object[] { new List<SourceInfo> { info } });
+
+            Assert.Equal("\t\tpass", info.Source[info.HeaderOffset + 2]);
+            Assert.Equal("\tdef loop():", info.Source[info.HeaderOffset + 3]);
+            Assert.Equal("\t\tpass", info.Source[info.HeaderOffset + 7]);
+        }
+
+        [Fact]
         public void FritzingPartGetsAPinAtEachConnector()
         {
             string svg = "<svg xmlns=\"http://www.w3.org/2000/svg\"><metadata>x</metadata>"

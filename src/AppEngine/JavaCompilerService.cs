@@ -286,11 +286,14 @@ namespace AppEngine
                 string commentMarker = "\"\"\"";
                 foreach (string line in info.Source)
                 {
+                    // An odd number of markers opens or closes a docstring, wherever they sit on
+                    // the line; a one-line docstring has two and leaves the mode as it was.
+                    bool toggles = (line.Length - line.Replace(commentMarker, "").Length) / commentMarker.Length % 2 == 1;
                     if (isComment)
                     {
                         lines.Add(line);
                         
-                        if (line.StartsWith(commentMarker))
+                        if (toggles)
                         {
                             isComment = false;
                         }
@@ -299,7 +302,7 @@ namespace AppEngine
                     string s = line.Replace("self", "self cast BoogieBoard");
 					s = s.Replace("    ", Tab);
                     lines.Add(Tab + s);
-                    if (line.EndsWith(commentMarker))
+                    if (toggles)
                     {
                         isComment = true;
                     }
