@@ -648,10 +648,9 @@ namespace BELNONOR
 		
 		private void Button4_Click_1(System.Object sender, System.EventArgs e)
 		{
-			var DialogBox = new PrintDialog();
-			if (DialogBox.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
-				MyBrowser1.Print();
-			}
+			// The browser's own print dialog: the printer and settings chosen there are the ones
+			// it prints with (a PrintDialog's choices never reach WebBrowser.Print).
+			MyBrowser1.ShowPrintDialog();
 		}
 	}
 }
