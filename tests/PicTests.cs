@@ -92,10 +92,11 @@ namespace BELNONOR.Tests
             public IDebugee Cpu;
             public IopenBELNONORPortInterface Pins;
             public Debugger Debugger = new Debugger();
+            public OpenBELNONORModel Model;
 
             public Rig(string device, int pinCount, string source = "blink", string debugPort = null, string eeprom = null)
             {
-                var model = new OpenBELNONORModel(null, 2, null, Debugger, null);
+                var model = Model = new OpenBELNONORModel(null, 2, null, Debugger, null);
                 model.Resolve(OwnNets(pinCount));
                 IopenNorroTo props = new OpenNorroTo();
                 Device = (IopenBELNONORInterface)Activator.CreateInstance(Pic(device), props, null, new Solution(null));
@@ -105,6 +106,7 @@ namespace BELNONOR.Tests
                 if (eeprom != null)
                     props.getNamedProperty("EEPROM").Value = eeprom;
                 Device.GetType().GetMethod("setProperties").Invoke(Device, new object[] { props });
+                Device.GetType().GetProperty("ComponentId").SetValue(Device, 1);
                 Pins = model.getComponentPins(1, Device, pinCount);
                 Device.wirePins(Pins, new OpenBELNONORWiringErrors());
                 Cpu = (IDebugee)Device.GetType().GetMethod("getDebuggableCPU").Invoke(Device, null);
@@ -518,6 +520,40 @@ namespace BELNONOR.Tests
             var pic = new Rig("PIC16F84A", 18);
             pic.Load(Blink(TRISB, PORTB, 0));
             AssertPinToggles(pic, 6);   // RB0
+        }
+
+        /// <summary>
+        /// MCLR held high, as by a pull-up: the scheduler's sweep must still reach the CPU's
+        /// peripherals, here Timer0 counting the rising edges driven onto RA4/T0CKI. Each round
+        /// is the model's run loop by hand: the pin changes, the PIC steps, the scheduler sweeps.
+        /// </summary>
+        [Fact]
+        public void WithMclrWiredHighTimer0StillCountsEdgesOnT0cki()
+        {
+            var pic = new Rig("PIC16F84A", 18);
+            IopenBELNONORInterface driver = NewVoltageOwner();
+            IOpenBELNONORVoltage mclr = pic.Pins.getPin(4), t0cki = pic.Pins.getPin(3);
+            mclr.RegisterAsVoltageSource(driver, 1.0);
+            t0cki.RegisterAsVoltageSource(driver, 0.0);
+            Pic("DeviceSim").GetField("_MCLR", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pic.Device, mclr);
+            pic.Load(BSF(STATUS, 5), MOVLW(0xFF), MOVWF(0x05),                  // TRISA: inputs
+                MOVLW(0x28), MOVWF(OPTION_REG & 0x7F), BCF(STATUS, 5),             // T0CKI rising, no prescaler
+                GOTO(6));
+            pic.Cpu.go();
+            pic.Run(20);
+
+            OpenBELNONORSchedular scheduler = pic.Model.getScheduler;
+            double time = 0;
+            for (int i = 0; i < 10; i++)
+            {
+                scheduler.Sweep(time += 1e-5);
+                t0cki.BooleanVoltage = i % 2 == 0;
+                var info = new OpenBELNONORStepInfoImpl();
+                info.ForecastTimeStep = 1e-5;
+                pic.Device.step(info.ForecastTimeStep, info);
+            }
+            scheduler.Sweep(time += 1e-5);
+            Assert.NotEqual(0, pic.Cpu.getRAM(1));
         }
 
         [Fact]

@@ -1081,17 +1081,13 @@ namespace belnonor.componentImpl.PICMICROS
         {
             if (_MCLR != null)
             {
-                // A rising edge on MCLR, meaning release from reset, restarts the CPU. When MCLR
-                // is wired, the CPU's own pin sweep is not called here.
+                // A rising edge on MCLR, meaning release from reset, restarts the CPU.
                 if (_MCLR.RisingEdge)
                 {
                     ResetCPU();
                 }
             }
-            else
-            {
-                cpu.sweepPins(elapsedTime);
-            }
+            cpu.sweepPins(elapsedTime);
 
 
         }
