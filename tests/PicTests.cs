@@ -556,6 +556,27 @@ namespace BELNONOR.Tests
             Assert.NotEqual(0, pic.Cpu.getRAM(1));
         }
 
+        /// <summary>
+        /// A 16F877A's Timer1 built as the device builds it, its CCP1 pin (RC2) in capture mode:
+        /// the first rising edge latches the count and sets the CCP1 flag in PIR1.
+        /// </summary>
+        [Fact]
+        public void ACaptureEdgeOnCcp1SetsTheCcp1Flag()
+        {
+            var pic = new Rig("PIC16F877A", 40);
+            object ic = Activator.CreateInstance(Pic("interruptControl.PIC16ExtendedInterruptController"));
+            Func<string, object> bit = name => ic.GetType().GetProperty(name).GetValue(ic);
+            IOpenBELNONORVoltage ccp1 = pic.Pins.getPin(17), ccp2 = pic.Pins.getPin(16);
+            object timer1 = Activator.CreateInstance(Pic("peripherals.PIC16F.Timer1Module"), pic.Device,
+                bit("Timer1Interrupt"), bit("CCP1Interrupt"), bit("CCP2Interrupt"), pic.Device, null, ccp1, ccp2);
+            timer1.GetType().GetProperty("CCP1CON").SetValue(timer1, 5);   // capture on every rising edge
+            ccp1.RegisterAsVoltageSource(NewVoltageOwner(), 1.0);
+
+            timer1.GetType().GetMethod("stepPeripheral").Invoke(timer1, new object[] { 1e-6, new OpenBELNONORStepInfoImpl() });
+            object ccp1Bit = bit("CCP1Interrupt");
+            Assert.True((bool)ccp1Bit.GetType().GetProperty("InterruptFlag").GetValue(ccp1Bit));
+        }
+
         [Fact]
         public void A12F629And16F877ARunTheBlinkProgramToo()
         {

@@ -174,7 +174,7 @@ namespace belnonor.componentImpl.PICMICROS
 			IOpenBELNONORVoltage timer1OscOut = null;
 			// The Timer1 clock and oscillator inputs are passed as null, so this device ties no
 			// external pin to Timer1.
-			cpu.registerSFR(new Timer1Module(this, (InterruptBit)interrupt.Timer1Interrupt, ref timer1Owner, ref timer1Clock, ref timer1OscIn, ref timer1OscOut));
+			cpu.registerSFR(new Timer1Module(this, (InterruptBit)interrupt.Timer1Interrupt, (InterruptBit)interrupt.CCP1Interrupt, (InterruptBit)interrupt.CCP2Interrupt, ref timer1Owner, ref timer1Clock, ref timer1OscIn, ref timer1OscOut));
 
 			// Change listeners are attached only after every peripheral is registered, and the
 			// reset then puts the whole set into its start state.

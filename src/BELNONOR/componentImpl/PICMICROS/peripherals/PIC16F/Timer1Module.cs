@@ -72,10 +72,12 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC16F
     private double myPreviousTime;
     private int myOverflowValue = 65536;
 
-    public Timer1Module(DeviceSim device, InterruptBit interrupt, ref IopenBELNONORInterface parent, ref IOpenBELNONORVoltage pinC0, ref IOpenBELNONORVoltage pinCCP1, ref IOpenBELNONORVoltage pinCCP2)
+    public Timer1Module(DeviceSim device, InterruptBit interrupt, InterruptBit ccp1Interrupt, InterruptBit ccp2Interrupt, ref IopenBELNONORInterface parent, ref IOpenBELNONORVoltage pinC0, ref IOpenBELNONORVoltage pinCCP1, ref IOpenBELNONORVoltage pinCCP2)
       : base(device)
     {
       this._Interrupt = interrupt;
+      this._doCCP1Interrupt = ccp1Interrupt;
+      this._doCCP2Interrupt = ccp2Interrupt;
       this.C0 = pinC0;
       this.CCP1 = pinCCP1;
       this.CCP2 = pinCCP2;
