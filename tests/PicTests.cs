@@ -577,6 +577,37 @@ namespace BELNONOR.Tests
             Assert.True((bool)ccp1Bit.GetType().GetProperty("InterruptFlag").GetValue(ccp1Bit));
         }
 
+        /// <summary>
+        /// A CCP module in special-event compare mode on a running Timer1 whose count is already
+        /// past the compare value: as on the chip, the match comes only after Timer1 wraps round.
+        /// </summary>
+        [Fact]
+        public void ASpecialEventCompareBelowTheRunningCountWaitsForTheWrap()
+        {
+            var pic = new Rig("PIC16F628A", 18);
+            pic.Load(GOTO(0));
+            pic.Cpu.go();
+            object ic = Activator.CreateInstance(Pic("interruptControl.PIC16ExtendedInterruptController"));
+            Func<string, object> bit = name => ic.GetType().GetProperty(name).GetValue(ic);
+            var timer1 = (belnonor.componentImpl.PICMICROS.ISFR)Activator.CreateInstance(Pic("peripherals.PIC18F.Timer1ModuleGated"), pic.Device, null, bit("Timer1Interrupt"));
+            var ccp = (belnonor.componentImpl.PICMICROS.ISFR)Activator.CreateInstance(Pic("peripherals.PIC18F.CCPModule"), pic.Device, bit("CCP1Interrupt"), pic.Pins.getPin(9), null, null, 1);
+            ccp.GetType().GetMethod("AssignPWMCaptureTimers").Invoke(ccp, new object[] { timer1, timer1 });
+            int[] t = timer1.getRegisterAddresses(), c = ccp.getRegisterAddresses();   // T1CON, TMR1H, TMR1L / CCP1CON, CCPR1H, CCPR1L
+            object ccp1Bit = bit("CCP1Interrupt");
+            Func<bool> flagged = () => (bool)ccp1Bit.GetType().GetProperty("InterruptFlag").GetValue(ccp1Bit);
+
+            timer1.write(t[0], 0x01);                       // Timer1 on, 1:1
+            pic.Run(2000);
+            ccp.write(c[1], 0x00);
+            ccp.write(c[2], 0x10);                          // compare with 0x0010
+            ccp.write(c[0], 0x0B);                          // special event trigger
+            pic.Run(10);
+            Assert.False(flagged());
+
+            pic.Run(70000);
+            Assert.True(flagged());
+        }
+
         [Fact]
         public void A12F629And16F877ARunTheBlinkProgramToo()
         {

@@ -215,6 +215,8 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
             {
             doCount();
             long remainingTime = myOverflowValue - myCounter;
+            if (remainingTime < 0)
+                remainingTime += 0x10000L << myPreScalorShifter;
 
 
             return remainingTime * clockPeriod;
@@ -291,7 +293,8 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
         /// <summary>
         /// Advances the raw clock-based count since the last call. The count is clamped at the
         /// overflow point so that one overflow is reported per call, and then it restarts at 0. A
-        /// zero overflow value never fires.
+        /// count already past a compare value first wraps at 16 bits. A zero overflow value never
+        /// fires.
         /// </summary>
         private void doCount()
         {
@@ -299,6 +302,16 @@ namespace belnonor.componentImpl.PICMICROS.peripherals.PIC18F
 
             long clocksElapsed = currentClocks - myPreviousClocks;
             myPreviousClocks = currentClocks;
+            // A count already past the compare value runs on to the 16-bit wrap before it can
+            // match, as when the compare value is registered below the running count.
+            if (myComparatorListener != null && myCounter > myOverflowValue)
+            {
+                myCounter += clocksElapsed;
+                if (myCounter < (0x10000L << myPreScalorShifter))
+                    return;
+                myCounter -= 0x10000L << myPreScalorShifter;
+                clocksElapsed = 0;
+            }
             myCounter += clocksElapsed;
             if (myCounter > myOverflowValue)
                 myCounter = myOverflowValue;
