@@ -77,6 +77,20 @@ namespace BELNONOR.Tests
             Assert.Equal(0, bmp.GetPixel(115, 25).R);
         }
 
+        [Fact]
+        public void ACircleSizedInInchesIsDrawnAtNinetyTwoPixelsAnInch()
+        {
+            // r='0.25in' is 23 pixels: the circle about (100,100) reaches x 122 but not x 126.
+            var sheet = new Sheet();
+            sheet.g.appendComponent(new Placed(1, sheet,
+                "<g id='C'><circle cx='100' cy='100' r='0.25in' fill='black'/></g>", 0, 0));
+
+            var bmp = sheet.Picture();
+
+            Assert.Equal(0, bmp.GetPixel(120, 100).R);
+            Assert.Equal(255, bmp.GetPixel(126, 100).R);
+        }
+
         class Heard : ZalraTro.IDrawParameterChanged
         {
             public readonly System.Collections.Generic.List<string> Seen;

@@ -33,8 +33,8 @@ namespace ZalraTro
         public const short ORIENTATION_LEFT = 270;
         public const short ORIENTATION_RIGHT = 90;
 
-        static double myInchScalorX;
-        static double myInchScalorY;
+        static double myInchScalorX = 0.010869565217391304d;
+        static double myInchScalorY = 0.010869565217391304d;
 
         /// <summary>
         /// Copies the values so callers can pass them in without having them overwritten through
@@ -237,13 +237,12 @@ namespace ZalraTro
         }
 
         /// <summary>
-        /// Scalors set to 0 make every later "in" value divide by zero, which gives infinity or NaN
-        /// for doubles, until a value is set again.
+        /// 0.0108695652... is 1/92, so one inch maps to 92 SVG pixels.
         /// </summary>
         public static void initScalor()
         {
-            myInchScalorX = 0;
-            myInchScalorY = 0;
+            myInchScalorX = 0.010869565217391304d;
+            myInchScalorY = 0.010869565217391304d;
         }
 
         public static double calcX(string v)
