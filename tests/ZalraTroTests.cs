@@ -91,6 +91,18 @@ namespace BELNONOR.Tests
             Assert.Equal(255, bmp.GetPixel(126, 100).R);
         }
 
+        [Fact]
+        public void AGroupsFillIsKeptWhenTheSheetIsExported()
+        {
+            // The platform is handed to the drawing as a breadboard sheet's window hands it over.
+            ZalraTro.Control.Graphic.SetImageProvider(new Toolkit());
+            var sheet = new Sheet();
+            sheet.g.appendComponent(new Placed(1, sheet,
+                "<g id='F' fill='red'><rect x='0' y='0' width='10' height='10'/></g>", 0, 0));
+
+            Assert.Contains("fill=\"red\"", sheet.exportSVG(false));
+        }
+
         class Heard : ZalraTro.IDrawParameterChanged
         {
             public readonly System.Collections.Generic.List<string> Seen;

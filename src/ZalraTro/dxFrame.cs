@@ -828,6 +828,7 @@ namespace ZalraTro
 
                 case "fill":
                     mylocalFillColor = true;
+                    myFill = attribute.Value;
                     myfillColor = GraphicEngine.GX.getSVGColor(attribute.Value);
                     break;
 
