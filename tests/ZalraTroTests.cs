@@ -103,6 +103,45 @@ namespace BELNONOR.Tests
             Assert.Contains("fill=\"red\"", sheet.exportSVG(false));
         }
 
+        /// <summary>The platform, serving a solid blue 4x4 picture as the highlighter.</summary>
+        class BlueHighlighter : Toolkit, com.solvaria.interfaces.IPlatformToolkit
+        {
+            public new System.IO.Stream GetImageResource(string name)
+            {
+                if (name != "Highlighter.bmp")
+                    return base.GetImageResource(name);
+                var bmp = new System.Drawing.Bitmap(4, 4);
+                using (var gr = System.Drawing.Graphics.FromImage(bmp))
+                    gr.Clear(System.Drawing.Color.Blue);
+                var s = new System.IO.MemoryStream();
+                bmp.Save(s, System.Drawing.Imaging.ImageFormat.Png);
+                s.Position = 0;
+                return s;
+            }
+        }
+
+        [Fact]
+        public void ARuntimeHighlightedPartShowsTheHighlighterAboveIt()
+        {
+            // The sheet drawn to the screen loads the highlighter (the shipped one is a
+            // transparent placeholder, so a blue one is served); the part at (100,50) then gets
+            // it centred over its top edge, at x 113..116, y 44..47.
+            var sheet = new Sheet(new BlueHighlighter());
+            var a = new Placed(1, sheet, Part, 100, 50);
+            sheet.g.appendComponent(a);
+            var bmp = new System.Drawing.Bitmap(400, 300);
+            using (var gr = System.Drawing.Graphics.FromImage(bmp))
+            {
+                sheet.g.draw(new ZalraTro.Platform.GraphicsWinImpl(gr), false);
+                sheet.g.setRuntimeHighlightedComponent(a, null, 0);
+                sheet.g.InvokeDraw(false);
+                sheet.g.draw(new ZalraTro.Platform.GraphicsWinImpl(gr), false);
+            }
+
+            Assert.Equal(255, bmp.GetPixel(115, 46).B);
+            Assert.Equal(0, bmp.GetPixel(115, 46).R);
+        }
+
         class Heard : ZalraTro.IDrawParameterChanged
         {
             public readonly System.Collections.Generic.List<string> Seen;

@@ -623,7 +623,7 @@ namespace ZalraTro
 					{
 						// In pixel mode the background surface has the same rectangle as the
 						// double buffer, so the two can be copied onto each other at (0,0).
-						GX.createBitmap(resource);
+						highlightSprite = new BELNONORDirectXSprite(null, "Highlighter.bmp", GX.createBitmap(resource));
 					}
 				}
 				else
