@@ -142,6 +142,27 @@ namespace BELNONOR.Tests
             Assert.Equal(0, bmp.GetPixel(115, 46).R);
         }
 
+        [Fact]
+        public void APolylinesBoundsReachItsLastPoint()
+        {
+            // A polyline from (10,10) down to (50,40), drawn unmoved at zoom 1.
+            var sheet = new Sheet();
+            var line = new ZalraTro.dxoPolyline(sheet.g);
+            com.solvaria.interfaces.IopenBELNONORXmlDocument doc = new com.solvaria.openBELNONOR.xml.OpenBELNONORXmlDocument();
+            doc.LoadXml("<polyline points='10,10 50,40' stroke='black'/>");
+            line.parseXML(doc.DocumentElement);
+            var bmp = new System.Drawing.Bitmap(100, 100);
+            using (var gr = System.Drawing.Graphics.FromImage(bmp))
+            {
+                com.solvaria.interfaces.IMatrix unmoved = new ZalraTro.matrix();
+                unmoved.setTranslate(0, 0);
+                var r = line.draw(new ZalraTro.DrawContext(new ZalraTro.Platform.GraphicsWinImpl(gr), unmoved, unmoved,
+                    new ZalraTro.dxRECT(0, 0, 100, 100), false, true, null, sheet.g, 1, ""));
+
+                Assert.Equal("[ 10,10,50,40 ]", r.ToString());
+            }
+        }
+
         class Heard : ZalraTro.IDrawParameterChanged
         {
             public readonly System.Collections.Generic.List<string> Seen;

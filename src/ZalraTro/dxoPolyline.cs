@@ -46,8 +46,8 @@ namespace ZalraTro
 				if(context.visible && myPen != null)
 					g.DrawLine(myPen, Convert.ToInt32(x0), Convert.ToInt32(y0), Convert.ToInt32(x), Convert.ToInt32(y));
 				
-				// Both ends of each segment widen the boundary.
-				myscreenRect.ExpandBoundary(x0, y0, x, y);
+				// Each new end widens the boundary; the segment's other end is already in it.
+				myscreenRect.ExpandBoundary(x0, y0, x0, y0);
 
 				x = x0;
 				y = y0;
