@@ -230,6 +230,26 @@ namespace BELNONOR.Tests
             }
         }
 
+        // A time in seconds typed and entered as the row shows such times ("2.50s") becomes the
+        // row's value.
+        [Fact]
+        public void ATimeRowTakesSecondsEnteredAsItShowsThem()
+        {
+            using (var rig = new Rig(p =>
+            {
+                IopenBELNONORProperty delay = p.createProperty("Delay");
+                delay.Description = "Delay (time)";
+                delay.Value = "1.50s";
+                p.add(delay);
+            }))
+            {
+                rig.Select("Delay");
+                rig.Type("2.50s");
+
+                Assert.Equal("2.50s", rig.Properties.getNamedProperty("Delay").Value);
+            }
+        }
+
         // More rows than the panel holds bring up the scroll bar; scrolling moves the names and
         // values together by whole rows.
         [Fact]

@@ -545,9 +545,10 @@ namespace NorroTo
                 else
                 {
                     // cs counts hundredths of a second: "1.5" gives 150 and "2.05" gives 205.
-                    // double.Parse takes a bare number only, so text such as "1.5s" throws out of
-                    // this method.
-                    int cs = (int)System.Math.Round(100 * double.Parse(s));
+                    // A trailing "s", as this method writes it ("1.50s") and as option lists offer
+                    // it ("1s"), is dropped first; other text that is no number throws out of this
+                    // method.
+                    int cs = (int)System.Math.Round(100 * double.Parse(s.EndsWith("s") ? s.Substring(0, s.Length - 1) : s, System.Globalization.CultureInfo.InvariantCulture));
                     // Pads a single-digit remainder, so 205 prints as "2.05s" rather than "2.5s".
                     // 150 prints as "1.50s".
                     if (cs % 100 < 10)
