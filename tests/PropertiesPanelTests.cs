@@ -250,6 +250,25 @@ namespace BELNONOR.Tests
             }
         }
 
+        // Selecting another part rebuilds the rows; the old part's rows are disposed, so they do not
+        // keep their window handles.
+        [Fact]
+        public void SelectingAnotherPartDisposesTheOldRows()
+        {
+            using (var rig = new Rig())
+            {
+                Label name = (Label)rig.Names.Controls["C"];
+                Label value = rig.ValueLabel("C");
+                var other = new NE555();
+                other.Properties = new BELNONOR.Core.Properties(rig.App);
+                other.initialise();
+
+                rig.Panel.setProperties(other.Properties, new Listener { Part = other }, "555 timer");
+
+                Assert.True(name.IsDisposed && value.IsDisposed);
+            }
+        }
+
         // More rows than the panel holds bring up the scroll bar; scrolling moves the names and
         // values together by whole rows.
         [Fact]

@@ -633,8 +633,20 @@ namespace NorroTo
             Panel1.SuspendLayout();
             Panel2.SuspendLayout();
 
+            // Clear only removes the controls, so the old rows' labels are disposed afterwards to
+            // free their window handles.
+            Control[] oldRows = new Control[Panel1.Controls.Count + Panel2.Controls.Count];
+            Panel1.Controls.CopyTo(oldRows, 0);
+            Panel2.Controls.CopyTo(oldRows, Panel1.Controls.Count);
             Panel1.Controls.Clear();
             Panel2.Controls.Clear();
+            foreach (Control row in oldRows)
+            {
+                if (row is Label)
+                {
+                    row.Dispose();
+                }
+            }
 
             myPropertyContainer = o;
             myProperties = p;
