@@ -31,6 +31,23 @@ namespace BELNONOR.Tests
             }
         }
 
+        // A pin name typed with a comma in it does not shift the pins after it: the editor reads
+        // back as many pins, each with its own type.
+        [Fact]
+        public void APinNameWithACommaKeepsThePinsAfterItInPlace()
+        {
+            using (var editor = new PinoutEditor())
+            {
+                editor.Deserialise(B64("A,in,B,out,C,??,"));
+                var grid = (SourceGrid.Grid)typeof(PinoutEditor).GetField("g", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                grid[1, 1].Value = "SDA,D4";
+
+                string pins = Encoding.UTF8.GetString(Convert.FromBase64String(editor.serialise().Split(',')[1]));
+
+                Assert.Equal(new[] { "SDA;D4", "in", "B", "out", "C", "??", "" }, pins.Split(','));
+            }
+        }
+
         // A part with no pin list yet opens the editor on 14 pins.
         [Fact]
         public void PinOutEditorStartsAnEmptyValueWithFourteenPins()

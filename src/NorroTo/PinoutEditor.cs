@@ -582,7 +582,8 @@ namespace NorroTo
                 string s = "";
                 for (var p = 1; p <= count; p++)
                 {
-                    s = Conversions.ToString(s + g[p, COL_NAME].Value + "," + g[p, COL_IO].Value + ",");
+                    // A comma would split the name into two fields, so it is written as ";".
+                    s = Conversions.ToString(s + ("" + g[p, COL_NAME].Value).Replace(",", ";") + "," + g[p, COL_IO].Value + ",");
                 }
                 UTF8Encoding encoding = new();
                 // The result is the footprint Base64, a comma, then the pin Base64. When the
@@ -599,9 +600,9 @@ namespace NorroTo
             {
                 // Only the first character of the spacing text is kept, so "5 " is stored as "5".
                 // The spacing text must not be empty, or Substring throws.
-                string dataStr = txtName.Text + "," + lstSpacing.Text.Substring(0, 1) + "," + logoB64 + ",";
-                // The footprint fields are joined with commas before encoding. A comma inside the
-                // display name would therefore add an extra field.
+                string dataStr = txtName.Text.Replace(",", ";") + "," + lstSpacing.Text.Substring(0, 1) + "," + logoB64 + ",";
+                // The footprint fields are joined with commas before encoding, so a comma inside
+                // the display name is written as ";" rather than adding an extra field.
                 return Convert.ToBase64String(encoding.GetBytes(dataStr));
             }
             else
