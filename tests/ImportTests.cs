@@ -134,6 +134,30 @@ namespace BELNONOR.Tests
         }
 
         /// <summary>
+        /// A drawing's dotted sizes scale the same on a machine whose culture writes decimals with
+        /// a comma.
+        /// </summary>
+        [Fact]
+        public void AFritzingDrawingScalesTheSameUnderACommaDecimalCulture()
+        {
+            var svg = new System.Xml.XmlDocument();
+            svg.LoadXml("<svg width=\"0.25in\" height=\"1in\" viewBox=\"0 0 35.5 70\"/>");
+            var importer = new OpenBELNONOR.Platform.Windows.Fritzing.FritzingImporterServiceImpl();
+            MethodInfo scale = importer.GetType().GetMethod("ScaleHeader", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(System.Xml.XmlDocument) }, null);
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+
+                Assert.Equal(0.25 * 140 / 35.5, (double)scale.Invoke(importer, new object[] { svg }), 6);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>
         /// A source sheet of an Arduino and of a DROIDINO sketch, each with a sketch open: a click
         /// on the template entry of the sheet's snippet toolbox puts the template into the editor.
         /// </summary>

@@ -8,6 +8,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using Ionic.Zlib;
 using System.Xml;
+using System.Globalization;
 using System.Reflection;
 using com.solvaria.interfaces;
 using System.Xml.Serialization;
@@ -170,26 +171,26 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
            else if (width.EndsWith("in"))
            {
                string[] bits = viewBox.Split(' ');
-               double inWidth = double.Parse(bits[2]);
-               double mmWidth = double.Parse(width.Substring(0, width.Length - 2)) * 140 / inWidth;
+               double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+               double mmWidth = double.Parse(width.Substring(0, width.Length - 2), CultureInfo.InvariantCulture) * 140 / inWidth;
 
-               double inHeight = double.Parse(bits[3]);
-               double mmHeight = double.Parse(height.Substring(0, height.Length - 2)) * 140 / inHeight;
+               double inHeight = double.Parse(bits[3], CultureInfo.InvariantCulture);
+               double mmHeight = double.Parse(height.Substring(0, height.Length - 2), CultureInfo.InvariantCulture) * 140 / inHeight;
                scaleFactor = mmWidth;
            }
            else if (width.EndsWith("px"))
            {
                width = width.Substring(0, width.Length - 2);
                string[] bits = viewBox.Split(' ');
-               double inWidth = double.Parse(bits[2]);
-               scaleFactor = 1.9444 * (double.Parse(width) / inWidth);
+               double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+               scaleFactor = 1.9444 * (double.Parse(width, CultureInfo.InvariantCulture) / inWidth);
            }
            else if (width.EndsWith("mm"))
            {
                // 25.4 mm to the inch, at the 140 units per inch of the "in" case.
                string[] bits = viewBox.Split(' ');
-               double inWidth = double.Parse(bits[2]);
-               scaleFactor = double.Parse(width.Substring(0, width.Length - 2)) / 25.4 * 140 / inWidth;
+               double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+               scaleFactor = double.Parse(width.Substring(0, width.Length - 2), CultureInfo.InvariantCulture) / 25.4 * 140 / inWidth;
            }
            else
            {
@@ -198,8 +199,8 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
                     return 1.55552;
                 }
                string[] bits = viewBox.Split(' ');
-               double inWidth = double.Parse(bits[2]);
-               scaleFactor = 1.9444 * (double.Parse(width) / inWidth);
+               double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+               scaleFactor = 1.9444 * (double.Parse(width, CultureInfo.InvariantCulture) / inWidth);
                scaleFactor = scaleFactor / 1.25;
 
            }
@@ -223,26 +224,26 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
             else if (width.EndsWith("in"))
             {
                 string[] bits = viewBox.Split(' ');
-                double inWidth = double.Parse(bits[2]);
-                double mmWidth = double.Parse(width.Substring(0, width.Length - 2)) * 140 / inWidth;
+                double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+                double mmWidth = double.Parse(width.Substring(0, width.Length - 2), CultureInfo.InvariantCulture) * 140 / inWidth;
 
-                double inHeight = double.Parse(bits[3]);
-                double mmHeight = double.Parse(height.Substring(0, height.Length - 2)) * 140 / inHeight;
+                double inHeight = double.Parse(bits[3], CultureInfo.InvariantCulture);
+                double mmHeight = double.Parse(height.Substring(0, height.Length - 2), CultureInfo.InvariantCulture) * 140 / inHeight;
                 scaleFactor = mmWidth;
             }
             else if (width.EndsWith("px"))
             {
                 width = width.Substring(0, width.Length - 2);
                 string[] bits = viewBox.Split(' ');
-                double inWidth = double.Parse(bits[2]);
-                scaleFactor = 1.9444 * (double.Parse(width) / inWidth);
+                double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+                scaleFactor = 1.9444 * (double.Parse(width, CultureInfo.InvariantCulture) / inWidth);
             }
             else if (width.EndsWith("mm"))
             {
                 // 25.4 mm to the inch, at the 140 units per inch of the "in" case.
                 string[] bits = viewBox.Split(' ');
-                double inWidth = double.Parse(bits[2]);
-                scaleFactor = double.Parse(width.Substring(0, width.Length - 2)) / 25.4 * 140 / inWidth;
+                double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+                scaleFactor = double.Parse(width.Substring(0, width.Length - 2), CultureInfo.InvariantCulture) / 25.4 * 140 / inWidth;
             }
             else
             {
@@ -251,8 +252,8 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
                     return 1.55552;
                 }
                 string[] bits = viewBox.Split(' ');
-                double inWidth = double.Parse(bits[2]);
-                scaleFactor = 1.9444 * (double.Parse(width) / inWidth);
+                double inWidth = double.Parse(bits[2], CultureInfo.InvariantCulture);
+                scaleFactor = 1.9444 * (double.Parse(width, CultureInfo.InvariantCulture) / inWidth);
                 scaleFactor = scaleFactor / 1.25;
 
             }
@@ -377,41 +378,41 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
                     {
                         if (node.Name == "rect")
                         {
-                            cx = double.Parse(node.Attributes.GetNamedItem("x").Value);
-                            cy = double.Parse(node.Attributes.GetNamedItem("y").Value);
-                            double rx = double.Parse(node.Attributes.GetNamedItem("width").Value);
-                            double ry = double.Parse(node.Attributes.GetNamedItem("height").Value);
+                            cx = double.Parse(node.Attributes.GetNamedItem("x").Value, CultureInfo.InvariantCulture);
+                            cy = double.Parse(node.Attributes.GetNamedItem("y").Value, CultureInfo.InvariantCulture);
+                            double rx = double.Parse(node.Attributes.GetNamedItem("width").Value, CultureInfo.InvariantCulture);
+                            double ry = double.Parse(node.Attributes.GetNamedItem("height").Value, CultureInfo.InvariantCulture);
                             cx += (rx / 2);
                             cy += (ry / 2);
                         }
                         else if (node.Name == "line")
                         {
-                            double x1 = double.Parse(node.Attributes.GetNamedItem("x1").Value);
-                            double y1 = double.Parse(node.Attributes.GetNamedItem("y1").Value);
-                            double x2 = double.Parse(node.Attributes.GetNamedItem("x2").Value);
-                            double y2 = double.Parse(node.Attributes.GetNamedItem("y2").Value);
+                            double x1 = double.Parse(node.Attributes.GetNamedItem("x1").Value, CultureInfo.InvariantCulture);
+                            double y1 = double.Parse(node.Attributes.GetNamedItem("y1").Value, CultureInfo.InvariantCulture);
+                            double x2 = double.Parse(node.Attributes.GetNamedItem("x2").Value, CultureInfo.InvariantCulture);
+                            double y2 = double.Parse(node.Attributes.GetNamedItem("y2").Value, CultureInfo.InvariantCulture);
                             cx = (x1 + x2) / 2;
                             cy = (y1 + y2) / 2;
                         }
                         else if (node.Name == "circle")
                         {
-                            cx = double.Parse(node.Attributes.GetNamedItem("cx").Value);
-                            cy = double.Parse(node.Attributes.GetNamedItem("cy").Value);
+                            cx = double.Parse(node.Attributes.GetNamedItem("cx").Value, CultureInfo.InvariantCulture);
+                            cy = double.Parse(node.Attributes.GetNamedItem("cy").Value, CultureInfo.InvariantCulture);
                         }
                         // create red dot at cx,cy
                         XmlNode element = XMLdoc1.CreateElement("circle");
-                        appendAttribute(XMLdoc1, element, "cx", cx.ToString());
-                        appendAttribute(XMLdoc1, element, "cy", cy.ToString());
+                        appendAttribute(XMLdoc1, element, "cx", cx.ToString(CultureInfo.InvariantCulture));
+                        appendAttribute(XMLdoc1, element, "cy", cy.ToString(CultureInfo.InvariantCulture));
                         appendAttribute(XMLdoc1, element, "stroke-width", "1");
                         appendAttribute(XMLdoc1, element, "stroke", "red");
                         // The radius is inverted against the group scale, so the dot keeps about
                         // one unit after scale() is applied.
-                        appendAttribute(XMLdoc1, element, "r", (1 / scaleFactor).ToString()); 
+                        appendAttribute(XMLdoc1, element, "r", (1 / scaleFactor).ToString(CultureInfo.InvariantCulture)); 
                         node.ParentNode.AppendChild(element);
                         // create tagged pin
                         element = XMLdoc1.CreateElement("pin");
-                        appendAttribute(XMLdoc1, element, "x", cx.ToString());
-                        appendAttribute(XMLdoc1, element, "y", cy.ToString());
+                        appendAttribute(XMLdoc1, element, "x", cx.ToString(CultureInfo.InvariantCulture));
+                        appendAttribute(XMLdoc1, element, "y", cy.ToString(CultureInfo.InvariantCulture));
                         appendAttribute(XMLdoc1, element, "pin", pinNum.ToString());
                         node.ParentNode.AppendChild(element);
                         pinNum++;
@@ -423,7 +424,7 @@ namespace OpenBELNONOR.Platform.Windows.Fritzing
                 }
                 // Wraps the root's children in a scaled group; the root element itself is
                 // discarded.
-                string newsvg ="<g transform=\"scale("+scaleFactor.ToString()+") \" >"+  XMLdoc1.DocumentElement.InnerXml + "\r\n</g>\r\n";
+                string newsvg ="<g transform=\"scale("+scaleFactor.ToString(CultureInfo.InvariantCulture)+") \" >"+  XMLdoc1.DocumentElement.InnerXml + "\r\n</g>\r\n";
                 Console.WriteLine(newsvg);
                 return newsvg;
             }
