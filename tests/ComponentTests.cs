@@ -350,6 +350,43 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void A555RewiredFromMonostableToAstableOscillatesAtOnce()
+        {
+            var sheet = new Sheet();
+            var timer = new Placed(sheet, new NE555(), 1, 100, 100, "C", "C1", "R-MONOSTABLE", "R1", "R1-ASTABLE", "RA", "R2-ASTABLE", "RB");
+            var info = new OpenBELNONORStepInfoImpl();
+            // First run: R1 has a value, so the part is a monostable; its pulse (about 0.11 s) ends.
+            var mono = new OpenBELNONORModel(new Board(), 3, null, null, new Dictionary<string, IRuntimeProperty>
+            {
+                { "C1", new OpenBELNONORRuntimeProperty("10u") },
+                { "R1", new OpenBELNONORRuntimeProperty("10k") },
+            });
+            mono.addLinks(new[] { 0, 2 }, new[] { 1, 2 }, new[] { "TRIG", "TRIG" });
+            mono.addLinks(new[] { 1, 2 }, new[] { 1, 3 }, new[] { "OUT", "OUT" });
+            var errors = new OpenBELNONORWiringErrors();
+            var trig = new Source();
+            var firstScope = new Recorder();
+            trig.wirePins(mono.getComponentPins(0, trig, 1), errors);
+            firstScope.wirePins(mono.getComponentPins(1, firstScope, 1), errors);
+            timer.Part.wirePins(mono.getComponentPins(2, timer.Part, timer.Part.PinCount), errors);
+            for (int i = 0; i < 3; i++) timer.Part.step(0.5, info);
+
+            // Second run: only R1 and R2 of the astable have values, so it oscillates from the start.
+            var astable = new OpenBELNONORModel(new Board(), 2, null, null, new Dictionary<string, IRuntimeProperty>
+            {
+                { "C1", new OpenBELNONORRuntimeProperty("10u") },
+                { "RA", new OpenBELNONORRuntimeProperty("10k") },
+                { "RB", new OpenBELNONORRuntimeProperty("10k") },
+            });
+            astable.addLinks(new[] { 0, 1 }, new[] { 1, 3 }, new[] { "OUT", "OUT" });
+            var scope = new Recorder();
+            scope.wirePins(astable.getComponentPins(0, scope, 1), errors);
+            timer.Part.wirePins(astable.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
+            timer.Part.step(0.001, info);
+            Assert.True(scope.Pin.BooleanVoltage);
+        }
+
+        [Fact]
         public void APwmToAnalogConverterKeepsItsOutputAtZeroBeforeAFullPeriod()
         {
             var model = new OpenBELNONORModel(new Board(), 3);

@@ -95,6 +95,8 @@ namespace com.solvaria.sim.components.timers
 		{
             isMonoMode = false;
             myIsWired = false;
+            myOutputState = false;
+            myElapsedTime = 0;
 			myOutputPin = portInterface.getPin(3);
 			myTriggerPin = portInterface.getPin(2);
 			
