@@ -350,6 +350,30 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void A555MonostableKeepsItsOutputLowUntilItIsTriggered()
+        {
+            var sheet = new Sheet();
+            var timer = new Placed(sheet, new NE555(), 2, 100, 100, "C", "C1", "R-MONOSTABLE", "R1");
+            var model = new OpenBELNONORModel(new Board(), 3, null, null, new Dictionary<string, IRuntimeProperty>
+            {
+                { "C1", new OpenBELNONORRuntimeProperty("10u") },
+                { "R1", new OpenBELNONORRuntimeProperty("10k") },
+            });
+            model.addLinks(new[] { 0, 2 }, new[] { 1, 2 }, new[] { "TRIG", "TRIG" });
+            model.addLinks(new[] { 1, 2 }, new[] { 1, 3 }, new[] { "OUT", "OUT" });
+            var trig = new Source();
+            var scope = new Recorder();
+            var errors = new OpenBELNONORWiringErrors();
+            trig.wirePins(model.getComponentPins(0, trig, 1), errors);
+            scope.wirePins(model.getComponentPins(1, scope, 1), errors);
+            timer.Part.wirePins(model.getComponentPins(2, timer.Part, timer.Part.PinCount), errors);
+
+            // TRIG never falls, so the first step gives no pulse.
+            timer.Part.step(0.001, new OpenBELNONORStepInfoImpl());
+            Assert.False(scope.Pin.BooleanVoltage);
+        }
+
+        [Fact]
         public void A555RewiredFromMonostableToAstableOscillatesAtOnce()
         {
             var sheet = new Sheet();

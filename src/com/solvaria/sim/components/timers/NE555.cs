@@ -69,6 +69,11 @@ namespace com.solvaria.sim.components.timers
 					    myTriggerPin.RegisterAsVoltageSink(this);
 						isMonoMode = true;
 						myIsWired = true;
+						// A low output waits for a trigger rather than starting a pulse at once.
+						if (!myOutputState)
+						{
+							myElapsedTime = myLowPeriod;
+						}
 					}
 				}
 				else
