@@ -696,6 +696,28 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
+        public void ALadderPulseTimerAlternatesItsOutputWhileTheRungIsHigh()
+        {
+            // A high rung (a normally closed contact on the open D12) through a pulse timer of
+            // 20 ms low and 20 ms high, its two timers named 1 and 2, drives D13.
+            var console = new Console();
+            var bench = new UnoBench(console, 13, 14);
+            JVMRunner jvm = StartLadder("Pulse", "inNot(12); timerPulse(1, 20, 2, 20);", console, bench);
+            int rises = 0;
+            bool last = false;
+            for (int ms = 0; ms < 1000 && rises < 3; ms++)
+            {
+                bench.Step();
+                Thread.Sleep(1);
+                if (bench.Get(14) && !last)
+                    rises++;
+                last = bench.Get(14);
+            }
+            jvm.stopSim();
+            Assert.True(rises >= 3, console.Text);
+        }
+
+        [Fact]
         public void MegaAndNanoBoardsDriveTheHeaderPinsOfTheirOwnPinDescriptions()
         {
             var console = new Console();

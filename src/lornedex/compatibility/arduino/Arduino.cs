@@ -1316,38 +1316,46 @@ public override void Run() {
   return c;
  }
  /// <summary>
- /// In the state values, 1 means armed and 0 means idle; any other value is a start time in ms. The
- /// rung output is 0 during the first period and 1 during the second.
+ /// timer1State and timer2State name the two timers, as in timerOn; their states are kept in
+ /// timerStarts, where 1 means armed and 0 means idle; any other value is a start time in ms. A
+ /// timer not yet seen starts as after a low rung. The rung output is 0 during the first period
+ /// and 1 during the second.
  /// </summary>
  public int timerPulse (long timer1State, long timer1Period, long timer2State, long timer2Period)
  {
+    long timer1, timer2;
+    if (!timerStarts.TryGetValue (timer1State, out timer1))
+        timer1 = 1;
+    timerStarts.TryGetValue (timer2State, out timer2);
     if (scanValue == 0) {
         //Reset timer1 and timer2
-        timer2State = 0;
-        timer1State = 1;
+        timer2 = 0;
+        timer1 = 1;
     } else {
-        if (timer2State == 0) {
-            if (timer1State == 1) {
-                timer1State = millis ();
+        if (timer2 == 0) {
+            if (timer1 == 1) {
+                timer1 = millis ();
             } else if (millis ()
-                       > (timer1State + timer1Period)) {
-                timer1State = 0;
-                timer2State = 1;
+                       > (timer1 + timer1Period)) {
+                timer1 = 0;
+                timer2 = 1;
             }
             scanValue = 0;
         }
-        if (timer1State == 0) {
+        if (timer1 == 0) {
 
-            if (timer2State == 1) {
-                timer2State = millis ();
+            if (timer2 == 1) {
+                timer2 = millis ();
             } else if (millis ()
-                       > (timer2State + timer2Period)) {
-                timer2State = 0;
-                timer1State = 1;
+                       > (timer2 + timer2Period)) {
+                timer2 = 0;
+                timer1 = 1;
             }
             scanValue = 1;
         }
     }
+    timerStarts[timer1State] = timer1;
+    timerStarts[timer2State] = timer2;
     return scanValue;
  }
 
