@@ -320,8 +320,9 @@ namespace lornedex.compatibility.arduino
     				this.SleepControl.Sleep(10);
     			}
 		    }
-    		// On timeout this returns null, and the Parse callers then throw.
-    		return null;
+    		// A timeout gives the digits read so far, or "0" when there are none, so the parse
+    		// methods return zero as on an Arduino.
+    		return retVal != "" ? retVal : "0";
     	}
 
     	public float parseFloat()
