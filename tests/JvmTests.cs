@@ -323,6 +323,17 @@ namespace BELNONOR.Tests
             Assert.Equal(".5", jvm.getStaticField("Typed.rest"));
         }
 
+        [Fact]
+        public void ParseIntGivesZeroWhenNoDigitsArriveBeforeTheTimeout()
+        {
+            var console = new Console();
+            JVMRunner jvm = Load("NoDigits", "import solvaria.alriTor.boards.*;\n" +
+                "public class NoDigits extends BelnonorDUO {\n  static int done; static int number;\n" +
+                "  public void setup() { Serial.begin(9600); Serial.setTimeout(20); number = Serial.parseInt(); done = 1; }\n}\n", console);
+            RunOnUno(jvm, new UnoBench(console), "NoDigits");
+            Assert.Equal(0, jvm.getStaticField("NoDigits.number"));
+        }
+
         // The application as far as the board uses it: its platform toolkit, which makes XML
         // documents from the program's own embedded resources by the name asked for.
         class App : RealProxy

@@ -217,7 +217,7 @@ namespace solvaria.alriTor.io
         }
         /// <summary>
         /// Skips non-number bytes until a run of digits, '-' or '.' starts, and returns that run at
-        /// the first byte outside it. Returns null on timeout, which makes the parse methods throw.
+        /// the first byte outside it. On timeout returns the run so far, or "0" if none started.
         /// </summary>
         private string readNumber(bool decimalValue) {
             markTime = sw.ElapsedMilliseconds;
@@ -243,7 +243,8 @@ namespace solvaria.alriTor.io
                 }
                 Sleep(10);
             }
-            return null;
+            // A timeout gives the digits read so far, or "0" when there are none, as on an Arduino.
+            return builder.Equals("") ? "0" : builder;
         }
 
         /** Returns null if timeOut. */
