@@ -349,11 +349,10 @@ namespace BELNONOR.Tests
             Assert.Throws<com.solvaria.exceptions.OpenBELNONORIllegalStepException>(() => timer.Part.step(0.001, new OpenBELNONORStepInfoImpl()));
         }
 
-        [Fact]
-        public void A555MonostableKeepsItsOutputLowUntilItIsTriggered()
+        // Wires the 555 as a monostable (10 µF, 10 kΩ): TRIG on a source of the test's own that
+        // stays low, OUT on the scope.
+        static void Monostable555(Placed timer, Recorder scope)
         {
-            var sheet = new Sheet();
-            var timer = new Placed(sheet, new NE555(), 2, 100, 100, "C", "C1", "R-MONOSTABLE", "R1");
             var model = new OpenBELNONORModel(new Board(), 3, null, null, new Dictionary<string, IRuntimeProperty>
             {
                 { "C1", new OpenBELNONORRuntimeProperty("10u") },
@@ -362,11 +361,18 @@ namespace BELNONOR.Tests
             model.addLinks(new[] { 0, 2 }, new[] { 1, 2 }, new[] { "TRIG", "TRIG" });
             model.addLinks(new[] { 1, 2 }, new[] { 1, 3 }, new[] { "OUT", "OUT" });
             var trig = new Source();
-            var scope = new Recorder();
             var errors = new OpenBELNONORWiringErrors();
             trig.wirePins(model.getComponentPins(0, trig, 1), errors);
             scope.wirePins(model.getComponentPins(1, scope, 1), errors);
             timer.Part.wirePins(model.getComponentPins(2, timer.Part, timer.Part.PinCount), errors);
+        }
+
+        [Fact]
+        public void A555MonostableKeepsItsOutputLowUntilItIsTriggered()
+        {
+            var timer = new Placed(new Sheet(), new NE555(), 2, 100, 100, "C", "C1", "R-MONOSTABLE", "R1");
+            var scope = new Recorder();
+            Monostable555(timer, scope);
 
             // TRIG never falls, so the first step gives no pulse.
             timer.Part.step(0.001, new OpenBELNONORStepInfoImpl());
@@ -379,20 +385,8 @@ namespace BELNONOR.Tests
             var sheet = new Sheet();
             var timer = new Placed(sheet, new NE555(), 1, 100, 100, "C", "C1", "R-MONOSTABLE", "R1", "R1-ASTABLE", "RA", "R2-ASTABLE", "RB");
             var info = new OpenBELNONORStepInfoImpl();
-            // First run: R1 has a value, so the part is a monostable; its pulse (about 0.11 s) ends.
-            var mono = new OpenBELNONORModel(new Board(), 3, null, null, new Dictionary<string, IRuntimeProperty>
-            {
-                { "C1", new OpenBELNONORRuntimeProperty("10u") },
-                { "R1", new OpenBELNONORRuntimeProperty("10k") },
-            });
-            mono.addLinks(new[] { 0, 2 }, new[] { 1, 2 }, new[] { "TRIG", "TRIG" });
-            mono.addLinks(new[] { 1, 2 }, new[] { 1, 3 }, new[] { "OUT", "OUT" });
-            var errors = new OpenBELNONORWiringErrors();
-            var trig = new Source();
-            var firstScope = new Recorder();
-            trig.wirePins(mono.getComponentPins(0, trig, 1), errors);
-            firstScope.wirePins(mono.getComponentPins(1, firstScope, 1), errors);
-            timer.Part.wirePins(mono.getComponentPins(2, timer.Part, timer.Part.PinCount), errors);
+            // First run: R1 has a value, so the part is a monostable, left waiting for a trigger.
+            Monostable555(timer, new Recorder());
             for (int i = 0; i < 3; i++) timer.Part.step(0.5, info);
 
             // Second run: only R1 and R2 of the astable have values, so it oscillates from the start.
@@ -404,6 +398,7 @@ namespace BELNONOR.Tests
             });
             astable.addLinks(new[] { 0, 1 }, new[] { 1, 3 }, new[] { "OUT", "OUT" });
             var scope = new Recorder();
+            var errors = new OpenBELNONORWiringErrors();
             scope.wirePins(astable.getComponentPins(0, scope, 1), errors);
             timer.Part.wirePins(astable.getComponentPins(1, timer.Part, timer.Part.PinCount), errors);
             timer.Part.step(0.001, info);
