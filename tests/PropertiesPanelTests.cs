@@ -225,18 +225,21 @@ namespace BELNONOR.Tests
             }
         }
 
+        // A panel showing one time row, "Delay", holding the value.
+        static Rig TimeRow(string value) => new Rig(p =>
+        {
+            IopenBELNONORProperty delay = p.createProperty("Delay");
+            delay.Description = "Delay (time)";
+            delay.Value = value;
+            p.add(delay);
+        });
+
         // Text that is not a time, left in a time row when the focus moves on, leaves the value as
         // it was.
         [Fact]
         public void ATimeRowLeftWithTextThatIsNoTimeKeepsItsValue()
         {
-            using (var rig = new Rig(p =>
-            {
-                IopenBELNONORProperty delay = p.createProperty("Delay");
-                delay.Description = "Delay (time)";
-                delay.Value = "500ms";
-                p.add(delay);
-            }))
+            using (Rig rig = TimeRow("500ms"))
             {
                 rig.Select("Delay");
                 TextBox box = rig.Values.Controls.OfType<TextBox>().Single();
@@ -252,13 +255,7 @@ namespace BELNONOR.Tests
         [Fact]
         public void ATimeRowTakesSecondsEnteredAsItShowsThem()
         {
-            using (var rig = new Rig(p =>
-            {
-                IopenBELNONORProperty delay = p.createProperty("Delay");
-                delay.Description = "Delay (time)";
-                delay.Value = "1.50s";
-                p.add(delay);
-            }))
+            using (Rig rig = TimeRow("1.50s"))
             {
                 rig.Select("Delay");
                 rig.Type("2.50s");
