@@ -92,15 +92,17 @@ namespace BELNONOR.Tests
         }
 
         [Fact]
-        public void AGroupsFillIsKeptWhenTheSheetIsExported()
+        public void AGroupsFillAndFractionalStrokeWidthAreKeptWhenTheSheetIsExported()
         {
             // The platform is handed to the drawing as a breadboard sheet's window hands it over.
             ZalraTro.Control.Graphic.SetImageProvider(new Toolkit());
             var sheet = new Sheet();
             sheet.g.appendComponent(new Placed(1, sheet,
-                "<g id='F' fill='red'><rect x='0' y='0' width='10' height='10'/></g>", 0, 0));
+                "<g id='F' fill='red' stroke-width='1.5'><rect x='0' y='0' width='10' height='10'/></g>", 0, 0));
 
-            Assert.Contains("fill=\"red\"", sheet.exportSVG(false));
+            string svg = sheet.exportSVG(false);
+            Assert.Contains("fill=\"red\"", svg);
+            Assert.Contains("stroke-width=\"2\"", svg);
         }
 
         /// <summary>The platform, serving a solid blue 4x4 picture as the highlighter.</summary>

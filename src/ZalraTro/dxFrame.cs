@@ -840,8 +840,7 @@ namespace ZalraTro
 
                 case "stroke-width":
                     myLocalStrokeWidth = true;
-                    // Convert.ToInt32 throws on a non-integer width such as "1.5".
-                    myStrokeWidth = Convert.ToInt32(attribute.Value);
+                    myStrokeWidth = Convert.ToInt32(BELNONORConverter.ToDouble(attribute.Value));
                     break;
 
                 case "font-family":
