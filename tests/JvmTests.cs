@@ -306,8 +306,10 @@ namespace BELNONOR.Tests
             Assert.Equal("0,1234,0", jvm.getStaticField("Digits.text"));
         }
 
-        [Fact]
-        public void TypedNumberParsesUpToItsDecimalPointAndTheRestOfTheLineStaysReadable()
+        [Theory]
+        [InlineData("12.5\n", ".5")]
+        [InlineData("12-3\n", "-3")]
+        public void TypedNumberParsesUpToItsDecimalPointOrInnerSignAndTheRestOfTheLineStaysReadable(string typed, string rest)
         {
             var keyboard = new Keyboard();
             JVMRunner jvm = Load("Typed", "import solvaria.alriTor.boards.*;\n" +
@@ -316,11 +318,11 @@ namespace BELNONOR.Tests
                 "  public void loop() {\n" +
                 "    if (done == 0 && Serial.available() > 0) { number = Serial.parseInt(); rest = Serial.readln(); done = 1; }\n" +
                 "    delay(1);\n  }\n}\n", keyboard);
-            RunOnUno(jvm, new UnoBench(keyboard), "Typed", keyboard, "12.5\n");
+            RunOnUno(jvm, new UnoBench(keyboard), "Typed", keyboard, typed);
             Assert.True(Equals(jvm.getStaticField("Typed.done"), 1), keyboard.Text);
             Assert.Equal(12, jvm.getStaticField("Typed.number"));
-            // The point parseInt stopped at is the first character of the rest of the line.
-            Assert.Equal(".5", jvm.getStaticField("Typed.rest"));
+            // The point or sign parseInt stopped at is the first character of the rest of the line.
+            Assert.Equal(rest, jvm.getStaticField("Typed.rest"));
         }
 
         [Fact]

@@ -294,9 +294,9 @@ namespace lornedex.compatibility.arduino
     		while(sw.ElapsedMilliseconds - markTime < timeOut)
     		{
     			int num = this.peek();
-    			// Takes digits, a '-' only while s is 0, and '.' only while decimalValue is set. s never changes, so a '-' is
-    			// accepted anywhere. Leading non-numeric bytes are skipped one at a time.
-    			if ((num >= '0') && (num <= '9') || ( (s == 0 ) && (num == '-')) || (decimalValue && (num == '.')))
+    			// Takes digits, a '-' only as the first char, and '.' only while decimalValue is set.
+    			// Leading non-numeric bytes are skipped one at a time.
+    			if ((num >= '0') && (num <= '9') || ( (s == 0 ) && (num == '-') && (retVal == "")) || (decimalValue && (num == '.')))
     			{
     				retVal += (char)this.read();
     				if (num == '.')

@@ -226,9 +226,9 @@ namespace solvaria.alriTor.io
             while (sw.ElapsedMilliseconds - markTime < timeOut) {
                 while(in_.Length>0){
                     int c = peek();
-                    // decimalCount never changes, so '-' is accepted anywhere inside the run; '.'
-                    // only while decimalValue is set.
-                    if ((c >= '0' && c <= '9') || (decimalCount == 0 && (c == '-' || (decimalValue && c == '.')))) {
+                    // '-' is accepted only as the first char of the run; '.' only while decimalValue
+                    // is set.
+                    if ((c >= '0' && c <= '9') || (decimalCount == 0 && ((c == '-' && builder == "") || (decimalValue && c == '.')))) {
                         builder += (char)read();
                         if (c == '.') {
                             decimalValue = false;
